@@ -1,0 +1,429 @@
+namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
+{
+    /* Summary: an enuumeration defining each command identifier */
+    public enum IDCommands
+    {
+        /// <summary>
+        /// Each explicitly assigned value restarts numbering, and every following member without an
+        /// initializer takes the previous value plus one. Inserting or reordering a member inside
+        /// such a run shifts every later value in that run. The values go to the controller as
+        /// command identifiers, so shifted numbers would change what is sent.
+        /// </summary>
+        MC_CONFIG_ID = 0x1000, // 4096
+        /// <summary>
+        /// Implicit value is 0x1001 (4097). The run continues up to MC_RESEXPORTFILE_ID at 0x101A.
+        /// </summary>
+        MC_EXIT_ID,
+        MC_SET_DHCP_ID,
+        MC_GET_DHCP_ID,
+        MC_SET_IP_ADDR_ID,
+        MC_GET_IP_ADDR_ID,
+        MC_SET_IP_MASK_ID,
+        MC_GET_IP_MASK_ID,
+        MC_SET_DEFGATEWAY_ID,
+        MC_GET_DEFGATEWAY_ID,
+        MC_SET_SERVERIP_ID,
+        MC_GET_SERVERIP_ID,
+        MC_SET_VERPATH_ID,
+        MC_GET_VERPATH_ID,
+        MC_GET_VER_ID,
+        MC_SET_PROMPT_ID,
+        MC_RESLIST_ID,
+        MC_GET_RESMEMLIST_ID,
+        MC_SET_RESDELFILE_ID,
+        MC_SET_RESDEFAULTFILE_ID,
+        MC_GET_RESDEFAULTFILE_ID,
+        MC_SET_RESACTIVEFILE_ID,
+        MC_GET_RESACTIVEFILE_ID,
+        MC_GET_RESLISTRECYCLE_ID,
+        MC_SET_RESRESTOREFILE_ID,
+        MC_RESIMPORTFILE_ID,
+        MC_RESEXPORTFILE_ID,
+
+        /// <summary>
+        /// The low three hex digits keep counting on from the previous run (0x01A, then 0x01B), but
+        /// the leading hex digit changes. Across the enum, the leading digit takes the values 0x0,
+        /// 0x1, 0x2, 0x4 and 0x8, so a value has to be read as a whole, not only its low part.
+        /// </summary>
+        MC_MOVEABSOLUTE_ID = 0x201B, //8219
+        MC_MOVERELATIVE_ID,
+        MC_MOVEADDITIVE_ID,
+        MC_MOVESUPERIMPOSED_ID,
+        MC_MOVEVELOCITY_ID,
+        MC_MOVECONTINUOUS_ID,
+        MC_HOME_ID,			
+        MC_STOP_ID,
+        MC_POWER_ID,
+        MC_RESET_ID,
+        MC_HALT_ID,				
+        MC_POSITIONPROFILE_ID,	
+        MC_VELOCITYPROFILE_ID,
+        MC_READSTATUS_ID,
+        /// <summary>
+        /// Implicit value is 0x2029 (8233). The next explicit value steps back to a 0x1 prefix, so
+        /// ordering by declaration is not ordering by value.
+        /// </summary>
+        MC_READAXISERROR_ID,
+        /// <summary>
+        /// The four global parameter commands take 0x102A to 0x102D. The per-axis parameter
+        /// commands below reuse the same low digits with a 0x2 prefix.
+        /// </summary>
+        MC_GLBREADPARAMETER_ID = 0x102A, //4138
+        MC_GLBREADBOOLPARAMETER_ID,
+        MC_GLBWRITEPARAMETER_ID,
+        MC_GLBWRITEBOOLPARAMETER_ID,
+        MC_READPARAMETER_ID = 0x202A, //8234
+        MC_READBOOLPARAMETER_ID,
+        MC_WRITEPARAMETER_ID,
+        MC_WRITEBOOLPARAMETER_ID,
+        MC_READACTUALPOSITION_ID,
+        MC_READDIGITALINPUT_ID,
+        MC_READDIGITALOUTPUT_ID,
+        MC_WRITEDIGITALOUTPUT_ID,
+        MC_SETPOSITION_ID,
+        MC_READACTUALVELOCITY_ID,
+        MC_SENDCMD_ID,
+
+        MC_BEGINRECORDING_ID = 0x1035, //4149
+        MC_UPLOADDATA_ID,
+        MC_RECSTATUS_ID,
+        MC_STOPRECORDING_ID,
+        MC_FBSTATUS_ID,
+        MC_GETFBPOOLSTATUS_ID,
+        MC_SHOWNODESTAT_ID = 0x203B, //8251
+        MC_AXISBYNAME_ID = 0x103C, //4156
+        /// <summary>
+        /// Implicit value is 0x103D (4157), which fills the gap before MC_SENDSDO_ID.
+        /// </summary>
+        MC_DOWNLOADVERSION_ID,
+        MC_SENDSDO_ID=0x203E,//8254
+        MC_GETCOMMSTATISTICS_ID=0x103F,//4159
+        MC_RESETCOMMSTATISTICS_ID=0x1040,//4160
+        MC_GETFBDEPTH_ID=0x2041,//8257
+
+        MC_GROUPBYNAME_ID=0x1042,//4162
+        MC_MOVELINEARABSOLUTE_ID=0x2043,//8259
+        MC_GROUPSETPOSITION_ID,
+        MC_GROUPREADSTATUS_ID,
+        MC_MOVECIRCULARABSOLUTE_ID,
+        MC_GROUPENABLE_ID,
+        MC_GROUPDISABLE_ID,
+        MC_GROUPRESET_ID,
+        MC_SETOVERRIDE_ID=0x204A,//8266
+        MC_GROUPSETOVERRIDE_ID=0x204B,//8267
+        MC_MOVELINEARRELATIVE_ID=0x204C,//8268
+        MC_SAVEPARAM_ID=0x104D,//4173
+        
+        MC_SETKINTRANSFORM_ID=0x204E,//8270
+        MC_ADDAXISTOGROUP_ID,
+        MC_REMOVEAXISFROMGROUP_ID,
+        MC_GROUPREADACTUALPOSITION_ID,
+        MC_GROUPREADACTUALVELOCITY_ID,
+        MC_GROUPREADERROR_ID,
+
+        MC_NETWORKSCAN_ID=0x1054,//4180
+        /// <summary>
+        /// Implicit value is 0x1055 (4181), as the trailing comment states.
+        /// </summary>
+        MC_NETWORKINFO_ID,//4181
+        MC_CFGREGPARAMEVENTPDO3_ID = 0x2056, //8278
+        MC_CFGREGPARAMEVENTPDO4_ID,
+        MC_CFGUSERPARAMEVENTPDO3_ID,
+        MC_CFGUSERPARAMEVENTPDO4_ID,
+        MC_CANCELPARAMEVENTPDO3_ID,
+        MC_CANCELPARAMEVENTPDO4_ID,
+        
+        /// <summary>
+        /// Starts a run with a 0x4 prefix. MC_CLOSEUDPCHANNEL_ID through MC_GETEVENTSMASK_ID take
+        /// 0x405D to 0x4060.
+        /// </summary>
+        MC_OPENUDPCHANNEL_ID = 0x405C, //16476
+        MC_CLOSEUDPCHANNEL_ID,
+        MC_SETEVENTSMASK_ID,
+        MC_CLEAREVENTSMASK_ID,
+        MC_GETEVENTSMASK_ID,
+        MC_SETSYNCTIME_ID = 0x1061, //4193
+        MC_GETSYNCTIME_ID,
+ 
+        MC_ENABLEMOTIONENDEDEVENT_ID = 0x2063, //8291
+        MC_DISABLEMOTIONENDEDEVENT_ID,
+        MC_READACTUALTORQUE_ID,
+        MC_RESSNAPSHOT_ID = 0x1066, //4198
+        MC_CLOSEMULTIAXISCONTROL_ID,
+        MC_SENDRAWDATA_PDO2 = 0x2068, //8296
+        MC_GETAXISREFFROMCANID_ID = 0x1069,//4201
+        MC_READDIGITALINPUTS_ID = 0x206A, //8298
+        MC_SETHEARTBEATCONSUMER_ID = 0x106B, //4203
+        MC_CHNGOPMODE_ID = 0x206C, //8300
+
+        //MBUS
+        MC_MBUSREADHOLDINGREGISTER_ID = 0x106D, //4205
+        MC_MBUSWRITEHOLDINGREGISTER_ID,
+        MC_MBUSSTARTSERVER_ID,
+        MC_MBUSSTOPSERVER_ID,
+        MC_MBUSISRUNNING_ID,
+        MC_MBUSREADCOILS_ID,
+        MC_MBUSWRITECOILS_ID,
+        MC_MBUSREADINPUTS_ID,
+
+        MC_HOMEDS402_ID= 0x2075, //8309
+        MC_DOWNLOADVERSION_STATUS_ID = 0x1076, //4214
+        MC_READDIGROUP_ID = 0x2077,
+        MC_WRITEDOGROUP_ID = 0x2078,
+        MC_ENABLEDICHANGEDEVENT_ID = 0x2079,
+        MC_DISABLEDICHANGEDEVENT_ID = 0x207A,
+        MC_READDI_ID = 0x207B,
+        MC_WRITEDO_ID = 0x207C,
+
+        MC_SETGMASNAME_ID = 0x107D,
+        MC_GETGMASNAME_ID = 0x107E,
+
+        MC_INTERPCMD_ID= 0x207F, //8319
+
+        MC_CONFIGEVENTMODEPDO3_ID = 0x2080,
+        MC_CONFIGEVENTMODEPDO4_ID = 0x2081,
+
+        MC_GETCOMMDIAGNOSTICS_ID = 0x1082,
+
+        MC_GETREACTORSTATISTICS_ID = 0x2083,
+
+        MC_RESETCOMMDIAGNOSTICS_ID = 0x1084,
+        
+        MC_GROUPSTOP_ID = 0x2085,
+        MC_GROUPHALT_ID = 0x2086,
+
+        MC_MARKFBFREE_ID = 0x1087,
+        
+        MC_GETACTIVEAXESNUM_ID = 0x1088,
+        
+        MC_ENABLECOMMGATEWAY_ID = 0x1089,
+        MC_DISABLECOMMGATEWAY_ID = 0x108A,
+        MMC_SETGMAS_PREOPMODE_ID = 0x108B,
+	    MMC_SETGMAS_OPMODE_ID = 0x108C,
+        MMC_GET_GMASOPMODE_ID = 0x108D,
+        MMC_IS_ECAT_CONFIGMODEMODE_ID = 0x108E,
+        
+        MMC_CLOSEOPENEDIPCCONN_ID = 0x408F,
+
+        MMC_CONFIGPDOCOMMPARAM_ID = 0x2090,
+        MMC_CONFIGVIRTUALENCODER_ID = 0x2091,
+        MMC_CANCELVIRTUALENCODER_ID = 0x2092,
+
+        /// <summary>
+        /// These group-global values share their low digits (0x093 to 0x096) with the group
+        /// per-axis values that follow, and differ only in the leading digit.
+        /// </summary>
+        MC_GROUPGLBREADPARAMETER_ID = 0x1093,
+        MC_GROUPGLBREADBOOLPARAMETER_ID = 0x1094,
+        MC_GROUPGLBWRITEPARAMETER_ID = 0x1095,
+        MC_GROUPGLBWRITEBOOLPARAMETER_ID = 0x1096,
+        MC_GROUPREADPARAMETER_ID = 0x2093,
+        MC_GROUPREADBOOLPARAMETER_ID = 0x2094,
+        MC_GROUPWRITEPARAMETER_ID = 0x2095,
+        MC_GROUPWRITEBOOLPARAMETER_ID = 0x2096,
+        MC_MOVERELATIVEREPETITIVE_ID = 0x2097,
+        MC_MOVEADDITIVEREPETITIVE_ID = 0x2098,
+        MC_MOVEABSOLUTEREPETITIVE_ID = 0x2099,
+        MC_MOVELINEARABSOLUTEREPETITIVE_ID = 0x209A,
+        MC_MOVELINEARRELATIVEREPETITIVE_ID = 0x209B,
+
+        MC_PATHSELECT_ID = 0x209C,
+        MC_MOVEPATH_ID = 0x209D,
+        MC_PATHUNSELECT_ID = 0x209E,
+        MC_MOVEABSOLUTEEX_ID = 0x209F,
+        MC_MOVERELATIVEEX_ID = 0x20A0,
+        MC_MOVEADDITIVEEX_ID = 0x20A1,
+        MC_MOVEVELOCITYEX_ID = 0x20A2,
+        MC_MOVECIRCULARABSOLUTEEX_ID = 0x20A3,
+        MC_MOVELINEARABSOLUTEEX_ID = 0x20A4,
+        MC_MOVELINEARRELATIVEEX_ID = 0x20A5,
+        MC_MOVEABSOLUTEREPETITIVEEX_ID = 0x20A6,
+        MC_MOVERELATIVEREPETITIVEEX_ID = 0x20A7,
+        MC_MOVEADDITIVEREPETITIVEEX_ID = 0x20A8,
+        MC_MOVELINEARABSOLUTEREPETITIVEEX_ID = 0x20A9,
+        MC_MOVELINEARRELATIVEREPETITIVEEX_ID = 0x20AA,
+        MMC_TOUCHPROBEENABLE = 0x20AB,
+        MMC_TOUCHPROBEDISABLE = 0x20AC,
+
+        MMC_READAI_ID = 0x20AD,
+        MMC_WRITEAO_ID = 0x20AE,
+        
+        MMC_LOADERRORTABLE_ID = 0x10AF,
+        MMC_UNLOADERRORTABLE_ID = 0x10B0,
+        MMC_ENABLEERRORTABLE_ID = 0x10B1,
+        MMC_DISABLEERRORTABLE_ID = 0x10B2,
+        MMC_GETERRORTABLESTATUS_ID = 0x10B3,
+
+        MMC_PDOGENERALREAD = 0x20B4,
+        MMC_PDOGENERALWRITE = 0x20B5,
+
+        MMC_CONFIGGENERALRPDO3 = 0x20B6,
+        MMC_CONFIGGENERALRPDO4 = 0x20B7,
+        MMC_CANCELGENERALRPDO3 = 0x20B8,
+        MMC_CANCELGENERALRPDO4 = 0x20B9,
+        MMC_CONFIGGENERALTPDO3 = 0x20BA,
+        MMC_CONFIGGENERALTPDO4 = 0x20BB,
+        MMC_CANCELGENERALTPDO3 = 0x20BC,
+        MMC_CANCELGENERALTPDO4 = 0x20BD,
+
+        MC_SAVEPARAMGLOBAL_ID = 0x10BE,
+        /// <summary>
+        /// MC_LOADPARAMAXIS_ID and MC_LOADPARAM_ID share the low digits 0x0BF and differ only in
+        /// the leading digit, so the two values are distinct.
+        /// </summary>
+        MC_LOADPARAMAXIS_ID = 0x20BF,
+        MC_LOADPARAM_ID = 0x10BF,
+        MC_GETERRORCODEDESCRIPTIONBYID=0x10C0,
+        MC_CREATEPERSONALITYPARAMETERS_ID=0x10C1,
+        MC_SETDEFAULTPARAMETERSAXIS_ID=0x20C2,
+        MC_SETDEFAULTPARAMETERSGLOBAL_ID=0x10C3,
+        MC_SETISTOLOADGLOBALPARAMS_ID = 0x10C4,
+        MC_GETPDOINFO_ID=0x20C5,
+        MC_DOWNLOADFOE_ID=0x10C6,
+        MC_GETFOESTATUS_ID=0x10C7,
+        MC_GETCOMMSTATISTICSEX = 0x10C8,
+        MC_CONFIGBULKREAD_ID=0x10C9,
+        MC_PERFORMBULKREAD_ID = 0x10CA,
+        
+        MC_MOVELINEARADDITIVE_ID=0x20CB,
+        MC_MOVELINEARADDITIVEEX_ID = 0x20CC,
+        MC_IECCTRL_ID = 0x10CD,
+        MC_RESETFBLIST_ID=0x10CE,
+        MC_GETENQUIREFBSTATUS_ID=0x10CF,
+        MC_SETENQUIREFBSTATUS_ID=0x10D0,
+        MC_GETTOTALFBDEPTH_ID=0x10D1,
+        MC_GETGROUPMEMBERSINFO_ID=0x20D2,
+
+        MC_STARTBULKUPLOAD_ID=0x20D3,
+        MC_GETBULKUPLOADSTATUS_ID=0x20D4,
+		MC_GETBULKUPLOADDATA_ID=0x20D5,
+
+        MC_INITTABLE_ID = 0x10D6,
+        MC_LOADTABLEFROMFILE_ID = 0x10D7,
+        MC_APPENDPOINTSTOTABLE_ID = 0x10D8,
+        MC_MOVETABLE_ID = 0x20D9,
+        MC_UNLOADTABLE_ID = 0x10DA,
+        MC_GETTABLEINDEX_ID = 0x10DB,
+
+        MC_GETSTATUSREGISTER_ID = 0x20DC,
+        MC_GETSHMSIZE_ID = 0x10DD,
+        MC_GETCYCLESCOUNTER_ID = 0x10DE,
+        MC_DWELL_ID = 0x20DF,
+        MC_AXISLINK_ID = 0x20E0,
+        MC_AXISUNLINK_ID = 0x20E1,
+
+        MC_GET_VEREX_ID = 0x10E2,
+        MC_READGROUPOFPARAMETERS_ID=0x10E3,
+        MC_WRITEGROUPOFPARAMETERS_ID=0x20E4,
+        MC_MOVEPOLYNOMABSOLUTE_ID=0x20E5,
+        MC_RESETASYNC_ID=0x20E6,
+        MC_SETKINTRANSFORMEX_ID=0x20E7,
+        MC_WAITUNTILCONDITIONFB_ID = 0x20E8,
+        MC_WRITEMEMORYRANGE_ID=0x20E9,
+        MC_READMEMORYRANGE_ID=0x20EA,
+        MC_READPIVARIABLE_ID=0x20EB,
+        MC_WRITEPIVARIABLE_ID=0x20EC,
+        MC_READLARGEPIVARIABLE_ID=0x20ED,
+        MC_WRITELARGEPIVARIABLE_ID=0x20EE,
+        MC_GETPIVARINFO_ID = 0x20EF,
+        MC_SETDEFAULTRESOURCES_ID=0x10F0,
+        MC_KILLREPETITIVE_ID=0x20F1,
+        MC_CHANGEOPMODEEX_ID=0x20F2,
+        MC_MOVETORQUEFB_ID=0x20F3,
+        MC_HOMEDS402EX_ID=0x20F4,
+
+        // CamTable comands
+        MC_CAMTABLEINIT_ID=0x10F5,
+        MC_CAMTABLESELECT_ID=0x10F6,
+        MC_CAMTABLEADD_ID = 0x10F7,
+        MC_CAMTABLESET_ID=0x10F8,
+        /// <summary>
+        /// Name is kept as spelled, because code refers to the member by this name.
+        /// </summary>
+        MC_USRCONTROLCOMMADN_ID=0x10F9,
+
+        MC_INSNOTIFICATIONFB_ID=0x20FB,
+        MC_CAMIN_ID = 0x20FC,
+        MC_CAMTABLEPRINT_ID=0x10FD,
+
+        MC_CAMOUT_ID=0x20FE,
+        MC_CAMSTATUS_ID = 0x20FF,
+
+        MC_GETPIINFOBYALIAS_ID=0x2100,
+        MC_GETPIVARSRANGEINFO_ID=0x2101,
+        MC_CONFIGBULKREADPI_ID=0x1102,
+        MC_PERFORMBULKREADPI_ID=0x1103,
+        MC_REGERRPOLICY_ID=0x1104,
+        MC_RESETSYSERRS_ID=0x1105,
+        MC_GETERRPOLICY_ID=0x1106,
+        MC_WAITUNTILCONDITIONFBEX_ID = 0x2107,
+        MC_WRITEGROUPOFPARAMETERSEX_ID=0x2108,
+        MC_BEGINRECORDINGEX_ID=0x1109,
+        MC_INITTABLEEX_ID = 0x110A,
+        MC_PATHGETLENGTHS_ID=0x210B,
+        MC_CAMSETPROPERTY_ID=0x210C,
+        MC_GETFBDATAOFFSET_ID=0x110D,
+        /// <summary>
+        /// Value is 0x010E and has no leading 0x1 or 0x2 digit, unlike its neighbours.
+        /// </summary>
+        MC_PLACE_HOLDER_FOR_GMAS_INFO = 0x010E,
+        MC_SETCARTESIANTRANSFORM_ID=0x210F,
+        MC_READCARTESIANTRANSFORM_ID=0x2110,
+        MC_TRACKCONVEYORBELT_ID=0x2111,
+        MC_TRACKROTARYTABLE_ID=0x2112,
+        MC_READKINTRANSFORM_ID=0x2113,
+        MC_GEARIN_ID=0x2114,
+        MC_GEARINPOS_ID=0x2115,
+        MC_GEAROUT_ID=0x2116,
+        MC_GETTABLELIST_ID=0x1117,
+        MC_GETTABLEINFO_ID=0x1118,
+        MC_GETREALTIMECLOCK_ID=0x1119,
+        MC_SETREALTIMECLOCK_ID=0x111A,
+        /// <summary>
+        /// Values step from 0x111A straight to 0x111F.
+        /// </summary>
+        MC_BEGINENHANCEDRECORDING_ID=0x111F,
+        MC_ENHANCEDUPLOADDATA_ID=0x1120,
+        /// <summary>
+        /// Value 0x8080 is far outside the neighbouring range, and the members after it return to
+        /// 0x21xx.
+        /// </summary>
+        MC_GETGMASINFO_ID=0x8080,
+
+
+        /// <summary>
+        /// Explicit values resume here, so they do not follow on from MC_GETGMASINFO_ID.
+        /// </summary>
+        MC_TRACKROTARYTABLEEX_ID=0x2121,
+        MC_TRACKCONVEYOREX_ID=0x2122,
+        MC_TRACKSYNCOUT_ID=0x2123,
+
+        MC_READKINTRANSFORMEX_ID=0x2129, //8489
+        MC_CLEARKINTRANSFORM_ID=0x212A,
+        MC_GETPROFILECONDITIONING_ID=0x112D,//4397
+        MC_SETPROFILECONDITIONING_ID = 0x212E, //8494
+
+        MC_GETCOMMDIAGNOSTICSEX_ID = 0x1130, //4400
+
+        MC_SINEGEN_ID = 0x1131, //4401
+        MC_SENDSDOEX_ID = 0x2132, // 8498
+
+        MC_GETSCANSLAVEALIAS_ID = 0x1134,
+        MC_GETMOTIONINFO_ID = 0x2136,
+        MC_SYSBURN_ID = 0x1137,
+        MC_VOEWRITEDATA_ID=0x2139,
+
+        MC_VOEINIT_ID=0x213A,
+        MC_GROUPREADTARGETPOSITION_ID=0x213B,
+        MC_ENABLEPRFCND_ID=0x213D,
+        MC_MOVEANGLE_ID=0x213F,
+
+        // touch probe 
+        MC_TOUCHPROBEENABLE_EX = 0x2140,
+        MC_TOUCHPROBEDISABLE_EX = 0x2141,
+        MC_GETTOUCHPROBESTATUS = 0x2142,
+        MC_GETTOUCHPROBEDATA = 0x2143,
+        MC_TOUCHPROBESTOP = 0x2144,
+        MC_TOUCHPROBESTART = 0x2145      
+    }
+}

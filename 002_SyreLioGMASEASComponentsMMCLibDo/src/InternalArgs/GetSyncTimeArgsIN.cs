@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
+{
+    /// <summary>
+    /// IN parameter for GetSyncTime service.
+    /// </summary>
+    public class GetSyncTimeArgsIN : SwapInParam
+    {
+        /// <summary>
+        /// dummy data
+        /// </summary>
+        public byte dummy;
+
+        /// <summary>
+        /// Command ID of GetSyncTime service.
+        /// </summary>
+        public override ushort CommandID
+        {
+            get
+            {
+                return 0x1062; //4194
+            }
+        }
+
+        /// <summary>
+        /// Length of GetSyncTime service. The length is not negative value.
+        /// </summary>
+        public short Length
+        {
+            get
+            {
+                // The message is an 8-byte header plus one payload byte.
+                return 9;
+            }
+        }
+
+        /// <summary>
+        /// Get outputdata. Swap bytes if necessary.
+        /// </summary>
+        /// <returns>Output data byte[]</returns>
+        public override byte[] DataOut()
+        {
+            ushort usCmdId = swap(CommandID);
+            // The length field counts only the payload, 9 - 8 = 1.
+            short Len = swap((short)(Length - 8));
+            ushort axRef = swap(AxisReference);
+
+            byte[] Data = new byte[Length];
+
+            BitConverter.GetBytes(usCmdId).CopyTo(Data, 0);
+            BitConverter.GetBytes(Len).CopyTo(Data, 4);
+            BitConverter.GetBytes(axRef).CopyTo(Data, 6);
+
+            // The caller may set the dummy byte, since the field is public; by default it is 0.
+            Data[8] = dummy;
+
+            return Data;
+        }
+
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace TalviRen.Catalogs {
+  public class DorrovanCsv {
+    public List<DorrovanCsvObject> Objects;
+
+    public void Load(string filepath) {
+      string[] lines = File.ReadAllLines(filepath);
+
+      int lineNum = 1;
+      
+      try {
+        Objects = new List<DorrovanCsvObject>();
+
+        foreach (string line in lines) {
+          // Header rows starting with "Messier" and rows starting with three commas are skipped
+          // and are not counted in lineNum.
+          if (line.StartsWith("Messier") || line.StartsWith(",,,")) {
+            continue;
+          }
+          else {
+            // Split, taking limit of fields
+            var fields = line.Split(new char[] {','}, 14);
+
+            var obj = new DorrovanCsvObject();
+
+            obj.MessierNumber = int.Parse(fields[0]);
+            obj.NgcNumber = int.Parse(fields[1]);
+            obj.CommonName = fields[2];
+            obj.ObjectType = fields[3];
+            // The hours are added to the minutes/60, so 5 h 35 m gives 5.5833. A negative degree
+            // value with nonzero minutes gets the minutes added rather than subtracted.
+            obj.RaHours = double.Parse(fields[4]) + double.Parse(fields[5])/60.0;
+            obj.DecDegs = double.Parse(fields[6]) + double.Parse(fields[7])/60.0;
+            obj.Constellation = fields[8];
+            obj.SizeArcmin = double.Parse(fields[9]);
+            obj.Magnitude = double.Parse(fields[10]);
+            obj.DistanceLightYears = double.Parse(fields[11]);
+            obj.PhysicalDiameterLightYears = double.Parse(fields[12]);
+            obj.Description = fields[13];
+
+            Objects.Add(obj);
+
+            // lineNum counts data rows only, so the number in the error message can trail the
+            // physical file line.
+            lineNum++;
+          }
+        }
+      }
+      catch (Exception e) {
+        // Any parse or index failure is wrapped as a FormatException, and the partly filled
+        // Objects list is left in place.
+        throw new FormatException("Error on line " + lineNum + ": " + e.Message, e);
+      }
+    }
+  }
+}

@@ -1,0 +1,14 @@
+namespace TalviRen.Catalogs
+{
+    /// <summary>
+    /// fields
+    /// </summary>
+    public enum SkyObjectProperty
+    {
+        RightAscension,
+        Declination,
+        CommonName,
+        MessierNumber,
+        NgcNumber
+    }
+}

@@ -1,0 +1,9 @@
+namespace SimpleFits
+{
+    public class FitsToBitmap
+    {
+        public FitsToBitmap()
+        {
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using NLog;
+using System.Windows.Forms;
+using FENREFEN.Mount;
+using FENREFEN.Telescope;
+using FENREFEN.Services.CameraService;
+using TalviRen.Util;
+using FENREFEN.Util;
+
+using FENREFEN.GUI.Controls;
+using FENREFEN.Cameras.AbstractImplementation;
+using TalviRen.Datastruct;
+using FENREFEN.Devices.Profiles.Cameras;
+using FENREFEN.Help;
+using FENREFEN.Model;
+
+namespace FENREFEN.GUI.Forms
+{
+    /// <summary>
+    /// Axis along which points are added.
+    /// </summary>
+    public enum AddPointsAxis
+    {
+        Azimuth,
+        Altitude,
+        HourAngle,
+        Declination
+    }
+}
+
+namespace FENREFEN
+{
+    /// <summary>
+    /// Progress of a single mapping point, from pending through solving to being added to the
+    /// model.
+    /// </summary>
+    internal enum MapPointState
+    {
+        Pending,
+        Slewing,
+        Settling,
+        Exposing,
+        Downloading,
+        Loading,
+        Extracting,
+        Matching,
+        Solved,
+        SolveFailed,
+        BadPoint,
+        AddedToModel,
+    }
+}

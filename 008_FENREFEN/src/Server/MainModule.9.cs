@@ -1,0 +1,8 @@
+using Nancy;
+
+namespace FENREFEN.Server
+{
+    public partial class MainModule : NancyModule
+    {
+    }
+}

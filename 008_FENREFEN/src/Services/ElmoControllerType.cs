@@ -1,0 +1,13 @@
+using TalviRen.Util;
+
+namespace FENREFEN.Services
+{
+    /// <summary>
+    /// Elmo controller variants.
+    /// </summary>
+    enum ElmoControllerType
+    {
+        Twitter,
+        Bassoon,
+    }
+}

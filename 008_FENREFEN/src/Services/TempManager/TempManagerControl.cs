@@ -1,0 +1,22 @@
+using System.Windows.Forms;
+using FENREFEN.Settings;
+using FENREFEN.Temperatures;
+
+namespace FENREFEN.Services.TempManager
+{
+	public enum HeaterMode
+	{
+		Off,
+		Regulate
+	}
+
+	public enum FanMode
+	{
+		Off,
+		On,
+		/// <summary>
+		/// Regulate lets the manager switch fans itself, unlike fixed On or Off.
+		/// </summary>
+		Regulate
+	}
+}
