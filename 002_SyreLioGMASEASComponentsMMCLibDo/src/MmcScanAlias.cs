@@ -1,5 +1,4 @@
 using DraleLix.GMAS.MMCLibDotNET;
-using DraleLix.GMAS.Vocabulary;
 
 namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 {

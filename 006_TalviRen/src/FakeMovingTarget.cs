@@ -1,4 +1,3 @@
-using TalviRen.Astrometry;
 using System;
 
 namespace TalviRen

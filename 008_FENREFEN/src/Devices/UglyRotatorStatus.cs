@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using FENREFEN.Settings;
-using FENREFEN.Util;
-using FENREFEN.Config;
 using TalviRen.Config;
 using TalviRen;
 

@@ -1,7 +1,6 @@
 using TalviRen;
 using TalviRen.Astro;
 using TalviRen.Hardware;
-using TalviRen.NonHardware;
 using AltaNix;
 
 namespace FENREFEN.MotionControllers

@@ -1,5 +1,4 @@
 using NLog;
-using FENREFEN.Util;
 
 namespace FENREFEN.Mount
 {

@@ -1,4 +1,3 @@
-using TalviRen.Util;
 
 namespace FENREFEN.Services
 {

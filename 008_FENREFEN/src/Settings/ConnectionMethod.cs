@@ -1,4 +1,3 @@
-using FENREFEN.Temperatures;
 
 namespace FENREFEN.Settings
 {

@@ -1,4 +1,3 @@
-using TalviRen.Extensions;
 using System;
 
 namespace TalviRen.Hardware.Amc

@@ -1,4 +1,3 @@
-using TalviRen.Extensions;
 using System.Collections.Generic;
 
 namespace TalviRen.Hardware.Amc

@@ -1,5 +1,4 @@
 using FENREFEN.Devices.DevModel;
-using FENREFEN.Transports;
 
 
 namespace FENREFEN.Devices.DevModel

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using FENREFEN.Settings;
-using FENREFEN.Temperatures;
 
 namespace FENREFEN.Services.TempManager
 {
