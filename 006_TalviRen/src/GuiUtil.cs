@@ -148,6 +148,31 @@ namespace TalviRen
         }
 
 
+        /// <summary>
+        /// True if the point lies in the working area of some screen, each edge moved inward by its
+        /// margin (a negative margin lets the point lie that far outside).
+        /// </summary>
+        public static bool IsOnScreen(int x, int y, int marginLeft, int marginTop, int marginRight, int marginBottom)
+        {
+            foreach (var screen in Screen.AllScreens)
+            {
+                var area = screen.WorkingArea;
+                if (x >= area.Left + marginLeft && x < area.Right - marginRight && y >= area.Top + marginTop && y < area.Bottom - marginBottom)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>Moves the form the least distance that puts it inside the region (its top-left corner if it is larger).</summary>
+        public static void MoveFormIntoRegion(Form form, System.Drawing.Rectangle region)
+        {
+            int x = Math.Max(region.Left, Math.Min(form.Left, region.Right - form.Width));
+            int y = Math.Max(region.Top, Math.Min(form.Top, region.Bottom - form.Height));
+            form.Location = new System.Drawing.Point(x, y);
+        }
+
         // Brings forward if the thread owns the window
         public static void SetForegroundWindow(IntPtr hWnd)
         {

@@ -73,7 +73,7 @@ namespace TalviRen
             // "*" with Trace as the minimum level sends every logger at every level to the
             // console. Calling this twice adds a second rule and target, so each message is
             // printed twice.
-            LoggingRule consoleLoggingRule = new LoggingRule("*", LogLevel.Trace, consoleTarget);
+            LoggingRule consoleLoggingRule = new LoggingRule("*", NLog.LogLevel.Trace, consoleTarget);
             conf.LoggingRules.Add(consoleLoggingRule);
 
             // Apply this configuration to the NLog package
@@ -99,7 +99,7 @@ namespace TalviRen
         {
             // Trace and "*" send every logger at every level to the file. The short overload
             // passes -1, so there is no size roll-over.
-            return SetupFileLogging(logFilename, LogLevel.Trace, "*");
+            return SetupFileLogging(logFilename, NLog.LogLevel.Trace, "*");
         }
 
 
@@ -109,14 +109,15 @@ namespace TalviRen
         /// path (kind of a relative to absolute path conversion) before being used as the file logging output target.
         /// </summary>
         /// <param name="logFilename">Path of a log file</param>
-        /// <param name="logLevel">NLog.LogLevel to set the logging target to</param>
+        /// <param name="logLevel">LogLevel to set the logging target to</param>
         /// <param name="loggerNamePatterns">Typically this is a pattern taking the form of "[A-Z].*"</param>
         /// <returns>Path to log file</returns>
-        public static string SetupFileLogging(string logFilename, LogLevel logLevel, params string[] loggerNamePatterns)
+        public static string SetupFileLogging(string logFilename, NLog.LogLevel logLevel, params string[] loggerNamePatterns)
         {
             // -1 for both archive values leaves size archiving off, because of the > 0 check in
             // the overload below.
-            return SetupFileLogging(logFilename, logLevel, -1, -1, loggerNamePatterns);
+            SetupFileLogging(logFilename, logLevel, -1, -1, loggerNamePatterns);
+            return Path.IsPathRooted(logFilename) ? logFilename : PathUtil.CombinePaths(Paths.ZenbeTroHomeDir, logFilename);
         }
 
         /// <summary>
@@ -125,10 +126,10 @@ namespace TalviRen
         /// certain filesize, and only a certain number of swap files are maintained.
         /// </summary>
         /// <param name="logFilename">Path of a log file</param>
-        /// <param name="logLevel">NLog.LogLevel to set the logging target to</param>
+        /// <param name="logLevel">LogLevel to set the logging target to</param>
         /// <param name="loggerNamePatterns">Typically this is a pattern taking the form of "[A-Z].*"</param>
-        /// <returns>Path to log file</returns>
-        public static string SetupFileLogging(string logFilename, LogLevel logLevel, long archiveAboveSizeBytes, int maxArchiveFiles, params string[] loggerNamePatterns)
+        /// <returns>The rules added, for RemoveRules</returns>
+        public static List<LoggingRule> SetupFileLogging(string logFilename, NLog.LogLevel logLevel, long archiveAboveSizeBytes, int maxArchiveFiles, params string[] loggerNamePatterns)
         {
             LoggingConfiguration conf = GetActiveLoggerConfiguration();
 
@@ -166,18 +167,19 @@ namespace TalviRen
 
             // Every pattern gets its own rule, and all the rules point at the same FileTarget
             // instance. An empty pattern list adds no rule, so nothing reaches the file.
+            var rules = new List<LoggingRule>();
             foreach (var loggerNamePattern in loggerNamePatterns)
             {
                 LoggingRule loggingRule = new LoggingRule(loggerNamePattern, logLevel, fileTarget);
                 conf.LoggingRules.Add(loggingRule);
+                rules.Add(loggingRule);
             }
 
             // Apply this configuration to the NLog package
             LogManager.Configuration = conf;
 
 
-            // Returns the resolved absolute path, not the argument as passed.
-            return saveFileName;
+            return rules;
         }
 
 
@@ -187,6 +189,31 @@ namespace TalviRen
         /// If there isn't a configuration, creates a new one and returns that
         /// </summary>
         /// <returns></returns>
+        /// <summary>
+        /// Logs the named loggers (minLogLevel and up) to logFile, archived above bufferSize bytes;
+        /// archives older than keepDays days are deleted. Returns the rules added, for RemoveRules.
+        /// </summary>
+        public static List<LoggingRule> SetupFileLogging(string logFile, NLog.LogLevel minLogLevel, long bufferSize, long keepDays, params string[] loggerNames)
+        {
+            var rules = SetupFileLogging(logFile, minLogLevel, bufferSize, -1, loggerNames);
+            foreach (var rule in rules)
+            {
+                ((FileTarget)rule.Targets[0]).MaxArchiveDays = (int)keepDays;
+            }
+            return rules;
+        }
+
+        /// <summary>Takes rules added by SetupFileLogging out of the active configuration.</summary>
+        public static void RemoveRules(IEnumerable<LoggingRule> rules)
+        {
+            LoggingConfiguration conf = GetActiveLoggerConfiguration();
+            foreach (var rule in rules)
+            {
+                conf.LoggingRules.Remove(rule);
+            }
+            LogManager.Configuration = conf;
+        }
+
         public static LoggingConfiguration GetActiveLoggerConfiguration()
         {
             LoggingConfiguration conf;

@@ -212,6 +212,10 @@ namespace TalviRen
 			public static string Logs_Maestro() => Combine(Logs, "Maestro");
 			public static string Logs_Maestro(string filename) => Combine(Logs_Maestro(), filename);
 
+			public static string Logs_WelteRia() => Combine(Logs, "WelteRia");
+			public static string Logs_TalsaRen() => Combine(Logs, "TalsaRen");
+			public static string Logs_HighFreq() => Combine(Logs, "HighFreq");
+
 			public static string Logs_Temperature {
 				get => Combine(Logs, "Temperature");
 			}
@@ -240,6 +244,10 @@ namespace TalviRen
 			public static string BrightStarCatalog {
                 get => Combine(Paths.CurrentExecutableDir, "data", "BSC5ra");
             }
+
+			public static string LMountBoardUtilityExe {
+				get => Combine(Paths.CurrentExecutableDir, "LMountBoardUtility.exe");
+			}
 
 			public static string SampleScripts {
 				get => Combine(Paths.CurrentExecutableDir, "Scripts");
@@ -299,6 +307,11 @@ namespace TalviRen
 			/// Project and file names are used as path parts exactly as given.
 			/// </summary>
 			public static string Logs (string filename) => Combine(LogsDir, filename);
+
+			public static string BackupsDir {
+				get => Combine(HomeDir, "Backups");
+			}
+			public static string BackupParamFile(string relativePath) => Combine(BackupsDir, relativePath);
 
 			public static string ProjectsDir {
 				get => Combine(HomeDir, "Projects");

@@ -22,5 +22,12 @@ namespace TalviRen
 
         public double Seconds { get { return this.Elapsed.TotalSeconds; } }
 
+        public static new Stopwatch StartNew()
+        {
+            var stopwatch = new Stopwatch();
+            stopwatch.Start();
+            return stopwatch;
+        }
+
     }
 }

@@ -33,6 +33,18 @@ namespace TalviRen
             _value = newValue;
         }
 
+        /// <summary>Sets the value only if there is none; returns whether it was set.</summary>
+        public bool SetIfEmpty(T newValue)
+        {
+            return System.Threading.Interlocked.CompareExchange(ref _value, newValue, null) == null;
+        }
+
+        /// <summary>Clears the value only if it is still the given one (another owner's value stays).</summary>
+        public bool Remove(T value)
+        {
+            return value != null && System.Threading.Interlocked.CompareExchange(ref _value, null, value) == value;
+        }
+
         public void Clear()
         {
             // Exists reports false afterwards.

@@ -61,6 +61,35 @@ namespace TalviRen.Config
         {
             ValueChanged?.Invoke();
         }
+
+        /// <summary>Calls the action on each later change of this node (or, for a group, of any
+        /// setting under it) until the returned tracker is unregistered.</summary>
+        public SettingChangedTracker TrackChanges(Action onChange)
+        {
+            ValueChanged += onChange;
+            return new SettingChangedTracker(() => ValueChanged -= onChange);
+        }
+
+        /// <summary>Like TrackChanges, but calls the action once right away.</summary>
+        public SettingChangedTracker SetAndTrackChanges(Action onChange)
+        {
+            onChange();
+            return TrackChanges(onChange);
+        }
+
+        /// <summary>Reads a string, double, bool ("true") or int from its config-file text.</summary>
+        public static T ConvertStringToPrimitive<T>(string str)
+        {
+            var setting = new Setting<T>(null, default(T));
+            setting.SetValueFromString(str);
+            return setting.Value;
+        }
+
+        /// <summary>The config-file text of a string, double, bool or int.</summary>
+        public static string ConvertPrimitiveToString<T>(T value)
+        {
+            return new Setting<T>(null, value).GetValueAsString();
+        }
     }
 
 
@@ -68,6 +97,13 @@ namespace TalviRen.Config
     /// A single keyword/value pair. SetValueFromString handles string, double, bool and int; for
     /// any other T it leaves the value unchanged.
     /// </summary>
+    /// <summary>Which of a setting's values is meant: the current one or its default.</summary>
+    public enum SettingValueType
+    {
+        Current,
+        Default
+    }
+
     public class Setting<T> : SettingNode
     {
         private T _value;
@@ -145,16 +181,27 @@ namespace TalviRen.Config
             // to true.
             ValueHasBeenSet = false;
         }
+        public T GetValue(SettingValueType valueType)
+        {
+            return valueType == SettingValueType.Default ? DefaultValue : Value;
+        }
+
         public override string GetValueAsString()
         {
+            return GetValueAsString(SettingValueType.Current);
+        }
+
+        public virtual string GetValueAsString(SettingValueType valueType)
+        {
+            T value = GetValue(valueType);
             // Doubles use the strict formatter so that ParseDoubleStrict can read the text back.
             if (typeof(T) == typeof(double))
             {
-                return StringUtil.FormatDoubleStrict((double)(object)Value);
+                return StringUtil.FormatDoubleStrict((double)(object)value);
             }
             else if (typeof(T) == typeof(bool))
             {
-                bool isTrue = (bool)(object)Value;
+                bool isTrue = (bool)(object)value;
                 if (isTrue)
                 {
                     // Lowercase text matches the exact "true" comparison in SetValueFromString.
@@ -167,7 +214,7 @@ namespace TalviRen.Config
             }
             else
             {
-                return Value.ToString();
+                return value.ToString();
             }
         }
         public override void SetValueFromString(string str)
@@ -291,7 +338,7 @@ namespace TalviRen.Config
         }
         private static string ParameterizedPathToRealPath(string paramPath)
         {
-            string realMyDocs = TalviRen.Config.Paths.MyDocs;
+            string realMyDocs = TalviRen.Paths.MyDocs;
             string newPath = paramPath.Replace("<HOME>", realMyDocs + System.IO.Path.DirectorySeparatorChar);
             // GetFullPath also turns relative text into an absolute path, based on the process's
             // current directory.
@@ -314,7 +361,7 @@ namespace TalviRen.Config
         public List<SettingNode> ChildSettings = new List<SettingNode>();
         public SettingsGroup(string keyword) : base(keyword)
         {
-            DefaultDirectory = TalviRen.Config.Paths.ZenbeTroHomeDir;
+            DefaultDirectory = TalviRen.Paths.ZenbeTroHomeDir;
             Validators = new ValidatorChain<SettingsGroup>(this);
         }
 
@@ -325,12 +372,17 @@ namespace TalviRen.Config
         public string DefaultFilename { get; set; }
 
         /// <summary>Adds the specified instance to our list of child settings.</summary>
-        public void Add(SettingNode instance)
+        public T Add<T>(T instance) where T : SettingNode
         {
             ChildSettings.Add(instance);
             // This forwards child changes up the tree. A node added to two groups would notify
             // both.
             instance.ValueChanged += OnValueChanged;
+            return instance;
+        }
+        public Setting<T> Add<T>(string keyword, T defaultValue)
+        {
+            return Add(new Setting<T>(keyword, defaultValue));
         }
         /// <summary>
         /// The ref parameter lets a subclass store the new setting in its field and register it in
@@ -622,7 +674,7 @@ namespace TalviRen.Config
     {
         /// <summary>Gets the warning (or error) string, with multiple lines indicating multiple
         /// warnings. Can be empty string if no warnings.</summary>
-        public string GetWarningAndError(bool reportMissingFile = true,
+        public string GetWarningsAndError(bool reportMissingFile = true,
             bool reportMissingValues = true,
             bool reportUnknownKeywords = true)
         {

@@ -17,7 +17,7 @@ namespace TalviRen.Logging {
 	public class LastNMessagesTarget : WrapperTargetBase {
 		public int LeadingMessagesToWrite { get; set; } = 100;
 		public int TrailingMessagesToWrite { get; set; } = 100;
-		public LogLevel TriggerLogLevel { get; set; } = LogLevel.Warn;
+		public NLog.LogLevel TriggerLogLevel { get; set; } = NLog.LogLevel.Warn;
 
 		private Queue<AsyncLogEventInfo> _messageQueue;
 		private int _numTrailingMessagesWritten = 0;
@@ -83,7 +83,7 @@ namespace TalviRen.Logging {
 
 		private void LogDirectly(string message, string loggerName) {
 			var logInfo = new LogEventInfo(
-				LogLevel.Info,
+				NLog.LogLevel.Info,
 				loggerName,
 				message);
 

@@ -9,6 +9,8 @@ namespace TalviRen.Scripting {
 		Pending,
 		Active,
 		Succeeded,
-		Failed
+		Failed,
+		Running = Active,
+		Finished = Succeeded
 	}
 }
