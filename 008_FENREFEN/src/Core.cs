@@ -16,6 +16,9 @@ using TalviRen.Maths;
 using NLog;
 using NLog.Config;
 using Angle = TalviRen.Maths.Angle;
+using TemperatureService = FENREFEN.Services.TemperatureService;
+using FanService = FENREFEN.Services.FanService;
+using HeaterService = FENREFEN.Services.HeaterService;
 
 namespace FENREFEN
 {
@@ -82,6 +85,8 @@ namespace FENREFEN
 			// loop's short sleeps rely on it.
 			var result = HighResolutionSleep.TimeBeginPeriod(1);
 			_log.Info($"Result: {result}");
+
+			StartSystemPerformanceThread();
 		}
 
 		public static void ConsoleMainLoop()
@@ -110,6 +115,7 @@ namespace FENREFEN
 				if(tempFanHeaterTimer.ElapsedMilliseconds > 200)
 				{
 					headlessFocuser.Iterate();
+					App.TempManager.Update();
 					tempFanHeaterTimer.Restart();
 				}
 
@@ -507,23 +513,23 @@ namespace FENREFEN
 			_AddField(App.MountManager.IsTracking, null, ref entry);
 			_AddField(App.MountManager.MotionController?.CommLoopTimeMeanMsec, "0.0", ref entry);
 
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountRa].IsEnergized, null, ref entry);
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountRa].MotorPosition.Degs, "0.0000000", ref entry);
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountRa].DistToTarget.TotalArcsec, "0.000", ref entry);
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountRa].MotorServoFollowingError_TargetMinusActual.TotalArcsec, "0.000", ref entry);
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountRa].CurrentAmps, "0.000", ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis0].IsEnergized, null, ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis0].MotorPosition.Degs, "0.0000000", ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis0].DistToTarget.TotalArcsec, "0.000", ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis0].MotorServoFollowingError_TargetMinusActual.TotalArcsec, "0.000", ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis0].CurrentAmps, "0.000", ref entry);
 			// HasError is coerced to 1 or 0, with a missing controller counting as 0, so this
 			// column is never empty, unlike the other axis columns.
-			_AddField((App.MountManager.MotionController?.Axis[AxisRole.MountRa].HasError ?? false) ? 1 : 0, null, ref entry);
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountRa].ErrorDescription, null, ref entry);
+			_AddField((App.MountManager.MotionController?.Axis[AxisRole.MountAxis0].HasError ?? false) ? 1 : 0, null, ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis0].ErrorDescription, null, ref entry);
 
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountDec].IsEnergized, null, ref entry);
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountDec].MotorPosition.Degs, "0.0000000", ref entry);
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountDec].DistToTarget.TotalArcsec, "0.000", ref entry);
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountDec].MotorServoFollowingError_TargetMinusActual.TotalArcsec, "0.000", ref entry);
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountDec].CurrentAmps, "0.000", ref entry);
-			_AddField((App.MountManager.MotionController?.Axis[AxisRole.MountDec].HasError ?? false) ? 1 : 0, null, ref entry);
-			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountDec].ErrorDescription, null, ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis1].IsEnergized, null, ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis1].MotorPosition.Degs, "0.0000000", ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis1].DistToTarget.TotalArcsec, "0.000", ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis1].MotorServoFollowingError_TargetMinusActual.TotalArcsec, "0.000", ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis1].CurrentAmps, "0.000", ref entry);
+			_AddField((App.MountManager.MotionController?.Axis[AxisRole.MountAxis1].HasError ?? false) ? 1 : 0, null, ref entry);
+			_AddField(App.MountManager.MotionController?.Axis[AxisRole.MountAxis1].ErrorDescription, null, ref entry);
 
 			// When there is no rotator, a DoesNotExist status stands in so the rotator columns are
 			// still written in order.

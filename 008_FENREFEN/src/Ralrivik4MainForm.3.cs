@@ -985,6 +985,7 @@ namespace FENREFEN
 
 			var stopwatch = Stopwatch.StartNew();
 			App.MountManager.Update();
+			App.RotatorManager.Iterate();
 			stopwatch.Stop();
 		}
 	}

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using FENREFEN.Forms;
 using FENREFEN.GUI.Controls;
 using ZedGraph;
-using Gui = FENREFEN.GUI.Classes.Gui;
+using Gui = FENREFEN.Gui;
 using FENREFEN.GUI.Forms;
 using FENREFEN.GUI.Settings;
 using FENREFEN.Mount;
@@ -25,8 +25,7 @@ using AltaNix.Controls.CustomTabControl;
 using AltaNix.Forms;
 using TalviRenZed;
 using NLog;
-using Core = FENREFEN.Classes.Core;
-using FENREFEN.Classes;
+using Core = FENREFEN.Core;
 using FENREFEN.Settings;
 
 namespace FENREFEN

@@ -1,7 +1,6 @@
 using TalviRen;
 using TalviRen.Config;
 using TalviRen.Maths;
-using TalviRen.Paths;
 using TalviRen.Astro;
 
 namespace FENREFEN

@@ -11,7 +11,7 @@ using FENREFEN.Mount.Path;
 using Nancy;
 using Nancy.Bootstrapper;
 
-namespace FENREFEN
+namespace FENREFEN.Server
 {
     /// <summary>
     /// Handles TCP connections to the FENREFEN "command center"
@@ -22,18 +22,29 @@ namespace FENREFEN
         public int Port
         {
             get; set;
-        } = 8877;
+        } = App.Settings.TcpServerPort;
+
+        private TcpListener _listener;
 
         public TcpServer()
         {
         }
 
-        public void BeginListening()
+        public void StartListening()
         {
+            IPAddress address = App.Settings.TcpServerAllowExternalConnections ? IPAddress.Any : IPAddress.Loopback;
+            _listener = new TcpListener(address, Port);
+            _listener.Start();
             Thread listenerThread = new Thread(Listen);
             listenerThread.Name = "TcpServerListenerThread";
             listenerThread.IsBackground = true;
-            listenerThread.Start();
+            listenerThread.Start(_listener);
+        }
+
+        public void StopListening()
+        {
+            _listener?.Stop();
+            _listener = null;
         }
 
         /// <summary>
@@ -100,13 +111,21 @@ namespace FENREFEN
         public event PulseGuideReceivedEventHandler PulseGuideReceived;
         public delegate void PulseGuideReceivedEventHandler(int direction, int durationMsec);
 
-        private void Listen()
+        private void Listen(object listenerObject)
         {
-            TcpListener listener = new TcpListener(IPAddress.Any, Port);
-            listener.Start();
+            TcpListener listener = (TcpListener)listenerObject;
             while (true)
             {
-                TcpClient tcpClient = listener.AcceptTcpClient();
+                TcpClient tcpClient;
+                try
+                {
+                    tcpClient = listener.AcceptTcpClient();
+                }
+                catch (Exception)
+                {
+                    // StopListening closed the listener
+                    return;
+                }
                 Thread sessionThread = new Thread(HandleSession);
                 sessionThread.Name = "TcpServerSessionThread";
                 sessionThread.IsBackground = true;
@@ -159,7 +178,7 @@ namespace FENREFEN
                         {
                             Angle az = Angle.FromDms(reader.ReadLine());
                             Angle alt = Angle.FromDms(reader.ReadLine());
-                            GotoAltAzReceived(new AltAz(az, alt));
+                            GotoAltAzReceived(new AltAz(alt, az));
                             writer.WriteLine("OK");
                         }
                         catch (Exception e)
@@ -237,7 +256,7 @@ namespace FENREFEN
                                 MountPath path;
                                 try
                                 {
-                                    path = MountPath.FromText(pathText.ToString());
+                                    path = MountPath.FromText(pathText.ToString(), FENREFEN.Mount.CoordType.RaDecApparent);
                                 }
                                 catch (Exception e)
                                 {
