@@ -1,13 +1,9 @@
 using NLog;
 using System;
 using FENREFEN.Services;
-using FENREFEN.Settings.Controllers;
 using FENREFEN.Settings.Devices.Dome;
-using FENREFEN.Settings.Ports;
-using TalviRen.Control;
 using AltaNix;
 using TalviRen.Maths;
-using FENREFEN.Ports;
 
 namespace FENREFEN.Dome
 {

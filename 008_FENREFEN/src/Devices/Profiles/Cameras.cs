@@ -1,20 +1,13 @@
 using TalviRen;
 using FENREFEN.Services;
 using NLog;
-using FENREFEN.Util;
 using TalviRen.Drivers.Camera;
 using TalviRen.Config;
 using TalviRen.Datastruct;
 using TalviRen.Extensions;
 using FENREFEN.Settings.Devices.Cameras;
 using FENREFEN.Settings.Devices.Controllers;
-using FENREFEN.Settings.Devices.Components;
-using FENREFEN.Settings.Devices.Filterwheels;
 using FENREFEN.Settings.Devices.Mounts;
-using FENREFEN.Settings.Devices.Plugins;
-using FENREFEN.Settings.Devices.Telescopes;
-using TalviRen.Plugins;
-using TalviRen.Synth;
 
 namespace FENREFEN.Devices.Profiles
 {

@@ -1,19 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ASCOM.Maxim.Camera;
 using MelnoRen;
 using FENREFEN.Devices.Profiles.Cameras;
 using FENREFEN.Devices.Profiles.Dome;
 using FENREFEN.Settings.Devices;
 using FENREFEN.Settings.Devices.Shared;
-using FENREFEN.Settings.Devices.Shared.Com.Rs232;
-using FENREFEN.Settings.Devices.Shared.Focuser;
-using FENREFEN.Settings.Devices.Shared.Generic;
-using FENREFEN.Settings.Devices.Shared.Rotator;
-using FENREFEN.Settings.Devices.Telescope.Mount;
-using FENREFEN.UI.ActionHandlers.Page.SetupPage;
-using FENREFEN.UI.Common;
 
 
 namespace FENREFEN.Devices.Profiles

@@ -8,17 +8,10 @@ using TalviRen.Config;
 using TalviRen.Datastruct;
 using FENREFEN.Settings.Devices.Cameras;
 using FENREFEN.Settings.Devices.Controllers;
-using FENREFEN.Settings.Devices.Plugins;
-using TalviRen.Drivers.MotorController;
 using TalviRen.MotionControl;
-using FENREFEN.Settings.Devices.Telescopes;
-using TalviRen.Plugins;
-using TalviRen.Synth;
 using TalviRen.Hardware.Solvavo;
 using FENREFEN.Settings;
-using FENREFEN.Settings.Devices.Components;
 using FENREFEN.Settings.Devices.Mounts;
-using FENREFEN.Settings.Devices.Filterwheels;
 
 namespace FENREFEN.Devices.Profiles
 {

@@ -1,10 +1,7 @@
 using NLog;
 using MelnoRen;
-using FENREFEN.Focuser;
 using FENREFEN.Services;
 using FENREFEN.Settings.Devices;
-using FENREFEN.Settings.Devices.Shared.Generic;
-using FENREFEN.UI.ActionHandlers.Page.SetupPage;
 
 
 namespace FENREFEN.Devices.Profiles

@@ -2,10 +2,7 @@ using NLog;
 using MelnoRen;
 using FENREFEN.Mount;
 using FENREFEN.Settings.Devices.Shared;
-using FENREFEN.Settings.Devices.Shared.Generic;
-using FENREFEN.UI.ActionHandlers.Page.SetupPage;
 using TalviRen;
-using TalviRen.Platform.Exceptions;
 
 
 namespace FENREFEN.Devices.Profiles

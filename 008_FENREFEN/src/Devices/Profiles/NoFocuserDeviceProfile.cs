@@ -1,4 +1,3 @@
-using FENREFEN.Focuser;
 
 namespace FENREFEN.Devices.Profiles
 {

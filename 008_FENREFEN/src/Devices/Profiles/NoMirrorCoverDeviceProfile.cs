@@ -1,5 +1,4 @@
 using FENREFEN.Settings.Devices;
-using TalviRen.Hardware.Controllers.Config;
 
 namespace FENREFEN.Devices.Profiles
 {

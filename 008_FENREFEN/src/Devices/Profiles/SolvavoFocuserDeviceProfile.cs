@@ -1,11 +1,7 @@
 using NLog;
-using FENREFEN.Solvavo;
-using FENREFEN.Focuser;
 using FENREFEN.Services;
 using FENREFEN.Settings.Devices;
 using FENREFEN.Settings.Devices.Shared;
-using FENREFEN.Settings.Devices.Shared.Generic;
-using FENREFEN.UI.ActionHandlers.Page.SetupPage;
 
 namespace FENREFEN.Devices.Profiles
 {

@@ -7,10 +7,7 @@ using TalviRen.Config;
 using TalviRen.Hardware.Solvavo;
 using FENREFEN.Settings;
 using FENREFEN.Settings.Devices;
-using FENREFEN.Settings.Devices.Components;
 using FENREFEN.Settings.Devices.Controllers;
-using FENREFEN.Settings.Devices.Plugins;
-using TalviRen.Plugins;
 
 namespace FENREFEN.Devices.Profiles
 {

@@ -12,17 +12,19 @@ namespace FENREFEN.Devices.Profiles
         public double DefaultFocalLengthMillimeters;
         public double DefaultDiameterMillimeters;
         public double DefaultCentralObstructionMillimeters;
+        public double DefaultPecPeriodSeconds;
 
-        public TelescopeDeviceProfile(string name, string configID, double focalLengthMillimeters, double diameterMillimeters, double centralObstructionMillimeters)
+        public TelescopeDeviceProfile(string name, string configID, double focalLengthMm, double apertureMm, double centralObstructionMillimeters = 0, double pecPeriodSeconds = 0)
             : base(name, configID)
         {
-            DefaultFocalLengthMillimeters = focalLengthMillimeters;
-            DefaultDiameterMillimeters = diameterMillimeters;
+            DefaultFocalLengthMillimeters = focalLengthMm;
+            DefaultDiameterMillimeters = apertureMm;
             DefaultCentralObstructionMillimeters = centralObstructionMillimeters;
+            DefaultPecPeriodSeconds = pecPeriodSeconds;
 
             // Settings is built once here from the same values and shares this profile's config ID
             // and name.
-            Settings = new TelescopeSettings(configID, name, focalLengthMillimeters, diameterMillimeters, centralObstructionMillimeters);
+            Settings = new TelescopeSettings(configID, name, focalLengthMm, apertureMm, centralObstructionMillimeters);
         }
 
         public TelescopeSettings Settings { get; private set; }

@@ -1,7 +1,4 @@
-using FENREFEN.Cameras;
 using FENREFEN.Services;
-using FENREFEN.Settings.Devices.Shared.Generic;
-using FENREFEN.UI.ActionHandlers.Page.SetupPage;
 
 namespace FENREFEN.Devices.Profiles.Cameras
 {

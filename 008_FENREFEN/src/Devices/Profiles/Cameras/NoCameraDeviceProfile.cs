@@ -1,4 +1,3 @@
-using FENREFEN.Settings.Connections;
 
 namespace FENREFEN.Devices.Profiles.Cameras
 {
