@@ -34,7 +34,6 @@ namespace FENREFEN
         public static GuiSettings GuiSettings = new GuiSettings();
         public static TelemetrySettings TelemetrySettings = new TelemetrySettings();
         public static AutoFocusSettings AutoFocusSettings = new AutoFocusSettings();
-        public static WelteRiaSettings WelteRiaSettings = new WelteRiaSettings();
 
         // Managers. The mount and dome start as "none" so status and telemetry can read them
         // before any device is set up.

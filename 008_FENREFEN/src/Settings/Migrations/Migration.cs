@@ -64,7 +64,7 @@ namespace FENREFEN.Settings.Migrations
             {
                 _log.Info("Migrating settings from 4.0 to 4.1");
 
-                if (ralrivik4Settings.MountDriver == FENREFEN.Settings.MountDriverType_V1.Simulator)
+                if (ralrivik4Settings.MountDriver == MountDriverType_V1.Simulator)
                 {
                     // Each branch picks the new mount device ID and copies over the park position,
                     // which every driver shares.
@@ -76,7 +76,7 @@ namespace FENREFEN.Settings.Migrations
                     simSettings.ParkAltitudeDegs.Value = ralrivik4Settings.ParkAltitude.Degs;
                     simSettings.TrySave();
                 }
-                else if (ralrivik4Settings.MountDriver == FENREFEN.Settings.MountDriverType_V1.Elmo)
+                else if (ralrivik4Settings.MountDriver == MountDriverType_V1.Elmo)
                 {
                     // All Elmo L-mounts map to the L500 device, but every L-mount model file still
                     // receives the old values, since the old file did not record which model was
@@ -114,7 +114,7 @@ namespace FENREFEN.Settings.Migrations
 
                     controllerSettings.TrySave();
                 }
-                else if (ralrivik4Settings.MountDriver == FENREFEN.Settings.MountDriverType_V1.PW700Maestro)
+                else if (ralrivik4Settings.MountDriver == MountDriverType_V1.PW700Maestro)
                 {
                     App.Settings.Device_Mount = "Maestro.PW700.Mount";
                     App.Settings.Device_Focuser1 = "WelteRia.RC700M2.Focuser";       // This is a guess
@@ -125,7 +125,7 @@ namespace FENREFEN.Settings.Migrations
                     settings.ParkAltitudeDegs.Value = ralrivik4Settings.ParkAltitude.Degs;
                     settings.TrySave();
                 }
-                else if (ralrivik4Settings.MountDriver == FENREFEN.Settings.MountDriverType_V1.PW1000Acr)
+                else if (ralrivik4Settings.MountDriver == MountDriverType_V1.PW1000Acr)
                 {
                     App.Settings.Device_Mount = "ACR.WELVARIA.Mount";
                     App.Settings.Device_Focuser1 = FENREFEN.Devices.Profiles.AcrFocuserDeviceProfile.ConfigID_PW1000Focuser(1);
