@@ -16,6 +16,8 @@ using TalviRen.Maths;
 using NLog;
 using NLog.Config;
 using Angle = TalviRen.Maths.Angle;
+using LogLevel = NLog.LogLevel;
+using Stopwatch = System.Diagnostics.Stopwatch;
 using TemperatureService = FENREFEN.Services.TemperatureService;
 using FanService = FENREFEN.Services.FanService;
 using HeaterService = FENREFEN.Services.HeaterService;

@@ -2,6 +2,9 @@ using FENREFEN.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TemperatureService = FENREFEN.Services.TemperatureService;
+using FanService = FENREFEN.Services.FanService;
+using HeaterService = FENREFEN.Services.HeaterService;
 
 namespace FENREFEN.Devices
 {

@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 namespace FENREFEN.Services
 {

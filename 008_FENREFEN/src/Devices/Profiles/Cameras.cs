@@ -8,6 +8,7 @@ using TalviRen.Extensions;
 using FENREFEN.Settings.Devices.Cameras;
 using FENREFEN.Settings.Devices.Controllers;
 using FENREFEN.Settings.Devices.Mounts;
+using FENREFEN.Devices.Profiles.Cameras;
 
 namespace FENREFEN.Devices.Profiles
 {

@@ -2,6 +2,10 @@ using FENREFEN.Services;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using FENREFEN.Devices.Profiles.Cameras;
+using TemperatureService = FENREFEN.Services.TemperatureService;
+using FanService = FENREFEN.Services.FanService;
+using HeaterService = FENREFEN.Services.HeaterService;
 
 namespace FENREFEN.Devices.Profiles
 {

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
+using FENREFEN.Devices.Profiles.Cameras;
 
 namespace FENREFEN.Devices.Profiles
 {

@@ -4,6 +4,7 @@ using FENREFEN.Settings.Devices;
 using TalviRen;
 using TalviRen.Hardware.Solvavo;
 using System;
+using MirrorCoverService = FENREFEN.Services.MirrorCoverService;
 
 namespace FENREFEN.Devices.Profiles
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 using FENREFEN.Services.FanService;
 using FENREFEN.Services.HeaterService;
