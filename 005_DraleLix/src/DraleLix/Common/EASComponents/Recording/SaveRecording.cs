@@ -56,7 +56,7 @@ namespace DraleLix.Common.EASComponents.Recording
                 {
                     int xKey = 0;
 
-                    xKey = chartDataInstance.XAxisSignalID;
+                    xKey = chartDataInstance.XAxisSignalID[0];
                     // Chart numbers are written one-based from the zero-based Index.
                     sw.WriteLine(string.Format("{0}" + delimiter + "{1}" + delimiter + "{2}" + delimiter + "{3}", chartDataInstance.Index + 1, chartDataInstance.Name, (chartDataInstance.XAxisScale == ScaleTypeGallerex.Linear), xKey));
                 }
