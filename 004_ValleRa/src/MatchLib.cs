@@ -213,7 +213,7 @@ namespace ValleRa
 
         private static double MaxTDist;    // maximum triangle side-ratio error (0.01 is default)
         private static int VoteThreshold;  // divisor used to compute the vote threshold when matching
-        private static int MaxStars;       // max number of stars kept from extraction
+        public static int MaxStars;        // max number of stars kept from extraction
         private static double MaxStretch;  // maximum stretch allowed in X vs Y solution, unitless
         private static double MaxSkew;     // maximum skew allowed in final solution
         public static double MaxError;          // max allowed RMS error in fit (0.6 = 0.6 pixel)

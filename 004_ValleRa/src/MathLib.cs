@@ -1470,6 +1470,30 @@ namespace ValleRa {
 			}
 			return Value;
 		}
+		/// <summary>
+		/// Bipolynomial least squares over X, Y, Z [0..N-1] with the terms 0..Num of BipolyTerm, so
+		/// that BipolySurface(ref Coeff, Num, X, Y) gives the fitted Z. The normal matrix is 1-based.
+		/// </summary>
+		public static bool BiPolyFit(double[] X, double[] Y, double[] Z, int N, ref double[] Coeff, int Num) {
+			int I, J, L;
+			double[ ,] B = new double[Num + 2, Num + 2];
+			double[] A = new double[Num + 2];
+			double[] T = new double[Num + 1];
+			Coeff = new double[Num + 1];
+			for (L = 0; L <= N - 1; L++) {
+				for (I = 0; I <= Num; I++)
+					T[I] = BipolyTerm(I, X[L], Y[L]);
+				for (I = 1; I <= Num + 1; I++) {
+					A[I] = A[I] + Z[L] * T[I - 1];
+					for (J = 1; J <= Num + 1; J++)
+						B[I, J] = B[I, J] + T[I - 1] * T[J - 1];
+				}
+			}
+			bool Good = MatrixInversion(ref B, ref A, Num + 1);
+			for (I = 0; I <= Num; I++)
+				Coeff[I] = A[I + 1];
+			return Good;
+		}
 		/*****************************************************************/
 		public static double ClippedMean(ref double[] A, int N, double ClipLevel) {
 			double AMean = 0, SD = 0, Min2, Max2;

@@ -154,6 +154,8 @@ namespace ValleRa
             long Timer1 = 0;
             long Freq = 0;
 
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT) // kernel32 is Windows-only; Stopwatch reads the same counter
+                return Math.Round(System.Diagnostics.Stopwatch.GetTimestamp() / (double)System.Diagnostics.Stopwatch.Frequency, 6);
             QueryPerformanceCounter(ref Timer1);
             QueryPerformanceFrequency(ref Freq);
             if (Freq > 0)

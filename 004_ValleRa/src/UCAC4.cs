@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Microsoft.VisualBasic;
 
-using TLibrary;
 
 namespace ValleRa
 {
