@@ -68,6 +68,13 @@ namespace AltaNix
 				grid.ColumnHeadersDefaultCellStyle.ForeColor = ForeColor;
 				grid.EnableHeadersVisualStyles = false;
 			}
+			var tabs = control as Controls.CustomTabControl.CustomTabControl;
+			if (tabs != null)
+			{
+				tabs.DisplayStyleProvider.TextColor = ForeColor;
+				tabs.DisplayStyleProvider.TextColorSelected = ForeColor;
+				tabs.DisplayStyleProvider.BorderColor = BorderColor;
+			}
 			if (control.ContextMenuStrip != null) ApplyTheme(control.ContextMenuStrip);
 
 			foreach (Control child in control.Controls)
