@@ -18,6 +18,8 @@ using MirrorCoverService = FENREFEN.Services.MirrorCoverService;
 using PortSelectorService = FENREFEN.Services.PortSelectorService;
 using TemperatureService = FENREFEN.Services.TemperatureService;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace FENREFEN
 {
     /// <summary>
