@@ -13,6 +13,8 @@ public class FileProperties
 
     public FileProperties(DateTime creationTime, DateTime lastUpdate)
     {
+        CreationTime = creationTime;
+        LastUpdate = lastUpdate;
         // UserAttribute always starts as an empty dictionary, never null.
         UserAttribute = new Dictionary<string, string>();
     }
