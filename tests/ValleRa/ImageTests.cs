@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using ValleRa;
+using Xunit;
+
+namespace Tests.ValleRa
+{
+    [Collection("Sky")]
+    public class ImageTests
+    {
+        [Fact]
+        public void SimulatedImageWrittenAsFitsIsReadBackAndSolved()
+        {
+            SkyCatalog.Use();
+            var im = new ImageLib.ImageType();
+            new SimulatedImage().MakeImage(ref im, SkyCatalog.RA, SkyCatalog.Dec, 0);
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".fits");
+            ImageLib.WriteFITS(ref im, path);
+
+            var back = new ImageLib.ImageType();
+            PictureBox pb = null;
+            Assert.True(ImageLib.ReadFITS(path, ref back, ref pb));
+            Assert.Equal(1000, back.N1);
+            Assert.InRange(SkyCatalog.Arcsec(back.RARad, back.DecRad, SkyCatalog.RA, SkyCatalog.Dec), 0, 8);   // OBJCTRA to the second of time
+            Assert.Equal(im.Data[500, 400], back.Data[500, 400]);
+
+            var plate = new MatchLib.PlateListType();
+            Assert.True(MatchLib.PlateSolveFile(path, ref plate));
+            File.Delete(path);
+            Assert.True(plate.NumPlate >= 10);
+            double ra = 0, dec = 0;
+            MatchLib.TransformPlateToJ2000(plate.Xform, plate.Px / 2.0, plate.Py / 2.0, ref ra, ref dec);
+            Assert.InRange(SkyCatalog.Arcsec(ra, dec, SkyCatalog.RA, SkyCatalog.Dec), 0, 3);
+        }
+
+        [Fact]
+        public void ReadingAMissingOrForeignFileFails()
+        {
+            var im = new ImageLib.ImageType();
+            PictureBox pb = null;
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "not a FITS file");
+            ImageLib.ThrowExceptionOnError();           // instead of a message box
+            Assert.ThrowsAny<Exception>(() => ImageLib.ReadFITS(path, ref im, ref pb));
+            Assert.ThrowsAny<Exception>(() => ImageLib.ReadFITS(path + ".none", ref im, ref pb));
+        }
+    }
+}
