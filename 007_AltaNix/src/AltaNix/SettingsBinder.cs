@@ -63,42 +63,59 @@ namespace AltaNix {
         /// Each Bind adds a new entry without checking for duplicates, so binding a setting twice
         /// syncs both, and lookups by setting return only the first.
         /// </summary>
-        public void Bind(Setting<string> setting, TextBox textBox) {
-            var binding = new SettingBinding() {
-                Setting = setting,
-                Control = textBox,
-                SettingToGui = (() => textBox.Text = setting.Value),
-                GuiToSetting = (() => setting.Value = textBox.Text)
-            };
-            Bindings.Add(binding);
+        /// With isChangeSettings, every change the user makes in the control is written to the
+        /// setting at once, not only by GuiToSettings.
+        public void Bind(Setting<string> setting, TextBox textBox, bool isChangeSettings = false) {
+            Add(setting, textBox, value => textBox.Text = value, () => textBox.Text, isChangeSettings, h => textBox.TextChanged += h);
         }
 
-        public void Bind(Setting<int> setting, NumericUpDown numericUpDown) {
-            var binding = new SettingBinding() {
-                Setting = setting,
-                Control = numericUpDown,
-                SettingToGui = (() => numericUpDown.Value = setting.Value),
-                GuiToSetting = (() => setting.Value = (int)numericUpDown.Value)
-            };
-            Bindings.Add(binding);
+        public void Bind(Setting<int> setting, NumericUpDown numericUpDown, bool isChangeSettings = false) {
+            Add(setting, numericUpDown, value => numericUpDown.Value = Clamp(numericUpDown, value), () => (int)numericUpDown.Value,
+                isChangeSettings, h => numericUpDown.ValueChanged += h);
         }
 
-        public void Bind(Setting<double> setting, NumericUpDown numericUpDown) {
-            var binding = new SettingBinding() {
-                Setting = setting,
-                Control = numericUpDown,
-                SettingToGui = (() => numericUpDown.Value = (decimal)setting.Value),
-                GuiToSetting = (() => setting.Value = (double)numericUpDown.Value)
-            };
-            Bindings.Add(binding);
+        /// <summary>
+        /// With isDecimal, a control that shows no decimal places is made to show three, so that
+        /// the fraction of the setting is seen and kept.
+        /// </summary>
+        public void Bind(Setting<double> setting, NumericUpDown numericUpDown, bool isChangeSettings = false, bool isDecimal = false) {
+            if (isDecimal && numericUpDown.DecimalPlaces == 0) {
+                numericUpDown.DecimalPlaces = 3;
+            }
+            Add(setting, numericUpDown, value => numericUpDown.Value = Clamp(numericUpDown, (decimal)value), () => (double)numericUpDown.Value,
+                isChangeSettings, h => numericUpDown.ValueChanged += h);
         }
-        public void Bind(Setting<bool> setting, CheckBox checkBox) {
+        public void Bind(Setting<bool> setting, CheckBox checkBox, bool isChangeSettings = false) {
+            Add(setting, checkBox, value => checkBox.Checked = value, () => checkBox.Checked, isChangeSettings, h => checkBox.CheckedChanged += h);
+        }
+        /// <summary>
+        /// A yes/no setting shown as a pair of radio buttons.
+        /// </summary>
+        public void Bind(Setting<bool> setting, RadioButton radioTrue, RadioButton radioFalse, bool isChangeSettings = false) {
+            Add(setting, radioTrue, value => { radioTrue.Checked = value; radioFalse.Checked = !value; }, () => radioTrue.Checked,
+                isChangeSettings, h => radioTrue.CheckedChanged += h);
+        }
+
+        /// <summary>
+        /// NumericUpDown throws on a value out of its range: a setting beyond it shows at the
+        /// nearest end.
+        /// </summary>
+        static decimal Clamp(NumericUpDown numericUpDown, decimal value) {
+            return Math.Max(numericUpDown.Minimum, Math.Min(numericUpDown.Maximum, value));
+        }
+
+        void Add<T>(Setting<T> setting, Control control, Action<T> valueToGui, Func<T> guiValue, bool isChangeSettings, Action<EventHandler> subscribeToChanges) {
             var binding = new SettingBinding() {
                 Setting = setting,
-                Control = checkBox,
-                SettingToGui = (() => checkBox.Checked = setting.Value),
-                GuiToSetting = (() => setting.Value = checkBox.Checked)
+                Control = control,
+                SettingToGui = (() => valueToGui(setting.Value)),
+                GuiToSetting = (() => setting.Value = guiValue()),
+                DefaultToGui = (() => valueToGui(setting.DefaultValue)),
+                SettingEqualsDefault = (() => setting.ValueEqualsDefault)
             };
+            if (isChangeSettings) {
+                subscribeToChanges((sender, e) => binding.GuiToSetting());
+            }
             Bindings.Add(binding);
         }
         /// <summary>
@@ -107,13 +124,8 @@ namespace AltaNix {
         public void Bind<T>(Setting<T> setting, ComboBox comboBox, params ComboBoxItem<T>[] comboBoxItems) {
             comboBox.Items.Clear();
             comboBox.Items.AddRange(comboBoxItems);
-            var binding = new SettingBinding() {
-                Setting = setting,
-                Control = comboBox,
-                SettingToGui = (() => comboBox.SelectedItem = comboBoxItems.FirstOrDefault(cbi => cbi.Value.Equals(setting.Value))),
-                GuiToSetting = (() => setting.Value = ((ComboBoxItem<T>)comboBox.SelectedItem).Value)
-            };
-            Bindings.Add(binding);
+            Add(setting, comboBox, value => comboBox.SelectedItem = comboBoxItems.FirstOrDefault(cbi => cbi.Value.Equals(value)),
+                () => ((ComboBoxItem<T>)comboBox.SelectedItem).Value, false, h => comboBox.SelectedIndexChanged += h);
         }
         public void Bind<T>(Setting<T> setting, Control control, Action settingToGui, Action guiToSetting) {
             var binding = new SettingBinding() {
@@ -133,6 +145,32 @@ namespace AltaNix {
         SettingBinding GetBindingByControl(Control control) {
             return(Bindings.FirstOrDefault(binding => binding.Control == control));
         }
+
+        /// <summary>
+        /// Shows the default values in the controls bound within the container of the given
+        /// control (a "restore defaults" link resets the section it stands in). The settings
+        /// themselves change when GuiToSettings runs.
+        /// </summary>
+        public static void ResetBoundSettingsWithinControl(Control control, params SettingsBinder[] binders) {
+            if (control == null) return;
+            var container = control.Parent ?? control;
+            foreach (var binding in BindingsWithin(container, binders)) {
+                binding.DefaultToGui?.Invoke();
+            }
+        }
+
+        /// <summary>
+        /// True when a setting bound to the control or to a control inside it holds a value other
+        /// than its default.
+        /// </summary>
+        public static bool HasNonDefaultSettingsWithinControl(Control control, SettingsBinder[] binders) {
+            return BindingsWithin(control, binders).Any(binding => binding.SettingEqualsDefault != null && !binding.SettingEqualsDefault());
+        }
+
+        static IEnumerable<SettingBinding> BindingsWithin(Control container, SettingsBinder[] binders) {
+            return binders.Where(binder => binder != null).SelectMany(binder => binder.Bindings)
+                .Where(binding => binding.Control == container || container.Contains(binding.Control));
+        }
    }
 
     // glue between a Setting and a WinForm control
@@ -141,5 +179,7 @@ namespace AltaNix {
         public Control Control;
         public Action SettingToGui;
         public Action GuiToSetting;
+        public Action DefaultToGui;
+        public Func<bool> SettingEqualsDefault;
     }
 }
