@@ -245,6 +245,47 @@ namespace SimpleFits
             Refresh();
         }
 
+        /// <summary>
+        /// The float path (Norrelix images): pixel (x, y) is FloatPixels[x, y], mapped from
+        /// BlackLevel..WhiteLevel to grey 0..255.
+        /// </summary>
+        unsafe private void RefreshBitmapFloat()
+        {
+            var pixels = Image.FloatPixels;
+            if (pixels == null) return;
+            if (FitsBitmap == null || Image.Width != FitsBitmap.Width || Image.Height != FitsBitmap.Height)
+            {
+                FitsBitmap = new Bitmap(Image.Width, Image.Height, PixelFormat.Format32bppArgb);
+                UpdateAutoScroll();
+            }
+
+            double grayscaleFactor = 256.0 / Math.Max(WhiteLevel - BlackLevel, 1e-9);
+            var data = FitsBitmap.LockBits(new Rectangle(0, 0, Image.Width, Image.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+            try
+            {
+                for (int y = 0; y < Image.Height; y++)
+                {
+                    byte* bmpPtr = (byte*)data.Scan0 + y * data.Stride;
+                    for (int x = 0; x < Image.Width; x++)
+                    {
+                        var pixelF = (pixels[x, y] - BlackLevel) * grayscaleFactor;
+                        var val = (byte)(pixelF < 0 ? 0 : pixelF >= 256 ? 255 : pixelF);
+                        *bmpPtr++ = val;
+                        *bmpPtr++ = val;
+                        *bmpPtr++ = val;
+                        *bmpPtr++ = 255;
+                    }
+                }
+            }
+            finally
+            {
+                FitsBitmap.UnlockBits(data);
+            }
+            IsBitmapTransposed = false;
+            _fitsBitmapBrush = null;
+            Refresh();
+        }
+
         private class BitmapSliceParams
         {
             public unsafe float* pixelPtr;
