@@ -12,6 +12,7 @@ namespace FENREFEN.Mount
         TopocentricAltAz,
         ObservedAltAz,
         Raw,
+        Directional,
     }
 
 }

@@ -52,7 +52,7 @@ namespace FENREFEN.Mount
                 for (int x=0; x < _skyGrid.NumXBoxes;x++)
                 {
                     _skyGrid.IndexToMidPosition(x,y, out double midAxis0, out double midAxis1);
-                    _skyGrid.IndexToBoundingBox(x, y, out double axis0Max, out double axis1Min, out double axis0Min, out double axis1Max);
+                    _skyGrid.IndexToBoundingBox(x, y, out double axis0Min, out double axis1Max, out double axis0Max, out double axis1Min);
                     Angle axis0 = Angle.FromDegs(midAxis0);
                     Angle axis1 = Angle.FromDegs(midAxis1);
 

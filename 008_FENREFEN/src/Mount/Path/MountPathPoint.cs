@@ -1,0 +1,14 @@
+using TalviRen.Astro;
+
+namespace FENREFEN.Mount.Path
+{
+    /// <summary>
+    /// One timed point of a trajectory in apparent RA/Dec.
+    /// </summary>
+    public class MountPathPoint
+    {
+        public double JulianDay;
+        public Angle RaApparent;
+        public Angle DecApparent;
+    }
+}
