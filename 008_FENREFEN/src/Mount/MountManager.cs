@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Concurrent;
-using System.Diagnostics;
+
 using System.IO;
 using NLog;
 using FENREFEN.Mount.Path;
@@ -167,7 +167,7 @@ namespace FENREFEN.Mount
 
         public void Update()
         {
-            var stopwatch = Stopwatch.StartNew();
+            var stopwatch = System.Diagnostics.Stopwatch.StartNew();
             while (_threadActions.TryDequeue(out Action action))
             {
                 try

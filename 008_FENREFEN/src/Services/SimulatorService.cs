@@ -7,6 +7,7 @@ using TalviRen.Config;
 using System;
 using System.Diagnostics;
 using System.Threading;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 namespace FENREFEN.Services
 {
