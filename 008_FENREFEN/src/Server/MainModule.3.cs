@@ -4,13 +4,10 @@ using System.Text;
 using Nancy;
 using TalviRen;
 using TalviRen.Astro;
-using TalviRen.Logic;
 using TalviRen.Maths;
-using PXPLib;
+using TalviRen.PointXP;
 using FENREFEN.Mount;
-using FENREFEN.Mount.Motion;
 using FENREFEN.Mount.Path;
-using FENREFEN.Server.Http;
 using FENREFEN.Server.WireModels;
 
 namespace FENREFEN.Server

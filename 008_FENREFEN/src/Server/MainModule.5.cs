@@ -1,10 +1,7 @@
 using Nancy;
 using Nancy.Extensions;
-using FENREFEN.Data;
 using FENREFEN.Devices;
-using FENREFEN.Main;
 using TalviRen.Net;
-using TalviRenF;
 
 namespace FENREFEN.Server
 {

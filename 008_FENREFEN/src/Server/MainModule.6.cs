@@ -1,11 +1,7 @@
 using Nancy;
-using FENREFEN.Astro;
-using FENREFEN.Platform;
 using FENREFEN.Services;
-using FENREFEN.Utils;
 using System;
 
-using TalviRen.Extensions;
 
 namespace FENREFEN.Server
 {

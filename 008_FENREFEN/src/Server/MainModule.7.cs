@@ -4,25 +4,14 @@ using System.Reflection;
 using System.Text;
 using Nancy;
 using Nancy.Hosting.Self;
-using Nancy.Cookies;
-using Nancy.Session;
 using FENREFEN.Mount;
-using FENREFEN.Telescope;
-using FENREFEN.Focus;
 using System.IO;
 using FENREFEN.Server;
-using TalviRen.m3;
 using TalviRen.VirtualCamera;
-using TalviRen.Hardware.Maestro;
-using FENREFEN.Server.Templates;
 using TalviRen;
 using TalviRen.Hardware.Elmo;
-using TalviRen.WPFHtml;
 using ValleRa;
 using FENREFEN.Services;
-using FENREFEN.Guide;
-using FENREFEN.Model;
-using FENREFEN.StaticClasses;
 
 namespace FENREFEN.Server
 {
@@ -145,7 +134,7 @@ namespace FENREFEN.Server
 
         private dynamic TemperaturesWelvaria(dynamic parameters)
         {
-            TempData data = new TempData();
+            ds data = new ds();
             // Roles with no valid sensor are written as 0.000 by GetSensorTempOrZero. A real
             // reading of zero therefore looks the same as a missing one.
             data.sensors = App.TemperatureInterfaces.GetAllValidTempSensors();
@@ -416,31 +405,31 @@ namespace FENREFEN.Server
         /// <summary>
         /// Appends one name=value line, ended with "\n", to the shared status text.
         /// </summary>
-        private static void ppStr(string name, string value, ref StatusData a)
+        private static void pi(string name, string value, ref dv a)
         {
             a.sb.Append(name + "=" + value + "\n");
         }
 
-        private static void ppChk(string name, double value, ref StatusData a)
+        private static void pj(string name, double value, ref dv a)
         {
             // Numbers go through FormatDoubleStrict so that the status text keeps one fixed number
             // format.
-            ppStr(name, TalviRen.StringUtil.FormatDoubleStrict(value), ref a);
+            pi(name, TalviRen.StringUtil.FormatDoubleStrict(value), ref a);
         }
 
 
         /// <summary>
         /// Booleans are written in lowercase as true or false.
         /// </summary>
-        private static void ppBool(string name, bool value, ref StatusData a)
+        private static void pk(string name, bool value, ref dv a)
         {
             if (value)
             {
-                ppStr(name, "true", ref a);
+                pi(name, "true", ref a);
             }
             else
             {
-                ppStr(name, "false", ref a);
+                pi(name, "false", ref a);
             }
         }
         #endregion

@@ -3,6 +3,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Nancy;
 using FENREFEN.Services;
+using TalviRen;
 using TalviRen.Datastruct;
 using TalviRen.MotionControl;
 

@@ -5,7 +5,7 @@ using FENREFEN.Devices;
 using TalviRen;
 using TalviRen.Astro;
 using TalviRen.Maths;
-using PXPLib;
+using TalviRen.PointXP;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,7 +44,7 @@ namespace FENREFEN.Server
 
 			var mountManager = App.MountManager;
 
-			var sb = new StringBuilder();
+			var sb = (_status = new dv { sb = new StringBuilder() }).sb;
 
 			// Mount fields come from this one cached status object, so they agree with each other
 			// even if the mount updates while the report is being built.

@@ -68,8 +68,8 @@ namespace FENREFEN.Server
         }
 
         /// <summary>
-        /// HTTP traffic goes to its own file in the logs folder at Trace level, and files are kept
-        /// for two days.
+        /// HTTP traffic goes to its own file in the logs folder at Trace level; the file is archived
+        /// above 50 MB and two archives are kept.
         /// </summary>
         private void SetupLogging()
         {
@@ -78,11 +78,11 @@ namespace FENREFEN.Server
 
             string loggerPath = Path.Combine(Paths.Fenrefen.Logs, "HTTPServer.txt");
             LogUtil.SetupFileLogging(
-                logFile: loggerPath,
-                minLogLevel: NLog.LogLevel.Trace,
-                bufferSize: 50 * 1000 * 1000,
-                keepDays: 2,
-                loggerNames: loggerName);
+                logFilename: loggerPath,
+                logLevel: NLog.LogLevel.Trace,
+                archiveAboveSizeBytes: 50 * 1000 * 1000,
+                maxArchiveFiles: 2,
+                loggerNamePatterns: loggerName);
         }
 
         protected override DiagnosticsConfiguration DiagnosticsConfiguration

@@ -1,6 +1,6 @@
 using System;
 using TalviRen.Maths;
-using PXPLib;
+using TalviRen.PointXP;
 
 namespace FENREFEN.Server.WireModels
 {
