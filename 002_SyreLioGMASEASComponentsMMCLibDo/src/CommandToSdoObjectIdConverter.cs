@@ -11,6 +11,20 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static class CommandToSdoObjectIdConverter
     {
         /// <summary>
+        /// The SDO service of a converted command: 1 writes (download), 2 reads (upload).
+        /// </summary>
+        public enum SDOCommandType : byte
+        {
+            DOWNLOAD = 1,
+            UPLOAD = 2
+        }
+
+        /// <summary>
+        /// DriveHardwareType (005) names no GAS drive yet, so the GAS branches compare by name.
+        /// </summary>
+        private static bool IsGas(DriveHardwareType driveType) { return driveType.ToString() == "GAS"; }
+
+        /// <summary>
         /// Returns false only when the text matches none of the patterns. When the subindex is left
         /// out it is 1, and an absent value comes back as an empty string.
         /// </summary>
@@ -30,7 +44,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             Match m = null;
             bool isGmbus = false;
             // gmas
-            if (driveType == DriveHardwareType.GAS)
+            if (IsGas(driveType))
             {
                 string gmasPattern = @"(O|o)(J|j|H|h)\.(?<index>\d{4})";
                 Regex rgGmas = new Regex("^\\s*" + gmasPattern + subIndexPattern + setValuePattern + "\\s*$");
@@ -76,7 +90,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             {
                 index = ConvertCmdToIndex(strIndex[0], strIndex[1], driveType);
 
-                if (driveType == DriveHardwareType.GAS)
+                if (IsGas(driveType))
                 {
                     string axisId = m.Result("${axisIndex}");
                     // With no axis prefix the command goes to axis 1. Each further axis moves the
@@ -236,7 +250,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             char1 = char.ToUpper(char1);
             char2 = char.ToUpper(char2);
 
-            if (driveType == DriveHardwareType.GAS)
+            if (IsGas(driveType))
             {
                 return (ushort)(0x3000 +
                     0x24 * (char1 - 'A') +

@@ -445,8 +445,9 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         ePI_INPUT = 0,
         ePI_OUTPUT = 1,
         /// <summary>
-        /// The value 2 is not used, so NONE is 3.
+        /// Marks an unused entry of a PI bulk read.
         /// </summary>
+        ePI_VAR_DIR_EMPTY = 2,
         ePI_NONE = 3
     }
 

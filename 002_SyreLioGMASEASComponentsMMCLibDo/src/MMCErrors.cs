@@ -594,10 +594,17 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		NC_SDO_WRONG_BYTE_SIZE                        = -582,
 
 		/// <summary>
-		/// The profiler-simulation codes begin at -600. -601 to -608 are unassigned, and -628 to
-		/// -649 are unassigned before the init/run sequence at -650.
+		/// The profiler-simulation codes begin at -600. -608 and -628 to -649 are unassigned
+		/// before the init/run sequence at -650.
 		/// </summary>
 		PROF_SIM_ERROR                                = -600,
+		PROF_SIM_ERROR_SERVICE_IS_NOT_VALID           = -601,
+		PROF_SIM_ERROR_COMMUNICATION                  = -602,
+		PROF_SIM_ERROR_INVALID_CONFIG_DATA            = -603,
+		PROF_SIM_ERROR_NO_RESPONSE                    = -604,
+		PROF_SIM_ERROR_INVALID_RESPONSE_SIZE          = -605,
+		PROF_SIM_ERROR_INVALID_RESPONSE_DATA          = -606,
+		NC_BLEND_DOES_NOT_EXIST                       = -607,
 		PROF_SIM_ERROR_PROFILER_ERROR                 = -609,
 		PROF_SIM_ERROR_NODE_TYPE_OUT_OF_RANGE         = -610,
 		PROF_SIM_ERROR_COORD_AXES_OUT_OF_RANGE        = -611,

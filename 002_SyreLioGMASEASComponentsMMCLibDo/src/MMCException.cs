@@ -137,7 +137,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         /// Records the command, errors and status as the connection's last error before throwing,
         /// so they can be read back through the handle afterwards.
         /// </summary>
-        public static void Throw(int hndl, string msg, UInt16 command, IPAddress destination, string axisName, ushort axisRef, LibraryErrors lbErr, MMCErrors errid, UInt16 status, byte[] data, Exception innerException = null)
+        public static void Throw(int hndl, string msg, UInt16 command, IPAddress destination, string axisName, ushort axisRef, LibraryErrors lbErr, MMCErrors errid = MMCErrors.NC_OK, UInt16 status = 0, byte[] data = null, Exception innerException = null)
         {
             MMCConnection.SetLastErrorCommand(hndl, (IDCommands)command);
             MMCConnection.SetLastLibraryError(hndl, lbErr);

@@ -1,6 +1,5 @@
 using SyreLio.GMAS.EASComponents.MMCLibDotNET;
 using SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs;
-using SyreLio.GMAS.EASComponents.MMCLibDotNET.Messages;
 namespace SyreLio.GMAS.EASComponents.MMCLibDotNET {
     /// <summary>
     /// Automatically generated partial class to MMCGroupAxis.

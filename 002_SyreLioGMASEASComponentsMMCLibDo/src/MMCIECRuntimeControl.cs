@@ -222,7 +222,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
       byte[] arg = new byte[50];
       try
       {
-        MMCConnection.IECControl(ConnectionHandle, allow ? MMC_IECCTRL_ENUM.eMMC_IECCTRL_OPTION_SET_RUN_ON_STARTUP : MMC_IECCTRL_ENUM.eMMC_IECCTRL_OPTION_RESET_RUN_ON_STARTUP, arg);
+        MMCConnection.IECControl(ConnectionHandle, allow ? MMC_IECCTRL_ENUM.eMMC_IECCTRL_OPTION_RUN_STARTUP : MMC_IECCTRL_ENUM.eMMC_IECCTRL_OPTION_DISABLE_STARTUP, arg);
         return true;
       }
       catch (MMCException)

@@ -1,4 +1,3 @@
-using DraleLix.GMAS.Vocabulary;
 
 namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 {

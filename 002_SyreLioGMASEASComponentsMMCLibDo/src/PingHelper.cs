@@ -296,5 +296,30 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
                 public readonly Option Options;
             }
         }
+
+        /// <summary>
+        /// The outcome of one echo request (System.Net's PingReply has no public constructor).
+        /// Status is the native IP status, Success when a reply came back.
+        /// </summary>
+        public class PingReply
+        {
+            public long NativeCode { get; }
+            public IPStatus Status { get; }
+            public IPAddress Address { get; }
+            public long RoundtripTime { get; }
+            public byte[] Buffer { get; }
+
+            public PingReply(long nativeCode, int status, IPAddress address, TimeSpan roundTripTime)
+                : this(nativeCode, status, address, (long)roundTripTime.TotalMilliseconds, null) { }
+
+            public PingReply(long nativeCode, int status, IPAddress address, long roundTripTime, byte[] buffer)
+            {
+                NativeCode = nativeCode;
+                Status = nativeCode == 0 ? IPStatus.TimedOut : (IPStatus)status;
+                Address = address;
+                RoundtripTime = roundTripTime;
+                Buffer = buffer ?? new byte[0];
+            }
+        }
     }
 }

@@ -36,7 +36,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
                 }
                 catch (Exception ex)
                 {
-                    MMCException.Throw(0, ex.Message, 4294, IPAddress.None, "Not Defined", 0, LibraryErrors.MMC_USER_ARGUMENT_ERR_FILENAME_PROP_ERRSIZE, MMCErrors.NC_OK, 0, (object)null, (object)null);
+                    MMCException.Throw(0, ex.Message, 4294, IPAddress.None, "Not Defined", 0, LibraryErrors.MMC_USER_ARGUMENT_ERR_FILENAME_PROP_ERRSIZE, MMCErrors.NC_OK, 0, null, null);
                 }
             }
         }

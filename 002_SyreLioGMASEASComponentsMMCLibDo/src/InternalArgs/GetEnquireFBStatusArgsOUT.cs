@@ -1,7 +1,7 @@
 namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
 {
     /// <summary>
-    /// No DataIn override is shown here, so parsing comes from the base class.
+    /// Reply to the enquire-FB-status request.
     /// </summary>
     class GetEnquireFBStatusArgsOUT : SwapOutParam
 	{
@@ -53,6 +53,20 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
 				return ClassSize;
 		    }
 	    }
+
+        /// <summary>
+        /// Body from offset 8 in the order Sizeof counts it: the state byte and its padding, then
+        /// status and error.
+        /// </summary>
+        public override bool DataIn(int length, byte[] data)
+        {
+            if (length != Sizeof + g_MIN_SIZE_RESPONSE || swap(System.BitConverter.ToUInt16(data, 2)) != Sizeof)
+                return false;
+            CurrentStatus = data[8];
+            Status = swap(System.BitConverter.ToUInt16(data, 10));
+            ErrorID = swap(System.BitConverter.ToInt16(data, 12));
+            return true;
+        }
         #endregion
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using SyreLio.GMAS.EASComponents.MMCLibDotNET.CommandsContainer;
-using SyreLio.GMAS.EASComponents.MMCLibDotNET.Constants;
 
 namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using SyreLio.GMAS.EASComponents.MMCLibDotNET.Constants;
 
 namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
 {

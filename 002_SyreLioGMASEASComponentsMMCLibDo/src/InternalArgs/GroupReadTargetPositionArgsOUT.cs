@@ -1,6 +1,5 @@
 using System;
 using SyreLio.GMAS.EASComponents.MMCLibDotNET.CommandsContainer;
-using SyreLio.GMAS.EASComponents.MMCLibDotNET.Constants;
 
 
 namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs

@@ -1,7 +1,6 @@
 using System;
 using SyreLio.GMAS.EASComponents.MMCLibDotNET.CommandsContainer;
 using System.Runtime.InteropServices;
-using SyreLio.GMAS.EASComponents.MMCLibDotNET.Constants;
 
  namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
  {

@@ -95,7 +95,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
 			uint	ulIsIECRunning	= this.swap(BitConverter.ToUInt32(data, offset));
 				offset += (int)(Marshal.SizeOf(typeof(uint) /*ulIsIECRunning*/));
 			// Any nonzero value maps to running, and only zero maps to not running.
-			eIsIECRunning = (ulIsIECRunning == 0) ? MMC_IECISRUNNING_ENUM.MMC_IEC_IS_NOT_RUNNING : MMC_IECISRUNNING_ENUM.MMC_IEC_IS_RUNNING;
+			eIsIECRunning = (ulIsIECRunning == 0) ? MMC_IECISRUNNING_ENUM.eMMC_IEC_NOT_RUNNING : MMC_IECISRUNNING_ENUM.eMMC_IEC_RUNNING;
 			usStatus =			this.swap(BitConverter.ToUInt16(data, offset));
 				offset += (int)(Marshal.SizeOf(typeof(ushort) /*msStatus*/));
 			usErrorID =			this.swap(BitConverter.ToInt16(data, offset));

@@ -1,5 +1,4 @@
 using SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs;
-using SyreLio.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -2,7 +2,6 @@
 // Created: Sunday, August 24, 2014
 // Purpose: Definition of Class SetCartesianTransform_args
 
-using SyreLio.Interfaces;
 using System;
 
 namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs {

@@ -2,7 +2,6 @@
 // Created: Wednesday, May 13, 2015 6:10:19 AM
 // Purpose: Definition of Class SetEventMask_args
 
-using SyreLio.Interfaces;
 using System;
 
 namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs {

@@ -8,7 +8,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
     /// endian. These methods assume the host is little endian, which is what BitConverter gives on
     /// the usual .NET platforms.
     /// </summary>
-    public class SwappedParam
+    public partial class SwappedParam
     {
         /// <summary>
         /// Can be [Little|Big]Endian

@@ -26,6 +26,19 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
         public UInt16 Status;                  // motion status 
         public short ErrorID;                  // error code 
         public byte[] DummyArr;                // dummy array, for future use 
+
+        /// <summary>
+        /// The public header that GetRecordingDataHeader hands out carries the same fields.
+        /// </summary>
+        public static implicit operator MMCLibDotNET.UploadRecorderHeaderParam(UploadRecorderHeaderParam h)
+        {
+            var r = new MMCLibDotNET.UploadRecorderHeaderParam { Dummy = h.Dummy, Rc = h.Rc, Rg = h.Rg, Rl = h.Rl, Ti = h.Ti, Ts = h.Ts, Status = h.Status, ErrorID = h.ErrorID };
+            for (int i = 0; h.Rv != null && i < h.Rv.Length && i < r.Rv.Length; i++)
+                r.Rv[i] = new RecordValueParam { Value = h.Rv[i].Value, Type = h.Rv[i].Type, Factor = h.Rv[i].Factor };
+            if (h.Rp != null) Array.Copy(h.Rp, r.Rp, Math.Min(h.Rp.Length, r.Rp.Length));
+            if (h.Spare != null) Array.Copy(h.Spare, r.Spare, Math.Min(h.Spare.Length, r.Spare.Length));
+            return r;
+        }
     }
 
     // _MC_UPLOADRECORDER_HEADER OUT Args

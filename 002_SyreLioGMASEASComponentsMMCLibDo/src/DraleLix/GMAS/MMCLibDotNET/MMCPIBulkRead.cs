@@ -49,7 +49,7 @@ namespace DraleLix.GMAS.MMCLibDotNET
             // as an end marker; a full list carries none.
             if (indexes.Count < MAX_ENTRIES_TO_READ)
             {
-                indexes.Add(new PI_BULKREAD_ENTRY() { eDirection = (ushort)PIVarDirection.ePI_VAR_DIR_EMPTY });
+                indexes.Add(new PI_BULKREAD_ENTRY() { eDirection = (byte)PIVarDirection.ePI_VAR_DIR_EMPTY });
             }
 
             MMCConnection.ConfigPIBulkRead(_handle, _bufferNum, indexes.ToArray());

@@ -36,33 +36,10 @@ namespace SyreLio.GMAS.EASComponents.TFTP
         /// Holds the error message of operation (if failed).
         /// </summary>
         public string Error;
-    }
 
-    /// <summary>
-    /// Defines the function type of TFTP_OperationStatus.
-    /// </summary>
-    /// <param name="status">updated status of operation (upload or download).</param>
-    public delegate void SimpleTFTPOperationCallback(TFTP_OperationStatus status);
+        public TFTP_OperationStatus() { }
 
-    /// <summary>
-    /// Holds the status of the TFTP server.
-    /// </summary>
-    public enum TFTP_ServerStatus
-    {
-        /// <summary>
-        /// TFTP server is not ready.
-        /// </summary>
-        NotReady,
-
-        /// <summary>
-        /// TFTP server is ready and available.
-        /// </summary>
-        Ready,
-
-        /// <summary>
-        /// TFTP server is started (and monitor status is enabled).
-        /// </summary>
-        Started,
+        public TFTP_OperationStatus(string status) { Status = status; }
     }
 
     /// <summary>
