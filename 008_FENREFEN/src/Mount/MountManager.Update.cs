@@ -296,14 +296,20 @@ namespace FENREFEN.Mount
         }
 
         /// <summary>
-        /// Puts axis 0 into the wrap range; once a target is followed without wrap updates it
-        /// moves on continuously from its last value instead.
+        /// A new target's axis 0 is put into the wrap range. While it is followed without wrap
+        /// updates, axis 0 moves on continuously from its last value (across the wrap point) as
+        /// long as it stays inside the axis limits.
         /// </summary>
         private double WrapAxis0(double axis0Degs)
         {
             double wrapped = Angle.FromDegs(axis0Degs).RerangeDegs(AzmWrapMinLimit.Degs).Degs;
             if (!_updateWrap && !double.IsNaN(_lastAxis0TargetDegs))
-                wrapped = _lastAxis0TargetDegs + Angle.FromDegs(wrapped - _lastAxis0TargetDegs).RerangeDegs(-180).Degs;
+            {
+                double continued = _lastAxis0TargetDegs + Angle.FromDegs(wrapped - _lastAxis0TargetDegs).RerangeDegs(-180).Degs;
+                var axis = MotionController.Axis[0];
+                if (continued > axis.EffectiveNegativeLimit.Degs && continued < axis.EffectivePositiveLimit.Degs)
+                    wrapped = continued;
+            }
             _lastAxis0TargetDegs = wrapped;
             return wrapped;
         }

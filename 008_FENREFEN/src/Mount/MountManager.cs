@@ -209,7 +209,7 @@ namespace FENREFEN.Mount
 
         public void GotoRaDecApp(RaDec raDecApp)
         {
-            SetTarget(new RaDecMountTarget(raDecApp), true, false, true);
+            SetTarget(new RaDecMountTarget(raDecApp), true, false, false);
         }
 
         public void GotoRaDec2000(RaDec raDec2000)
@@ -232,7 +232,7 @@ namespace FENREFEN.Mount
         public void GotoCoordPair(CoordType coordType, Angle coord0, Angle coord1)
         {
             var target = new FixedCoordPairMountTarget(new CoordPair(coordType, coord0, coord1));
-            SetTarget(target, IsSkyCoordType(coordType), false, true);
+            SetTarget(target, IsSkyCoordType(coordType), false, false);
         }
 
         /// <summary>
@@ -267,7 +267,7 @@ namespace FENREFEN.Mount
                 throw new InvalidOperationException("No mount is set up");
             var target = new FixedCoordPairMountTarget(new CoordPair(CoordType.ObservedAltAz,
                 Angle.FromDegs(_settings.ParkAzimuthDegs), Angle.FromDegs(_settings.ParkAltitudeDegs)));
-            SetTarget(target, false, true, true);
+            SetTarget(target, false, true, false);
         }
 
         public void SetParkHere()
@@ -367,17 +367,17 @@ namespace FENREFEN.Mount
 
         public void FollowSatellite(Satellite satellite)
         {
-            SetTarget(new SatelliteMountTarget(satellite, Site, App.Settings.HeightMeters), true, false, true);
+            SetTarget(new SatelliteMountTarget(satellite, Site, App.Settings.HeightMeters), true, false, false);
         }
 
         public void FollowSolarSystemTarget(PlanetNames body)
         {
-            SetTarget(new SolarSystemMountTarget(body, Site, App.Settings.HeightMeters), true, false, true);
+            SetTarget(new SolarSystemMountTarget(body, Site, App.Settings.HeightMeters), true, false, false);
         }
 
         public void FollowAsteroidComet(OrbitalElements elements)
         {
-            SetTarget(new AsteroidCometMountTarget(elements, Site, App.Settings.HeightMeters), true, false, true);
+            SetTarget(new AsteroidCometMountTarget(elements, Site, App.Settings.HeightMeters), true, false, false);
         }
 
         /// <summary>
