@@ -1,20 +1,14 @@
 using TalviRen;
 using FENREFEN.Services;
 using NLog;
-using FENREFEN.Util;
 using TalviRen.Drivers.Camera;
 using TalviRen.Config;
 using TalviRen.Datastruct;
 using TalviRen.Extensions;
 using FENREFEN.Settings.Devices.Cameras;
 using FENREFEN.Settings.Devices.Controllers;
-using FENREFEN.Settings.Devices.Components;
-using FENREFEN.Settings.Devices.Filterwheels;
 using FENREFEN.Settings.Devices.Mounts;
-using FENREFEN.Settings.Devices.Plugins;
-using FENREFEN.Settings.Devices.Telescopes;
-using TalviRen.Plugins;
-using TalviRen.Synth;
+using FENREFEN.Devices.Profiles.Cameras;
 
 namespace FENREFEN.Devices.Profiles
 {
