@@ -1,3 +1,4 @@
+using TalviRen.Maths;
 namespace TalviRen.Astro
 {
     public class AstroUtil

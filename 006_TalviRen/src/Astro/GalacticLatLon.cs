@@ -1,3 +1,4 @@
+using TalviRen.Maths;
 namespace TalviRen.Astro {
   public class GalacticLatLon {
     public GalacticLatLon() : this(Angle.FromRads(0), Angle.FromRads(0)) {

@@ -1,6 +1,7 @@
 using System.Diagnostics.Contracts;
 using System.Linq;
 using NLog;
+using TalviRen.Maths;
 
 namespace TalviRen.Astro
 {

@@ -1,4 +1,5 @@
 using System;
+using TalviRen.Maths;
 
 namespace TalviRen.Astro {
   public class LatLon {

@@ -1,4 +1,5 @@
 using System;
+using TalviRen.Maths;
 
 namespace TalviRen.Astro {
   public class MountCoords {
@@ -17,7 +18,7 @@ namespace TalviRen.Astro {
       primaryAxisPosition = primaryAxisPosition.RerangeDegs(-180, 180);
       secondaryAxisPosition = secondaryAxisPosition.RerangeDegs(-180, 180);
       if (MountType == MountType.AltAz) {
-        return new AltAz(primaryAxisPosition, secondaryAxisPosition).ToHaDec(Latitude);
+        return new AltAz(secondaryAxisPosition, primaryAxisPosition).ToHaDec(Latitude);
       }
       if (MountType == MountType.GEM) {
         if (IsSouthernHemisphere) {

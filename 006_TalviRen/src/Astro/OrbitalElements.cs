@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using TalviRen.Maths;
 
 namespace TalviRen.Astro
 {

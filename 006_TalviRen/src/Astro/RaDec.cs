@@ -135,10 +135,10 @@ namespace TalviRen.Astro
 		/// <returns>J2000 coordinates</returns>
 		public RaDec JDToJ2000(double jd)
 		{
-			double tra, tdec;
+			double tra = 0, tdec = 0;
 			// The work is done in radians; the result is rebuilt as a new RaDec and this instance
 			// is left unchanged.
-			ACT.FromJDToJ2000(jd, Ra.Rads, Dec.Rads, out tra, out tdec);
+			ValleRa.ACT.FromJDToJ2000(jd, Ra.Rads, Dec.Rads, ref tra, ref tdec);
 			return FromRads(tra, tdec);
 		}
 
@@ -158,10 +158,10 @@ namespace TalviRen.Astro
 		/// <returns>Coordinates at the given epoch</returns>
 		public RaDec J2000ToJD(double jd)
 		{
-			double tra, tdec;
+			double tra = 0, tdec = 0;
 			// This is the inverse of JDToJ2000 for the same jd, so a round trip should return
 			// close to the start.
-			ACT.FromJ2000ToJD(jd, Ra.Rads, Dec.Rads, out tra, out tdec);
+			ValleRa.ACT.FromJ2000ToJD(jd, Ra.Rads, Dec.Rads, ref tra, ref tdec);
 			return FromRads(tra, tdec);
 		}
 

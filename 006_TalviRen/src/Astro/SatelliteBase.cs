@@ -1,7 +1,6 @@
 using TalviRen;
 using TalviRen.Astro;
-using TalviRen.Base;
-using TalviRen.Platform;
+using TalviRen.Maths;
 
 namespace TalviRen.Astro
 {

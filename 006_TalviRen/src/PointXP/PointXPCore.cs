@@ -157,10 +157,10 @@ namespace TalviRen.PointXP
         public Vect3 CtoX(double RARad2000, double DecRad2000, double LSTMark, double JDMark)
         {
             double Lat, DecPole, dDec, Tsid;
-            double RA, Dec;
+            double RA = 0, Dec = 0;
             Vect3 Result = new Vect3();
-            double JD2000 = Astro.ACT.JulianDay(2000d);
-            Astro.ACT.FromJ2000ToJD(JDMark, RARad2000, DecRad2000, out RA, out Dec);
+            double JD2000 = ValleRa.ACT.JulianDay(2000d);
+            ValleRa.ACT.FromJ2000ToJD(JDMark, RARad2000, DecRad2000, ref RA, ref Dec);
             Lat = Latitude * DToR;
             DecPole = (Pi / 2d) - Lat;
             dDec = (Pi / 2d) - Dec;
@@ -244,7 +244,8 @@ namespace TalviRen.PointXP
             if (TrueRARad < 0d)
                 TrueRARad += 2 * Pi;
 
-            Astro.ACT.FromJDToJ2000(JDMark, TrueRARad, DecTrueRad, out RARad2000, out DecRad2000);
+            RARad2000 = DecRad2000 = 0;
+            ValleRa.ACT.FromJDToJ2000(JDMark, TrueRARad, DecTrueRad, ref RARad2000, ref DecRad2000);
         }
 
         public void XtoApp(Vect3 R, double LSTMark, double JDMark, out double RARadApp, out double DecRadApp)
