@@ -73,13 +73,13 @@ namespace PXPLibWF
 		{
 			get
 			{
-				// The getter ignores IsLMount, so an L500 in fork mode reports A_EquatorialFork.
+				// The getter ignores IsLMount, so an L500 in fork mode reports Equatorial.
 				if (radioButtonAltAz.Checked)
-					return MountType.A_AltAz;
+					return MountType.AltAz;
 				else if (radioButtonEqFork.Checked)
-					return MountType.A_EquatorialFork;
+					return MountType.Equatorial;
 				else if (radioButtonGEM.Checked)
-					return MountType.GermanEquatorial;
+					return MountType.GEM;
 				else
 					throw new Exception("At least one radio button should be checked at all times");
 			}
@@ -87,11 +87,11 @@ namespace PXPLibWF
 			{
 				// Any other MountType throws, so the L500 cannot be chosen through this property;
 				// use IsLMount instead.
-				if (value == MountType.A_AltAz)
+				if (value == MountType.AltAz)
 					radioButtonAltAz.Checked = true;
-				else if (value == MountType.A_EquatorialFork)
+				else if (value == MountType.Equatorial)
 					radioButtonEqFork.Checked = true;
-				else if (value == MountType.GermanEquatorial)
+				else if (value == MountType.GEM)
 					radioButtonGEM.Checked = true;
 				else
 					throw new Exception("Unrecognized MountType: " + value.ToString());
