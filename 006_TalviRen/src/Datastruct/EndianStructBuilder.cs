@@ -78,6 +78,25 @@ namespace TalviRen.Datastruct
             _byteFields.Add(copy);
         }
 
+        public void Clear()
+        {
+            _byteFields.Clear();
+        }
+
+        public void AddUInt64(UInt64 value)
+        {
+            byte[] bytes = new byte[8];
+            _bitConverter.UInt64ToBytes(value, bytes, 0);
+            _byteFields.Add(bytes);
+        }
+
+        public void AddDouble(double value)
+        {
+            byte[] bytes = new byte[8];
+            _bitConverter.DoubleToBytes(value, bytes, 0);
+            _byteFields.Add(bytes);
+        }
+
         public void AddInt64(Int64 value)
         {
             byte[] bytes = new byte[8];

@@ -56,6 +56,30 @@ namespace TalviRen.Datastruct
         /// Reads a 6-byte integer into an Int64; how the top two bytes are filled is left to the
         /// converter.
         /// </summary>
+        public UInt64 GetUInt64()
+        {
+            UInt64 val = _bitConverter.BytesToUInt64(_structBytes, _structIndex);
+            _structIndex += 8;
+            return val;
+        }
+
+        /// <summary>
+        /// Reads values of the given primitive type until fewer bytes than one value remain.
+        /// </summary>
+        public object[] GetValues(Type type)
+        {
+            int size = System.Runtime.InteropServices.Marshal.SizeOf(type);
+            var values = new System.Collections.Generic.List<object>();
+            while (NumRemainingBytes >= size)
+            {
+                byte[] field = new byte[size];
+                Array.Copy(_structBytes, _structIndex, field, 0, size);
+                values.Add(_bitConverter.BytesToType(field, type));
+                _structIndex += size;
+            }
+            return values.ToArray();
+        }
+
         public Int64 GetInt48()
         {
             int numBytes = 6;

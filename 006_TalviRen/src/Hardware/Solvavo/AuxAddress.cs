@@ -6,6 +6,11 @@ namespace TalviRen.Hardware.Solvavo
     /// <summary>
     /// Values are bus addresses and are not contiguous; gaps are addresses not listed here.
     /// </summary>
+    /// <summary>
+    /// Not an address on the bus: the caller should find the controller's address by asking.
+    /// </summary>
+    Autodetect              = -1,
+    Broadcast               = 0,
     DorrovanHandController = 13,
     DorrovanStarSenseHC    = 14,
     PWHandControllerV2      = 15,
@@ -13,6 +18,8 @@ namespace TalviRen.Hardware.Solvavo
     DorrovanSecondaryAxis  = 17,
     SolvavoFocusAndTemp         = 18,
     SolvavoRotatorAndFan        = 19,
+    Axis0                   = SolvavoFocusAndTemp,
+    Axis1                   = SolvavoRotatorAndFan,
     /// <summary>
     /// The four shutter addresses follow the main controller, 24 to 27, so shutter n is
     /// FlapperMainController plus n.
@@ -23,6 +30,10 @@ namespace TalviRen.Hardware.Solvavo
     FlapperShutter3         = 26,
     FlapperShutter4         = 27,
     Computer                = 32,
+    MirrorCoverStandaloneController_0x23 = 0x23,
+    ActuatorExpanderBoard   = 40,
+    PlaceholderIrisMaybe    = 41,
+    ElmoHat                 = 42,
     WelteRiaBaseController     = 48,
     OtaController           = 49,
     DeltaT                  = 50,
@@ -34,10 +45,19 @@ namespace TalviRen.Hardware.Solvavo
     Rot12                   = 53,
     Rot13                   = 54,
     Rot14                   = 55,
+    Unit52                  = Rot11,
+    Unit53                  = Rot12,
+    Unit54                  = Rot13,
+    Unit55                  = Rot14,
+    Rotator                 = Rot11,
+    Rotater                 = Rot11,
+    Rotator2                = Rot12,
     Foc11                   = 56,
     Foc12                   = 57,
     Foc13                   = 58,
     Foc14                   = 59,
+    Focuser                 = Foc11,
+    Focuser2                = Foc12,
     /// <summary>
     /// Addresses above 127 also fit in one byte as unsigned values.
     /// </summary>

@@ -5,7 +5,6 @@ using TalviRen.Maths;
 using NLog;
 using System.Diagnostics;
 using System.Threading;
-using SRS;
 using System.Net.Sockets;
 
 namespace TalviRen.Hardware.Solvavo
@@ -28,8 +27,15 @@ namespace TalviRen.Hardware.Solvavo
         /// Packet-level and raw byte traffic go to separate loggers, so the high-volume hex dumps
         /// can be filtered on their own.
         /// </summary>
-        private static NLog.Logger _sessionLog = LogManager.GetLogger("SolvavoCommSession");
-        private static NLog.Logger _byteLog = LogManager.GetLogger("SolvavoCommSessionBytes");
+        private NLog.Logger _sessionLog;
+        private NLog.Logger _byteLog;
+
+        /// <summary>
+        /// Logger names of this session: "AuxCommSession" and "AuxCommSessionBytes", each followed by
+        /// the session identifier given to the constructor.
+        /// </summary>
+        public string SessionLogID { get; private set; }
+        public string ByteLogID { get; private set; }
 
         public const int PC_PORT_BAUD_RATE = 19200;
         private ICommunicator _port;
@@ -41,8 +47,13 @@ namespace TalviRen.Hardware.Solvavo
         /// RTS/CTS signaling and echo handling.
         /// </summary>
         public AuxCommSession(bool isDeltaT,
-            int maxAllowedDataLength = -1)
+            int maxAllowedDataLength = -1, string sessionIdentifier = "")
         {
+            SessionLogID = "AuxCommSession" + sessionIdentifier;
+            ByteLogID = "AuxCommSessionBytes" + sessionIdentifier;
+            _sessionLog = LogManager.GetLogger(SessionLogID);
+            _byteLog = LogManager.GetLogger(ByteLogID);
+            VerifyResponseCommand = true;
             // Both RTS/CTS and echo handling follow isDeltaT. UseRtsCts can still be overridden
             // afterwards, as SolvavoKit does.
             if (isDeltaT)
@@ -131,6 +142,11 @@ namespace TalviRen.Hardware.Solvavo
         public bool VerifyResponseSenderAddress { get; set; }
 
         /// <summary>
+        /// When set, responses whose command differs from the one sent are skipped.
+        /// </summary>
+        public bool VerifyResponseCommand { get; set; }
+
+        /// <summary>
         /// Set or query the status of the RTS line, if connected.
         /// </summary>
         public bool RtsLine
@@ -172,6 +188,11 @@ namespace TalviRen.Hardware.Solvavo
         public Histogram RoundTripTimeMsecHistogram { get; private set; }
 
         public int SleepAfterResponseMsec { get; set; }
+
+        /// <summary>
+        /// Wait after sending, before reading the response.
+        /// </summary>
+        public int SleepBeforeReceiveMsec { get; set; }
 
         /// <summary>
         /// A new session starts with empty statistics and fresh readers, so partial bytes left from
@@ -343,13 +364,13 @@ namespace TalviRen.Hardware.Solvavo
         }
 
         public void SendPacket(AuxAddress sourceAddress, AuxAddress receiverAddress,
-            SolvavoCommand command, params byte[] dataBytes)
+            GenericAuxCommand command, params byte[] dataBytes)
         {
             AuxPacket packet = new AuxPacket(sourceAddress, receiverAddress, command, dataBytes);
             SendPacket(packet);
         }
 
-        public AuxPacket SendReceiveVerified(AuxAddress receiverAddress, SolvavoCommand command,
+        public AuxPacket SendReceiveVerified(AuxAddress receiverAddress, GenericAuxCommand command,
             int[] expectedResponsePayloadSizes,
             params byte[] dataBytes)
         {
@@ -421,6 +442,9 @@ namespace TalviRen.Hardware.Solvavo
                 }
             }
             
+            if (SleepBeforeReceiveMsec > 0)
+                Thread.Sleep(SleepBeforeReceiveMsec);
+
             // read until we get a valid packet        
             int numScans = 0;
             var packetScanTimer = Stopwatch.StartNew();
@@ -451,7 +475,7 @@ namespace TalviRen.Hardware.Solvavo
                 }
 
 
-                if (response.Command != command)
+                if (VerifyResponseCommand && (byte)response.Command != command.Byte)
                 {
                     _sessionLog.Trace("PktTime {0}: Ignoring packet with command {1} (looking for {2})", packetSW.ElapsedMilliseconds, response.Command, command);
                     continue;
@@ -478,7 +502,7 @@ namespace TalviRen.Hardware.Solvavo
         }
 
         public AuxPacket SendReceiveRetry(AuxAddress receiverAddress,
-            SolvavoCommand command, int[] expectedResponsePayloadSizes,
+            GenericAuxCommand command, int[] expectedResponsePayloadSizes,
             params byte[] dataBytes)
         {
             // forward to verified 
@@ -518,7 +542,7 @@ namespace TalviRen.Hardware.Solvavo
         }
 
         public AuxPacket SendReceiveRetry(AuxAddress receiverAddress,
-            SolvavoCommand command, int expectedResponsePayloadSize,
+            GenericAuxCommand command, int expectedResponsePayloadSize,
             params byte[] dataBytes)
         {
             return SendReceiveRetry(receiverAddress, command, new int[] {expectedResponsePayloadSize}, dataBytes);

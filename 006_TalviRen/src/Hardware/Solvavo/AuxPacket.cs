@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SRS;
 
 namespace TalviRen.Hardware.Solvavo
 {
@@ -138,11 +137,11 @@ namespace TalviRen.Hardware.Solvavo
 
 
         public AuxPacket(AuxAddress sourceAddress, AuxAddress receiverAddress,
-            SolvavoCommand command, params byte[] dataBytes)
+            GenericAuxCommand command, params byte[] dataBytes)
         {
             SourceAddress = sourceAddress;
             ReceiverAddress = receiverAddress;
-            Command = command;
+            Command = (SolvavoCommand)command.Byte;
             // The data is copied into a new list, so later changes to the caller's array do not
             // alter the packet.
             DataBytes = new List<byte>(dataBytes);

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 
-using TalviRen.Allshare;
 using NLog;
 
 namespace TalviRen.Hardware.Solvavo {

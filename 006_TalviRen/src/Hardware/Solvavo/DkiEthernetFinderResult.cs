@@ -1,8 +1,8 @@
 using System;
 using System.Net;
 using System.Text;
+using TalviRen.Extensions;
 
-using TalviRen.Allshare;
 
 namespace TalviRen.Hardware.Solvavo {
     public class DkiEthernetFinderResult {

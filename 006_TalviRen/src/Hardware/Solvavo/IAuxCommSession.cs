@@ -13,12 +13,12 @@ namespace TalviRen.Hardware.Solvavo
     void Disconnect();
 
     // Starts a send/response/retry cycle.
-    AuxPacket SendReceiveRetry(AuxAddress receiverAddress, SolvavoCommand command,
+    AuxPacket SendReceiveRetry(AuxAddress receiverAddress, GenericAuxCommand command,
                     int expectedResponsePayloadSizes, params byte[] dataBytes);
 
     // Supports passing an array of acceptable response sizes.
     AuxPacket SendReceiveRetry(AuxAddress receiverAddress,   // aux addr
-                    SolvavoCommand command,          // command code
+                    GenericAuxCommand command,       // command code
                     int[] expectedResponsePayloadSizes, // expected payload sizes
                     params byte[] dataBytes);          // optional payload bytes
 

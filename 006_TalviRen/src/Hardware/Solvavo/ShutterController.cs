@@ -21,6 +21,11 @@ namespace TalviRen.Hardware.Solvavo
         Closing = 0x0c,
         InBetween = 0x0e,
         Error = 0x10,
+        ErrorComm = 0x11,
+        ErrorMotorFault = 0x12,
+        ErrorTimeoutFindingSwitch = 0x13,
+        ErrorInvalidSwitchState = 0x14,
+        SingleInstalledNotUsed = 0x20,
 
 
         Unknown = 0xff,

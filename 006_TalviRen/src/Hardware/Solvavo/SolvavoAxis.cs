@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TalviRen.Util;
 using TalviRen.Hardware;
 
 namespace TalviRen.Hardware.Solvavo

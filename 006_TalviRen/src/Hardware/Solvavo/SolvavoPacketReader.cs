@@ -1,7 +1,6 @@
 using NLog;
 using TalviRen.Extensions;
 using TalviRen.Maths;
-using TalviRen.Platform;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using TalviRen.Extensions;
 
 namespace TalviRen.Hardware.Solvavo
 {

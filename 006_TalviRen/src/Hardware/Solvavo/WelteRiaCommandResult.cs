@@ -5,6 +5,7 @@ namespace TalviRen.Hardware.Solvavo
   {
     // generic command result status
     CMD_OK                = 0,
+    Success               = CMD_OK,
     /// <summary>
     /// Generic results 0 to 5, with 255 for unlisted errors.
     /// </summary>

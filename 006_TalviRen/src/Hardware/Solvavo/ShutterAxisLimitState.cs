@@ -1,7 +1,7 @@
 namespace TalviRen.Hardware.Solvavo
 {
   // flapper axis limit state (part of bit-packed line states)
-  public enum FlapperAxisLimitState
+  public enum ShutterAxisLimitState
   {
     /// <summary>
     /// Limit states fit in four bits; 15 is the all-ones value.

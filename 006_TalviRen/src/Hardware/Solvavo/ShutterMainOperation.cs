@@ -2,7 +2,7 @@ namespace TalviRen.Hardware.Solvavo
 {
   // Flapper main controller operation codes
   
-  public enum FlapperMainOperation
+  public enum ShutterMainOperation
   {
     /// <summary>
     /// Zero is idle; codes 1 to 10 follow the open-then-close sequence in order.
@@ -32,6 +32,7 @@ namespace TalviRen.Hardware.Solvavo
     /// <summary>
     /// An error lock ends the sequence.
     /// </summary>
-    FLM_OP_ERRLOCK        = 13
+    FLM_OP_ERRLOCK        = 13,
+    RefineMotion          = 14
   }
 }

@@ -2,7 +2,7 @@ namespace TalviRen.Hardware.Solvavo
 {
   // Flapper main controller protocol commands
   
-  public enum FlapperMainCommand
+  public enum ShutterMainCommand
   {
     /// <summary>
     /// Command codes are not contiguous; reset is 15 and 233 and 254 match the generic
@@ -15,6 +15,7 @@ namespace TalviRen.Hardware.Solvavo
     FLM_STOP                = 5,
     FLM_ADC                 = 6,
     FLM_RESET               = 15,
+    FLM_PROGRAMMER_ENABLE   = 129,
     /// <summary>
     /// Same code as CMD_RESTOREDFLTS.
     /// </summary>

@@ -4,7 +4,7 @@ namespace TalviRen.Hardware.Solvavo
     /// Command codes sent to the flap controller board; values are fixed by the board, so
     /// renumbering breaks communication. Codes 0x07 to 0x0E are not defined here.
     /// </summary>
-    public enum FlapperSubBoardCommand
+    public enum ShutterAxisCommand
     {
         FLX_OPEN = 0x01,
         FLX_CLOSE = 0x02,
@@ -13,7 +13,14 @@ namespace TalviRen.Hardware.Solvavo
         FLX_STOP = 0x05,
         FLX_ADC = 0x06,
 
+        FLX_TIMEOUT = 0x07,
+        FLX_CURRLIM = 0x08,
+        FLX_POSITION = 0x09,
+
        FLX_RESET = 0x0F, 
+        CMD_FORCE_RESET = 128,
+        CMD_RESTOREDFLTS = 233,
+        FLX_GET_VERSION = 254,
     }
 
     /// <summary>
