@@ -19,10 +19,9 @@ namespace FENREFEN.Devices
         }
 
         /// <summary>
-        /// Connection is checked on AxisRole.Focuser1 no matter which axis index this instance
-        /// drives.
+        /// Connection is checked on the role of the axis this instance drives.
         /// </summary>
-        public bool IsConnected { get => _service.IsAxisConnected(AxisRole.Focuser1); }
+        public bool IsConnected { get => _service.IsAxisConnected(_service.Axis[_axisIndex].Role); }
 
         public bool HasOwnConnection { get => true; }
 

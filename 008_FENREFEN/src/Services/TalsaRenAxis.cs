@@ -9,7 +9,7 @@ namespace FENREFEN.Services
     {
         public AxisMotionHandler MotionHandler { get; set; } = AxisMotionHandler.None();
 
-        public TalsaRenAxis(AxisRole role, short apAddressAbs)
+        public TalsaRenAxis(AxisRole role, short apAddressAbs = 0)
             : base(role)
         {
             ApAddressAbs = (byte)apAddressAbs;

@@ -33,8 +33,8 @@ namespace FENREFEN.Devices.Profiles
             return "WelteRia." + instanceID + ".Controller";
         }
         /// <summary>
-        /// Only the standard, large and base IDs are mapped here; any other ID, including the
-        /// mirror cover one, throws ArgumentException.
+        /// Any ID other than the standard, large, base and mirror cover ones throws
+        /// ArgumentException.
         /// </summary>
         public static WelteRiaControllerDeviceProfile InstanceIDToDeviceProfile(string instanceID)
         {
@@ -44,6 +44,8 @@ namespace FENREFEN.Devices.Profiles
                 return App.DeviceProfiles.WelteRiaController_LargeOta;
             else if (instanceID == InstanceID_Base)
                 return App.DeviceProfiles.WelteRiaController_Base;
+            else if (instanceID == InstanceID_StandaloneMirrorCover)
+                return App.DeviceProfiles.WelteRiaController_StandaloneMirrorCover;
             else
                 throw new ArgumentException("Unrecognized WelteRia InstanceID: " + instanceID);
         }
@@ -97,6 +99,7 @@ namespace FENREFEN.Devices.Profiles
         private Services.TemperatureService.TemperatureInterface _myTemperatureInterface = null;
         private Services.HeaterService.HeaterInterface _myHeaterInterface = null;
         private Services.FanService.FanInterface _myFanInterface = null;
+        private bool _fansHeatersSetUp = false;
 
         /// <summary>
         /// The config ID is built from the instance ID, so each instance keeps its own settings
@@ -171,14 +174,12 @@ namespace FENREFEN.Devices.Profiles
 
                 // (Fans and heaters are not supported on the WELVARIA because 
                 // its top-end layout has its port and power board in the same place.)
-                if (App.ActiveDeviceProfiles.Mount == App.DeviceProfiles.AcrPW1000Mount
-                    || App.ActiveDeviceProfiles.Mount == App.DeviceProfiles.AcrCdk700v2Mount)
-                {
-                    // WELVARIA and CDK no longer have fan/heaters
-                    this.HasFansHeaters = false;
-                }
+                // WELVARIA and CDK no longer have fan/heaters; the choice holds until teardown.
+                _fansHeatersSetUp = HasFansHeaters
+                    && App.ActiveDeviceProfiles.Mount != App.DeviceProfiles.AcrPW1000Mount
+                    && App.ActiveDeviceProfiles.Mount != App.DeviceProfiles.AcrCdk700v2Mount;
 
-                // The Has flags chosen here also decide what TeardownDevice removes, so both
+                // The flags chosen here also decide what TeardownDevice removes, so both
                 // methods must test them the same way.
                 if (HasTemps)
                 {
@@ -191,7 +192,7 @@ namespace FENREFEN.Devices.Profiles
                     _myTemperatureInterface = new Services.TemperatureService.TemperatureInterface(service, this);
                     App.TemperatureInterfaces.Add(_myTemperatureInterface);
                 }
-                if (HasFansHeaters)
+                if (_fansHeatersSetUp)
                 {
                     service.SetupFansHeaters();
                     _myFanInterface = new FanInterface(service);
@@ -221,7 +222,7 @@ namespace FENREFEN.Devices.Profiles
                 _myTemperatureInterface = null;
             }
 
-            if (HasFansHeaters)
+            if (_fansHeatersSetUp)
             {
                 App.FanController.Remove(_myFanInterface);
                 _myFanInterface = null;
@@ -244,7 +245,7 @@ namespace FENREFEN.Devices.Profiles
                         service.TeardownTemps();
                     }
 
-                    if (HasFansHeaters)
+                    if (_fansHeatersSetUp)
                     {
                         service.TeardownFansHeaters();
                     }
@@ -264,6 +265,7 @@ namespace FENREFEN.Devices.Profiles
                     // The container is cleared even when disconnect throws, so a later setup
                     // creates a fresh service.
                     container.Clear();
+                    _fansHeatersSetUp = false;
                 }
             }
 

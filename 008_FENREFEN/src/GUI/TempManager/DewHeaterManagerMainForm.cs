@@ -121,7 +121,7 @@ public class DewHeaterManagerMainForm : Form
 		InitializeComponent();
 		_notificationForm = new AltaNix.NotificationForm();
 		WinFormsThemer.ApplyTheme(_notificationForm);
-		App.Settings.Load();
+		TempMgr.Settings.Load();
 		try
 		{
 			_ascomUtil = AscomUtilities_Util.Create("ASCOM.Utilities.Util");

@@ -70,9 +70,7 @@ namespace FENREFEN.GUI.TempManager
             try
             {
                 _binder.GuiToSettings();
-                // Saves App.Settings, not TempMgr.Settings, which is where the bound values were
-                // written.
-                App.Settings.Save();
+                TempMgr.Settings.Save();
             }
             catch (Exception ex)
             {

@@ -70,8 +70,9 @@ namespace FENREFEN.Services.TempManager {
         bool _isNight = true;
 
         public TempManager() {
-            // Modes stay at Off until settings raise ValueChanged.
+            // Modes follow the settings now and on every ValueChanged.
             App.TempManagerSettings.ValueChanged += SetControlModesFromConfig;
+            SetControlModesFromConfig();
         }
 
         /// <summary>

@@ -1,0 +1,54 @@
+using System;
+
+namespace TalviRen.Hardware.Solvavo
+{
+    /// <summary>
+    /// Which role each heater/fan I/O channel of a WelteRia controller serves, per telescope
+    /// model. The channel index is the one WelteRiaHeaterFanClient switches.
+    /// </summary>
+    public class WelteRiaIOChannels
+    {
+        private readonly WelteRiaIOChannelRole[] _roles;
+
+        public WelteRiaIOChannels(params WelteRiaIOChannelRole[] roles)
+        {
+            _roles = roles;
+        }
+
+        public int NumChannels => _roles.Length;
+
+        public WelteRiaIOChannelRole GetRole(int channelIndex)
+        {
+            return _roles[channelIndex];
+        }
+
+        /// <summary>
+        /// The channel that serves the role, or -1 if no channel does.
+        /// </summary>
+        public int GetChannel(WelteRiaIOChannelRole role)
+        {
+            return Array.IndexOf(_roles, role);
+        }
+
+        public static readonly WelteRiaIOChannels DR350 = new WelteRiaIOChannels(
+            WelteRiaIOChannelRole.Fan1, WelteRiaIOChannelRole.Fan2, WelteRiaIOChannelRole.Fan3,
+            WelteRiaIOChannelRole.Fan4, WelteRiaIOChannelRole.HeaterInduction1, WelteRiaIOChannelRole.HeaterInduction2);
+
+        public static readonly WelteRiaIOChannels RC700 = new WelteRiaIOChannels(
+            WelteRiaIOChannelRole.Fan1, WelteRiaIOChannelRole.Fan2, WelteRiaIOChannelRole.Fan3,
+            WelteRiaIOChannelRole.Fan4, WelteRiaIOChannelRole.Fan5, WelteRiaIOChannelRole.HeaterInduction1,
+            WelteRiaIOChannelRole.HeaterInduction2, WelteRiaIOChannelRole.HeaterInduction3);
+
+        public static readonly WelteRiaIOChannels RC1000 = new WelteRiaIOChannels(
+            WelteRiaIOChannelRole.Fan1, WelteRiaIOChannelRole.Fan2, WelteRiaIOChannelRole.Fan3,
+            WelteRiaIOChannelRole.Fan4, WelteRiaIOChannelRole.Fan5, WelteRiaIOChannelRole.Fan6,
+            WelteRiaIOChannelRole.Fan7, WelteRiaIOChannelRole.Fan8, WelteRiaIOChannelRole.HeaterInduction1,
+            WelteRiaIOChannelRole.HeaterInduction2, WelteRiaIOChannelRole.HeaterInduction3,
+            WelteRiaIOChannelRole.M3Heat, WelteRiaIOChannelRole.OutputSignalA);
+
+        public static readonly WelteRiaIOChannels CDK1000 = new WelteRiaIOChannels(
+            WelteRiaIOChannelRole.Fan1, WelteRiaIOChannelRole.Fan2, WelteRiaIOChannelRole.Fan3,
+            WelteRiaIOChannelRole.Fan4, WelteRiaIOChannelRole.Fan5, WelteRiaIOChannelRole.HeaterInduction1,
+            WelteRiaIOChannelRole.HeaterInduction2, WelteRiaIOChannelRole.M3Heat, WelteRiaIOChannelRole.OutputSignalA);
+    }
+}
