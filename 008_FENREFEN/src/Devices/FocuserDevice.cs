@@ -3,6 +3,7 @@ using TalviRen;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 namespace FENREFEN.Devices
 {

@@ -8,6 +8,7 @@ using TalviRen;
 using TalviRen.Hardware.Elmo;
 using TalviRen.Paths;
 using TalviRen.Scripting;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 
 namespace FENREFEN.Services

@@ -1,7 +1,5 @@
 using SyreLio.GMAS.EASComponents.MMCLibDotNET;
 using NLog;
-using FENREFEN.Model.Target;
-using FENREFEN.Services.Controller;
 using FENREFEN.Settings;
 using FENREFEN.Settings.Devices;
 using FENREFEN.Settings.Devices.Mounts;
@@ -10,7 +8,6 @@ using TalviRen.Config;
 using TalviRen.Hardware;
 using TalviRen.Maths;
 using TalviRen.MotionControl;
-using TalviRen.PwfEncoders;
 using TalviRen.Scripting;
 using TalviRenMaestro;
 using System;
@@ -21,6 +18,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 namespace FENREFEN.Services
 {

@@ -1,6 +1,7 @@
 using System;
 using TalviRen.Maths;
 using TalviRen;
+using RollingStatsCalculator = TalviRen.Maths.RollingStatsCalculator;
 
 namespace FENREFEN.Services
 {

@@ -1,4 +1,3 @@
-using FENREFEN.Helpers;
 using FENREFEN.Settings;
 using NLog;
 using System;
@@ -16,7 +15,6 @@ using FENREFEN.Settings.Devices.Controllers;
 using FENREFEN.Services.TemperatureService;
 using TalviRen.Scripting;
 using FENREFEN.Services.FanService;
-using FENREFEN.Settings.Misc;
 using FENREFEN.Settings.Devices.Shared;
 
 namespace FENREFEN.Services
@@ -509,7 +507,7 @@ namespace FENREFEN.Services
             // length and order.
             if (sensorIndex >= sensorIDs.Length) return;
 
-            var tempC = solvavoKit.GetTemperatureCelsius(sensorIDs[sensorIndex]);
+            var tempC = solvavoKit.GetTemperatureCelsius((int)sensorIDs[sensorIndex]);
             // A reading of -999.0 sets no new value for that role. The status is still published
             // below.
             if (tempC != -999.0)

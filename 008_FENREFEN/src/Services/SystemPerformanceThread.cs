@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using Stopwatch = System.Diagnostics.Stopwatch;
+using RollingStatsCalculator = TalviRen.Maths.RollingStatsCalculator;
 
 namespace FENREFEN.Services
 {

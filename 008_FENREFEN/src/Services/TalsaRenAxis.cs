@@ -1,5 +1,4 @@
 using System;
-using PXP.Devices.ECAT;
 
 using FENREFEN.Services;
 

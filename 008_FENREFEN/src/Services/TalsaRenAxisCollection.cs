@@ -2,8 +2,7 @@ namespace FENREFEN.Services
 {
     using System.Linq;
     using TalviRen.Hardware.Elmo;
-    using TalviRen.Hardware.ElmoMMC;
-
+    
     internal class TalsaRenAxisCollection : AxisCollection<TalsaRenAxis>
     {
         /// <returns>An axis with address equal to <paramref name="apAddressAbs"/>, or null if no such axis exists.</returns>

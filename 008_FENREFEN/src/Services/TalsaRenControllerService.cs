@@ -23,6 +23,7 @@ using FENREFEN.Settings.Devices.Mounts;
 using TalviRen.Maths;
 using TalviRen.MotionControl;
 using TalviRen.Scripting;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionControllerService
 {

@@ -23,6 +23,7 @@ using TalviRen.Hardware.Solvavo;
 using TalviRen.MotionControl;
 using TalviRen.Maths;
 using TalviRen.Scripting;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 namespace FENREFEN.Services
 {
@@ -1206,7 +1207,7 @@ namespace FENREFEN.Services
             {
                 var sensorID = _detectedTempSensors[i];
                 var role = OneWireIDToRole(sensorID);
-                var temp = _tempClient.GetTemperatureCelsius(sensorID);
+                var temp = _tempClient.GetTemperatureCelsius((TempSensorId)sensorID);
 
                 // Only the four optical and ambient roles are published. Sensors with other roles
                 // are read from the bus but not reported.

@@ -1,5 +1,4 @@
 using TalviRen.Config;
-using TalviRen.Extensions;
 
 namespace FENREFEN.Settings.Devices {
   /// <summary>

@@ -1,6 +1,5 @@
 using FENREFEN.Settings.Devices.Shared;
 using TalviRen.Config;
-using TalviRen.Extensions;
 
 namespace FENREFEN.Settings.Devices {
   /// <summary>

@@ -1,6 +1,5 @@
 using FENREFEN.Settings.Devices.Shared;
 using TalviRen.Config;
-using TalviRen.Extensions;
 using TalviRen.MotionControl;
 
 namespace FENREFEN.Settings.Devices {

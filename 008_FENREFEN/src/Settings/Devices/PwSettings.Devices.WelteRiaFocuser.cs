@@ -1,7 +1,6 @@
 using FENREFEN.Devices.Profiles;
 using FENREFEN.Settings.Devices.Shared;
 using TalviRen.Config;
-using TalviRen.Extensions;
 
 namespace FENREFEN.Settings.Devices {
   /// <summary>

@@ -1,5 +1,4 @@
 using TalviRen.Config;
-using TalviRen.Extensions;
 using TalviRen.MotionControl;
 
 namespace FENREFEN.Settings.Devices.Shared {
