@@ -1,4 +1,5 @@
 using TalviRen.Astro;
+using TalviRen.Maths;
 
 namespace TalviRen.Catalogs
 {
