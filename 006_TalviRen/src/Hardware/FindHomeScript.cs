@@ -10,7 +10,7 @@ namespace TalviRen.Hardware
 	/// </summary>
 	public class FindHomeScript : YieldScript
 	{
-		public FindHomeScriptSettings Settings;
+		public FindHomeScriptParams Params;
 		public bool Succeeded { get; private set; } = false;
 		private FindHomeAxisAdapter Axis;
 
@@ -21,15 +21,20 @@ namespace TalviRen.Hardware
 
 		public event Action<string> MessageLogged;
 
+		/// <summary>
+		/// Raised once, when the run completes with Succeeded set.
+		/// </summary>
+		public event Action FindHomeSucceeded;
+
 		public double OldEncoderPositionAtHome { get; private set; }
 
 		protected override IEnumerator Main()
 		{
-			if(Settings == null) {
-				throw new InvalidOperationException("Provide settings before running FindHomeScript");
+			if(Params == null) {
+				throw new InvalidOperationException("Provide Params before running FindHomeScript");
 			}
 
-			double unitsPerSec = Settings.InitialVelocityUnitsPerSecond;
+			double unitsPerSec = Params.InitialVelocityUnitsPerSecond;
 			var axisStatus = Axis.GetStatus(
 				FindHomeAxisAdapterValueID.IsNegativeSoftwareLimitEnabled,
 				FindHomeAxisAdapterValueID.IsPositiveSoftwareLimitEnabled);
@@ -73,10 +78,10 @@ namespace TalviRen.Hardware
 				double searchDistance;
 				int searchDirection;
 				if(moveForward) {
-					searchDistance = Settings.MaxPositiveInitialSearchDistance;
+					searchDistance = Params.MaxPositiveInitialSearchDistance;
 					searchDirection = 1;
 				} else {
-					searchDistance = Settings.MaxNegativeInitialSearchDistance;
+					searchDistance = Params.MaxNegativeInitialSearchDistance;
 					searchDirection = -1;
 				}
 				Axis.Goto(axisStatus.Position + searchDirection * searchDistance, unitsPerSec);
@@ -124,11 +129,11 @@ namespace TalviRen.Hardware
 				// initial 10 and final 1, the speeds are 10, 3.3 and 1.089, and the edge found at
 				// 1.089 is kept. An initial speed already at or below the final speed accepts the
 				// first edge of either kind.
-				if(unitsPerSec <= Settings.FinalApproachVelocityUnitsPerSecond) {
+				if(unitsPerSec <= Params.FinalApproachVelocityUnitsPerSecond) {
 					Log($"Found home at {transitionPos:0.00}");
 					OldEncoderPositionAtHome = transitionPos;
 
-					if(Settings.SetEncoderAfterHoming) {
+					if(Params.SetEncoderAfterHoming) {
 						const int waitForSettleTimeoutMs = 2000;
 
 						// Polls at most 20 times, 100 ms apart; the encoder is set even if motion
@@ -150,24 +155,24 @@ namespace TalviRen.Hardware
 							Delay(100);
 							yield return 0;
 						}
-						Log($"Resetting encoder to {Settings.EncoderValueToSetAfterHoming}");
-						Axis.SetEncoder(Settings.EncoderValueToSetAfterHoming);
+						Log($"Resetting encoder to {Params.EncoderValueToSetAfterHoming}");
+						Axis.SetEncoder(Params.EncoderValueToSetAfterHoming);
 					}
 
 					// From here a cancel leaves the limits as set below.
 					RemoveCancelHandler(enableSoftwareLimitsIfCancelled);
 
-					if(Settings.SetLimitsAfterHoming) {
-						Log($"Setting controller position limits to the range {Settings.NegativeLimitToSetAfterHoming} to {Settings.PositiveLimitToSetAfterHoming}");
-						Axis.SetNegativeSoftwareLimitPosition(Settings.NegativeLimitToSetAfterHoming);
-						Axis.SetPositiveSoftwareLimitPosition(Settings.PositiveLimitToSetAfterHoming);
+					if(Params.SetLimitsAfterHoming) {
+						Log($"Setting controller position limits to the range {Params.NegativeLimitToSetAfterHoming} to {Params.PositiveLimitToSetAfterHoming}");
+						Axis.SetNegativeSoftwareLimitPosition(Params.NegativeLimitToSetAfterHoming);
+						Axis.SetPositiveSoftwareLimitPosition(Params.PositiveLimitToSetAfterHoming);
 						Axis.SetNegativeSoftwareLimitEnabled(true);
 						Axis.SetPositiveSoftwareLimitEnabled(true);
 					}
 
-					if(Settings.GotoTargetAfterHoming) {
-						Log($"Goto final position {Settings.TargetPositionAfterHoming}");
-						Axis.Goto(Settings.TargetPositionAfterHoming, Settings.FinalGotoVelocityPerSecond);
+					if(Params.GotoTargetAfterHoming) {
+						Log($"Goto final position {Params.TargetPositionAfterHoming}");
+						Axis.Goto(Params.TargetPositionAfterHoming, Params.FinalGotoVelocityPerSecond);
 
 						while(true) {
 							axisStatus = Axis.GetStatus(
@@ -191,6 +196,7 @@ namespace TalviRen.Hardware
 
 					// Also reached when the final goto ends in an error.
 					Succeeded = true;
+					FindHomeSucceeded?.Invoke();
 					yield break;
 				}
 			}

@@ -14,6 +14,8 @@ namespace TalviRen.Hardware
 
         private bool disposedValue = false; // To detect redundant calls
 
+        private RollingFileWriter _logWriter;
+
         public TcpCommunicator(string host, int port)
         {
             Host = host;
@@ -69,6 +71,31 @@ namespace TalviRen.Hardware
             get { return false; }
         }
 
+        public System.Net.EndPoint RemoteEndPoint
+        {
+            get { return _sock?.RemoteEndPoint; }
+        }
+
+        /// <summary>
+        /// Every read and write is written to the file as a line of hex bytes until StopLogging.
+        /// </summary>
+        public void StartLogging(RollingFileWriter writer)
+        {
+            _logWriter = writer;
+        }
+
+        public void StopLogging()
+        {
+            _logWriter = null;
+        }
+
+        private void Log(string direction, byte[] buffer, int offset, int length)
+        {
+            var writer = _logWriter;
+            if (writer != null && length > 0)
+                writer.WriteLine("{0:HH:mm:ss.fff} {1} {2}", DateTime.UtcNow, direction, StringUtil.ToHexString(new ArraySegment<byte>(buffer, offset, length)));
+        }
+
         public void Open()
         {
             try {
@@ -100,7 +127,9 @@ namespace TalviRen.Hardware
         public int Read(byte[] buffer, int offset, int length)
         {
             try {
-                return _sock.Receive(buffer, offset, length, SocketFlags.None);
+                int n = _sock.Receive(buffer, offset, length, SocketFlags.None);
+                Log("RECV", buffer, offset, n);
+                return n;
             }
             catch(SocketException se) {
                 // Receive timeouts come back as these socket errors; turning them into
@@ -120,6 +149,7 @@ namespace TalviRen.Hardware
         public void Write(byte[] buffer, int offset, int length)
         {
             _sock.Send(buffer, offset, length, SocketFlags.None);
+            Log("SEND", buffer, offset, length);
         }
 
         #region IDisposable Support

@@ -7,6 +7,11 @@ namespace TalviRen.MotionControl {
 		MS_STOPPED = 1,
 		MS_STOPPING = 2,
 		MS_GOTO = 3,
-		MS_GOTO_FINISHED = 4
+		MS_GOTO_FINISHED = 4,
+		NotMoving = MS_STOPPED,
+		Moving = MS_GOTO,
+		ProfilerGoto = MS_GOTO,
+		Done = MS_GOTO_FINISHED,
+		EncoderPositionMove = MS_GOTO_FINISHED
 	}
 }

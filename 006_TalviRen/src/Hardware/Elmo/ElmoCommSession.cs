@@ -57,6 +57,11 @@ namespace TalviRen.Hardware.Elmo
         public bool DoSingleWriteForRequests { get; set; } = false;
 		public int DefaultTimeoutMsec { get; set; } = 500;
 
+		/// <summary>
+		/// When false, errors the drive reports (ElmoException) are not logged; other errors are.
+		/// </summary>
+		public bool LogElmoErrorCodes { get; set; } = true;
+
 		// The NLog logger
         private NLog.Logger _log;
 
@@ -1130,6 +1135,8 @@ namespace TalviRen.Hardware.Elmo
 
         private void LogError(Exception ex, string text)
         {
+            if (!LogElmoErrorCodes && ex is ElmoException)
+                return;
             if (_commSessionId != null)
             {
                 text = _commSessionId + " " + text;

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using NLog;
 using TalviRen.Hardware.Solvavo;
 using TalviRen.Scripting;
-using ValleRa.Hardware;
 
 namespace TalviRen.Hardware.Elmo {
     /// <summary>

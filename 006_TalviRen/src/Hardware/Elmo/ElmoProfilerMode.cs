@@ -8,6 +8,7 @@ namespace TalviRen.Hardware.Elmo
     /// </summary>
     NoMotion                    = 0,
     ProfilePositionMode         = 1,
+    ProfiledPositionMode        = ProfilePositionMode,
     Reserved1                   = 2,
     ProfileVelocityMode         = 3,
     ProfileTorqueMode           = 4,

@@ -50,6 +50,7 @@ namespace TalviRen.Hardware.Elmo
     /// These named codes are also used as keys below, so the constants and the table stay in step.
     /// </summary>
     public const int ChecksumOfDataIncorrect = 142;
+    public const int CrcNotValid = ChecksumOfDataIncorrect;
 
     private static System.Collections.Generic.Dictionary<int, string> Descriptions;
 

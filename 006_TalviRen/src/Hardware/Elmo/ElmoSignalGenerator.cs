@@ -13,6 +13,7 @@ namespace TalviRen.Hardware.Elmo
 		public enum ControlModeType
 		{
 			Current = 1,
+			prcmCurrent = Current,
 			Velocity = 2,
 			Position = 5
 		}
@@ -20,6 +21,7 @@ namespace TalviRen.Hardware.Elmo
 		public enum UnitsType
 		{
 			CurrentAmps = 1,
+			amps = CurrentAmps,
 			VelocityCountsPerSec = 2,
 			PositionCounts = 3
 		}
@@ -27,6 +29,7 @@ namespace TalviRen.Hardware.Elmo
 		public enum WaveType
 		{
 			Sine = 0,
+			sine = Sine,
 			Square = 1
 		}
 

@@ -1,4 +1,3 @@
-using TalviRen.Mathematics;
 using System;
 using System.Linq;
 

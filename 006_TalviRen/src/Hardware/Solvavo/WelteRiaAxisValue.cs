@@ -24,6 +24,13 @@ namespace TalviRen.Hardware.Solvavo
     MOTOR_UTILIZATION       = 15,
     FILTERED_VELOCITY       = 16,
     ACCUMULATED_VELOCITY_INTEGRAL = 17,
+    SgAvr                   = 18,
+    Position                = POSITION,
+    ActualPosition          = POSITION,
+    StatusWord              = STATUS_WORD,
+    StatusWordCode          = STATUS_WORD,
+    OutputSignal            = FINAL_OUTPUT_SIGNAL,
+    MotorServoFollowingError_TargetMinusActual = POSITION_ERROR,
 
     // software and hardware configuration values
     PEAK_CURRENT            = 128,

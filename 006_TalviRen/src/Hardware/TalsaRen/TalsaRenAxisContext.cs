@@ -1,5 +1,4 @@
 using TalviRen.Hardware.Elmo;
-using TalviRen.Spatial;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,4 @@
 using TalviRen.Datastruct;
-using TalviRen.ExtensionMethods;
-using TalviRen.Spatial;
 using System;
 using System.Text;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
-using TalviRen.Spatial;
 
 namespace TalviRen.Hardware.TalsaRen
 {
