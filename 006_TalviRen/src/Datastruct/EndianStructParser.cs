@@ -170,6 +170,7 @@ namespace TalviRen.Datastruct
             byte[] bytes = new byte[lengthBytes];
             for (int i = 0; i < lengthBytes; i++)
                 bytes[i] = _structBytes[_structIndex + i];
+            _structIndex += lengthBytes;
 
             return bytes;
         }

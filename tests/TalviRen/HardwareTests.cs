@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using TalviRen.Datastruct;
+using TalviRen.Hardware;
+using TalviRen.Hardware.Elmo;
+using TalviRen.Hardware.Solvavo;
+using TalviRen.Hardware.TalsaRen;
+using TalviRen.MotionControl;
+using TalviRen.Scripting;
+using Xunit;
+
+namespace Tests.TalviRen
+{
+    public class HardwareTests
+    {
+        /// <summary>Accepts one connection on 127.0.0.1 and answers each request with reply(request).</summary>
+        static int ServeOnce(Func<byte[], byte[]> reply)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Task.Run(() =>
+            {
+                using (var s = listener.AcceptSocket())
+                {
+                    var buf = new byte[256];
+                    int n;
+                    while ((n = s.Receive(buf)) > 0)
+                    {
+                        byte[] r = reply(buf.Take(n).ToArray());
+                        if (r != null) s.Send(r);
+                    }
+                }
+                listener.Stop();
+            });
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        [Fact]
+        public void AuxAxisClientReadsValuesAndRejectsBadChecksum()
+        {
+            bool corrupt = false;
+            int port = ServeOnce(req =>
+            {
+                var p = AuxPacket.FromBytes(req);
+                Assert.True(p.HasGoodChecksum);
+                Assert.Equal(new byte[] { 2, 13 }, p.DataBytes);
+                var b = new EndianStructBuilder(Endianness.LittleEndian);
+                b.AddInt32(-1234);
+                b.AddInt32(0x13);    // motion state Moving, motor enabled
+                var reply = new AuxPacket(p.ReceiverAddress, AuxAddress.Computer, p.Command, b.GetBytes()).ToBytes(SolvavoProtocolMode.PCPort).ToArray();
+                if (corrupt) reply[reply.Length - 1] ^= 0xFF;
+                corrupt = true;
+                return reply;
+            });
+            using (var aux = new AuxCommSession(true, 50, "Test") { NumRetries = 1, PacketReadTimeoutMsec = 300 })
+            {
+                aux.ConnectTcp("127.0.0.1", port);
+                var axis = new WelteRiaAxisClient(aux, AuxAddress.Focuser);
+                object[] v = axis.GetValues(WelteRiaAxisValue.Position, WelteRiaAxisValue.StatusWord);
+                Assert.Equal(-1234, (int)v[0]);
+                var sw = WelteRiaAxisClient.ParseStatusWord((int)v[1]);
+                Assert.Equal(MotionState.Moving, sw.MotionState);
+                Assert.True(sw.IsMotorEnabled);
+                Assert.Throws<TimeoutException>(() => axis.GetValues(WelteRiaAxisValue.Position, WelteRiaAxisValue.StatusWord));
+            }
+        }
+
+        [Fact]
+        public void TalsaRenPacketRoundTripsAndShortMessageIsRejected()
+        {
+            var sent = new TalsaRenPacket(7, 1001, new byte[] { 1, 2, 3 });
+            var got = TalsaRenPacket.FromBytes(sent.ToBytes(), Endianness.LittleEndian);
+            Assert.Equal(1001, got.Command);
+            Assert.Equal(new byte[] { 1, 2, 3 }, got.Payload);
+            Assert.True(got.HasValidChecksum);
+            Assert.Throws<ArgumentException>(() => TalsaRenPacket.FromBytes(sent.ToBytes().Take(8).ToArray(), Endianness.LittleEndian));
+        }
+
+        [Fact]
+        public void ElmoSessionParsesValueAndDriveError()
+        {
+            int port = ServeOnce(req =>
+            {
+                string cmd = Encoding.ASCII.GetString(req).TrimEnd('\r');
+                return Encoding.ASCII.GetBytes(cmd + "\r" + (cmd == "PX" ? "-42;" : "?21;"));
+            });
+            var elmo = new ElmoCommSession { NumAttempts = 1 };
+            elmo.ConnectWithCustomCommunicator(new TcpCommunicator("127.0.0.1", port));
+            Assert.Equal(-42, elmo.GetInt("PX"));
+            var ex = Assert.Throws<ElmoException>(() => elmo.SendCommand("MO=1"));
+            Assert.Equal(21, ex.ElmoErrorCode);
+            elmo.Disconnect();
+        }
+
+        /// <summary>An axis that moves one hundredth of its speed per status read; the home sensor is on above HomeAt.</summary>
+        class SimAxis : FindHomeAxisAdapter
+        {
+            public double Pos = 50000, Target = 50000, Vel, HomeAt = 10000, Encoder;
+            public override FindHomeAxisAdapterStatus GetStatus(params FindHomeAxisAdapterValueID[] values)
+            {
+                double d = Target - Pos;
+                Pos += Math.Sign(d) * Math.Min(Math.Abs(d), Vel / 100);
+                return new FindHomeAxisAdapterStatus { Position = Pos, HomeSensor = Pos > HomeAt, IsMotorEnabled = true, IsMoveInProgress = Pos != Target };
+            }
+            public override void Stop() => Target = Pos;
+            public override void Goto(double target, double vel) { Target = target; Vel = vel; }
+            public override void SetEncoder(double position) => Encoder = position;
+            public override void SetPositiveSoftwareLimitEnabled(bool isEnabled) { }
+            public override void SetNegativeSoftwareLimitEnabled(bool isEnabled) { }
+            public override void SetPositiveSoftwareLimitPosition(double value) { }
+            public override void SetNegativeSoftwareLimitPosition(double value) { }
+        }
+
+        [Fact]
+        public void FindHomeScriptSteppedToSuccess()
+        {
+            var axis = new SimAxis();
+            var p = FindHomeScriptParams.Series5FocuserDefaults;
+            var script = new FindHomeScript(axis) { Params = p };
+            bool succeeded = false;
+            script.FindHomeSucceeded += () => succeeded = true;
+            YieldScript s = script;
+            var sw = System.Diagnostics.Stopwatch.StartNew();
+            while (s != null && sw.ElapsedMilliseconds < 10000)
+                YieldScript.Step(ref s);
+            Assert.True(succeeded);
+            Assert.Equal(p.EncoderValueToSetAfterHoming, axis.Encoder);
+            Assert.InRange(script.OldEncoderPositionAtHome, 9800, 10200);
+        }
+    }
+}
