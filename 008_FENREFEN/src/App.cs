@@ -63,6 +63,8 @@ namespace FENREFEN
         public static TemperatureService.TemperatureInterfaces TemperatureInterfaces = new TemperatureService.TemperatureInterfaces();
         public static VolatileProperty<SimulatorService> SimulatedMountService = new VolatileProperty<SimulatorService>();
         public static VolatileProperty<CameraDriver> Camera = new VolatileProperty<CameraDriver>();
+        public static VolatileProperty<ShutterDriver> Shutter = new VolatileProperty<ShutterDriver>();
+        public static VolatileProperty<Flipbox.Driver> Flipbox = new VolatileProperty<Flipbox.Driver>();
 
         /// <summary>
         /// Raised (by the camera loop) with each image downloaded from the camera.

@@ -2,28 +2,16 @@ using System.Windows.Forms;
 using System.Net.NetworkInformation;
 using System.Collections.Concurrent;
 using Nancy.Hosting.Self;
-using DraleLix.GMAS.MMCCards;
 using TalviRen.Astro;
 using TalviRen.Maths;
-using TalviRen.Paths;
-using TalviRen.Devices;
-using TalviRen.Util;
-using TalviRen.Platform;
-using TalviRen.Devices.Interfaces;
-using TalviRen.Devices.Hardware;
-using TalviRen.Devices.HardwareProcessManagers;
-using ValleRa.MatchLib;
-using ValleRa.CatLib;
 using TalviRenZed;
 
 using TalviRen;
 using AltaNix;
 using PXPLibWF;
-using AltaNix.Maestro;
-using AltaNix.Maestro.Focuser;
 using TalviRen.Config;
-using TalviRen.Sky;
 using AltaNix.Controls;
+using GuiUtil = TalviRen.GuiUtil;
 
 namespace FENREFEN
 {

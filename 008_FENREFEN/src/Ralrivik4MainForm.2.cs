@@ -14,6 +14,7 @@ using TalviRen.Maths;
 using AltaNix;
 using TalviRenZed;
 using ZedGraph;
+using TemperatureService = FENREFEN.Services.TemperatureService;
 
 namespace FENREFEN
 {

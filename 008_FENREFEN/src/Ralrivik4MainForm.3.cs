@@ -15,8 +15,10 @@ using TalviRen;
 using TalviRen.Astro;
 using TalviRen.Maths;
 using AltaNix.Forms;
-using PXPLib;
+using TalviRen.PointXP;
 using Timer = System.Windows.Forms.Timer;
+using LogLevel = NLog.LogLevel;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 namespace FENREFEN
 {

@@ -8,11 +8,8 @@ using System.Collections.Generic;
 using NLog;
 
 using FENREFEN.GUI.Forms;
-using FENREFEN.GUI.Maestro;
 using FENREFEN.GUI.Settings;
-using FENREFEN.Planets;
 using FENREFEN.Services;
-using FENREFEN.Utility;
 
 using TalviRen;
 using TalviRen.Drivers.Camera;
@@ -21,22 +18,17 @@ using TalviRen.PowerConstants;
 using AltaNix;
 using AltaNix.DataAnalyzer;
 using AltaNix.Forms;
-using AltaNix.Controls.Charting;
-using AltaNix.Controls.Charting.XYPlot;
 
 using SimpleFits;
 
-using TalviRen.DataAnalyzer;
 using TalviRen.Utility;
 
 using TalviRen.Scripting;
 
 using ZedGraph;
-using FENREFEN.Utility.TempManager;
 
 using AltaNix;
 
-using FENREFEN.GUI.ActiveDevices;
 using FENREFEN.GUI.TempManager;
 using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 
@@ -209,32 +201,10 @@ namespace FENREFEN
 			// via BeginInvoke where the code may run off the form's thread.
 			IEnumerator ExposeScript(TalviRen.Scripting.YieldScript script)
 			{
-                double exposureTime, flatWatts, endDelay;
-                int areaX, areaY, areaWidth, areaHeight, numExposures;
-                bool syncExposure;
+                double flatWatts = 0, endDelay;
                 bool isDark;
 
                 try {
-                    exposureTime = 0;
-                    flatWatts = 0;
-                    // With no stored parameters, -1 for the area and count is passed to the camera
-                    // and numExposures stays negative, so the count check below never stops the
-                    // loop; only the continuous-exposure menu item or a failed start ends it.
-                    if (_exposureParameters == null) {
-                        areaX = areaY = areaWidth = areaHeight = numExposures = -1;
-                        syncExposure = true;
-                    } else {
-                        _exposureParameters = _exposureParameters.Value;
-                        exposureTime = _exposureParameters.Value.ExposureSec;
-                        areaX = _exposureParameters.Value.AreaX;
-                        areaY = _exposureParameters.Value.AreaY;
-                        areaWidth = _exposureParameters.Value.AreaWidth;
-                        areaHeight = _exposureParameters.Value.AreaHeight;
-                        numExposures = _exposureParameters.Value.NumExposures;
-                        syncExposure = _exposureParameters.Value.SyncExposure;
-                        flatWatts = _exposureParameters.Value.FlatWatts;
-                    }
-
                     // Parsed on every call to BeginExposure, so an edit to the end delay takes
                     // effect at the next press of Expose, not during a running series.
                     endDelay = TalviRen.Utility.DoubleSafeParser.Parse(textBoxCameraEndDelay.Text);
@@ -325,75 +295,19 @@ namespace FENREFEN
                         }
                     }
 
-                    while (true) {
-                        // A handler is added on every pass and never removed, so after N exposures
-                        // in one script each ExposureFinished event runs N handlers and the image
-                        // is pushed to the viewer N times.
-                        camera.ExposureFinished += delegate(ExposureResults expResults) {
-                            if (expResults.ImageArray == null) {
-                                Notification.Error("No image was returned from camera (check logs for more information)");
-                                return;
-                            }
+                    // The exposures run through the camera loop, on the camera API; a dark frame keeps
+                    // the camera shutter closed.
+                    if (!_exposureParameters.HasValue)
+                        _exposureParameters = camera.CreateExposureParameters(numericCameraExposureLengthSec.DoubleValue);
+                    var parameters = _exposureParameters.Value;
+                    parameters.OpenShutter = !isDark;
+                    _exposureParameters = parameters;
+                    IEnumerator exposures = new CameraExposureLoop { form = this, camera = camera }.RunExposures(script);
+                    while (exposures.MoveNext())
+                        yield return exposures.Current;
 
-                            app_cameraImageReceived(expResults.ImageArray);
-                        };
-
-                        try {
-                            camera.StartExposure(exposureTime, isDark, areaX, areaY, areaWidth, areaHeight, checkBoxCameraSynchronousPulsing.Checked, syncExposure);
-                        } catch (Exception ex) {
-                            TalviRen.Notification.Error("Unable to start camera exposure: " + ex.Message);
-                            // The start failure ends the series: continuous mode is turned off so
-                            // the user must re-arm it. The Expose button is re-enabled here and
-                            // again in the finally block.
-                            BeginInvoke((Action)delegate() {
-                                if (continuousExposuresToolStripMenuItem.Checked) {
-                                    continuousExposuresToolStripMenuItem.Checked = false;
-                                    TalviRen.Notification.Error("(Continuous exposures disabled)");
-                                }
-                                buttonCameraExpose.Enabled = true;
-                            });
-                            break;
-                        }
-
-                        // Polls the camera in short waits, yielding between polls so other scripts
-                        // and the UI keep running during long exposures.
-                        while (!camera.WaitUntilFinished(100, 10))
-                            yield return script.NextCycle;
-
-                        // A CameraState of 0 is treated as the ready state; any other value is
-                        // reported with its number.
-                        if (camera.CameraState == 0) {
-                            if (!camera.LastImageReceived) {
-                                Notification.Error("No image is ready from camera");
-                            }
-                        } else {
-                            Notification.Error("Camera is not ready (current state " + camera.CameraState + ")");
-                        }
-
-                        if (endDelay > 0) {
-                            yield return script.WaitTime(endDelay);
-                        }
-
-                        // Pre-decrement: with NumExposures = 3, the loop breaks after the third
-                        // exposure (3→2→1→0). A value of 0 breaks after the first, since 0 becomes
-                        // -1.
-                        if (numExposures >= 0) {
-                            if (--numExposures <= 0) {
-                                break;
-                            }
-                        }
-
-                        Notification.Info("Ready for next exposure");
-
-                        // For exposures that are not synchronized, the next one waits until camera
-                        // tracking reports Nominal.
-                        while (!syncExposure && camera.TrackingState != CameraDriver.TrackingStates.Nominal)
-                            yield return script.NextCycle;
-
-                        // Checked after each exposure, so clearing the menu item (or Abort) stops
-                        // the series once the current frame ends, not during it.
-                        if (!continuousExposuresToolStripMenuItem.Checked)
-                            break;
+                    if (endDelay > 0) {
+                        yield return script.WaitTime(endDelay);
                     }
                 } finally {
                     // Runs however the script ends, including an exception or break, so the Expose

@@ -36,7 +36,7 @@ namespace FENREFEN
                     while (true)
                     {
                         ExposureState exposureState = camera.ExposureState;
-                        if (exposureState == ExposureState.ImageReady)
+                        if (exposureState == ExposureState.ReadyForDownload)
                         {
                             int[,] image = camera.DownloadImageYX();
                             App.CameraImageReceived?.Invoke(image);

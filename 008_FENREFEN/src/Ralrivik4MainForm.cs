@@ -27,6 +27,8 @@ using TalviRenZed;
 using NLog;
 using Core = FENREFEN.Core;
 using FENREFEN.Settings;
+using Stopwatch = System.Diagnostics.Stopwatch;
+using GuiUtil = AltaNix.GuiUtil;
 
 namespace FENREFEN
 {
