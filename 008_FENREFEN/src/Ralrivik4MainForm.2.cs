@@ -12,6 +12,7 @@ using TalviRen.Extensions;
 using TalviRen.Hardware.Solvavo;
 using TalviRen.Maths;
 using AltaNix;
+using AltaNix.Controls;
 using TalviRenZed;
 using ZedGraph;
 using TemperatureService = FENREFEN.Services.TemperatureService;
