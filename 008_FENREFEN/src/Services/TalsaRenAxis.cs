@@ -1,5 +1,4 @@
 using System;
-using PXP.Devices.ECAT;
 
 using FENREFEN.Services;
 
@@ -9,7 +8,7 @@ namespace FENREFEN.Services
     {
         public AxisMotionHandler MotionHandler { get; set; } = AxisMotionHandler.None();
 
-        public TalsaRenAxis(AxisRole role, short apAddressAbs)
+        public TalsaRenAxis(AxisRole role, short apAddressAbs = 0)
             : base(role)
         {
             ApAddressAbs = (byte)apAddressAbs;
