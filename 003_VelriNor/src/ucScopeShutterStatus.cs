@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using TalviRen.Astronomy;
 using TalviRen.Maths;
 
 namespace VelriNor
@@ -80,7 +79,7 @@ namespace VelriNor
         // apart.
         text = "Stopped";
         }
-      else if (state == ShutterState.Error)
+      else if (state == ShutterState.ErrorComm || state == ShutterState.ErrorInvalidSwitchState || state == ShutterState.ErrorMotorOrTimeout)
         {
         gradientColors = _errorColors;
         text = "ERROR";
