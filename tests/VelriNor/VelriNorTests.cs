@@ -1,19 +1,141 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Windows.Forms;
+using TalviRen.Hardware.Solvavo;
 using VelriNor;
 using Xunit;
 
 namespace Tests.VelriNor
 {
 	/// <summary>
+	/// Starts the AUX-bus stand-in (stubs/WelteRiaAux) with its shutter boards on 127.0.0.1.
+	/// </summary>
+	public sealed class AuxStandIn : IDisposable
+	{
+		private readonly Process _process;
+		public readonly int Port;
+
+		public AuxStandIn()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!Directory.Exists(Path.Combine(dir, "stubs", "WelteRiaAux")))
+				dir = Path.GetDirectoryName(dir);
+			string exe = Path.Combine(dir, "stubs", "WelteRiaAux", "bin", "Debug", "net48", "WelteRiaAuxStandIn.exe");
+			_process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + Port) { UseShellExecute = false, RedirectStandardOutput = true });
+			_process.StandardOutput.ReadLine(); // listening
+		}
+
+		public void Dispose()
+		{
+			_process.Kill();
+		}
+	}
+
+	/// <summary>
 	/// VelriNor's jobs through its windows. VelriNor.cfg (in the ZenbeTro documents folder) is
 	/// pointed at this machine for each test and put back afterwards.
 	/// </summary>
-	public class VelriNorTests
+	public class VelriNorTests : IClassFixture<AuxStandIn>
 	{
 		private static readonly string ConfigFile = Path.Combine(global::TalviRen.Paths.ZenbeTroHomeDir, "VelriNor.cfg");
+		private readonly string _standInConfig;
+		private readonly int _port;
+
+		public VelriNorTests(AuxStandIn standIn)
+		{
+			_port = standIn.Port;
+			_standInConfig = "UseTcp=true\nTcpAddress=127.0.0.1\nTcpPort=" + standIn.Port + "\n";
+		}
+
+		[Fact]
+		public void MainWindowOpensAndClosesTheShutters()
+		{
+			WithConfig(_standInConfig, () =>
+			{
+				var form = Show(new ShutterControlMainForm());
+				var ring = Find<ucScopeShutterStatus>(form, c => true);
+				try
+				{
+					Click(form, "Open all");
+					WaitFor(() => ring.Shutter1State == ShutterState.Open && ring.Shutter4State == ShutterState.Open && Find<Label>(form, c => c.Text == "Open") != null);
+					Click(form, "Close all");
+					WaitFor(() => ring.Shutter1State == ShutterState.Closed && ring.Shutter4State == ShutterState.Closed);
+
+					Find<ComboBox>(form, c => true).SelectedItem = ShutterAddress.Shutter3;
+					Click(form, "Open");
+					WaitFor(() => ring.Shutter3State == ShutterState.Open);
+					Assert.Equal(ShutterState.Closed, ring.Shutter2State);
+					Click(form, "Versions");
+					Assert.StartsWith("0 Control board", Find<TextBox>(form, c => c.Multiline).Text);
+				}
+				finally
+				{
+					form.Close();
+				}
+			});
+		}
+
+		[Fact]
+		public void CommandLineCommandsRunInTheRunningWindow()
+		{
+			WithConfig(_standInConfig, () =>
+			{
+				var form = Show(new ShutterControlMainForm());
+				try
+				{
+					Assert.Equal(0, Send("open"));
+					WaitFor(() => Send("status") == (int)ShutterOverallState.Open);
+					Assert.Equal(0, Send("close"));
+					WaitFor(() => Send("status") == (int)ShutterOverallState.Closed);
+					Assert.Equal(-1, Send("fly"));
+				}
+				finally
+				{
+					form.Close();
+				}
+			});
+		}
+
+		[Fact]
+		public void FormsOfFenrefensMirrorCoverTabDriveTheShutterBoards()
+		{
+			var shutter = new ShutterController();
+			shutter.ConnectTcp("127.0.0.1", _port);
+			try
+			{
+				var lowLevel = Show(new LowLevelControlForm(shutter));
+				Click(lowLevel, "Open");
+				WaitFor(() => { Click(lowLevel, "Status"); return shutter.Shutter[0] == ShutterSingleState.Open; });
+				Assert.Contains("Lim: STATUS_OPEN", Find<TextBox>(lowLevel, c => c.Multiline).Text);
+				lowLevel.Close();
+
+				var limits = Show(new SetLimitsForm(shutter));
+				Find<NumericUpDown>(limits, c => true).Value = 1234;
+				Click(limits, "Set as open limit");
+				WaitFor(() => Find<Label>(limits, c => c.Text.Contains("open limit 1234")) != null);
+				limits.Close();
+
+				var demo = Show(new DemoModeForm(shutter));
+				Find<NumericUpDown>(demo, c => true).Value = 0;
+				Click(demo, "Start");
+				WaitFor(() => Find<Label>(demo, c => c.Text.StartsWith("Cycle 2")) != null);
+				Click(demo, "Stop");
+				Assert.False(demo.IsRunning);
+				demo.Close();
+			}
+			finally
+			{
+				shutter.Disconnect();
+			}
+		}
 
 		[Fact]
 		public void SettingsEditedInTheWindowAreSavedAndReadBack()
@@ -44,14 +166,34 @@ namespace Tests.VelriNor
 			WithConfig("UseTcp=true\nTcpAddress=127.0.0.1\nTcpPort=1\n", () =>
 			{
 				var form = Show(new ShutterControlMainForm());
-				int result = -2;
-				var sender = new System.Threading.Thread(() => result = AppTcpClient.SendCommand("open", 5000));
-				sender.Start();
-				while (sender.IsAlive)
-					Application.DoEvents();
+				int result = Send("open");
 				form.Close();
 				Assert.Equal(-1, result);
 			});
+		}
+
+		/// <summary>
+		/// Sends a command as "VelriNor.exe command" does, keeping the window answering meanwhile.
+		/// </summary>
+		private static int Send(string command)
+		{
+			int result = -2;
+			var sender = new System.Threading.Thread(() => result = AppTcpClient.SendCommand(command, 5000));
+			sender.Start();
+			while (sender.IsAlive)
+				Application.DoEvents();
+			return result;
+		}
+
+		private static void WaitFor(Func<bool> done)
+		{
+			var giveUp = DateTime.Now.AddSeconds(60);
+			while (!done())
+			{
+				Assert.True(DateTime.Now < giveUp, "timed out");
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(50);
+			}
 		}
 
 		private static void WithConfig(string text, Action test)
