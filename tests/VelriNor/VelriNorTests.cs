@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using TalviRen.Hardware.Solvavo;
 using VelriNor;
 using Xunit;
+using static Tests.VelriNor.VelriNorTests;
 
 namespace Tests.VelriNor
 {
@@ -43,13 +44,120 @@ namespace Tests.VelriNor
 	/// VelriNor's jobs through its windows. VelriNor.cfg (in the ZenbeTro documents folder) is
 	/// pointed at this machine for each test and put back afterwards.
 	/// </summary>
-	public class VelriNorTests : IClassFixture<AuxStandIn>
+	public class VelriNorTests
 	{
 		private static readonly string ConfigFile = Path.Combine(global::TalviRen.Paths.ZenbeTroHomeDir, "VelriNor.cfg");
+
+		[Fact]
+		public void SettingsEditedInTheWindowAreSavedAndReadBack()
+		{
+			WithConfig("UseTcp=false\nComPort=/dev/null-none\nTcpAddress=127.0.0.2\nTcpPort=1\n", () =>
+			{
+				var form = Show(new ShutterControlMainForm());
+				Find<RadioButton>(form, c => c.Text == "TCP").Checked = true;
+				Find<TextBox>(form, c => c.Text == "127.0.0.2").Text = "127.0.0.1";
+				Find<CheckBox>(form, c => c.Text.StartsWith("Allow other computers")).Checked = true;
+				Find<CheckBox>(form, c => c.Text.Contains("advanced")).Checked = true;
+				Click(form, "Save settings");
+				form.Close();
+
+				using (var again = new ShutterControlMainForm())
+				{
+					Assert.True(Find<RadioButton>(again, c => c.Text == "TCP").Checked);
+					Assert.NotNull(Find<TextBox>(again, c => c.Text == "127.0.0.1"));
+					Assert.True(Find<CheckBox>(again, c => c.Text.StartsWith("Allow other computers")).Checked);
+					Assert.True(Find<CheckBox>(again, c => c.Text.Contains("advanced")).Checked);
+				}
+			});
+		}
+
+		[Fact]
+		public void CommandPortAnswersFailureWhileTheBoardIsNotConnected()
+		{
+			WithConfig("UseTcp=true\nTcpAddress=127.0.0.1\nTcpPort=1\n", () =>
+			{
+				var form = Show(new ShutterControlMainForm());
+				int result = Send("open");
+				form.Close();
+				Assert.Equal(-1, result);
+			});
+		}
+
+		/// <summary>
+		/// Sends a command as "VelriNor.exe command" does, keeping the window answering meanwhile.
+		/// </summary>
+		internal static int Send(string command)
+		{
+			int result = -2;
+			var sender = new System.Threading.Thread(() => result = AppTcpClient.SendCommand(command, 5000));
+			sender.Start();
+			while (sender.IsAlive)
+				Application.DoEvents();
+			return result;
+		}
+
+		internal static void WaitFor(Func<bool> done)
+		{
+			var giveUp = DateTime.Now.AddSeconds(60);
+			while (!done())
+			{
+				Assert.True(DateTime.Now < giveUp, "timed out");
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(50);
+			}
+		}
+
+		internal static void WithConfig(string text, Action test)
+		{
+			string saved = File.Exists(ConfigFile) ? File.ReadAllText(ConfigFile) : null;
+			Directory.CreateDirectory(Path.GetDirectoryName(ConfigFile));
+			File.WriteAllText(ConfigFile, text);
+			try
+			{
+				test();
+			}
+			finally
+			{
+				if (saved == null)
+					File.Delete(ConfigFile);
+				else
+					File.WriteAllText(ConfigFile, saved);
+			}
+		}
+
+		internal static T Show<T>(T form) where T : Form
+		{
+			form.Show();
+			Application.DoEvents();
+			return form;
+		}
+
+		internal static void Click(Control parent, string text)
+		{
+			Find<Button>(parent, b => b.Text == text).PerformClick();
+			Application.DoEvents();
+		}
+
+		internal static T Find<T>(Control parent, Func<T, bool> match) where T : Control
+		{
+			return AllControls(parent).OfType<T>().FirstOrDefault(match);
+		}
+
+		private static Control[] AllControls(Control parent)
+		{
+			return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c))).ToArray();
+		}
+	}
+
+	/// <summary>
+	/// The jobs that run against the shutter boards of the AUX-bus stand-in.
+	/// </summary>
+	public class VelriNorDeviceTests : IClassFixture<AuxStandIn>
+	{
 		private readonly string _standInConfig;
 		private readonly int _port;
 
-		public VelriNorTests(AuxStandIn standIn)
+		public VelriNorDeviceTests(AuxStandIn standIn)
 		{
 			_port = standIn.Port;
 			_standInConfig = "UseTcp=true\nTcpAddress=127.0.0.1\nTcpPort=" + standIn.Port + "\n";
@@ -137,104 +245,5 @@ namespace Tests.VelriNor
 			}
 		}
 
-		[Fact]
-		public void SettingsEditedInTheWindowAreSavedAndReadBack()
-		{
-			WithConfig("UseTcp=false\nComPort=/dev/null-none\nTcpAddress=127.0.0.2\nTcpPort=1\n", () =>
-			{
-				var form = Show(new ShutterControlMainForm());
-				Find<RadioButton>(form, c => c.Text == "TCP").Checked = true;
-				Find<TextBox>(form, c => c.Text == "127.0.0.2").Text = "127.0.0.1";
-				Find<CheckBox>(form, c => c.Text.StartsWith("Allow other computers")).Checked = true;
-				Find<CheckBox>(form, c => c.Text.Contains("advanced")).Checked = true;
-				Click(form, "Save settings");
-				form.Close();
-
-				using (var again = new ShutterControlMainForm())
-				{
-					Assert.True(Find<RadioButton>(again, c => c.Text == "TCP").Checked);
-					Assert.NotNull(Find<TextBox>(again, c => c.Text == "127.0.0.1"));
-					Assert.True(Find<CheckBox>(again, c => c.Text.StartsWith("Allow other computers")).Checked);
-					Assert.True(Find<CheckBox>(again, c => c.Text.Contains("advanced")).Checked);
-				}
-			});
-		}
-
-		[Fact]
-		public void CommandPortAnswersFailureWhileTheBoardIsNotConnected()
-		{
-			WithConfig("UseTcp=true\nTcpAddress=127.0.0.1\nTcpPort=1\n", () =>
-			{
-				var form = Show(new ShutterControlMainForm());
-				int result = Send("open");
-				form.Close();
-				Assert.Equal(-1, result);
-			});
-		}
-
-		/// <summary>
-		/// Sends a command as "VelriNor.exe command" does, keeping the window answering meanwhile.
-		/// </summary>
-		private static int Send(string command)
-		{
-			int result = -2;
-			var sender = new System.Threading.Thread(() => result = AppTcpClient.SendCommand(command, 5000));
-			sender.Start();
-			while (sender.IsAlive)
-				Application.DoEvents();
-			return result;
-		}
-
-		private static void WaitFor(Func<bool> done)
-		{
-			var giveUp = DateTime.Now.AddSeconds(60);
-			while (!done())
-			{
-				Assert.True(DateTime.Now < giveUp, "timed out");
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(50);
-			}
-		}
-
-		private static void WithConfig(string text, Action test)
-		{
-			string saved = File.Exists(ConfigFile) ? File.ReadAllText(ConfigFile) : null;
-			Directory.CreateDirectory(Path.GetDirectoryName(ConfigFile));
-			File.WriteAllText(ConfigFile, text);
-			try
-			{
-				test();
-			}
-			finally
-			{
-				if (saved == null)
-					File.Delete(ConfigFile);
-				else
-					File.WriteAllText(ConfigFile, saved);
-			}
-		}
-
-		private static T Show<T>(T form) where T : Form
-		{
-			form.Show();
-			Application.DoEvents();
-			return form;
-		}
-
-		private static void Click(Control parent, string text)
-		{
-			Find<Button>(parent, b => b.Text == text).PerformClick();
-			Application.DoEvents();
-		}
-
-		private static T Find<T>(Control parent, Func<T, bool> match) where T : Control
-		{
-			return AllControls(parent).OfType<T>().FirstOrDefault(match);
-		}
-
-		private static Control[] AllControls(Control parent)
-		{
-			return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c))).ToArray();
-		}
 	}
 }
