@@ -132,5 +132,39 @@ namespace Tests.TalviRen
             Assert.Equal(p.EncoderValueToSetAfterHoming, axis.Encoder);
             Assert.InRange(script.OldEncoderPositionAtHome, 9800, 10200);
         }
+
+        /// <summary>
+        /// Serial AUX as the SOLVAVO service opens it (RTS/CTS on): a socat pty pair to the AUX stand-in
+        /// (stubs/WelteRiaAux --tty); Mono's SerialPort cannot open a pty, the communicator falls back.
+        /// </summary>
+        [Fact]
+        public void AuxSessionOverPseudoTerminalGetsVersion()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "auxpty" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(dir);
+            string a = System.IO.Path.Combine(dir, "a"), b = System.IO.Path.Combine(dir, "b");
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!System.IO.Directory.Exists(System.IO.Path.Combine(root, "stubs")))
+                root = System.IO.Path.GetDirectoryName(root);
+            string exe = System.IO.Path.Combine(root, "stubs", "WelteRiaAux", "bin", "Debug", "net48", "WelteRiaAuxStandIn.exe");
+            var socat = System.Diagnostics.Process.Start("socat", $"pty,raw,echo=0,link={a} pty,raw,echo=0,link={b}");
+            System.Diagnostics.Process stub = null;
+            var aux = new AuxCommSession(false, 20, string.Empty);
+            try
+            {
+                while (!System.IO.File.Exists(b)) System.Threading.Thread.Sleep(20);
+                stub = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", $"\"{exe}\" --tty {b}")
+                    { UseShellExecute = false, RedirectStandardOutput = true });
+                stub.StandardOutput.ReadLine(); // serving
+                aux.Connect(a);
+                Assert.Equal("1.4.17", new WelteRiaBaseControllerClient(aux).GetVersion().ToString());
+            }
+            finally
+            {
+                aux.Disconnect();
+                stub?.Kill();
+                socat.Kill();
+            }
+        }
     }
 }

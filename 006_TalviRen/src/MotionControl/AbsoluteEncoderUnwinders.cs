@@ -41,6 +41,12 @@ namespace TalviRen.MotionControl {
 				UseCwSensor = true,
 			};
 		}
+		/// <summary>
+		/// The T600 mount has the PW700 azimuth sensors (the T600 profile sets it up with PW700Azimuth).
+		/// </summary>
+		public static AbsoluteEncoderUnwinder T600Azimuth() {
+			return PW700Azimuth();
+		}
 		public static AbsoluteEncoderUnwinder CDK700_047_Azimuth() {
 			return new AbsoluteEncoderUnwinder() {
 				MinPosDegs = -356,

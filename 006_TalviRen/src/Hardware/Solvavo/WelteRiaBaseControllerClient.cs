@@ -70,6 +70,10 @@ namespace TalviRen.Hardware.Solvavo
         /// The session is held, not copied; every call on this client goes through it, so one
         /// session must not be shared across threads.
         /// </summary>
+        public WelteRiaBaseControllerClient(AuxCommSession commSession) : this(commSession, AuxAddress.OtaController)
+        {
+        }
+
         public WelteRiaBaseControllerClient(AuxCommSession commSession, AuxAddress address)
 		{
 			_auxComm = commSession;

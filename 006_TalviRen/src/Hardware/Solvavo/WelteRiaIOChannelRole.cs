@@ -22,6 +22,12 @@ namespace TalviRen.Hardware.Solvavo
     // heater roles
     M1Heater = 80,
     M2Heater,
-    M3Heater
+    M3Heater,
+
+    // channel roles of WelteRiaIOChannels (one per output of the controller)
+    Fan1, Fan2, Fan3, Fan4, Fan5, Fan6, Fan7, Fan8,
+    HeaterInduction1, HeaterInduction2, HeaterInduction3,
+    M3Heat,
+    OutputSignalA
   }
 }
