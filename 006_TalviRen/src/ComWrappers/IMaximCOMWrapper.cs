@@ -63,7 +63,8 @@ namespace TalviRen.ComWrappers
         ExposingRed,
         ExposingGreen,
         ExposingBlue,
-        ExposingVideo
+        ExposingVideo,
+        NotLinked
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using System.Net.Sockets;
 
 using ValleRa;
 
-using TalviRen.Models;
 
 using TalviRen.ComWrappers;
 
@@ -258,8 +257,8 @@ namespace TalviRen.Managers {
             }
         }
 
-        private IMaximCcdCamera _camera;
-        private IMaximApplication _maximApp;
+        private IMaxim_CcdCamera _camera;
+        private IMaxim_Application _maximApp;
 
         /// <summary>
         /// Runs once per worker pass, about every 50 ms. A connect request is checked before a
@@ -322,12 +321,12 @@ namespace TalviRen.Managers {
 
             if (_proxy.ConnectionState == CameraConnectionState.Connecting) {
                 try {
-                    _maximApp = SafeComWrapper.ComClass<IMaximApplication>.Create();
+                    _maximApp = SafeComWrapper.ComClass<IMaxim_Application>.Create();
                     // LockApp is set first, before the camera object is created, and before any
                     // camera properties are read.
                     _maximApp.LockApp = true;
 
-                    _camera = SafeComWrapper.ComClass<IMaximCcdCamera>.Create();
+                    _camera = SafeComWrapper.ComClass<IMaxim_CcdCamera>.Create();
 
                     _proxy.DriverVersion = String.Format("MaxIm DL {0}", _maximApp.Version);
                     _proxy.CameraXSize = _camera.CameraXSize;

@@ -98,7 +98,7 @@ namespace TalviRen.Drivers.Camera
 
             ExposureState = ExposureState.Exposing;
 
-            _activeExposureStopwatch = new System.Diagnostics.Stopwatch();
+            _activeExposureStopwatch = new Stopwatch();
             _activeExposureStopwatch.Start();
         }
 

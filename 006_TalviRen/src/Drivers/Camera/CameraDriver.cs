@@ -86,6 +86,11 @@ namespace TalviRen.Drivers.Camera
         public double UnbinnedPixelHeightMicrons { get; protected set; }
 
         /// <summary>
+        /// The highest binning factor the camera offers.
+        /// </summary>
+        public int MaxBinning { get; protected set; }
+
+        /// <summary>
         /// Get exposure progress in seconds since the most recent exposure was started.
         /// </summary>
         public double ExposureProgressSeconds

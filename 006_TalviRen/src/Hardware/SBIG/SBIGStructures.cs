@@ -113,6 +113,23 @@ namespace TalviRen.Hardware.SBIG
 		  public string serialNumber;
 	 }
 
+	public struct QueryUsbResults
+	{
+		public ushort camerasFound;
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4, ArraySubType = UnmanagedType.Struct)]
+		public QueryUsbInfo[] usbInfo;
+	}
+
+	public struct GetCCDInfoResults2
+	{
+		public ushort badColumns;
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+		public ushort[] columns;
+		public ImagingAbg imagingABG;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 10)]
+		public string serialNumber;
+	}
+
 	/************************** Query Exposure ***************************/
 	public enum SbigExposureStatus
 	{

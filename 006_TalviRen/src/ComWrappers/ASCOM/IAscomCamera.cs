@@ -1,0 +1,32 @@
+namespace TalviRen.ComWrappers.ASCOM
+{
+	/// <summary>
+	/// The members of an ASCOM camera driver (ICameraV2) that AscomCameraDriver uses. The driver's
+	/// ProgID is chosen by the user, so AscomCamera.Create takes it.
+	/// </summary>
+	public interface IAscomCamera
+	{
+		bool Connected { get; set; }
+		CameraStates CameraState { get; }
+		bool ImageReady { get; }
+		int NumX { get; set; }
+		int NumY { get; set; }
+		double PixelSizeX { get; }
+		double PixelSizeY { get; }
+		int StartX { get; set; }
+		int StartY { get; set; }
+		short BinX { get; set; }
+		short BinY { get; set; }
+		object ImageArray { get; }
+		void StartExposure(double duration, bool light);
+		void AbortExposure();
+	}
+
+	public static class AscomCamera
+	{
+		public static IAscomCamera Create(string progId)
+		{
+			return SafeComWrapper.ComClass<IAscomCamera>.Create(progId);
+		}
+	}
+}
