@@ -45,7 +45,7 @@ namespace TalviRen.Hardware.TalsaRen
     /// </summary>
     public enum TalsaRenCommandResult : byte
     {
-        OK = 0,
+        OK = 1,
     }
 
     /// <summary>
