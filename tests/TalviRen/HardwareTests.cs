@@ -133,6 +133,20 @@ namespace Tests.TalviRen
             Assert.InRange(script.OldEncoderPositionAtHome, 9800, 10200);
         }
 
+        [Fact]
+        public void AmcPacketRoundTripsAndBadDataCrcIsRejected()
+        {
+            var crc = new global::TalviRen.Hardware.Amc.AmcCrc16();
+            crc.AddBytes(Encoding.ASCII.GetBytes("123456789"));
+            Assert.Equal(0x31C3, crc.Crc); // CRC-16/CCITT, start 0
+            var packet = new global::TalviRen.Hardware.Amc.AmcPacket { Address = 0x3F, Command = 2, NumDataWords = 1, DataBytes = new byte[] { 0x12, 0x34 } };
+            byte[] bytes = packet.GetBytes().ToArray();
+            var parsed = global::TalviRen.Hardware.Amc.AmcPacket.FromBytes(bytes);
+            Assert.Equal(new byte[] { 0x12, 0x34 }, parsed.DataBytes);
+            bytes[bytes.Length - 3] ^= 1;
+            Assert.Throws<FormatException>(() => global::TalviRen.Hardware.Amc.AmcPacket.FromBytes(bytes));
+        }
+
         /// <summary>
         /// Serial AUX as the SOLVAVO service opens it (RTS/CTS on): a socat pty pair to the AUX stand-in
         /// (stubs/WelteRiaAux --tty); Mono's SerialPort cannot open a pty, the communicator falls back.

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using TalviRen.Extensions;
 using NLog;
-using TalviRen.Platform;
 using TalviRen.Maths;
 
 namespace TalviRen.Hardware.Amc

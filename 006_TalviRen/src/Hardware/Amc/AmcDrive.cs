@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using TalviRen.Datastruct;
+using TalviRen.Extensions;
 using System.Diagnostics;
 
 

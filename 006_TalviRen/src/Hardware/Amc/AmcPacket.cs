@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TalviRen.Datastruct;
+using TalviRen.Extensions;
 
 namespace TalviRen.Hardware.Amc
 {
