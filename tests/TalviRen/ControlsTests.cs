@@ -40,5 +40,29 @@ namespace Tests.TalviRen
                 Assert.Equal(DirectionButton.Up, down);
             }
         }
+
+        static void Mouse(Control c, string what, int x, int y) =>
+            typeof(Control).GetMethod("OnMouse" + what, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+
+        [Fact]
+        public void DirectionPadTurnedByItsHandleAndSkyProjectionPainted()
+        {
+            using (var form = new Form { ClientSize = new System.Drawing.Size(420, 220) })
+            {
+                var pad = new ucDirectionPad { Size = new System.Drawing.Size(205, 205) };
+                var sky = new ucSkyViewerProjection { Size = new System.Drawing.Size(200, 200), Left = 210 };
+                form.Controls.AddRange(new Control[] { pad, sky });
+                form.Show();
+                pad.Refresh();
+                sky.Refresh();
+                Assert.Equal(100f, sky.ScaleFactor);
+
+                Mouse(pad, "Down", 102, 3);   // the handle at the top of the rim
+                Mouse(pad, "Move", 202, 102); // dragged to the right of the centre
+                Mouse(pad, "Up", 202, 102);
+                Assert.InRange(pad.RotationAngleDegs, 89, 91);
+            }
+        }
     }
 }
