@@ -228,5 +228,25 @@ namespace TalviRen.Maths {
 		}
 
 		#endregion
+
+		#region Coordinates and time
+
+		/// <summary>(x, y) of the point at radius r and angle thetaRads from the x axis.</summary>
+		public static (double, double) PolarToCartesian(double r, double thetaRads) {
+			return (r * Math.Cos(thetaRads), r * Math.Sin(thetaRads));
+		}
+
+		/// <summary>(r, thetaRads) of the point (x, y); theta in -pi..pi.</summary>
+		public static (double, double) CartesianToPolar(double x, double y) {
+			return (Hypot(x, y), Math.Atan2(y, x));
+		}
+
+		/// <summary>The first time after t that is a whole multiple of the given seconds (counted from DateTime's zero, so a day gives midnight).</summary>
+		public static DateTime NextMultipleOfSeconds(DateTime t, int seconds) {
+			long step = seconds * TimeSpan.TicksPerSecond;
+			return new DateTime((t.Ticks / step + 1) * step, t.Kind);
+		}
+
+		#endregion
 	}
 }
