@@ -45,5 +45,28 @@ namespace Tests.TalviRen
             Assert.Equal(-2.0, back.Ha.RerangeHours(-12, 12).Hours, 6);
             Assert.Equal(40.0, back.Dec.Degs, 6);
         }
+
+        [Fact]
+        public void TlePropagatesToSpacetrackReportPositionAndBadTleIsRejected()
+        {
+            // The SGP4 test case of Spacetrack Report No. 3 (positions in km at 0 and 360 minutes).
+            const string line1 = "1 88888U          80275.98708465  .00073094  13844-3  66816-4 0    87";
+            const string line2 = "2 88888  72.8435 115.9689 0086731  52.6988 110.5714 16.05824518  1058";
+            var sat = new Satellite("0 TEST SAT\n" + line1 + "\n" + line2);
+            Assert.Equal("TEST SAT", sat.Name);
+            Assert.Equal(line1 + "\n" + line2, sat.ToTleText().Substring(sat.Name.Length + Environment.NewLine.Length));
+
+            sat.RefreshPosition(Greenwich52N, 0, sat.EpochJd);
+            Assert.Equal(2328.97, sat.EarthToSatelliteVector.X, 0);
+            Assert.Equal(-5995.22, sat.EarthToSatelliteVector.Y, 0);
+            Assert.Equal(1719.97, sat.EarthToSatelliteVector.Z, 0);
+            sat.RefreshPosition(Greenwich52N, 0, sat.EpochJd + 0.25);
+            Assert.Equal(2456.11, sat.EarthToSatelliteVector.X, 0);
+            Assert.Equal(-6071.94, sat.EarthToSatelliteVector.Y, 0);
+            Assert.Equal(1222.90, sat.EarthToSatelliteVector.Z, 0);
+
+            Assert.Throws<ArgumentException>(() => new Satellite("X", line1, line2.Replace("72.8435", "72.8436")));
+            Assert.Throws<ArgumentException>(() => new Satellite("X", line1, line2.Substring(0, 40)));
+        }
     }
 }
