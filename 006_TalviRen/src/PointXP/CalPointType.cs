@@ -8,7 +8,7 @@ namespace TalviRen.PointXP
     /// One calibration star observation. The first ten fields come from the file or AddCalPoint;
     /// the error fields are read back after CalPointErrors runs.
     /// </summary>
-    public class CalPointType
+    public class CalPoint
     {
         public string Name;    // User's name for this reference star
         public bool Used;      // 1 = include the point in the calibration (0 = don't)
@@ -30,6 +30,11 @@ namespace TalviRen.PointXP
         public double PhiErrRad; // The error in phi (in rad*PhiScale)
         public double ThetaErrRad; // The error in theta (in rad*ThetaScale)
         public bool IsSelected;
+        public double AltErr; // Measured minus reference altitude (rad), set by CalPointErrors
+        public double AzmErr; // Measured minus reference azimuth (rad, -pi..pi), set by CalPointErrors
+        public double PhiEncErrRad; // The error in phi along the axis, not scaled to the sky
+        public double RASkyErrRad => RAErrRad; // RAErrRad is already scaled by cos(Dec)
+        public double PhiSkyErrRad => PhiErrRad; // PhiErrRad is already scaled by |sin(Theta)|
 
         public DateTime ParsedDateTime
         {

@@ -35,7 +35,7 @@ namespace TalviRen.PointXP {
             { // Read each Calibration Point
               TempStr = file.ReadLine(); // Read the first line of each Cal Point Descriptor
               TempStr = file.ReadLine(); // Read the second line of each Cal Point Descriptor
-              CalPointType cp = new CalPointType();
+              CalPoint cp = new CalPoint();
               cp.Name = file.ReadLine(); // Read the Name of the Cal Point
 
               TempStr = file.ReadLine(); // Discard the "Alfa:" label
@@ -191,5 +191,83 @@ namespace TalviRen.PointXP {
         }
     }
 
+    /// <summary>
+    /// Writes the cal file in the layout ReadCalFile reads, optional sections included. Numbers use
+    /// the current culture, as ReadCalFile parses them.
+    /// </summary>
+    static public void WriteCalFile(string FullFileName, PointXPCore PointXPCore)
+    {
+        int i;
+        using (TextWriter file = File.CreateText(FullFileName))
+        {
+            file.WriteLine("PointXP Calibration File");
+            file.WriteLine(PointXPCore.NumCalPoints);
+            for (i = 1; i <= PointXPCore.NumCalPoints; i++)
+            {
+              CalPoint cp = PointXPCore.CalPoints[i];
+              file.WriteLine();
+              file.WriteLine("Cal Point " + i + ":");
+              file.WriteLine(cp.Name);
+              file.WriteLine("Alfa:");
+              file.WriteLine(cp.RA.ToString("R"));
+              file.WriteLine(cp.Dec.ToString("R"));
+              file.WriteLine("Theta:");
+              file.WriteLine(cp.ThetaEnc.ToString("R"));
+              file.WriteLine(cp.PhiEnc.ToString("R"));
+              file.WriteLine("LST:");
+              file.WriteLine(cp.LSTMark.ToString("R"));
+              file.WriteLine(cp.JDMark.ToString("R"));
+              file.WriteLine("Time, Date:");
+              file.WriteLine(cp.TimeStr);
+              file.WriteLine(cp.DateStr);
+            }
+
+            file.WriteLine("Site:");
+            file.WriteLine("Site");
+            file.WriteLine(PointXPCore.Latitude.ToString("R"));
+            file.WriteLine(PointXPCore.Longitude.ToString("R"));
+            file.WriteLine(0);
+            file.WriteLine(PointXPCore.Pressure.ToString("R"));
+            file.WriteLine();
+            file.WriteLine("Encoder Scales:");
+            file.WriteLine(PointXPCore.PhiPosCW);
+            file.WriteLine(PointXPCore.PhiCountsPerRev.ToString("R"));
+            file.WriteLine();
+            file.WriteLine();
+            file.WriteLine(PointXPCore.ThetaPosUp);
+            file.WriteLine(PointXPCore.ThetaCountsPerRev.ToString("R"));
+            file.WriteLine("Mount:");
+            file.WriteLine();
+            file.WriteLine(PointXPCore.IsAltAz);
+            file.WriteLine(PointXPCore.IsGEM);
+            file.WriteLine();
+            file.WriteLine("Temperature, Pressure:");
+            file.WriteLine(PointXPCore.Temperature.ToString("R"));
+            file.WriteLine(PointXPCore.Pressure.ToString("R"));
+
+            file.WriteLine();
+            file.WriteLine("Terms Enabled:");
+            for (i = 1; i <= 15; i++) file.WriteLine(PointXPCore.Enable[i] ? "1" : "0");
+            file.WriteLine();
+            file.WriteLine("Cal Points Used:");
+            for (i = 1; i <= PointXPCore.NumCalPoints; i++) file.WriteLine(PointXPCore.CalPoints[i].Used ? "1" : "0");
+            file.WriteLine();
+            file.WriteLine("Scale Factors, Theta, Phi:");
+            file.WriteLine(PointXPCore.ThetaScaleFactor.ToString("R"));
+            file.WriteLine(PointXPCore.PhiScaleFactor.ToString("R"));
+            file.WriteLine();
+            file.WriteLine("Clock Rate Error:");
+            file.WriteLine(0);
+            file.WriteLine();
+            file.WriteLine("Terms Enabled:");
+            for (i = 16; i <= 22; i++) file.WriteLine(PointXPCore.Enable[i] ? "1" : "0");
+            file.WriteLine();
+            file.WriteLine("Enable Refraction:");
+            file.WriteLine(PointXPCore.EnableRefraction ? "1" : "0");
+            file.WriteLine();
+            file.WriteLine("Max Sensitivity:");
+            file.WriteLine(PointXPCore.MaxSensitivity.ToString("R"));
+        }
+    }
   }
 }

@@ -22,6 +22,9 @@ namespace TalviRen.PointXP
 
         public string Password { set { _pxp.PWReceived = value; } }
 
+        /// <summary>The model itself, for the members the COM interface does not carry.</summary>
+        public PointXPCore Core => _pxp;
+
  // Version
         public string Version
         {
@@ -260,7 +263,7 @@ namespace TalviRen.PointXP
         {
             if (!_pxp.Active) return;
 
-            CalPointType cp = new CalPointType();
+            CalPoint cp = new CalPoint();
 
           // Copy the parameters into the new Cal Point
           cp.Used = true;
@@ -415,6 +418,48 @@ namespace TalviRen.PointXP
         {
             FileIO.ReadCalFile(FullFileName, _pxp);
             return false;
+        }
+
+        /// <summary>Writes the cal file that LoadFile reads; true once written.</summary>
+        public bool SaveFile(string FullFileName)
+        {
+            FileIO.WriteCalFile(FullFileName, _pxp);
+            _pxp.FullFileName = FullFileName;
+            return true;
+        }
+
+        public void EnableAllTerms()
+        {
+            SetTermsEnabled(_pxp.MaxEnables);
+        }
+
+        public void DisableAllTerms()
+        {
+            SetTermsEnabled(0);
+        }
+
+        /// <summary>Harmonic switches 1-15, the set a cal file without its own switches gets.</summary>
+        public void EnableTermsForAltAz()
+        {
+            SetTermsEnabled(15);
+        }
+
+        /// <summary>Switches 1-9: collimation, non-perpendicularity, flexure and the first harmonics.</summary>
+        public void EnableTermsForEquatorial()
+        {
+            SetTermsEnabled(9);
+        }
+
+        /// <summary>Switches 1..count on, the rest off.</summary>
+        private void SetTermsEnabled(int count)
+        {
+            for (int i = 1; i <= _pxp.MaxEnables; i++)
+                _pxp.Enable[i] = i <= count;
+        }
+
+        /// <summary>The model holds no unmanaged resources; nothing to release.</summary>
+        public void Dispose()
+        {
         }
 
         public void LoadDateFromComputer()

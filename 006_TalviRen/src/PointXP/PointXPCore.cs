@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace TalviRen.PointXP
 {
@@ -7,7 +8,7 @@ namespace TalviRen.PointXP
     {
         public const double DToR = 0.0174532925; // Degrees to radians conversion factor
         private const double Pi = 3.141592654;
-        public List<CalPointType> CalPoints = new List<CalPointType>();
+        public List<CalPoint> CalPoints = new List<CalPoint>();
         public int NumCalPoints;
         public int NumPointsUsed;
         public string DirPath = @"C:\";
@@ -84,6 +85,129 @@ namespace TalviRen.PointXP
         public bool Active => PW == PWReceived;
 
         /// <summary>
+        /// An alt-az style mount whose first axis is tilted up to CustomPolarAltitudeDegs (in the
+        /// meridian) instead of the zenith or the pole.
+        /// </summary>
+        public bool UseCustomPolarAltitude;
+        public double CustomPolarAltitudeDegs;
+
+        /// <summary>Altitude of the first axis for a tilted mount: the custom one, else the latitude.</summary>
+        private double PolarAltitudeDegs => UseCustomPolarAltitude ? CustomPolarAltitudeDegs : Latitude;
+
+        /// <summary>
+        /// The phi encoder offset (radians of phi) that a cleared model and each calibration start
+        /// from; a German mount that counts phi from the other side uses pi.
+        /// </summary>
+        public double PhiEncDefaultOffset;
+
+        private double PhiEncDefaultOffsetCounts => PhiEncDefaultOffset * PhiCountsPerRev * PhiScaleFactor / (2d * Pi);
+
+        /// <summary>Raised when points are removed, enabled, disabled, cleared or rotated.</summary>
+        public event EventHandler ModelChanged;
+        private int _modelChangedSuspendCount;
+        private bool _modelChangedPending;
+
+        public IEnumerable<CalPoint> AllPoints => CalPoints.Skip(1).Take(NumCalPoints);
+
+        /// <summary>Holds ModelChanged back (nested) until ResumeModelChanged.</summary>
+        public void SuspendModelChanged()
+        {
+            _modelChangedSuspendCount++;
+        }
+
+        /// <summary>Raises one ModelChanged for the changes made while suspended, unless discardPending.</summary>
+        public void ResumeModelChanged(bool discardPending)
+        {
+            if (_modelChangedSuspendCount > 0)
+                _modelChangedSuspendCount--;
+            if (_modelChangedSuspendCount == 0 && _modelChangedPending)
+            {
+                _modelChangedPending = false;
+                if (!discardPending)
+                    OnModelChanged();
+            }
+        }
+
+        private void OnModelChanged()
+        {
+            if (_modelChangedSuspendCount > 0)
+                _modelChangedPending = true;
+            else
+                ModelChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>Removes the point at the 1-based index; later points move down by one.</summary>
+        public void RemoveCalPoint(int index1Based)
+        {
+            if (index1Based < 1 || index1Based > NumCalPoints)
+                throw new IndexOutOfRangeException("Index must be between 1 and " + NumCalPoints);
+            CalPoints.RemoveAt(index1Based);
+            NumCalPoints--;
+            OnModelChanged();
+        }
+
+        /// <summary>Includes the point at the 1-based index in the fit, or leaves it out.</summary>
+        public void UseCalPoint(int index1Based, bool used)
+        {
+            if (index1Based < 1 || index1Based > NumCalPoints)
+                throw new IndexOutOfRangeException("Index must be between 1 and " + NumCalPoints);
+            CalPoints[index1Based].Used = used;
+            OnModelChanged();
+        }
+
+        /// <summary>Removes every point and the fitted terms, offsets and tilts.</summary>
+        public void ClearCalPoints()
+        {
+            CalPoints.Clear();
+            CalPoints.Add(null);
+            NumCalPoints = 0;
+            NumPointsUsed = 0;
+            Array.Clear(MountErrors, 0, MountErrors.Length);
+            ErrorNorth = ErrorWest = ThetaEncOffset = 0d;
+            PhiEncOffset = PhiEncDefaultOffsetCounts;
+            OnModelChanged();
+        }
+
+        /// <summary>Whether harmonic switch i (1..MaxEnables) is on.</summary>
+        public bool IsParamEnabled(int i)
+        {
+            return Enable[i];
+        }
+
+        /// <summary>
+        /// The polar axis misalignment the fit found, as small rotations (radians): about X (the
+        /// north horizon axis, an azimuth error), about Y (an altitude error) and about the polar
+        /// axis (the phi offset beyond its default).
+        /// </summary>
+        public void GetEquatorialPolarAlignmentAdjustments(out double offsetXRadians, out double offsetYRadians, out double offsetZRadians)
+        {
+            offsetXRadians = ErrorWest;
+            offsetYRadians = ErrorNorth;
+            offsetZRadians = (PhiEncOffset - PhiEncDefaultOffsetCounts) * 2d * Pi / (PhiCountsPerRev * PhiScaleFactor);
+        }
+
+        /// <summary>
+        /// Moves each point's RA/Dec to where it would be seen if the polar axis had no tilt, and
+        /// clears the tilts: the model then points as a perfectly aligned mount would, so centring a
+        /// star with the alignment knobs removes the misalignment.
+        /// </summary>
+        public void RotateCalPointRaDecsToPolarAlignEquatorial()
+        {
+            double north = ErrorNorth, west = ErrorWest;
+            for (int i = 1; i <= NumCalPoints; i++)
+            {
+                CalPoint cp = CalPoints[i];
+                ErrorNorth = north;
+                ErrorWest = west;
+                Vect3 T = XtoT(CtoX(cp.RA, cp.Dec, cp.LSTMark, cp.JDMark));
+                ErrorNorth = ErrorWest = 0d;
+                XtoC(TtoX(T), cp.LSTMark, cp.JDMark, out cp.RA, out cp.Dec);
+            }
+            ErrorNorth = ErrorWest = 0d;
+            OnModelChanged();
+        }
+
+        /// <summary>
         /// Theta is measured from +Z (zenith or pole) and Phi from +X toward +Y. A negative Tsign
         /// picks the other description of the same direction: negative Theta with Phi turned by π.
         /// This is the second pier side of a German mount.
@@ -128,9 +252,9 @@ namespace TalviRen.PointXP
             Vect3 aa = new Vect3(T);
             aa.RotAboutY(ErrorNorth);
             aa.RotAboutX(ErrorWest);
-            if (!IsAltAz)
+            if (!IsAltAz || UseCustomPolarAltitude)
             {
-                double d = (Pi / 2d) - Latitude * (Pi / 180d);
+                double d = (Pi / 2d) - PolarAltitudeDegs * (Pi / 180d);
                 aa.RotAboutY(d);
             }
             return aa;
@@ -139,9 +263,9 @@ namespace TalviRen.PointXP
         public Vect3 XtoT(Vect3 P)
         {
             Vect3 R = new Vect3(P);
-            if (!IsAltAz)
+            if (!IsAltAz || UseCustomPolarAltitude)
             {
-                double d = (Pi / 2d) - Latitude * (Pi / 180d);
+                double d = (Pi / 2d) - PolarAltitudeDegs * (Pi / 180d);
                 R.RotAboutY(-d);
             }
             R.RotAboutX(-ErrorWest);
@@ -947,7 +1071,7 @@ namespace TalviRen.PointXP
             ErrorWest = 0d;
             ErrorNorth = 0d;
             ThetaEncOffset = 0d;
-            PhiEncOffset = 0d;
+            PhiEncOffset = PhiEncDefaultOffsetCounts;
 
             for (num = 1; num <= NumCalPoints; num++)
             {
@@ -986,7 +1110,7 @@ namespace TalviRen.PointXP
             // The offsets are cleared again before the iteration because FindErrors fits residuals
             // against the current offsets and tilts.
             ErrorWest = 0d; ErrorNorth = 0d;
-            ThetaEncOffset = 0d; PhiEncOffset = 0d;
+            ThetaEncOffset = 0d; PhiEncOffset = PhiEncDefaultOffsetCounts;
 
             while (!Converged && it < 200)
             {
@@ -1113,6 +1237,10 @@ namespace TalviRen.PointXP
                 // The Phi difference is scaled by |sin Theta| to give arc on the sky. The same
                 // azimuth step near the pole axis covers almost no distance.
                 CalPoints[i].PhiErrRad = Math.Abs(Sin(CalPoints[i].Theta)) * PhiDif;
+                CalPoints[i].PhiEncErrRad = PhiDif;
+                EncToAltAz(ThetaMarkEnc, PhiMarkEnc, out double MarkAlt, out double MarkAz);
+                CalPoints[i].AltErr = MarkAlt - (Pi / 2d - CalPoints[i].ZenithDist);
+                CalPoints[i].AzmErr = Math.IEEERemainder(MarkAz + CalPoints[i].Azimuth, 2 * Pi);
                 CalPoints[i].DistErrRad = Sqr(Math.Pow(t2.X - t3.X, 2d) + Math.Pow(t2.Y - t3.Y, 2d) + Math.Pow(t2.Z - t3.Z, 2d));
                 EnctoC(LSTMark, JDMark, ThetaMarkEnc, PhiMarkEnc, out TrueRA, out TrueDec);
                 // The RA difference is scaled by cos Dec for the same reason. The RA difference is
