@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using TalviRen.Astro;
+using Angle = TalviRen.Maths.Angle;
 using TalviRen;
 using FENREFEN.Settings;
 using FENREFEN.Mount.Path;

@@ -158,10 +158,10 @@ namespace FENREFEN.Devices
 
                 controller.SetJogParams(
                     _eplNode,
-                    jogVelocityUnitsPerSecond: MaxJogVelocityDegsPerSec,
-                    jogAccelerationUnitsPerSecondSqr: AccelDegsPerSecSqr,
-                    jogDecelerationUnitsPerSecondSqr: AccelDegsPerSecSqr,
-                    jogJerkUnitsPerSecondCubed: 0);
+                    absoluteVelocity: MaxJogVelocityDegsPerSec,
+                    acceleration: AccelDegsPerSecSqr,
+                    deceleration: AccelDegsPerSecSqr,
+                    jerk: 0);
 
                 controller.JogAbs(_eplNode, posDegs);
 
@@ -206,7 +206,7 @@ namespace FENREFEN.Devices
                     degsPerSec,
                     AccelDegsPerSecSqr,
                     AccelDegsPerSecSqr,
-                    jogJerkUnitsPerSecondCubed: 0);
+                    jerk: 0);
             });
         }
 

@@ -1,6 +1,5 @@
 #region
 
-using TalviRenMaestro.Maestro;
 
 #endregion
 

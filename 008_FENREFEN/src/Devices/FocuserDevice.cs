@@ -1,5 +1,6 @@
 using FENREFEN.Services;
 using TalviRen;
+using TalviRen.Hardware.Seldelio;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -206,10 +207,10 @@ namespace FENREFEN.Devices
                 // goto.
                 controller.SetJogParams(
                     _eplNode,
-                    jogVelocityUnitsPerSecond: acr.FocuserVelMicronsPerSec,
-                    jogAccelerationUnitsPerSecondSqr: acr.FocuserAccelMicronsPerSecSqr,
-                    jogDecelerationUnitsPerSecondSqr: acr.FocuserAccelMicronsPerSecSqr,
-                    jogJerkUnitsPerSecondCubed: 0);
+                    absoluteVelocity: acr.FocuserVelMicronsPerSec,
+                    acceleration: acr.FocuserAccelMicronsPerSecSqr,
+                    deceleration: acr.FocuserAccelMicronsPerSecSqr,
+                    jerk: 0);
 
                 controller.SyncJogCoordinatesForStoppedAxis(_eplNode);
 
@@ -265,7 +266,7 @@ namespace FENREFEN.Devices
                     direction*acr.FocuserVelMicronsPerSec,
                     acr.FocuserAccelMicronsPerSecSqr,
                     acr.FocuserAccelMicronsPerSecSqr,
-                    jogJerkUnitsPerSecondCubed: 0);
+                    jerk: 0);
             });
         }
 

@@ -437,7 +437,7 @@ namespace FENREFEN.Mount
                 _log.Warn("The pointing model did not accept the point");
                 return;
             }
-            PxpCore.UseCalPoint(PointXP.NumCalPoints, enabled);
+            PointXP.set_UseCalPoint((short)PointXP.NumCalPoints, enabled);
             Recalibrate();
         }
 
@@ -462,7 +462,7 @@ namespace FENREFEN.Mount
             for (int i = PxpCore.NumCalPoints; i >= 1; i--)
             {
                 if (PxpCore.CalPoints[i].Name == ArtificialPointName)
-                    PxpCore.RemoveCalPoint(i);
+                    PointXP.RemoveCalPoint((short)i);
             }
             Recalibrate();
         }

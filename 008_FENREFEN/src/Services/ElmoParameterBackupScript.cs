@@ -6,7 +6,7 @@ using System.IO;
 using NLog;
 using TalviRen;
 using TalviRen.Hardware.Elmo;
-using TalviRen.Paths;
+using static TalviRen.Paths;
 using TalviRen.Scripting;
 using Stopwatch = System.Diagnostics.Stopwatch;
 

@@ -1,7 +1,6 @@
 using NLog;
 using FENREFEN.Settings.Devices.Mounts;
 using TalviRen;
-using TalviRen.Init;
 using TalviRen.Maths;
 using TalviRen.Config;
 using System;

@@ -5,6 +5,8 @@ using TalviRen.MotionControl;
 using TalviRen.PointXP;
 using FENREFEN.Settings.Devices.Mounts;
 using NLog;
+using FanService = FENREFEN.Services.FanService;
+using HeaterService = FENREFEN.Services.HeaterService;
 
 namespace FENREFEN.Devices.Profiles
 {

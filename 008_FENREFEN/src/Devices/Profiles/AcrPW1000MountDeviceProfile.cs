@@ -5,6 +5,9 @@ using TalviRen.MotionControl;
 using TalviRen.PointXP;
 using FENREFEN.Settings.Devices.Mounts;
 using NLog;
+using TemperatureService = FENREFEN.Services.TemperatureService;
+using FanService = FENREFEN.Services.FanService;
+using HeaterService = FENREFEN.Services.HeaterService;
 
 namespace FENREFEN.Devices.Profiles
 {

@@ -6,7 +6,6 @@ using TalviRen.PointXP;
 using FENREFEN.Settings.Devices.Mounts;
 using NLog;
 
-using MCL_MMC = DraleLix.GMAS.MMC;
 
 namespace FENREFEN.Devices.Profiles
 {

@@ -1,4 +1,5 @@
 using TalviRen.Astro;
+using Angle = TalviRen.Maths.Angle;
 
 namespace FENREFEN.Mount.Path
 {

@@ -1,4 +1,3 @@
-using TalviRen.Chart;
 using TalviRen.Maths;
 using System;
 
