@@ -39,8 +39,11 @@ namespace FENREFEN.Server
 
 		public void StartServer(int port)
 		{
-			var configuration = new HostConfiguration { RewriteLocalhost = App.Settings.HttpServerAllowExternalConnections };
-			_host = new NancyHost(NancyBootstrapperLocator.Bootstrapper, configuration, new Uri($"http://localhost:{port}/"));
+			// Served on every interface, or on localhost under both its name and 127.0.0.1.
+			bool external = App.Settings.HttpServerAllowExternalConnections;
+			var uris = external ? new[] { new Uri($"http://localhost:{port}/") }
+				: new[] { new Uri($"http://localhost:{port}/"), new Uri($"http://127.0.0.1:{port}/") };
+			_host = new NancyHost(NancyBootstrapperLocator.Bootstrapper, new HostConfiguration { RewriteLocalhost = external }, uris);
 			_host.Start();
 		}
 
