@@ -12,8 +12,10 @@ using TalviRen.Extensions;
 using TalviRen.Hardware.Solvavo;
 using TalviRen.Maths;
 using AltaNix;
+using AltaNix.Controls;
 using TalviRenZed;
 using ZedGraph;
+using TemperatureService = FENREFEN.Services.TemperatureService;
 
 namespace FENREFEN
 {
