@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Threading;
 using Nancy;
 using Nancy.Responses;
-using FENREFEN.Mount;
+using TalviRen.MotionControl;
 using FENREFEN.Services;
 using TalviRen;
 
