@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using FENREFEN.Server;
 using Nancy;
 using Nancy.Hosting.Self;
 using Xunit;
@@ -13,9 +15,15 @@ namespace Tests.Nancy
         {
             Get["/echo"] = p => Response.AsText("q=" + Request.Query["name"]);
             Post["/echo"] = p => Response.AsText("f=" + Request.Form["name"]);
+            Get["/twice"] = p =>
+            {
+                new ParamParser(this).Require("n", out int n).ThrowIfErrors();
+                return Response.AsText((2 * n).ToString());
+            };
         }
     }
 
+    /// <summary>A module served through the program's NancyBootstrapper, ErrorPageHandler and ParamParser.</summary>
     public class NancyHostTests
     {
         internal static int FreePort()
@@ -27,19 +35,35 @@ namespace Tests.Nancy
             return port;
         }
 
+        static (int, string) Get(string url)
+        {
+            try
+            {
+                return (200, new WebClient().DownloadString(url));
+            }
+            catch (WebException ex)
+            {
+                var response = (HttpWebResponse)ex.Response;
+                return ((int)response.StatusCode, new StreamReader(response.GetResponseStream()).ReadToEnd());
+            }
+        }
+
         [Fact]
-        public void ServesModuleRoutesWithQueryAndFormAnd404()
+        public void ServesRoutesQueryFormAndErrorPages()
         {
             string url = $"http://127.0.0.1:{FreePort()}/";
-            using (var host = new NancyHost(new DefaultNancyBootstrapper(), new HostConfiguration { RewriteLocalhost = false }, new Uri(url)))
+            using (var host = new NancyHost(new NancyBootstrapper(), new HostConfiguration { RewriteLocalhost = false }, new Uri(url)))
             {
                 host.Start();
+                Assert.Equal((200, "q=a b"), Get(url + "echo?name=a+b"));
                 var web = new WebClient();
-                Assert.Equal("q=a b", web.DownloadString(url + "echo?name=a+b"));
                 web.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
                 Assert.Equal("f=x&y", web.UploadString(url + "echo", "name=x%26y"));
-                var ex = Assert.Throws<WebException>(() => new WebClient().DownloadString(url + "nothing"));
-                Assert.Equal(System.Net.HttpStatusCode.NotFound, ((HttpWebResponse)ex.Response).StatusCode);
+                Assert.Equal((200, "42"), Get(url + "twice?n=21"));
+                Assert.Equal((400, "Value of parameter 'n' must be an integer"), Get(url + "twice?n=x"));
+                var (code, text) = Get(url + "nothing");
+                Assert.Equal(404, code);
+                Assert.StartsWith("404 NotFound", text);
             }
         }
     }
