@@ -67,12 +67,15 @@ namespace TalviRen.Scripting
 			return _script(this);
 		}
 
-		/// <summary>Runs the script to its next yield, unless it is finished or waiting out a delay.</summary>
-		public void Step()
+		/// <summary>
+		/// Runs the script to its next yield, unless it is finished or waiting out a delay. Returns
+		/// true while the script is still running.
+		/// </summary>
+		public bool Step()
 		{
 			if (IsFinished || (_delayTimer.IsRunning && _delayTimer.Elapsed.TotalMilliseconds < _delayMilliseconds))
 			{
-				return;
+				return !IsFinished;
 			}
 			_delayTimer.Reset();
 			if (_enumerator == null)
@@ -91,6 +94,7 @@ namespace TalviRen.Scripting
 				IsFinished = true;
 				throw;
 			}
+			return !IsFinished;
 		}
 
 		/// <summary>Steps the script and sets the variable to null once the script has finished.</summary>
@@ -162,11 +166,12 @@ namespace TalviRen.Scripting
 
 		protected abstract void Main();
 
-		public void Step()
+		/// <summary>Runs Main to its next yield. Returns true while the script is still running.</summary>
+		public bool Step()
 		{
 			if (IsFinished)
 			{
-				return;
+				return false;
 			}
 			if (_thread == null)
 			{
@@ -176,6 +181,7 @@ namespace TalviRen.Scripting
 			_resume.Release();
 			_yielded.Wait();
 			RunQueuedActions();
+			return !IsFinished;
 		}
 
 		private void RunMain()

@@ -21,6 +21,13 @@ namespace TalviRen.Hardware.Solvavo
         {
         }
 
+        /// <summary>Works on a session that its owner has already connected.</summary>
+        public SolvavoKit(AuxCommSession comm)
+        {
+            _comm = comm;
+            SetupAxes();
+        }
+
         #region Public members
 
         public static string GetSensorNameFromId(int id)
@@ -276,6 +283,18 @@ namespace TalviRen.Hardware.Solvavo
             if (fansOn)
                 stateByte = 0x01;
             _comm.SendReceiveRetry(AuxAddress.SolvavoRotatorAndFan, SolvavoCommand.FANS_SET, 1, stateByte);            
+        }
+
+        /// <summary>Switch the fans on or off over a session that is already connected.</summary>
+        public static void SetFans(AuxCommSession comm, bool fansOn)
+        {
+            new SolvavoKit(comm).SetFans(fansOn);
+        }
+
+        /// <summary>Returns true if the fans are on, over a session that is already connected.</summary>
+        public static bool GetFanState(AuxCommSession comm)
+        {
+            return new SolvavoKit(comm).GetFanState();
         }
 
         /// <summary>
