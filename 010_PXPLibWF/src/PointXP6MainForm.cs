@@ -24,7 +24,17 @@ namespace PXPLibWF
 			_pxp = pxp;
 			InitializeComponent();
 			AddOwnedForm(_mountViewerForm);
+			// Points removed, ticked or cleared elsewhere (the HTTP API, on the mount thread) show here.
+			_pxp.ModelChanged += (s, e) => { if (IsHandleCreated) BeginInvoke((Action)RefreshModel); };
 			RefreshModel();
+		}
+
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			// Points added while the window was hidden raise no ModelChanged.
+			if (Visible)
+				RefreshModel();
 		}
 
 		/// <summary>Fills the point list, the terms and the fit summary from the model.</summary>
@@ -60,7 +70,7 @@ namespace PXPLibWF
 					if (_pxp.UseError[t])
 						text += $"  [{t}] {_pxp.MountErrors[t] * ArcsecPerRad:0.0}\"";
 				}
-				checkedListBoxTerms.Items.Add(text, _pxp.Enable[i]);
+				checkedListBoxTerms.Items.Add(text, _pxp.IsParamEnabled(i));
 			}
 
 			labelFit.Text = $"Points used {_pxp.NumPointsUsed} of {_pxp.NumCalPoints}" +
@@ -85,18 +95,16 @@ namespace PXPLibWF
 		private void buttonRemove_Click(object sender, EventArgs e)
 		{
 			// From the highest index down, so the lower indexes still name the same points.
+			_pxp.SuspendModelChanged();
 			for (int n = listViewPoints.SelectedIndices.Count - 1; n >= 0; n--)
-			{
-				_pxp.CalPoints.RemoveAt(listViewPoints.SelectedIndices[n] + 1);
-				_pxp.NumCalPoints--;
-			}
-			RefreshModel();
+				_pxp.RemoveCalPoint(listViewPoints.SelectedIndices[n] + 1);
+			_pxp.ResumeModelChanged(false);
 		}
 
 		private void listViewPoints_ItemChecked(object sender, ItemCheckedEventArgs e)
 		{
 			if (!_refreshing)
-				_pxp.CalPoints[e.Item.Index + 1].Used = e.Item.Checked;
+				_pxp.UseCalPoint(e.Item.Index + 1, e.Item.Checked);
 		}
 
 		private void checkedListBoxTerms_ItemCheck(object sender, ItemCheckEventArgs e)

@@ -45,7 +45,7 @@ namespace Tests.AlreTo
 			foreach (double haHours in new[] { -3.0, -1.0, 1.0, 3.0 })
 				foreach (double decDegs in new[] { -10.0, 20.0, 50.0 })
 				{
-					var cp = new CalPointType { Name = "Star " + (pxp.NumCalPoints + 1), Used = true, RA = lst - haHours * Math.PI / 12, Dec = decDegs * Math.PI / 180, LSTMark = lst, JDMark = jd };
+					var cp = new CalPoint { Name = "Star " + (pxp.NumCalPoints + 1), Used = true, RA = lst - haHours * Math.PI / 12, Dec = decDegs * Math.PI / 180, LSTMark = lst, JDMark = jd };
 					pxp.CtoEnc(lst, jd, cp.RA, cp.Dec, 1, out cp.ThetaEnc, out cp.PhiEnc);
 					pxp.CalPoints.Add(cp);
 					pxp.NumCalPoints++;
