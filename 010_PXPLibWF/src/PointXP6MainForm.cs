@@ -156,8 +156,10 @@ namespace PXPLibWF
 			this.listViewPoints.Size = new System.Drawing.Size(660, 380);
 			this.listViewPoints.TabIndex = 0;
 			this.listViewPoints.View = System.Windows.Forms.View.Details;
-			foreach (var column in new[] { "#", "Name", "Date/Time", "RA", "Dec", "Phi enc°", "Theta enc°", "Error\"", "RA err\"", "Dec err\"" })
-				this.listViewPoints.Columns.Add(column, column == "Date/Time" ? 120 : 62);
+			string[] columns = { "#", "Name", "Date/Time", "RA", "Dec", "Phi enc°", "Theta enc°", "Error\"", "RA err\"", "Dec err\"" };
+			int[] widths = { 40, 62, 124, 78, 74, 62, 62, 50, 50, 50 };
+			for (int i = 0; i < columns.Length; i++)
+				this.listViewPoints.Columns.Add(columns[i], widths[i]);
 			this.listViewPoints.ItemChecked += new System.Windows.Forms.ItemCheckedEventHandler(this.listViewPoints_ItemChecked);
 			// 
 			// checkedListBoxTerms
