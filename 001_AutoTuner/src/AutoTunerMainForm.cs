@@ -73,7 +73,7 @@ namespace AutoTuner
 
 			// Errors are logged and printed but do not stop startup.
 			if (sb.Length > 0) {
-				TalviRen.Config.LoadSettingsResult lsr = AutoTuner.App.Settings.UpdateFromString(sb.ToString());
+				TalviRen.Config.LoadSettingsResult lsr = AutoTuner.App.Settings.LoadFromString(sb.ToString());
 				string error = lsr.GetWarningsAndError(false, false, true);
 				if (!String.IsNullOrWhiteSpace(error)) {
 					Console.WriteLine(error);
@@ -107,7 +107,7 @@ namespace AutoTuner
 			UpdatePayloadName();
 			WinFormsThemer.ApplyTheme(this);
 			// Runs last so the theme and tab order cover every control set up above.
-			AutoTabOrder.Apply(this, bottomNonTabItems: 7);
+			AutoTabOrder.Apply(this, closeEnoughYFactor: 7);
 		}
 
 		private void Notification_NotificationPosted(Notification notification)
@@ -216,8 +216,40 @@ namespace AutoTuner
 			wizardPages.SelectedTab = pageAboutSweep;
 		}
 
+		/// <summary>
+		/// Processes previously collected sweeps: the chosen CSV files (named "Axis0 ..." or
+		/// "Axis1 ...", as collection saves them) become the plants of their axis, then both axes
+		/// are optimized into the project of the files.
+		/// </summary>
 		private void ButtonAnalyze_Click(object sender, EventArgs e)
 		{
+			using (OpenFileDialog ofd = new OpenFileDialog()) {
+				ofd.InitialDirectory = Paths.AutoTuner.ProjectsDir;
+				ofd.Filter = "Frequency sweeps|*.csv|All files|*.*";
+				ofd.Multiselect = true;
+				if (ofd.ShowDialog() != DialogResult.OK) return;
+				AnalyzeSweepFiles(ofd.FileNames);
+			}
+		}
+
+		private void AnalyzeSweepFiles(string[] files)
+		{
+			_axisGraphicalTuningForm[0].ClearAllPlants();
+			_axisGraphicalTuningForm[1].ClearAllPlants();
+			foreach (string file in files) {
+				int axis = Path.GetFileName(file).StartsWith("Axis1") ? 1 : 0;
+				_axisGraphicalTuningForm[axis].AddPlant(PlantSweep.FromCsv(file));
+				_projectNameFilenameSafe = Path.GetFileName(Path.GetDirectoryName(Path.GetDirectoryName(file)));
+			}
+
+			wizardPages.SelectedTab = pageAnalyze;
+			try {
+				_isRunningOptimization = true;
+				OptimizeAndSaveToFile(0);
+				OptimizeAndSaveToFile(1);
+			} finally {
+				_isRunningOptimization = false;
+			}
 		}
 
 		private void Update3dMountDisplay()
