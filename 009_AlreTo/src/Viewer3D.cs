@@ -25,6 +25,8 @@ namespace AlreTo
 
         public TimeSpan LastFrameDrawTime { get; set; }
         public int NumFramesDrawn { get; set; }
+        /// <summary>Draws with a parallel projection instead of a perspective one.</summary>
+        public bool UseOrthographicProjection { get; set; }
 
         private float LastMouseX = 0;
         private float LastMouseY = 0; 
@@ -111,11 +113,21 @@ namespace AlreTo
             // A zero field of view would give a degenerate projection, so it is clamped to a tiny
             // positive value.
             double fieldOfViewDegs = Math.Max(this.FieldOfViewDegs, 0.00001);
-            Matrix4 fov = OpenTK.Matrix4.CreatePerspectiveFieldOfView(
-                (float)MathUtil.DegsToRads(fieldOfViewDegs),
-                aspect_ratio,
-                this.NearFrustum,
-                this.FarFrustum);
+            Matrix4 fov;
+            if (this.UseOrthographicProjection)
+            {
+                // The visible height at the look-at point is the one the perspective view has there.
+                float height = (float)(2 * this.ViewDistance * Math.Tan(MathUtil.DegsToRads(fieldOfViewDegs) / 2));
+                fov = OpenTK.Matrix4.CreateOrthographic(height * aspect_ratio, height, this.NearFrustum, this.FarFrustum);
+            }
+            else
+            {
+                fov = OpenTK.Matrix4.CreatePerspectiveFieldOfView(
+                    (float)MathUtil.DegsToRads(fieldOfViewDegs),
+                    aspect_ratio,
+                    this.NearFrustum,
+                    this.FarFrustum);
+            }
             
             GL.MatrixMode(MatrixMode.Projection);
             GL.LoadMatrix(ref fov);
