@@ -1,6 +1,7 @@
 using System;
 using TalviRen.Astro;
 using TalviRen.Maths;
+using TalviRen.PathFinding;
 using Xunit;
 
 namespace Tests.TalviRen
@@ -67,6 +68,36 @@ namespace Tests.TalviRen
 
             Assert.Throws<ArgumentException>(() => new Satellite("X", line1, line2.Replace("72.8435", "72.8436")));
             Assert.Throws<ArgumentException>(() => new Satellite("X", line1, line2.Substring(0, 40)));
+        }
+
+        [Fact]
+        public void PathFoundAroundObstacleAndOutOfOneItStartsIn()
+        {
+            // Axis grid of 6-degree cells as the solar avoider builds it; a wall at axis0 = 30..36
+            // leaves a gap only above axis1 = 48.
+            var sky = new SkyGrid(6, 6, 0, 60, 0, 60);
+            var grid = new PathfindingGrid(sky.NumXBoxes, sky.NumYBoxes);
+            for (int y = 0; y < 8; y++)
+            {
+                grid.Nodes[5, y].IsWalkable = false;
+                grid.Nodes[5, y].Weight = 1000;
+            }
+            sky.PositionToIndexes(1, 1, out int sx, out int sy);
+            sky.PositionToIndexes(59, 1, out int ex, out int ey);
+            var finder = new AStarPathFinder { TurnPenalty = 1f };
+
+            var path = finder.FindPath(sx, sy, ex, ey, grid);
+            Assert.All(path, n => Assert.True(n.IsWalkable));
+            Assert.Contains(path, n => n.X == 5 && n.Y >= 8);
+            var corners = AStarPathFinder.SimplifyPath(path);
+            Assert.Equal((0, 0), (corners[0].X, corners[0].Y));
+            Assert.Equal((9, 0), (corners[corners.Count - 1].X, corners[corners.Count - 1].Y));
+            Assert.True(corners.Count < path.Count);
+
+            // Starting inside the wall: refused unless allowed, then it steps straight out.
+            Assert.Null(finder.FindPath(5, 3, 0, 3, grid));
+            finder.AllowStartingInsideObstacle = true;
+            Assert.Equal(6, finder.FindPath(5, 3, 0, 3, grid).Count);
         }
     }
 }
