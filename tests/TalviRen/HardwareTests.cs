@@ -132,5 +132,53 @@ namespace Tests.TalviRen
             Assert.Equal(p.EncoderValueToSetAfterHoming, axis.Encoder);
             Assert.InRange(script.OldEncoderPositionAtHome, 9800, 10200);
         }
+
+        [Fact]
+        public void AmcPacketRoundTripsAndBadDataCrcIsRejected()
+        {
+            var crc = new global::TalviRen.Hardware.Amc.AmcCrc16();
+            crc.AddBytes(Encoding.ASCII.GetBytes("123456789"));
+            Assert.Equal(0x31C3, crc.Crc); // CRC-16/CCITT, start 0
+            var packet = new global::TalviRen.Hardware.Amc.AmcPacket { Address = 0x3F, Command = 2, NumDataWords = 1, DataBytes = new byte[] { 0x12, 0x34 } };
+            byte[] bytes = packet.GetBytes().ToArray();
+            var parsed = global::TalviRen.Hardware.Amc.AmcPacket.FromBytes(bytes);
+            Assert.Equal(new byte[] { 0x12, 0x34 }, parsed.DataBytes);
+            bytes[bytes.Length - 3] ^= 1;
+            Assert.Throws<FormatException>(() => global::TalviRen.Hardware.Amc.AmcPacket.FromBytes(bytes));
+        }
+
+        /// <summary>
+        /// Serial AUX as the SOLVAVO service opens it (RTS/CTS on): a socat pty pair to the AUX stand-in
+        /// (stubs/WelteRiaAux --tty); Mono's SerialPort cannot open a pty, the communicator falls back.
+        /// </summary>
+        [Fact]
+        public void AuxSessionOverPseudoTerminalGetsVersion()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "auxpty" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(dir);
+            string a = System.IO.Path.Combine(dir, "a"), b = System.IO.Path.Combine(dir, "b");
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!System.IO.Directory.Exists(System.IO.Path.Combine(root, "stubs")))
+                root = System.IO.Path.GetDirectoryName(root);
+            string exe = System.IO.Path.Combine(root, "stubs", "WelteRiaAux", "bin", "Debug", "net48", "WelteRiaAuxStandIn.exe");
+            var socat = System.Diagnostics.Process.Start("socat", $"pty,raw,echo=0,link={a} pty,raw,echo=0,link={b}");
+            System.Diagnostics.Process stub = null;
+            var aux = new AuxCommSession(false, 20, string.Empty);
+            try
+            {
+                while (!System.IO.File.Exists(b)) System.Threading.Thread.Sleep(20);
+                stub = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", $"\"{exe}\" --tty {b}")
+                    { UseShellExecute = false, RedirectStandardOutput = true });
+                stub.StandardOutput.ReadLine(); // serving
+                aux.Connect(a);
+                Assert.Equal("1.4.17", new WelteRiaBaseControllerClient(aux).GetVersion().ToString());
+            }
+            finally
+            {
+                aux.Disconnect();
+                stub?.Kill();
+                socat.Kill();
+            }
+        }
     }
 }
