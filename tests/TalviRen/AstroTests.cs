@@ -99,5 +99,16 @@ namespace Tests.TalviRen
             finder.AllowStartingInsideObstacle = true;
             Assert.Equal(6, finder.FindPath(5, 3, 0, 3, grid).Count);
         }
+
+        [Fact]
+        public void BrightStarCatalogReadsTheShippedBsc5File()
+        {
+            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../008_FENREFEN/data/BSC5ra");
+            var stars = global::TalviRen.Catalogs.BrightStarCatalog.Load(file);
+            Assert.Equal(12, stars.Count);
+            Assert.Equal("HR 424", stars[0].Name);
+            Assert.Equal(89.26, stars[0].Position.Dec.Degs, 2);
+            Assert.Equal(1.97, stars[0].Magnitude, 2);
+        }
     }
 }

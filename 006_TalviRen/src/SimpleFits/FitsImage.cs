@@ -70,6 +70,98 @@ namespace SimpleFits
             }
         }
 
+        /// <summary>Saves with the pixels stored as the given BITPIX (8, 16, 32, -32 or -64).</summary>
+        public void SaveFile(string filePath, int bitPix)
+        {
+            if (!Enum.IsDefined(typeof(FitsDataType), bitPix))
+                throw new FormatException(string.Format("Unrecognized BitPix value: {0}", bitPix));
+            using (FileStream stream = File.Create(filePath))
+            {
+                HeaderEntry bitpixEntry = Header["BITPIX"];
+                int previousBitPix = bitpixEntry.IntValue;
+                bitpixEntry.IntValue = bitPix;
+                try
+                {
+                    _WriteHeader(stream);
+                    _WritePixelData(stream, (FitsDataType)bitPix);
+                }
+                finally
+                {
+                    bitpixEntry.IntValue = previousBitPix;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads Width x Height big-endian values of the header's BITPIX into PixelsYX as
+        /// stored * BScale + BZero. Throws if the data ends early.
+        /// </summary>
+        unsafe private void _ReadPixelData(Stream stream)
+        {
+            int count = Width * Height, bytesPerPixel = Math.Abs(BitPix) / 8;
+            byte[] bytes = new byte[count * bytesPerPixel];
+            if (_ReadFullCount(stream, bytes, 0, bytes.Length) != bytes.Length)
+                throw new FitsException("FITS pixel data is shorter than NAXIS1 x NAXIS2 x BITPIX");
+            PixelsYX = new double[Height, Width];
+            fixed (byte* src = bytes)
+            fixed (double* dest = PixelsYX)
+            {
+                switch (DataType)
+                {
+                    case FitsDataType.Char: _UnpackCharBytes(src, dest, count); break;
+                    case FitsDataType.Short: _UnpackShortBytes(src, dest, count); break;
+                    case FitsDataType.Int: _UnpackIntBytes(src, dest, count); break;
+                    case FitsDataType.Float: _UnpackFloatBytes(src, dest, count); break;
+                    case FitsDataType.Double:
+                        for (int i = 0; i < count; i++)
+                            dest[i] = BitConverter.Int64BitsToDouble(_ReadBigEndian(bytes, i * 8, 8)) * BScale + BZero;
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes PixelsYX as big-endian values of the given type, stored = (value - BZERO) / BSCALE
+        /// with the header's values (0 and 1 if absent), integers rounded and clamped to the type's
+        /// range, then zero-pads to a whole 2880-byte block.
+        /// </summary>
+        private void _WritePixelData(Stream stream, FitsDataType dataType)
+        {
+            double scale = Header.HasKey("BSCALE") ? Header["BSCALE"].DoubleValue : 1.0;
+            double zero = Header.HasKey("BZERO") ? Header["BZERO"].DoubleValue : 0.0;
+            int bytesPerPixel = Math.Abs((int)dataType) / 8;
+            int length = Width * Height * bytesPerPixel;
+            byte[] bytes = new byte[(length + 2879) / 2880 * 2880];
+            int pos = 0;
+            for (int y = 0; y < Height; y++)
+            {
+                for (int x = 0; x < Width; x++)
+                {
+                    double v = (PixelsYX[y, x] - zero) / scale;
+                    long raw;
+                    switch (dataType)
+                    {
+                        case FitsDataType.Char: raw = (long)Math.Max(0, Math.Min(255, Math.Round(v))); break;
+                        case FitsDataType.Short: raw = (long)Math.Max(short.MinValue, Math.Min(short.MaxValue, Math.Round(v))); break;
+                        case FitsDataType.Int: raw = (long)Math.Max(int.MinValue, Math.Min(int.MaxValue, Math.Round(v))); break;
+                        case FitsDataType.Float: raw = BitConverter.ToInt32(BitConverter.GetBytes((float)v), 0); break;
+                        default: raw = BitConverter.DoubleToInt64Bits(v); break;
+                    }
+                    for (int b = bytesPerPixel - 1; b >= 0; b--)
+                        bytes[pos++] = (byte)(raw >> (8 * b));
+                }
+            }
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
+        private static long _ReadBigEndian(byte[] bytes, int offset, int count)
+        {
+            long v = 0;
+            for (int i = 0; i < count; i++)
+                v = (v << 8) | bytes[offset + i];
+            return v;
+        }
+
         private void _WriteHeader(Stream stream)
         {
             // Header.ToRawString gives the full header text, which FITS requires to be plain

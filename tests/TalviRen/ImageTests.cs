@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using SimpleFits;
+using Xunit;
+
+namespace Tests.TalviRen
+{
+    public class ImageTests
+    {
+        [Fact]
+        public void FitsPixelsWrittenAndReadBackAsShortsWithBzeroAndAsFloats()
+        {
+            var image = new FitsImage(3, 2, FitsDataType.Short);
+            image.PixelsYX = new double[,] { { 0, 1000, 65535 }, { 32768, 7, 40000.4 } };
+            image.Header.Set("BZERO", 32768.0);
+            string file = Path.Combine(Path.GetTempPath(), "fits-test-" + Guid.NewGuid() + ".fits");
+            try
+            {
+                image.SaveFile(file, 16);
+                Assert.Equal(0, new FileInfo(file).Length % 2880);
+                var back = new FitsImage(file);
+                Assert.Equal(FitsDataType.Short, back.DataType);
+                Assert.Equal(new double[,] { { 0, 1000, 65535 }, { 32768, 7, 40000 } }, back.PixelsYX);
+                Assert.Equal(65535, back.BasicStats().MaxValue);
+
+                image.PixelsYX[1, 2] = -1.25;
+                image.SaveFile(file);
+                back = new FitsImage(file);
+                Assert.Equal(FitsDataType.Float, back.DataType);
+                Assert.Equal(-1.25, back.PixelsYX[1, 2]);
+                Assert.Equal(16, image.BitPix);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
