@@ -8,7 +8,7 @@ namespace Tests.TalviRen
     public class PointingModelTests
     {
         [Fact]
-        public void ModelFitFromSavedCalPointsRecoversOffsetsAndTilts()
+        public void ModelFitFromSavedCalPointsRecoversOffsetsAndTiltsAndWrapperStaysGated()
         {
             // A mount with known zero-point offsets and polar-axis tilts gives the encoder readings.
             var truth = new PointXPCore { IsAltAz = false, ThetaEncOffset = 0.004, PhiEncOffset = 0.01, ErrorNorth = 0.002, ErrorWest = -0.001 };
@@ -28,9 +28,14 @@ namespace Tests.TalviRen
             try
             {
                 FileIO.WriteCalFile(file, truth);
-                var model = new PointXPCore();
-                FileIO.ReadCalFile(file, model);
+                var pxp = new PointXP();
+                pxp.LoadFile(file);
+                var model = pxp.Core;
                 Assert.Equal(12, model.NumCalPoints);
+                // Without the password the wrapper refuses new points.
+                pxp.AddCalPoint(0, 0, 0, 0, lst, jd, "", "");
+                Assert.Equal(12, pxp.NumCalPoints);
+                Assert.Equal("Password violation", pxp.Version);
                 Assert.False(model.IsAltAz);
 
                 int changes = 0;
