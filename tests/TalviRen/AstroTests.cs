@@ -110,5 +110,26 @@ namespace Tests.TalviRen
             Assert.Equal(89.26, stars[0].Position.Dec.Degs, 2);
             Assert.Equal(1.97, stars[0].Magnitude, 2);
         }
+
+        [Fact]
+        public void PlanetsMatchMeeusExamplesForVenusAndTheMoon()
+        {
+            // Meeus, Astronomical Algorithms, examples 33.a (Venus) and 47.a (Moon), apparent of date;
+            // the site puts the Moon at the zenith, so parallax is nil.
+            double jdMoon = 2448724.5;
+            double lonDegs = 134.688470 - AstroTime.Gmst(jdMoon).Degs;
+            var planets = new Planets(Angle.FromDegs(13.768368).Rads, Angle.FromDegs(lonDegs).Rads, 0, "EMBEDDED_RESOURCE");
+
+            planets.CalculatePlanetPosition(3, 2448976.5);
+            var venus = RaDec.FromRads(planets.All.Plan[3].RA, planets.All.Plan[3].Dec).J2000ToJD(2448976.5);
+            Assert.Equal(316.17273, venus.Ra.Degs, 1);
+            Assert.Equal(-18.88801, venus.Dec.Degs, 1);
+
+            planets.CalculatePlanetPosition(0, jdMoon);
+            var moon = RaDec.FromRads(planets.All.Plan[0].RA, planets.All.Plan[0].Dec).J2000ToJD(jdMoon);
+            Assert.Equal(134.688470, moon.Ra.Degs, 1);
+            Assert.Equal(13.768368, moon.Dec.Degs, 1);
+            Assert.InRange(planets.All.Plan[0].Distance * 149597870.7, 368409.7 - 6378 - 1000, 368409.7 - 6378 + 1000);
+        }
     }
 }
