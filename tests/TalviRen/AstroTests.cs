@@ -131,5 +131,30 @@ namespace Tests.TalviRen
             Assert.Equal(13.768368, moon.Dec.Degs, 1);
             Assert.InRange(planets.All.Plan[0].Distance * 149597870.7, 368409.7 - 6378 - 1000, 368409.7 - 6378 + 1000);
         }
+
+        [Fact]
+        public void CometEnckeFromItsElementsMatchesMeeusAndTheConicsMeetAtParabola()
+        {
+            // Meeus, Astronomical Algorithms, example 33.b: comet Encke on 1990 Oct 6.0 TD (J2000 elements).
+            double d = Math.PI / 180;
+            var encke = new OrbitalElements { MajorAxis = 2.2091404, Eccentricity = 0.8502196, Inclination = 11.94524 * d,
+                asc_node = 334.75006 * d, arg_per = 186.23352 * d, JulDayOfPerihelion = 2448193.04502 };
+            Ephem.DoOrbit(2448170.5, 0, 0, 0, false, ref encke);
+            // The Earth's approximate elements allow some 20 arcseconds.
+            Assert.InRange(encke.Ra2000Rads / d, 158.558965 - 0.01, 158.558965 + 0.01);
+            Assert.InRange(encke.Dec2000Rads / d, 19.158496 - 0.01, 19.158496 + 0.01);
+
+            // With q and T held, orbits seen from a site just inside, on and just outside the parabola land together.
+            double[] ras = new double[3];
+            for (int i = 0; i < 3; i++)
+            {
+                var el = new OrbitalElements { PerihelionDistance = 0.5, Eccentricity = 1 + (i - 1) * 1e-7, Inclination = 0.3,
+                    asc_node = 1, arg_per = 2, JulDayOfPerihelion = 2448193 };
+                Ephem.DoOrbit(2448100, 0.9, 0.1, 0, true, ref el);
+                ras[i] = el.Ra2000Rads / d;
+            }
+            Assert.InRange(ras[0] - ras[1], -1e-5, 1e-5);
+            Assert.InRange(ras[2] - ras[1], -1e-5, 1e-5);
+        }
     }
 }

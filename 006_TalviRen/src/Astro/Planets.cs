@@ -83,6 +83,15 @@ namespace TalviRen.Astro
             p.Dec = Math.Asin(z / p.Distance);
         }
 
+        /// <summary>Heliocentric equatorial J2000 position of the Earth (AU): the Earth-Moon barycentre less the Moon's share.</summary>
+        internal static double[] EarthHeliocentricEquatorial(double jd)
+        {
+            double t = (jd - 2451545.0) / 36525, eps = 23.4392911 * Deg;
+            double[] emb = Heliocentric(Elements[0], t), moon = MoonEcliptic(jd, t);
+            double x = emb[0] - moon[0] / 82.3005, y = emb[1] - moon[1] / 82.3005, z = emb[2] - moon[2] / 82.3005;
+            return new[] { x, y * Math.Cos(eps) - z * Math.Sin(eps), y * Math.Sin(eps) + z * Math.Cos(eps) };
+        }
+
         /// <summary>Heliocentric ecliptic J2000 position (AU) from one row of elements.</summary>
         private static double[] Heliocentric(double[] el, double t)
         {
