@@ -1,3 +1,4 @@
+using System.Numerics;
 using TalviRen.Maths;
 
 namespace TalviRen.ControlSystems

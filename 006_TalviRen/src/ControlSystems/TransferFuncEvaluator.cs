@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Numerics;
 using TalviRen.Maths;
 using TalviRen.Hardware.Elmo;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Numerics;
 using TalviRen.Maths;
 
 namespace TalviRen.ControlSystems

@@ -1,4 +1,5 @@
 using TalviRen.Hardware.Elmo;
+using System.Numerics;
 using TalviRen.Maths;
 using System;
 using System.Collections.Generic;
@@ -67,7 +68,7 @@ namespace TalviRen.ControlSystems
             // The arrays must exist before EvaluateSingleIndex fills EvaluatedSamples one index at
             // a time.
             tfEvaluator.CreateArrays();
-            for(int i=0; i < tfEvaluator.PlantSamples.Count - 1; i++)
+            for(int i=0; i < tfEvaluator.PlantSamples.Count; i++)
             {
                 tfEvaluator.EvaluateSingleIndex(i);
                 Complex G = isPosLoop ? tfEvaluator.EvaluatedSamples[i].PosOpenLoop : tfEvaluator.EvaluatedSamples[i].VelOpenLoop;
