@@ -11,7 +11,7 @@ namespace FENREFEN.GUI.Settings
     /// <summary>
     /// Camera settings page that shows the settings panel matching the selected camera profile.
     /// </summary>
-    public class CameraSettingsPage : DeviceSettingsPage
+    public class CameraSettingsPage : DeviceSettingsPage, ISettingsGui
     {
         public CameraSettingsPage() {
             InitializeComponent();

@@ -6,7 +6,7 @@ using FENREFEN.GUI.Settings.Panels;
 
 namespace FENREFEN.GUI.Settings
 {
-    public partial class DomeSettingsPage : DeviceSettingsPage
+    public partial class DomeSettingsPage : DeviceSettingsPage, ISettingsGui
     {
         public DomeSettingsPage()
         {

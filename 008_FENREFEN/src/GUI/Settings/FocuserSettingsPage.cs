@@ -5,7 +5,7 @@ using FENREFEN.GUI.Settings.Panels;
 using FENREFEN.Devices.Profiles;
 namespace FENREFEN.GUI.Settings
 {
-    public class FocuserSettingsPage : DeviceSettingsPage
+    public class FocuserSettingsPage : DeviceSettingsPage, ISettingsGui
     {
         //---------------------------------------
 

@@ -6,7 +6,7 @@ using FENREFEN.GUI.Settings.Panels;
 
 namespace FENREFEN.GUI.Settings
 {
-    public partial class MirrorCoverSettingsPage : DeviceSettingsPage
+    public partial class MirrorCoverSettingsPage : DeviceSettingsPage, ISettingsGui
     {
         public MirrorCoverSettingsPage()
         {

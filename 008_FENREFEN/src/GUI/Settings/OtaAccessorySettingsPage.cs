@@ -6,7 +6,7 @@ using TalviRen;
 
 namespace FENREFEN.GUI.Settings
 {
-    public partial class OtaAccessorySettingsPage : DeviceSettingsPage
+    public partial class OtaAccessorySettingsPage : DeviceSettingsPage, ISettingsGui
     {
         public OtaAccessorySettingsPage()
         {

@@ -68,7 +68,7 @@ namespace FENREFEN.GUI.Settings.Panels
 
         public void GuiToSettings(HashSet<SettingsGroup> modifiedSettings)
         {
-            var sharedSettings = SettingsForm.SharedUI.GetOrCreateUcAcrControllerSettings();
+            var sharedSettings = SettingsForm.SharedUI.GetOrCreateUcMaestroControllerSettings();
             sharedSettings.GuiToSettings(modifiedSettings);
 
             // BindSettings must have run first, since _binder is only created there.

@@ -4,10 +4,7 @@ using System.Windows.Forms;
 using AltaNix;
 using FENREFEN.Devices.Profiles;
 using FENREFEN.Settings.Devices;
-using FENREFEN.Settings.Focuser;
-using FENREFEN.Devices.Focuser;
 using TalviRen.Config;
-using TalviRen.GUI;
 
 namespace FENREFEN.GUI.Settings.Panels
 {

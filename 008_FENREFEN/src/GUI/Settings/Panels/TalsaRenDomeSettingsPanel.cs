@@ -1,5 +1,4 @@
 using System;
-using FENREFEN.Controllers.TalsaRen;
 using FENREFEN.Settings.Devices.Dome;
 using TalviRen.Config;
 using AltaNix;

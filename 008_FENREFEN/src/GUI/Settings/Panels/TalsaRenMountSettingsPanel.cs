@@ -1,9 +1,7 @@
 using FENREFEN.Settings.Devices.Mounts;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using FENREFEN.Settings.Devices.Mounts.EncoderUnwinding;
 using TalviRen.UserControls;
-using FENREFEN.Settings.Devices.Mounts.Limits;
 using FENREFEN.Settings;
 using TalviRen.Config;
 using AltaNix;

@@ -1,0 +1,18 @@
+using System;
+using System.Windows.Forms;
+
+// Stand-in for Ookii.Dialogs' VistaFolderBrowserDialog (no registry serves Ookii.Dialogs), with
+// the members ucTalsaRenControllerSettings calls, on the framework's FolderBrowserDialog. It
+// belongs in stubs/ (see the README).
+namespace Ookii.Dialogs
+{
+    public class VistaFolderBrowserDialog : IDisposable
+    {
+        private readonly FolderBrowserDialog _dialog = new FolderBrowserDialog();
+
+        public string InitialDirectory { get => _dialog.SelectedPath; set => _dialog.SelectedPath = value; }
+        public string SelectedPath => _dialog.SelectedPath;
+        public DialogResult ShowDialog() => _dialog.ShowDialog();
+        public void Dispose() => _dialog.Dispose();
+    }
+}
