@@ -6,6 +6,8 @@ using FENREFEN.GUI.Settings.Panels;
 using FENREFEN.Devices;
 using FENREFEN.Services;
 using FENREFEN.Services.TempManager;
+using FanService = FENREFEN.Services.FanService;
+using HeaterService = FENREFEN.Services.HeaterService;
 
 namespace FENREFEN.GUI.Settings
 {
