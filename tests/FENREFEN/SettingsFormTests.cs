@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FENREFEN;
+using FENREFEN.GUI.Settings;
+using FENREFEN.Settings.Devices.Mounts;
+using Xunit;
+
+namespace Tests.FENREFEN
+{
+    /// <summary>
+    /// The settings window (needs DISPLAY), opened as its callers open it and driven through its
+    /// own controls, on the program started by FenrefenStartup.
+    /// </summary>
+    [Collection("FENREFEN start")]
+    public class SettingsFormTests
+    {
+        /// <summary>Opens the modal window at a page and runs act on it once it is shown.</summary>
+        private static void WithDialog(SettingsPageId page, Action<SettingsForm> act)
+        {
+            Exception error = null;
+            EventHandler idle = null;
+            idle = (sender, e) =>
+            {
+                var form = Application.OpenForms.OfType<SettingsForm>().FirstOrDefault(f => f.Visible);
+                if (form == null) return;
+                Application.Idle -= idle;
+                try { act(form); }
+                catch (Exception ex) { error = ex; form.Close(); }
+            };
+            Application.Idle += idle;
+            SettingsForm.ShowSettingsDialog(null, page);
+            if (error != null) throw new Exception("In the settings window", error);
+        }
+
+        private static T Find<T>(Control root, string name) where T : Control => root.Controls.Find(name, true).OfType<T>().First();
+
+        private static void Click(Control form, string button) => Find<Button>(form, button).PerformClick();
+
+        private static string MountFile => Path.Combine(TalviRen.Paths.Fenrefen.Settings, "FENREFEN.cfg");
+
+        [Fact]
+        public void OpensAtThePageItsCallerAsksFor()
+        {
+            WithDialog(SettingsPageId.Mount, form =>
+            {
+                Assert.Equal("Mount", Find<ListBox>(form, "listBoxPages").SelectedItem);
+                Assert.Same(App.ActiveDeviceProfiles.Mount, Find<ComboBox>(form, "comboBoxDevice").SelectedItem);
+                Assert.Single(form.Controls.Find("numericVelDegsPerSec", true));
+                Click(form, "buttonCancel");
+            });
+        }
+
+        [Fact]
+        public void ChoosingTheSimulatedMountAndOkSavesAndSetsItUp()
+        {
+            App.Settings.Device_Mount = "none";
+            App.SetupSelectedDevices();
+            WithDialog(SettingsPageId.SystemOverview, form =>
+            {
+                Find<ComboBox>(form, "comboBoxMount").SelectedItem = App.DeviceProfiles.SimulatedMount;
+                Click(form, "buttonOK");
+            });
+            Assert.Contains("Devices.Mount = Simulator.Mount", File.ReadAllText(MountFile));
+            Assert.Same(App.DeviceProfiles.SimulatedMount, App.ActiveDeviceProfiles.Mount);
+            Assert.True(App.SimulatedMountService.Exists());
+        }
+
+        [Fact]
+        public void ChangedSimulatorSettingIsSavedAndReadBack()
+        {
+            WithDialog(SettingsPageId.Mount, form =>
+            {
+                Find<NumericUpDown>(form, "numericVelDegsPerSec").Value = 7.25m;
+                Click(form, "buttonOK");
+            });
+            var reread = new SimulatorMountSettings();
+            reread.Load();
+            Assert.Equal(7.25, reread.MaxVelDegsPerSec.Value);
+        }
+
+        [Fact]
+        public void CancelChangesNothing()
+        {
+            var settings = App.DeviceProfiles.SimulatedMount.Settings;
+            double velocity = settings.MaxVelDegsPerSec.Value;
+            string mountFile = File.ReadAllText(MountFile);
+            WithDialog(SettingsPageId.Mount, form =>
+            {
+                Find<NumericUpDown>(form, "numericVelDegsPerSec").Value = 3.5m;
+                Find<ComboBox>(form, "comboBoxDevice").SelectedItem = App.DeviceProfiles.NoMount;
+                Click(form, "buttonCancel");
+            });
+            Assert.Equal(velocity, settings.MaxVelDegsPerSec.Value);
+            Assert.Equal(mountFile, File.ReadAllText(MountFile));
+            Assert.Same(App.DeviceProfiles.SimulatedMount, App.ActiveDeviceProfiles.Mount);
+        }
+
+        [Fact]
+        public void RestoreDefaultsThenOkSavesTheDefaults()
+        {
+            WithDialog(SettingsPageId.Mount, form =>
+            {
+                Find<NumericUpDown>(form, "numericVelDegsPerSec").Value = 9m;
+                var link = Find<LinkLabel>(form, "linkLabelRestoreDefaults2");
+                typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+                Assert.Equal(20m, Find<NumericUpDown>(form, "numericVelDegsPerSec").Value);
+                Click(form, "buttonOK");
+            });
+            var reread = new SimulatorMountSettings();
+            reread.Load();
+            Assert.Equal(20.0, reread.MaxVelDegsPerSec.Value);
+        }
+    }
+}
