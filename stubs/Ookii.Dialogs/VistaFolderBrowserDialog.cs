@@ -2,8 +2,7 @@ using System;
 using System.Windows.Forms;
 
 // Stand-in for Ookii.Dialogs' VistaFolderBrowserDialog (no registry serves Ookii.Dialogs), with
-// the members ucTalsaRenControllerSettings calls, on the framework's FolderBrowserDialog. It
-// belongs in stubs/ (see the README).
+// the members the settings panels call, on the framework's FolderBrowserDialog.
 namespace Ookii.Dialogs
 {
     public class VistaFolderBrowserDialog : IDisposable
