@@ -127,12 +127,17 @@ namespace AltaNix {
             Add(setting, comboBox, value => comboBox.SelectedItem = comboBoxItems.FirstOrDefault(cbi => cbi.Value.Equals(value)),
                 () => ((ComboBoxItem<T>)comboBox.SelectedItem).Value, false, h => comboBox.SelectedIndexChanged += h);
         }
-        public void Bind<T>(Setting<T> setting, Control control, Action settingToGui, Action guiToSetting) {
+        /// <summary>
+        /// A custom binding: settingToGui shows the current or the default value, as asked.
+        /// </summary>
+        public void Bind<T>(Setting<T> setting, Control control, Action<SettingValueType> settingToGui, Action guiToSetting) {
             var binding = new SettingBinding() {
                 Setting = setting,
                 Control = control,
-                SettingToGui = settingToGui,
-                GuiToSetting = guiToSetting
+                SettingToGui = () => settingToGui(SettingValueType.Current),
+                GuiToSetting = guiToSetting,
+                DefaultToGui = () => settingToGui(SettingValueType.Default),
+                SettingEqualsDefault = () => setting.ValueEqualsDefault
             };
             Bindings.Add(binding);
         }

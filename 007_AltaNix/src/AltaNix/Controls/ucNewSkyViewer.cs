@@ -87,14 +87,6 @@ namespace AltaNix.Controls
 			Invalidate();
 		}
 
-		/// <summary>
-		/// Repaints the overlays over the cached sky, without drawing the sky again.
-		/// </summary>
-		public void InvalidateOverlays()
-		{
-			base.Invalidate();
-		}
-
 		public new void Invalidate()
 		{
 			_cachedBitmap?.Dispose();

@@ -115,6 +115,15 @@ namespace AltaNix.Controls
 			return HaDec.FromRads(ha, dec);
 		}
 
+		/// <summary>
+		/// Repaints the overlays; a chart that caches its sky (ucNewSkyViewer) does not draw the
+		/// sky again.
+		/// </summary>
+		public void InvalidateOverlays()
+		{
+			base.Invalidate();
+		}
+
 		protected virtual bool IsObjectShown(SkyChartObject obj)
 		{
 			return !obj.HasMag || obj.Mag <= FaintestMag;
