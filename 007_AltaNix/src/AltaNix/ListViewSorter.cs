@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using TalviRen.Astro;
+using TalviRen.Maths;
 using System.Collections;
 using System.Collections.Generic;
 

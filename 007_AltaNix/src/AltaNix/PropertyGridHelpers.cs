@@ -105,7 +105,7 @@ namespace AltaNix
 
 		public override Type ComponentType
 		{
-			get { return field.DeclaringType; }
+			get { return this.field.DeclaringType; }
 		}
 
 		public override object GetValue(object component)
@@ -120,7 +120,7 @@ namespace AltaNix
 
 		public override Type PropertyType
 		{
-			get { return field.FieldType; }
+			get { return this.field.FieldType; }
 		}
 
 		public override void ResetValue(object component)
