@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
+using BitfieldHelper = TalviRen.BitfieldHelper;
 using TalviRen.Datastruct;
 using TalviRen.Hardware.Elmo;
 using TalviRen.Hardware.TalsaRen;
