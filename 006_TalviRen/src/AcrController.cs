@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TalviRen.ComWrappers;
 using TalviRen.Hardware.Seldelio;
-using TalviRen.Seldelio;
 using System.Threading;
 using System.Diagnostics;
 

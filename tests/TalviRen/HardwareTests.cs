@@ -19,9 +19,9 @@ namespace Tests.TalviRen
     public class HardwareTests
     {
         /// <summary>Accepts one connection on 127.0.0.1 and answers each request with reply(request).</summary>
-        static int ServeOnce(Func<byte[], byte[]> reply)
+        internal static int ServeOnce(Func<byte[], byte[]> reply, int port = 0)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
+            var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Task.Run(() =>
             {
