@@ -133,6 +133,31 @@ namespace Tests.TalviRen
             Assert.InRange(script.OldEncoderPositionAtHome, 9800, 10200);
         }
 
+        /// <summary>Enabling the dome shutter as the TalsaRen service does: the watchdog's auto-close flag on the drive (TalsaRen stand-in) is acknowledged.</summary>
+        [Fact]
+        public void ShutterAutoCloseAcknowledgedOnTheDrive()
+        {
+            int port = Tests.Nancy.NancyHostTests.FreePort();
+            var stub = Tests.Stubs.TalsaRenTests.StartStub("TalsaRen", $"--port {port} DomeShutter:UI[3]=99000003,UI[8]=1");
+            try
+            {
+                stub.StandardOutput.ReadLine();
+                var session = new TalsaRenCommSession();
+                session.Connect("127.0.0.1", port);
+                var client = new TalsaRenClient(session);
+                client.DetectAndSetEndianness();
+                var drive = new TalsaRenElmoGetterSetter(client, 1);
+                Assert.Equal("Shutter watchdog", ElmoOnBoardPrograms.GetNameOfProgramID(drive.GetInt("UI[3]")));
+                ElmoOnBoardPrograms.AcknowledgeAutoClose(drive);
+                ElmoOnBoardPrograms.SetMotorLockout(drive, false);
+                Assert.Equal(0, drive.GetInt("UI[8]"));
+            }
+            finally
+            {
+                stub.Kill();
+            }
+        }
+
         [Fact]
         public void AmcPacketRoundTripsAndBadDataCrcIsRejected()
         {
