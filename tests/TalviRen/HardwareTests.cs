@@ -158,6 +158,19 @@ namespace Tests.TalviRen
             }
         }
 
+        /// <summary>The joystick form's path: poll the WinMM driver (no joystick off Windows), pick the F710 mapping by axis count.</summary>
+        [Fact]
+        public void JoystickDriverPollsAndF710MappingFollowsMode()
+        {
+            var driver = new global::TalviRen.Joystick.WinMMJoystickDriver();
+            driver.Poll();
+            Assert.Equal(Environment.OSVersion.Platform == PlatformID.Unix ? 0 : driver.Joysticks.Count, driver.DeviceCount);
+            global::TalviRen.Hardware.Joystick.LogitechF710Joystick.Configuration = global::TalviRen.Hardware.Joystick.LogitechF710Configuration.DirectInputMode;
+            Assert.Equal(5, global::TalviRen.Hardware.Joystick.LogitechF710Joystick.AxisDPadUpDown);
+            global::TalviRen.Hardware.Joystick.LogitechF710Joystick.Configuration = global::TalviRen.Hardware.Joystick.LogitechF710Configuration.XInput;
+            Assert.Equal(6, global::TalviRen.Hardware.Joystick.LogitechF710Joystick.AxisDPadUpDown);
+        }
+
         [Fact]
         public void AmcPacketRoundTripsAndBadDataCrcIsRejected()
         {

@@ -9,6 +9,10 @@ namespace TalviRen.Hardware.Joystick
     SwitchX_ModeOff   = 0,
     SwitchX_ModeOn    = 1,
     SwitchD_ModeOff   = 2,
-    SwitchD_ModeOn    = 3
+    SwitchD_ModeOn    = 3,
+    // The names the joystick form picks by the axis count the driver reports: XInput (switch X,
+    // 7 axes) and DirectInput (switch D, 6 axes), both with Mode off.
+    XInput            = SwitchX_ModeOff,
+    DirectInputMode   = SwitchD_ModeOff
   }
 }
