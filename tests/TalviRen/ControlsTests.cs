@@ -1,4 +1,7 @@
+using System;
+using System.Linq;
 using System.Reflection;
+using TalviRen.Forms;
 using System.Windows.Forms;
 using TalviRen.UserControls;
 using Xunit;
@@ -62,6 +65,41 @@ namespace Tests.TalviRen
                 Mouse(pad, "Move", 202, 102); // dragged to the right of the centre
                 Mouse(pad, "Up", 202, 102);
                 Assert.InRange(pad.RotationAngleDegs, 89, 91);
+            }
+        }
+    
+        /// <summary>The port button opens the port dialog; a port picked there becomes the selection. Forms snap edge to edge.</summary>
+        [Fact]
+        public void ComPortPickedInDialogAndFormsSnap()
+        {
+            using (var form = new Form())
+            {
+                var selector = new ucComPortSelector();
+                form.Controls.Add(selector);
+                form.Show();
+                int changes = 0;
+                selector.SelectedPortChanged += (s, e) => changes++;
+                EventHandler answer = null;
+                answer = (s, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<ComPortIdentificationDialog>().FirstOrDefault();
+                    if (dialog == null) return;
+                    Application.Idle -= answer;
+                    dialog.SelectPort("/dev/ttyTEST7");
+                    dialog.DialogResult = DialogResult.OK;
+                };
+                Application.Idle += answer;
+                selector.Controls[0].Controls.OfType<Button>().Last().PerformClick();
+                Assert.Equal("/dev/ttyTEST7", selector.SelectedPort);
+                Assert.Equal(1, changes);
+
+                var other = new Form { StartPosition = FormStartPosition.Manual, Bounds = new System.Drawing.Rectangle(100, 100, 200, 150) };
+                SnappableForm.MakeSnappable(form);
+                SnappableForm.MakeSnappable(other);
+                other.Show();
+                SnappableForms.Moving(form, 306, 406, 120, 220, out int left, out int top);
+                Assert.Equal((300, 120), (left, top));
+                other.Dispose();
             }
         }
     }
