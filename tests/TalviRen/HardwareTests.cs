@@ -19,9 +19,9 @@ namespace Tests.TalviRen
     public class HardwareTests
     {
         /// <summary>Accepts one connection on 127.0.0.1 and answers each request with reply(request).</summary>
-        static int ServeOnce(Func<byte[], byte[]> reply)
+        internal static int ServeOnce(Func<byte[], byte[]> reply, int port = 0)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
+            var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Task.Run(() =>
             {
@@ -131,6 +131,44 @@ namespace Tests.TalviRen
             Assert.True(succeeded);
             Assert.Equal(p.EncoderValueToSetAfterHoming, axis.Encoder);
             Assert.InRange(script.OldEncoderPositionAtHome, 9800, 10200);
+        }
+
+        /// <summary>Enabling the dome shutter as the TalsaRen service does: the watchdog's auto-close flag on the drive (TalsaRen stand-in) is acknowledged.</summary>
+        [Fact]
+        public void ShutterAutoCloseAcknowledgedOnTheDrive()
+        {
+            int port = Tests.Nancy.NancyHostTests.FreePort();
+            var stub = Tests.Stubs.TalsaRenTests.StartStub("TalsaRen", $"--port {port} DomeShutter:UI[3]=99000003,UI[8]=1");
+            try
+            {
+                stub.StandardOutput.ReadLine();
+                var session = new TalsaRenCommSession();
+                session.Connect("127.0.0.1", port);
+                var client = new TalsaRenClient(session);
+                client.DetectAndSetEndianness();
+                var drive = new TalsaRenElmoGetterSetter(client, 1);
+                Assert.Equal("Shutter watchdog", ElmoOnBoardPrograms.GetNameOfProgramID(drive.GetInt("UI[3]")));
+                ElmoOnBoardPrograms.AcknowledgeAutoClose(drive);
+                ElmoOnBoardPrograms.SetMotorLockout(drive, false);
+                Assert.Equal(0, drive.GetInt("UI[8]"));
+            }
+            finally
+            {
+                stub.Kill();
+            }
+        }
+
+        /// <summary>The joystick form's path: poll the WinMM driver (no joystick off Windows), pick the F710 mapping by axis count.</summary>
+        [Fact]
+        public void JoystickDriverPollsAndF710MappingFollowsMode()
+        {
+            var driver = new global::TalviRen.Joystick.WinMMJoystickDriver();
+            driver.Poll();
+            Assert.Equal(Environment.OSVersion.Platform == PlatformID.Unix ? 0 : driver.Joysticks.Count, driver.DeviceCount);
+            global::TalviRen.Hardware.Joystick.LogitechF710Joystick.Configuration = global::TalviRen.Hardware.Joystick.LogitechF710Configuration.DirectInputMode;
+            Assert.Equal(5, global::TalviRen.Hardware.Joystick.LogitechF710Joystick.AxisDPadUpDown);
+            global::TalviRen.Hardware.Joystick.LogitechF710Joystick.Configuration = global::TalviRen.Hardware.Joystick.LogitechF710Configuration.XInput;
+            Assert.Equal(6, global::TalviRen.Hardware.Joystick.LogitechF710Joystick.AxisDPadUpDown);
         }
 
         [Fact]
