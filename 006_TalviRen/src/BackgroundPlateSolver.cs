@@ -172,7 +172,7 @@ namespace TalviRen
 
       try
       {
-        var catalogInfo = MatchLib.GetOrcaCatalogInfo();
+        MatchLib.GetOrcaCatalogInfo();
         errorMessage = null;
         return true;
       }
@@ -189,7 +189,7 @@ namespace TalviRen
       {
         // Replaces the stopwatch from the constructor, so RunningTime measures only the solve
         // itself.
-        RunningTime = System.Diagnostics.Stopwatch.StartNew();
+        RunningTime = Stopwatch.StartNew();
         // MatchLib events are static; the handlers are removed in finally so a finished solver
         // stops receiving log text from later solves.
         MatchLib.MatchInProgress += Log;
@@ -347,6 +347,14 @@ namespace TalviRen
       // locking.
       _cancelRequested = true;
       MatchLib.KillProcess();  // Kills any subprocess used as part of this operation
+    }
+
+    /// <summary>
+    /// Stops the solve at its next stage (the Stop button); the solver thread is left to end itself, as KillThread explains.
+    /// </summary>
+    public void Abort()
+    {
+      Cancel();
     }
 
     private void Log(string text)

@@ -1,6 +1,5 @@
 using TalviRen.Config;
-using TalviRen.Log;
-using ValleRa.MatchLib;
+using static ValleRa.MatchLib;
 using System;
 using System.IO;
 using System.Text;

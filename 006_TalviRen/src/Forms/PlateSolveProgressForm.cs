@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using TalviRen.Astro;
+using TalviRen.Maths;
 
 namespace TalviRen.Forms {
   /// <summary>

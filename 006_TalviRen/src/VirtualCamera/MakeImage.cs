@@ -86,6 +86,7 @@ namespace TalviRen.VirtualCamera
             var im = new ImageType();
             im.N1 = NumXPixels;
             im.N2 = NumYPixels;
+            im.N3 = 1;
             im.XPixSize = XPixSizeMicrons;
             im.YPixSize = YPixSizeMicrons;
             im.FocalLength = FocalLengthMM;
