@@ -102,7 +102,7 @@ namespace TalviRen.Hardware
                 // The connect attempt uses a 1000 ms timeout.
                 _sock = SocketUtils.OpenTcpSocket(Host, Port, 1000);
 
-                if (DisableDelayedAck) {
+                if (DisableDelayedAck && Platform.IsWindows) {
                     SocketUtils.DisableDelayedAckWin32(_sock);
                 }
 
