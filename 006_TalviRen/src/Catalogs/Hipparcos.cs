@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using CatalogStar = TalviRen.Star;
 
 namespace TalviRen.Catalogs {
   public class Hipparcos {

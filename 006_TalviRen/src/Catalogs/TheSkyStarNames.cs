@@ -480,6 +480,17 @@ namespace TalviRen.Catalogs {
     public NamedStar(string name, short hrDesignation) : this(name, hrDesignation, 0, null, 0, null) { }
 
     /// <summary>
+    /// J2000 position in degrees (StarNames' table), for stars named without catalogue numbers.
+    /// </summary>
+    public double RaDegs, DecDegs;
+
+    public NamedStar(string name, double raDegs, double decDegs) {
+      Name = name;
+      RaDegs = raDegs;
+      DecDegs = decDegs;
+    }
+
+    /// <summary>
     /// Stores the arguments as given, with no validation or case conversion. The byte Flamsteed
     /// number widens implicitly to the short field.
     /// </summary>

@@ -160,7 +160,7 @@ namespace TalviRen.SDK
         /// </summary>
         public string Request(string urlPath)
         {
-            var url = ServerUrlBase + urlPath;
+            var url = ServerUrlBase.TrimEnd('/') + urlPath;
             // Handlers run synchronously on the calling thread, so a throwing handler stops the
             // request. ReceivedResponse fires only when HttpGetString returns, never after a
             // failed request.

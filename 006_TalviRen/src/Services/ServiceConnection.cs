@@ -16,7 +16,7 @@ namespace TalviRen.Services {
     public class ServiceConnection : IServiceConnectionClient {
         private readonly object _locker = new object();
 
-        private ChangeMonitor _infoMonitor = null;
+        private ChangeMonitor _infoMonitor = new ChangeMonitor();
 
         private ConnectionState _state = ConnectionState.Disconnected;
         /// <summary>
