@@ -16,8 +16,9 @@ namespace TalviRen
 		/// Returns the full path to the currently executing EXE or DLL, dynamically
 		public static string CurrentExecutableFilePath {
 			get {
-				// Uses the entry assembly, so inside a DLL this still returns the host EXE.
-				return System.Reflection.Assembly.GetEntryAssembly().Location;
+				// Uses the entry assembly, so inside a DLL this still returns the host EXE; a host
+				// with no entry assembly (a test runner's domain) gets this DLL.
+				return (System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetExecutingAssembly()).Location;
 			}
 		}
 

@@ -19,7 +19,7 @@ namespace Tests.FENREFEN
             Directory.CreateDirectory(Path.Combine(mainDir, "Settings"));
             File.WriteAllText(Path.Combine(mainDir, "Settings", "FENREFEN.cfg"),
                 "Devices.Mount = Simulator.Mount\nLatitude = 45.5\nHttpServer.Port = 18230\nTcpServer.Port = 19230\n");
-            TalviRen.Paths.Fenrefen.MainDirOverride = mainDir;
+            global::TalviRen.Paths.Fenrefen.MainDirOverride = mainDir;
             Core.Startup();
         }
     }

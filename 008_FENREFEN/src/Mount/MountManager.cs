@@ -53,6 +53,9 @@ namespace FENREFEN.Mount
             _settings = settings;
             Exists = exists;
             PointXP = new PointXP();
+            // The site comes from the program's settings (Core.UpdateFromConfig keeps it current).
+            PointXP.Latitude = App.Settings.Latitude.Degs;
+            PointXP.Longitude = App.Settings.Longitude.Degs;
             AzmWrapMinLimit = Angle.FromDegs((settings?.UnwrapPositionDegs ?? 0.0) - 180);
         }
 

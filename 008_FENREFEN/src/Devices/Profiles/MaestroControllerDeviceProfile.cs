@@ -49,6 +49,8 @@ namespace FENREFEN.Devices.Profiles
 
         public override void TeardownDevice()
         {
+            // A controller shared with other selected devices stays up until the last of them is torn down.
+            if (HasDependents) return;
             _log.Info($"Tearing down device {ConfigID}");
             if (App.MaestroControllerService.Exists(out var service))
             {
