@@ -30,9 +30,10 @@ namespace TalviRen.Hardware.Solvavo
             return Array.IndexOf(_roles, role);
         }
 
+        // Five outputs, as many as WelteRiaHeaterFanClient.GetOnOffStatus reports.
         public static readonly WelteRiaIOChannels DR350 = new WelteRiaIOChannels(
             WelteRiaIOChannelRole.Fan1, WelteRiaIOChannelRole.Fan2, WelteRiaIOChannelRole.Fan3,
-            WelteRiaIOChannelRole.Fan4, WelteRiaIOChannelRole.HeaterInduction1, WelteRiaIOChannelRole.HeaterInduction2);
+            WelteRiaIOChannelRole.HeaterInduction1, WelteRiaIOChannelRole.HeaterInduction2);
 
         public static readonly WelteRiaIOChannels RC700 = new WelteRiaIOChannels(
             WelteRiaIOChannelRole.Fan1, WelteRiaIOChannelRole.Fan2, WelteRiaIOChannelRole.Fan3,
