@@ -34,7 +34,12 @@ namespace Stubs.Acr
             new Thread(() => FastStatusStream(udp)) { IsBackground = true }.Start();
             var listener = new TcpListener(IPAddress.Loopback, AcrTcpConnection.DEFAULT_ACR_PORT);
             listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-            listener.Start();
+            for (int attempt = 0; ; attempt++)
+            {
+                // The port is fixed: wait a little for a previous holder of it to let go.
+                try { listener.Start(); break; }
+                catch (SocketException) when (attempt < 50) { Thread.Sleep(100); }
+            }
             Console.WriteLine($"ACR stand-in ({mount}) on 127.0.0.1:{AcrTcpConnection.DEFAULT_ACR_PORT}, fast status on UDP 5003");
             while (true)
             {

@@ -37,6 +37,7 @@ namespace Tests.Stubs
         {
             Acr.Disconnect();
             _process.Kill();
+            _process.WaitForExit();
         }
     }
 
