@@ -9,6 +9,8 @@ using NLog;
 
 namespace TalviRen.Forms
 {
+    using LogLevel = NLog.LogLevel;
+
     public class NLogForm : SingleInstanceForm
     {
         private NLogFormTarget _nlogFormTarget;
@@ -24,6 +26,9 @@ namespace TalviRen.Forms
         private TextBox textBoxLog;
         private CheckBox checkBoxPause;
         private System.ComponentModel.IContainer components = null;
+
+        /// <summary>The folder that the "Open log folder" link opens.</summary>
+        public string LogFolderPath { get; set; } = Paths.ZenbeTroHomeDir;
 
         public NLogForm()
         {
@@ -88,7 +93,7 @@ namespace TalviRen.Forms
 
         private void linkOpenLogFolder_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            Process.Start(Paths.ZenbeTroHomeDir);
+            Process.Start(LogFolderPath);
         }
 
         void EnableDisableLevel(LogLevel level, bool isEnabled)
