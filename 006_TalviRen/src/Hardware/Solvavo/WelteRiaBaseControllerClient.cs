@@ -249,6 +249,42 @@ namespace TalviRen.Hardware.Solvavo
         }
 
         /// <summary>
+        /// The MAC address programmed into the controller's hardware settings (CMD_DEVMACADDR);
+        /// GetMacAddress gives the one in use.
+        /// </summary>
+        public byte[] GetProgrammedMacAddress()
+        {
+            return _auxComm.SendReceiveRetry(Address, SolvavoCommand.CMD_DEVMACADDR, 6).DataBytes.ToArray();
+        }
+
+        /// <summary>
+        /// Writes the 6-byte MAC address; the controller answers CMD_ERR_LOCKED (thrown as a
+        /// WelteRiaResponseException) while its hardware settings are locked.
+        /// </summary>
+        public void SetProgrammedMacAddress(byte[] macAddress6Bytes)
+        {
+            WelteRiaEepromClientHelper.ThrowOnError(_auxComm.SendReceiveRetry(Address, SolvavoCommand.CMD_DEVMACADDR, 1, macAddress6Bytes));
+        }
+
+        public void UnlockHardwareSettings()
+        {
+            WelteRiaEepromClientHelper.ThrowOnError(_auxComm.SendReceiveRetry(Address, SolvavoCommand.CMD_DEVLOCK, 1, 0));
+        }
+
+        public void LockHardwareSettings()
+        {
+            WelteRiaEepromClientHelper.ThrowOnError(_auxComm.SendReceiveRetry(Address, SolvavoCommand.CMD_DEVLOCK, 1, 1));
+        }
+
+        /// <summary>
+        /// 0 while the hardware settings (MAC address, serial number) are unlocked.
+        /// </summary>
+        public byte GetHardwareLockStatus()
+        {
+            return _auxComm.SendReceiveRetry(Address, SolvavoCommand.CMD_DEVLOCK, 1).DataBytes[0];
+        }
+
+        /// <summary>
         /// Show the WelteRia Base Controller that all further interaction will be with a programmer
         /// device.
         /// </summary>

@@ -69,7 +69,7 @@ namespace TalviRen.Hardware.Solvavo
         /// <summary>
         /// The first data byte is the result code; an empty response throws on indexing.
         /// </summary>
-        private static void ThrowOnError(AuxPacket response)
+        internal static void ThrowOnError(AuxPacket response)
         {
             var result = (WelteRiaCommandResult)(response.DataBytes[0]);
             if (result != WelteRiaCommandResult.Success)
