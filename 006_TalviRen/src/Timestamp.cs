@@ -40,6 +40,12 @@ namespace TalviRen
 		public static DateTimeWithZone UtcNow => DateTimeWithZone.UtcNow;
 	}
 
+	/// <summary>Lines for the trace listeners (the debugger's output window), each led by the local time.</summary>
+	public static class TraceUtil
+	{
+		public static void Timestamp(string message) => Trace.WriteLine(DateTimeWithZone.Now.YearToMillisecond() + " " + message);
+	}
+
 	/// <summary>
 	/// A UTC clock finer than DateTime.UtcNow's tick: DateTime.UtcNow taken once, advanced by the
 	/// high-resolution Stopwatch.
