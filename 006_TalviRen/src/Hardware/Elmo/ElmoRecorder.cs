@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Numerics;
 using TalviRen.ControlSystems;
 using TalviRen.Datastruct;
 using TalviRen.Maths;
