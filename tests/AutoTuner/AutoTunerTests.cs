@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AutoTuner;
+using PWTools.ElmoTester;
+using TalviRen;
+using TalviRen.ControlSystems;
+using TalviRen.Hardware.Elmo;
+using TalviRen.Scripting;
+using Xunit;
+
+namespace Tests.AutoTuner
+{
+	/// <summary>AutoTuner's jobs on its simulator (App.Mount connected with simulate = true).</summary>
+	public class AutoTunerTests : IDisposable
+	{
+		public AutoTunerTests()
+		{
+			App.Mount.Connect(true);
+		}
+
+		public void Dispose()
+		{
+			App.Mount.Disconnect();
+		}
+
+		[Fact]
+		public void Simulator_ReportsLiveAxisStatus_AndDisconnects()
+		{
+			App.Mount.Axis1.SendCommand("MO=1");
+			App.Mount.Axis1.SetValue("PA", App.Mount.DegsToTicks(1, 1));
+			App.Mount.Axis1.SendCommand("BG");
+			App.Mount.GetStatus();
+			Assert.Equal(180, App.Mount.AxisStatus[0].Pos.Degs, 6);
+			Assert.False(App.Mount.AxisStatus[0].IsMotorEnabled);
+			Assert.True(App.Mount.AxisStatus[1].IsMotorEnabled);
+			Assert.NotEqual(0, App.Mount.AxisStatus[1].PosErrorTicks);
+			System.Threading.Thread.Sleep(300);
+			App.Mount.GetStatus();
+			Assert.Equal(1, App.Mount.AxisStatus[1].Pos.Degs, 4);
+			App.Mount.Disconnect();
+			Assert.False(App.Mount.IsConnected);
+		}
+
+		[Fact]
+		public void Collection_SlewsSweepsAndSaves_ThenOptimizerFindsGains()
+		{
+			var script = new DataCollectionScript {
+				ProjectName = "test " + Guid.NewGuid().ToString("N"), ProgressReport = new ProgressReport(),
+				SkipHoming = true, Axis0 = App.Mount.Axis0, Axis1 = App.Mount.Axis1, PeakSweepCurrentAmpsAxis0 = 1,
+				MaxSlewPositionErrorDegs = 5, MaxSlewVelocityErrorDegsPerSec = 20, SlewDegsPerSec = 100,
+				Experiments = new List<Experiment> { new Experiment { Axis0Degs = 185, Axis1Degs = 20, AxisToScan = 0, NumPoints = 12, StartFreqHz = 5, EndFreqHz = 400 } },
+			};
+			PlantSweep finished = null;
+			script.SweepFinished += (axis, sweep) => finished = sweep;
+			script.InitProgressReport();
+			while (script.Step()) { }
+
+			Assert.Equal(DataCollectionStatus.Complete, script.Status);
+			Assert.True(script.IsHomed);
+			Assert.Equal(12, finished.Samples.Count);
+			string csv = Directory.GetFiles(Paths.AutoTuner.FreqSweepDir(script.ProjectName)).Single();
+			Assert.Equal(12, PlantSweep.FromCsv(csv).Samples.Count);
+			Assert.Equal(20, App.Mount.TicksToAngle(1, App.Mount.Axis1.GetInt("PX")).Degs, 4);
+
+			var form = new ElmoGraphicalTuningForm(App.Mount.Axis0) { NumOptimizationIterations = 200 };
+			form.AddPlant(finished);
+			form.OptimizeVelocityLoopRandom();
+			form.OptimizePositionLoopRandom();
+			ElmoTuningParameters tp = form.DataGridToTuningParameters();
+			Assert.True(tp.VelocityGain > 0 && tp.PositionGain > 0 && tp.PositionGain <= form.MaxGain);
+			Assert.Equal(ElmoFilterType.Notch, tp.VelFilter[0].FilterType);
+		}
+
+		[Fact]
+		public void Collection_FailsWhenAMotorTurnsOffDuringTheSlew()
+		{
+			var script = new DataCollectionScript {
+				ProjectName = "test", ProgressReport = new ProgressReport(), SkipHoming = true, Axis0 = App.Mount.Axis0, Axis1 = App.Mount.Axis1,
+				Experiments = new List<Experiment> { new Experiment { Axis0Degs = 90, Axis1Degs = 0, NumPoints = 5, StartFreqHz = 5, EndFreqHz = 50 } },
+			};
+			script.InitProgressReport();
+			script.Step();
+			App.Mount.Axis0.SendCommand("MO=0");
+			while (script.Step()) { }
+			Assert.Equal(DataCollectionStatus.Failed, script.Status);
+			Assert.Equal(ProgressReportItemState.Failed, script.ProgressReport.Items[0].State);
+		}
+
+		/// <summary>The main window's backup, restore and analyze pages, driven through their handlers.</summary>
+		[Fact]
+		public void MainForm_BacksUpRestoresAndAnalyzesSweeps()
+		{
+			using (var form = new AutoTunerMainForm()) {
+				Click(form, "ButtonBackUpTuning_Click");
+				Click(form, "buttonStartBackup_Click");
+				string axis0File = Control<TextBox>(form, "textBoxBackupAxis0Filename").Text;
+				Assert.Equal(0.002, ElmoTuningParameters.FromGprmFile(axis0File).VelocityGain);
+
+				App.Mount.Axis0.SetValue("KP[2]", 0.5);
+				Control<CheckBox>(form, "checkBoxRestoreAxis0Params").Checked = true;
+				Control<TextBox>(form, "textBoxRestoreAxis0Filename").Text = axis0File;
+				Click(form, "buttonRestoreFromBackup_Click");
+				Assert.Equal(0.002, App.Mount.Axis0.GetDouble("KP[2]"));
+
+				string sweeps = Paths.AutoTuner.FreqSweepDir("analyze " + Guid.NewGuid().ToString("N"));
+				Directory.CreateDirectory(sweeps);
+				string csv = Path.Combine(sweeps, "Axis1 sweep.csv");
+				var plant = new PlantSweep();
+				foreach (double f in FreqSpacing.GetFreqs(20, 2, 500)) plant.Samples.Add(new PlantSample(f, 60 - 20 * Math.Log10(f), -90));
+				File.WriteAllText(csv, plant.ToCsvString());
+				form.GetType().GetMethod("AnalyzeSweepFiles", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new[] { csv } });
+				Assert.Single(Directory.GetFiles(Path.Combine(Path.GetDirectoryName(sweeps), "Parameters"), "Axis1 tuning parameters *.tprm"));
+			}
+		}
+
+		private static void Click(Form form, string handler) =>
+			form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+
+		private static T Control<T>(Form form, string name) =>
+			(T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+	}
+}
