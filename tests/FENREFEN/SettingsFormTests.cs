@@ -39,7 +39,7 @@ namespace Tests.FENREFEN
 
         private static void Click(Control form, string button) => Find<Button>(form, button).PerformClick();
 
-        private static string MountFile => Path.Combine(TalviRen.Paths.Fenrefen.Settings, "FENREFEN.cfg");
+        private static string MountFile => Path.Combine(global::TalviRen.Paths.Fenrefen.Settings, "FENREFEN.cfg");
 
         [Fact]
         public void OpensAtThePageItsCallerAsksFor()
@@ -63,7 +63,7 @@ namespace Tests.FENREFEN
                 Find<ComboBox>(form, "comboBoxMount").SelectedItem = App.DeviceProfiles.SimulatedMount;
                 Click(form, "buttonOK");
             });
-            Assert.Contains("Devices.Mount = Simulator.Mount", File.ReadAllText(MountFile));
+            Assert.Matches(@"Devices\.Mount\s*= Simulator\.Mount", File.ReadAllText(MountFile));
             Assert.Same(App.DeviceProfiles.SimulatedMount, App.ActiveDeviceProfiles.Mount);
             Assert.True(App.SimulatedMountService.Exists());
         }

@@ -104,7 +104,13 @@ namespace TalviRen.Config
         Default
     }
 
-    public class Setting<T> : SettingNode
+    /// <summary>The value side of a setting, as a binder or a caller that only reads and writes it sees it.</summary>
+    public interface ISettingsValue<T>
+    {
+        T Value { get; set; }
+    }
+
+    public class Setting<T> : SettingNode, ISettingsValue<T>
     {
         private T _value;
         private T _defaultValue;

@@ -230,6 +230,34 @@ namespace TalviRen.UserControls
             }
         }
 
+        private int _captionUnderlineWidth = 0;
+        private int _expandedHeight;
+
+        /// <summary>
+        /// A click on the caption of a collapsible panel folds it to its caption, and a second
+        /// click restores its height.
+        /// </summary>
+        [Category(GROUP_PANEL_CATEGORY)]
+        [DefaultValue(false)]
+        public bool IsCollapsible { get; set; }
+
+        /// <summary>Width of the line drawn under the caption in the border colour; 0 draws none.</summary>
+        [Category(GROUP_PANEL_CATEGORY)]
+        [DefaultValue(0)]
+        public int CaptionUnderlineWidth
+        {
+            get { return _captionUnderlineWidth; }
+            set { _captionUnderlineWidth = value; Invalidate(); }
+        }
+
+        protected override void OnMouseClick(MouseEventArgs e)
+        {
+            base.OnMouseClick(e);
+            if (!IsCollapsible || e.Y >= CaptionHeight) return;
+            if (_expandedHeight > 0) { Height = _expandedHeight; _expandedHeight = 0; }
+            else { _expandedHeight = Height; Height = CaptionHeight; }
+        }
+
         /// <summary>
         /// The order of painting matters: the background covers the whole client area first, then
         /// the caption strip, then the border on top so nothing hides it.
@@ -270,6 +298,14 @@ namespace TalviRen.UserControls
                             this.Width - CaptionPadding.Horizontal,
                             this.CaptionHeight),
                         sf);
+                }
+            }
+
+            if (CaptionUnderlineWidth > 0 && CaptionHeight > 0)
+            {
+                using (Pen underlinePen = new Pen(BorderColor, CaptionUnderlineWidth))
+                {
+                    g.DrawLine(underlinePen, 0, CaptionHeight, Width, CaptionHeight);
                 }
             }
 

@@ -88,6 +88,9 @@ namespace AltaNix {
         public void Bind(Setting<bool> setting, CheckBox checkBox, bool isChangeSettings = false) {
             Add(setting, checkBox, value => checkBox.Checked = value, () => checkBox.Checked, isChangeSettings, h => checkBox.CheckedChanged += h);
         }
+        public void Bind(ISettingsValue<bool> setting, CheckBox checkBox, bool isChangeSettings = false) {
+            Bind((Setting<bool>)setting, checkBox, isChangeSettings);
+        }
         /// <summary>
         /// A yes/no setting shown as a pair of radio buttons.
         /// </summary>

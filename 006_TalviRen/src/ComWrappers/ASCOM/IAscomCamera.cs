@@ -4,7 +4,7 @@ namespace TalviRen.ComWrappers.ASCOM
 	/// The members of an ASCOM camera driver (ICameraV2) that AscomCameraDriver uses. The driver's
 	/// ProgID is chosen by the user, so AscomCamera.Create takes it.
 	/// </summary>
-	public interface IAscomCamera
+	public interface IAscomCamera : System.IDisposable
 	{
 		bool Connected { get; set; }
 		CameraStates CameraState { get; }
@@ -20,6 +20,7 @@ namespace TalviRen.ComWrappers.ASCOM
 		object ImageArray { get; }
 		void StartExposure(double duration, bool light);
 		void AbortExposure();
+		void SetupDialog();
 	}
 
 	public static class AscomCamera

@@ -16,4 +16,12 @@ namespace TalviRen.ComWrappers.ASCOM
     /// </summary>
     string Choose(string CurrentDriverID);
   }
+
+  public static class AscomUtilities_Chooser
+  {
+    public static IAscomUtilities_Chooser Create()
+    {
+      return ComClass<IAscomUtilities_Chooser>.Create();
+    }
+  }
 }

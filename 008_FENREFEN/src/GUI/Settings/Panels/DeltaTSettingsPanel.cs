@@ -27,7 +27,7 @@ namespace FENREFEN.GUI.Settings.Panels
             _binder = new SettingsBinder();
             _boundSettings = settings;
             _binder.Bind(settings.SerialPort, serialPortSelector,
-                () => serialPortSelector.SelectedPort = settings.SerialPort.Value,
+                valueType => serialPortSelector.SelectedPort = settings.SerialPort.GetValue(valueType),
                 () => settings.SerialPort.Value = serialPortSelector.SelectedPort);
             _binder.Bind(settings.AutoConnect, checkBoxAutoConnect, false);
             _binder.SettingsToGui();

@@ -28,7 +28,7 @@ namespace FENREFEN.GUI.Settings.Panels
             _boundSettings = settings;
             var portSelector = ucConnectionSettings.SerialPortSelector;
             _binder.Bind(settings.SerialPort, portSelector,
-                () => portSelector.SelectedPort = settings.SerialPort.Value,
+                valueType => portSelector.SelectedPort = settings.SerialPort.GetValue(valueType),
                 () => settings.SerialPort.Value = portSelector.SelectedPort);
             _binder.SettingsToGui();
         }

@@ -34,7 +34,7 @@ namespace FENREFEN.GUI.Settings.Panels
             _binder.Bind(settings.IPAddress, connection.TextBoxIPAddress, false);
             _binder.Bind(settings.UsePortForwarding, connection.CheckBoxUseMikroTik, false);
             _binder.Bind(settings.SerialPort, connection.SerialPortSelector,
-                () => connection.SerialPortSelector.SelectedPort = settings.SerialPort.Value,
+                valueType => connection.SerialPortSelector.SelectedPort = settings.SerialPort.GetValue(valueType),
                 () => settings.SerialPort.Value = connection.SerialPortSelector.SelectedPort);
             _binder.Bind(settings.LogAllCommunication, checkBoxLogAllCommunication, false);
             _binder.Bind(settings.CommLogDirectory, textBoxLogDirectory, false);
