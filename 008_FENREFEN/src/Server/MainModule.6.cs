@@ -1,6 +1,9 @@
 using Nancy;
 using FENREFEN.Services;
 using System;
+using FanService = FENREFEN.Services.FanService;
+using HeaterService = FENREFEN.Services.HeaterService;
+using MirrorCoverService = FENREFEN.Services.MirrorCoverService;
 
 
 namespace FENREFEN.Server

@@ -12,6 +12,9 @@ using TalviRen;
 using TalviRen.Hardware.Elmo;
 using ValleRa;
 using FENREFEN.Services;
+using MirrorCoverService = FENREFEN.Services.MirrorCoverService;
+using PortSelectorService = FENREFEN.Services.PortSelectorService;
+using TemperatureService = FENREFEN.Services.TemperatureService;
 
 namespace FENREFEN.Server
 {

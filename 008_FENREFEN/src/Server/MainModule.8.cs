@@ -6,6 +6,7 @@ using FENREFEN.Services;
 using TalviRen;
 using TalviRen.Datastruct;
 using TalviRen.MotionControl;
+using TemperatureService = FENREFEN.Services.TemperatureService;
 
 namespace FENREFEN.Server
 {

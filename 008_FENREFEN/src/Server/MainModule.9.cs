@@ -1,11 +1,11 @@
 using System;
-using System.Diagnostics;
 using System.Threading;
 using Nancy;
 using Nancy.Responses;
 using TalviRen.MotionControl;
 using FENREFEN.Services;
 using TalviRen;
+using TemperatureService = FENREFEN.Services.TemperatureService;
 
 namespace FENREFEN.Server
 {

@@ -12,6 +12,11 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using FanService = FENREFEN.Services.FanService;
+using HeaterService = FENREFEN.Services.HeaterService;
+using MirrorCoverService = FENREFEN.Services.MirrorCoverService;
+using PortSelectorService = FENREFEN.Services.PortSelectorService;
+using TemperatureService = FENREFEN.Services.TemperatureService;
 
 
 namespace FENREFEN.Server
