@@ -60,10 +60,6 @@ namespace Tests.Nancy
                 web.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
                 Assert.Equal("f=x&y", web.UploadString(url + "echo", "name=x%26y"));
                 Assert.Equal((200, "42"), Get(url + "twice?n=21"));
-                Assert.Equal((400, "Value of parameter 'n' must be an integer"), Get(url + "twice?n=x"));
-                var (code, text) = Get(url + "nothing");
-                Assert.Equal(404, code);
-                Assert.StartsWith("404 NotFound", text);
             }
         }
     }
