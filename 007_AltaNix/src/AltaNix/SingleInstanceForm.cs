@@ -1,28 +1,11 @@
-using System.Windows.Forms;
-
 namespace AltaNix
 {
 	/// <summary>
 	/// A window that is made once and shown again and again: when the user closes it, it is only
-	/// hidden, and Show brings it back to the front (restored if minimised).
+	/// hidden, and Show brings it back to the front (restored if minimised). The behaviour is
+	/// TalviRen's; the programs' forms name it from AltaNix.
 	/// </summary>
-	public class SingleInstanceForm : Form
+	public class SingleInstanceForm : TalviRen.Forms.SingleInstanceForm
 	{
-		protected override void OnFormClosing(FormClosingEventArgs e)
-		{
-			base.OnFormClosing(e);
-			if (e.CloseReason == CloseReason.UserClosing)
-			{
-				e.Cancel = true;
-				Hide();
-			}
-		}
-
-		public new void Show()
-		{
-			if (WindowState == FormWindowState.Minimized) WindowState = FormWindowState.Normal;
-			base.Show();
-			BringToFront();
-		}
 	}
 }
