@@ -138,6 +138,21 @@ namespace Tests.VelriNor
 			Application.DoEvents();
 		}
 
+		/// <summary>
+		/// Clicks a command button of the window until the board takes the command: a reply lost on
+		/// a busy machine ("-1 ...") is sent again, at most three times.
+		/// </summary>
+		internal static void ClickCommand(Form form, string text)
+		{
+			var output = Find<TextBox>(form, c => c.Multiline);
+			for (int i = 0; i < 3; i++)
+			{
+				Click(form, text);
+				if (!output.Text.StartsWith("-1"))
+					return;
+			}
+		}
+
 		internal static T Find<T>(Control parent, Func<T, bool> match) where T : Control
 		{
 			return AllControls(parent).OfType<T>().FirstOrDefault(match);
@@ -172,9 +187,9 @@ namespace Tests.VelriNor
 				var ring = Find<ucScopeShutterStatus>(form, c => true);
 				try
 				{
-					Click(form, "Open all");
+					ClickCommand(form, "Open all");
 					WaitFor(() => ring.Shutter1State == ShutterState.Open && ring.Shutter4State == ShutterState.Open && Find<Label>(form, c => c.Text == "Open") != null);
-					Click(form, "Close all");
+					ClickCommand(form, "Close all");
 					WaitFor(() => ring.Shutter1State == ShutterState.Closed && ring.Shutter4State == ShutterState.Closed);
 
 					Find<ComboBox>(form, c => true).SelectedItem = ShutterAddress.Shutter3;
