@@ -377,7 +377,7 @@ internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionC
 
 				_client.GetVersion(out int major, out int minor, out int patch);
 				_log.Info($"Connected to controller running version {major}.{minor}.{patch}");
-				_useProfiledPathFollowing = _mountSettings.UseProfiledPathFollowing;
+				_useProfiledPathFollowing = _mountSettings != null && _mountSettings.UseProfiledPathFollowing;
 				// Versions are packed as major*1e6+minor*1e3+patch. Example: 1.0.5 gives
 				// 1,000,005, which is above 1,000,004.
 				var supportsProfiledPathFollowing = (major*1_000_000 + minor*1_000 + patch) > 1_000_004;
@@ -1561,7 +1561,7 @@ internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionC
 				ok("Values logged");
 
 				var isMountMoving = false;
-				bool useMultiGoto = _mountSettings.UseMultiGoto;
+				bool useMultiGoto = _mountSettings != null && _mountSettings.UseMultiGoto;
 
 				// Target following applies only inside the target's time window. Outside it,
 				// control falls through to the jog branch or the stop branch below.
