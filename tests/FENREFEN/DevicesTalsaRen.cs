@@ -1,29 +1,47 @@
+using System;
 using System.Diagnostics;
 using System.Threading;
 using FENREFEN;
 using FENREFEN.Mount;
+using FENREFEN.Services;
 using Xunit;
 using Angle = TalviRen.Maths.Angle;
 
 namespace Tests.FENREFEN
 {
     /// <summary>
-    /// The TalsaRen.T600.Mount profile set up by the program and driven through MountManager and
-    /// TalsaRenControllerService against the TalsaRen stand-in on 127.0.0.1:5500.
+    /// TalsaRen profiles set up by the program (the T600 mount through MountManager, the
+    /// Enclosure700 dome through DomeManager) on TalsaRenControllerService, against the TalsaRen
+    /// stand-in on 127.0.0.1:5500.
     /// </summary>
     [Collection("FENREFEN start")]
     public class DevicesTalsaRen
     {
-        [Fact]
-        public void MountConnectsEnablesAndMovesItsAxesTowardTheTarget()
+        /// <summary>Selects the device with the stand-in running the given drives, runs the job, selects "none" again.</summary>
+        static void WithStandIn(string axes, Action<string> select, string configID, Action job)
         {
-            var stub = Tests.Stubs.TalsaRenTests.StartStub("TalsaRen", "MountAxis0:CA[18]=1000000 MountAxis1:CA[18]=1000000");
+            var stub = Tests.Stubs.TalsaRenTests.StartStub("TalsaRen", axes);
             stub.StandardOutput.ReadLine();
             App.DeviceProfiles.TalsaRenController.Settings.IPAddress.Value = "127.0.0.1";
-            App.Settings.Device_Mount = "TalsaRen.T600.Mount";
+            select(configID);
             try
             {
                 App.SetupSelectedDevices();
+                job();
+            }
+            finally
+            {
+                select("none");
+                App.SetupSelectedDevices();
+                stub.Kill();
+            }
+        }
+
+        [Fact]
+        public void MountConnectsEnablesAndMovesItsAxesTowardTheTarget()
+        {
+            WithStandIn("MountAxis0:CA[18]=1000000 MountAxis1:CA[18]=1000000", id => App.Settings.Device_Mount = id, "TalsaRen.T600.Mount", () =>
+            {
                 var mount = App.MountManager;
                 mount.Connect();
                 Assert.True(mount.IsConnected);
@@ -39,13 +57,22 @@ namespace Tests.FENREFEN
                 }
                 Assert.InRange(axis[0].MotorPosition.Degs, 0.01, 10);
                 Assert.InRange(axis[1].MotorPosition.Degs, 0.01, 40);
-            }
-            finally
+            });
+            App.Settings.Device_Mount = "Simulator.Mount";
+            App.SetupSelectedDevices();
+        }
+
+        [Fact]
+        public void DomeAloneConnectsToItsController()
+        {
+            WithStandIn("DomeRotation DomeShutter", id => App.Settings.Device_Dome1 = id, "TalsaRen.Enclosure700.Dome", () =>
             {
-                App.Settings.Device_Mount = "Simulator.Mount";
-                App.SetupSelectedDevices();
-                stub.Kill();
-            }
+                App.DomeManager.Connect();
+                Assert.True(App.DomeManager.IsConnected);
+                Assert.True(App.TalsaRenControllerService.Exists(out var service));
+                Assert.True(service.Axis[AxisRole.DomeRotation].Exists);
+                Assert.True(service.Axis[AxisRole.DomeShutter].Exists);
+            });
         }
     }
 }
