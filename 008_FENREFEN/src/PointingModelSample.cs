@@ -1,13 +1,9 @@
 using TalviRen.Astro;
 using TalviRen.Maths;
-using TalviRen.Platform;
 using System;
 using System.ComponentModel;
-using ValleRa.MatchLib;
-using ValleRa.CatLib;
-using AltaNix.Maestro;
+using static ValleRa.MatchLib;
 using TalviRen.Config;
-using TalviRen.Sky;
 using AltaNix.Controls;
 
 namespace FENREFEN
@@ -30,7 +26,7 @@ namespace FENREFEN
 
         public double SolvedRa2000Rads          = 0.0;
         public double SolvedDec2000Rads         = 0.0;
-        public PlateListType Plate              = null;
+        public PlateListType? Plate             = null;
 
         public DateTime LocalTime;
 
@@ -51,8 +47,8 @@ namespace FENREFEN
         public event PropertyChangedEventHandler PropertyChanged;
 
         private int _index = 0;
-        private Angle _alt = null;
-        private Angle _az = null;
+        private Angle _alt;
+        private Angle _az;
         private MapPointState _state = MapPointState.Pending;
         private double _raErrorArcsec = 0.0;
         private double _decErrorArcsec = 0.0;
@@ -88,8 +84,7 @@ namespace FENREFEN
         }
 
         /// <summary>
-        /// Dereferences Alt, so this needs Alt to be non-null. The constructor sets it from its
-        /// argument.
+        /// The constructor sets Alt from its argument.
         /// </summary>
         public double AltDegs { get { return Alt.Degs; } }
 

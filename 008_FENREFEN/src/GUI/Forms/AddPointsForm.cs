@@ -1,18 +1,3 @@
-using NLog;
-using System.Windows.Forms;
-using FENREFEN.Mount;
-using FENREFEN.Telescope;
-using FENREFEN.Services.CameraService;
-using TalviRen.Util;
-using FENREFEN.Util;
-
-using FENREFEN.GUI.Controls;
-using FENREFEN.Cameras.AbstractImplementation;
-using TalviRen.Datastruct;
-using FENREFEN.Devices.Profiles.Cameras;
-using FENREFEN.Help;
-using FENREFEN.Model;
-
 namespace FENREFEN.GUI.Forms
 {
     /// <summary>
