@@ -88,6 +88,9 @@ namespace AltaNix {
         public void Bind(Setting<bool> setting, CheckBox checkBox, bool isChangeSettings = false) {
             Add(setting, checkBox, value => checkBox.Checked = value, () => checkBox.Checked, isChangeSettings, h => checkBox.CheckedChanged += h);
         }
+        public void Bind(ISettingsValue<bool> setting, CheckBox checkBox, bool isChangeSettings = false) {
+            Bind((Setting<bool>)setting, checkBox, isChangeSettings);
+        }
         /// <summary>
         /// A yes/no setting shown as a pair of radio buttons.
         /// </summary>
@@ -127,12 +130,17 @@ namespace AltaNix {
             Add(setting, comboBox, value => comboBox.SelectedItem = comboBoxItems.FirstOrDefault(cbi => cbi.Value.Equals(value)),
                 () => ((ComboBoxItem<T>)comboBox.SelectedItem).Value, false, h => comboBox.SelectedIndexChanged += h);
         }
-        public void Bind<T>(Setting<T> setting, Control control, Action settingToGui, Action guiToSetting) {
+        /// <summary>
+        /// A custom binding: settingToGui shows the current or the default value, as asked.
+        /// </summary>
+        public void Bind<T>(Setting<T> setting, Control control, Action<SettingValueType> settingToGui, Action guiToSetting) {
             var binding = new SettingBinding() {
                 Setting = setting,
                 Control = control,
-                SettingToGui = settingToGui,
-                GuiToSetting = guiToSetting
+                SettingToGui = () => settingToGui(SettingValueType.Current),
+                GuiToSetting = guiToSetting,
+                DefaultToGui = () => settingToGui(SettingValueType.Default),
+                SettingEqualsDefault = () => setting.ValueEqualsDefault
             };
             Bindings.Add(binding);
         }
