@@ -16,12 +16,12 @@ namespace TalviRen.UserControls
     public delegate void DirectionButtonHandler(object sender, DirectionButton direction);
 
     /// <summary>
-    /// Four buttons in a cross; pressing and releasing one raises DirectionMouseDown and
-    /// DirectionMouseUp with its direction.
+    /// Nine buttons in a square (the diagonals carry two directions, the middle none); pressing and
+    /// releasing one raises DirectionMouseDown and DirectionMouseUp with its direction.
     /// </summary>
     public class ucDirectionButtons : UserControl
     {
-        private readonly Button _up, _down, _left, _right;
+        public Button buttonUp, buttonDown, buttonLeft, buttonRight, buttonUpLeft, buttonUpRight, buttonDownLeft, buttonDownRight, buttonMiddle;
 
         public ucDirectionButtons()
         {
@@ -31,29 +31,35 @@ namespace TalviRen.UserControls
                 table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 33.3f));
                 table.RowStyles.Add(new RowStyle(SizeType.Percent, 33.3f));
             }
-            _up = MakeButton(table, DirectionButton.Up, "▲", 1, 0);
-            _left = MakeButton(table, DirectionButton.Left, "◀", 0, 1);
-            _right = MakeButton(table, DirectionButton.Right, "▶", 2, 1);
-            _down = MakeButton(table, DirectionButton.Down, "▼", 1, 2);
+            buttonUp = MakeButton(table, DirectionButton.Up, "▲", 1, 0);
+            buttonLeft = MakeButton(table, DirectionButton.Left, "◀", 0, 1);
+            buttonRight = MakeButton(table, DirectionButton.Right, "▶", 2, 1);
+            buttonDown = MakeButton(table, DirectionButton.Down, "▼", 1, 2);
+            buttonUpLeft = MakeButton(table, DirectionButton.Up | DirectionButton.Left, "◤", 0, 0);
+            buttonUpRight = MakeButton(table, DirectionButton.Up | DirectionButton.Right, "◥", 2, 0);
+            buttonDownLeft = MakeButton(table, DirectionButton.Down | DirectionButton.Left, "◣", 0, 2);
+            buttonDownRight = MakeButton(table, DirectionButton.Down | DirectionButton.Right, "◢", 2, 2);
+            buttonMiddle = MakeButton(table, DirectionButton.None, "■", 1, 1);
             Controls.Add(table);
         }
 
         public event DirectionButtonHandler DirectionMouseDown;
         public event DirectionButtonHandler DirectionMouseUp;
 
-        public string UpLabel { get => _up.Text; set => _up.Text = value; }
-        public string DownLabel { get => _down.Text; set => _down.Text = value; }
-        public string LeftLabel { get => _left.Text; set => _left.Text = value; }
-        public string RightLabel { get => _right.Text; set => _right.Text = value; }
+        public string UpLabel { get => buttonUp.Text; set => buttonUp.Text = value; }
+        public string DownLabel { get => buttonDown.Text; set => buttonDown.Text = value; }
+        public string LeftLabel { get => buttonLeft.Text; set => buttonLeft.Text = value; }
+        public string RightLabel { get => buttonRight.Text; set => buttonRight.Text = value; }
+        public string MiddleLabel { get => buttonMiddle.Text; set => buttonMiddle.Text = value; }
 
         public Button GetButton(DirectionButton direction)
         {
             switch (direction)
             {
-                case DirectionButton.Up: return _up;
-                case DirectionButton.Down: return _down;
-                case DirectionButton.Left: return _left;
-                case DirectionButton.Right: return _right;
+                case DirectionButton.Up: return buttonUp;
+                case DirectionButton.Down: return buttonDown;
+                case DirectionButton.Left: return buttonLeft;
+                case DirectionButton.Right: return buttonRight;
             }
             return null;
         }

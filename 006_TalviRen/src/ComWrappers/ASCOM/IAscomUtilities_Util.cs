@@ -10,4 +10,12 @@ namespace TalviRen.ComWrappers.ASCOM
     /// </summary>
     double Humidity2DewPoint(double RelativeHumidity, double AmbientTemperature);
   }
+
+  public static class AscomUtilities_Util
+  {
+    public static IAscomUtilities_Util Create(string progId)
+    {
+      return SafeComWrapper.ComClass<IAscomUtilities_Util>.Create(progId);
+    }
+  }
 }
