@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using TalviRen;
 using TalviRen.Astro;
 using TalviRen.ComWrappers;
+using SafeComWrapper = TalviRen.SafeComWrapper;
 
 
 namespace FENREFEN.Forms {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using FENREFEN.Services;
+using FanService = FENREFEN.Services.FanService;
 
 namespace FENREFEN.GUI.Controls
 {

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using HeaterRole = FENREFEN.Services.HeaterService.HeaterRole;
+using HeaterService = FENREFEN.Services.HeaterService;
 
 namespace FENREFEN.GUI.Controls
 {

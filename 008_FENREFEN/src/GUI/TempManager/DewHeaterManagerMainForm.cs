@@ -307,7 +307,7 @@ public class DewHeaterManagerMainForm : Form
 	{
 		if (App.FanController.Exists(out var intf))
 		{
-			intf.SetAllFans(on: true);
+			intf.SetAllFans(isOn: true);
 		}
 		_fansOn = true;
 	}
@@ -316,7 +316,7 @@ public class DewHeaterManagerMainForm : Form
 	{
 		if (App.FanController.Exists(out var intf))
 		{
-			intf.SetAllFans(on: false);
+			intf.SetAllFans(isOn: false);
 		}
 		_fansOn = false;
 	}
