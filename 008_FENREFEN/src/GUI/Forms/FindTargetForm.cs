@@ -14,8 +14,8 @@ namespace FENREFEN.GUI.Forms
 {
     /// <summary>
     /// Finds targets by name in the catalogues the program ships: the planets, Sun and Moon, the
-    /// Messier/NGC file (number or common name) and the bright-star catalogue ("HR n", or a star's
-    /// proper name where the name table has it). Selecting a result raises RaDec2000Selected;
+    /// Messier/NGC file (number or common name), the named stars and the bright-star catalogue
+    /// ("HR n"). Selecting a result raises RaDec2000Selected;
     /// Goto raises GotoRaDec. Both pass J2000 RA/Dec in radians.
     /// </summary>
     public class FindTargetForm : SingleInstanceForm
@@ -77,21 +77,24 @@ namespace FENREFEN.GUI.Forms
                 }
             }
 
+            StarNames.Load();
+            foreach (NamedStar star in StarNames.Stars)
+            {
+                if (Matches(star.Name))
+                {
+                    AddResult(star.Name, "Star", RaDec.FromRads(Angle.FromDegs(star.RaDegs).Rads, Angle.FromDegs(star.DecDegs).Rads));
+                }
+            }
+
             if (_brightStars == null)
             {
                 _brightStars = BrightStarCatalog.Load(BrightStarCatalog.DefaultFilePath ?? Paths.Fenrefen.BrightStarCatalog);
-                DorrovanStarNames.Load();
             }
             foreach (Star star in _brightStars)
             {
-                string name = star.Name;
-                if (int.TryParse(name.Substring(3), out int hr) && DorrovanStarNames.HrDesignationToStar.TryGetValue(hr, out NamedStar named))
+                if (Matches(star.Name) || Matches(star.Name.Replace(" ", "")))
                 {
-                    name = named.Name + " (" + name + ")";
-                }
-                if (Matches(name) || Matches(name.Replace(" ", "")))
-                {
-                    AddResult(name, $"Star, mag {star.Magnitude:0.00}", star.Position);
+                    AddResult(star.Name, $"Star, mag {star.Magnitude:0.00}", star.Position);
                 }
             }
 

@@ -1,0 +1,266 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using FENREFEN;
+using FENREFEN.Forms;
+using FENREFEN.GUI.Forms;
+using TalviRen.Astro;
+using TalviRen.Drivers.Camera;
+using Xunit;
+using Angle = global::TalviRen.Maths.Angle;
+using ucDoubleUpDown = global::TalviRen.UserControls.ucDoubleUpDown;
+
+namespace Tests.FENREFEN
+{
+    /// <summary>
+    /// The windows the main window's menus open (issue 14), each driven through its own controls
+    /// (needs DISPLAY), on the simulated mount the program's start sets up.
+    /// </summary>
+    [Collection("FENREFEN start")]
+    public class FormsTests
+    {
+        static T Field<T>(object form, string name) =>
+            (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+        static void Click(object form, string button) => Field<Button>(form, button).PerformClick();
+
+        /// <summary>Runs the mount's updates and the windows' timers until done or timed out.</summary>
+        static bool RunUntil(Func<bool> done, int timeoutMsec = 30000)
+        {
+            var sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < timeoutMsec)
+            {
+                App.MountManager.Update();
+                Application.DoEvents();
+                if (done()) return true;
+                Thread.Sleep(5);
+            }
+            return false;
+        }
+
+        static void ConnectMount()
+        {
+            App.MountManager.Connect();
+            App.MountManager.SetAxisEnabled(0, true);
+            App.MountManager.SetAxisEnabled(1, true);
+            Assert.True(RunUntil(() => App.MountManager.IsConnected && App.MountManager.LstNow.Rads != 0));
+        }
+
+        [Fact]
+        public void SelectedTargetButtonsRaiseTheirEvents()
+        {
+            using (var owner = new Form())
+            using (var form = new SelectedTargetForm(owner))
+            {
+                var raDec = RaDec.FromHoursDegs(5.5, -5);
+                form.TargetName = "M42";
+                form.TargetRaDec = raDec;
+                form.ClearRows();
+                form.AddRow("Name", "M42");
+                form.Show();
+                bool gotoClicked = false;
+                RaDec added = null, synced = null;
+                form.GotoClicked += () => gotoClicked = true;
+                form.AddToModelClicked += (name, rd) => added = name == "M42" ? rd : null;
+                form.SyncClicked += rd => synced = rd;
+                Click(form, "buttonGoto");
+                Click(form, "buttonAddToModel");
+                Click(form, "buttonSync");
+                Assert.True(gotoClicked);
+                Assert.Same(raDec, added);
+                Assert.Same(raDec, synced);
+                Assert.Equal(1, Field<DataGridView>(form, "gridDetails").Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void FindTargetFindsABrightStarAndTheMountGoesThere()
+        {
+            ConnectMount();
+            using (var form = new FindTargetForm())
+            {
+                form.Show();
+                double selectedRa = double.NaN;
+                form.RaDec2000Selected += (ra, dec) => selectedRa = ra;
+                form.GotoRaDec += (ra, dec) => App.MountManager.GotoRaDec2000(RaDec.FromRads(ra, dec));
+                Field<TextBox>(form, "textBoxSearch").Text = "vega";
+                Click(form, "buttonSearch");
+                var results = Field<ListView>(form, "listViewResults");
+                Assert.Equal("Vega", results.Items[0].Text);
+                Assert.InRange(Angle.FromRads(selectedRa).Hours, 18.61, 18.62);
+                Click(form, "buttonGoto");
+                Assert.True(RunUntil(() => App.MountManager.IsTracking));
+                RaDec target = App.MountManager.GetLatestStatus().TargetRaDecAppNow.JDToJ2000(AstroTime.JulianDay());
+                Assert.InRange(Math.Abs(target.Ra.Rads - selectedRa), 0, 1e-4);
+
+                Field<TextBox>(form, "textBoxSearch").Text = "m31";
+                Click(form, "buttonSearch");
+                Assert.Contains(results.Items.Cast<ListViewItem>(), i => i.Text.Contains("Andromeda"));
+            }
+            App.MountManager.StopMount();
+        }
+
+        [Fact]
+        public void NetworkTimeShowsTheClockErrorOfAnSntpServer()
+        {
+            using (var server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            using (var form = new NetworkTimeForm())
+            {
+                // A server on this machine whose clock is 10 s ahead.
+                var thread = new Thread(() =>
+                {
+                    var from = new IPEndPoint(IPAddress.Any, 0);
+                    byte[] request = server.Receive(ref from);
+                    var reply = new byte[48];
+                    reply[0] = 0x1C;
+                    reply[1] = 2;
+                    System.Text.Encoding.ASCII.GetBytes("LOCL").CopyTo(reply, 12);
+                    double secs = (DateTime.UtcNow.AddSeconds(10) - new DateTime(1900, 1, 1)).TotalSeconds;
+                    byte[] stamp = BitConverter.GetBytes(((ulong)Math.Floor(secs) << 32) | (ulong)((secs % 1) * 4294967296.0));
+                    Array.Reverse(stamp);
+                    Array.Copy(request, 40, reply, 24, 8);
+                    Array.Copy(stamp, 0, reply, 32, 8);
+                    Array.Copy(stamp, 0, reply, 40, 8);
+                    server.Send(reply, reply.Length, from);
+                });
+                thread.Start();
+                form.Show();
+                Field<TextBox>(form, "textBoxServer").Text = "127.0.0.1:" + ((IPEndPoint)server.Client.LocalEndPoint).Port;
+                Click(form, "buttonQuery");
+                thread.Join(2000);
+                string text = Field<TextBox>(form, "textBoxResult").Text;
+                string error = text.Split('\n').Single(l => l.StartsWith("Clock error"));
+                double ms = double.Parse(error.Split(':')[1].Trim().Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
+                Assert.InRange(ms, 9900, 10100);
+            }
+        }
+
+        [Fact]
+        public void CameraParametersFullFrameAtBinningAndOK()
+        {
+            using (var form = new CameraParametersForm())
+            {
+                form.ExpParams = new ExposureParameters(1000, 800);
+                form.Show();
+                Field<ucDoubleUpDown>(form, "numericBinning").IntValue = 2;
+                Field<ucDoubleUpDown>(form, "numericExposureSec").DoubleValue = 2.5;
+                Click(form, "buttonFullFrame");
+                Click(form, "buttonOK");
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Equal(500, form.ExpParams.SubframeWidthBinned);
+                Assert.Equal(2.5, form.ExpParams.ExposureLengthSeconds);
+
+                form.DialogResult = DialogResult.None;
+                Field<ucDoubleUpDown>(form, "numericLeft").IntValue = 600;
+                Click(form, "buttonOK");
+                Assert.Equal(DialogResult.None, form.DialogResult);
+            }
+        }
+
+        [Fact]
+        public void EdgeControllerTesterGetsTheStatusWithTheToken()
+        {
+            int port = Tests.Nancy.NancyHostTests.FreePort();
+            var stub = Tests.Stubs.TalsaRenTests.StartStub("EdgeController", port + " secret");
+            stub.StandardOutput.ReadLine();
+            try
+            {
+                using (var form = new EdgeControllerClientTesterForm())
+                {
+                    form.Show();
+                    Field<TextBox>(form, "textBoxHost").Text = "127.0.0.1:" + port;
+                    Field<TextBox>(form, "textBoxToken").Text = "secret";
+                    Click(form, "buttonSend");
+                    Assert.Contains("focuserStatus", Field<TextBox>(form, "textBoxResponse").Text);
+                    Field<TextBox>(form, "textBoxToken").Text = "wrong";
+                    Click(form, "buttonSend");
+                    Assert.StartsWith("Error", Field<TextBox>(form, "textBoxResponse").Text);
+                }
+            }
+            finally
+            {
+                stub.Kill();
+            }
+        }
+
+        [Fact]
+        public void SiteInfoShowsTheSiteAndTheSun()
+        {
+            using (var form = new SiteInfoForm())
+            {
+                form.Show();
+                string text = Field<TextBox>(form, "textBoxInfo").Text;
+                Assert.Contains("Latitude:    " + Angle.FromDegs(45.5).ToDms(), text);
+                Assert.Contains("Sun:  RA ", text);
+                Assert.Contains("Moon: RA ", text);
+            }
+        }
+
+        [Fact]
+        public void AsteroidCometFormHasTheMountFollowTheElements()
+        {
+            ConnectMount();
+            using (var form = new AsteroidCometForm())
+            {
+                form.Show();
+                Field<ucDoubleUpDown>(form, "numericPerihelionAu").DoubleValue = 2.5;
+                Field<ucDoubleUpDown>(form, "numericEccentricity").DoubleValue = 0.1;
+                Field<ucDoubleUpDown>(form, "numericInclination").DoubleValue = 10;
+                Click(form, "buttonCompute");
+                string raLine = Field<TextBox>(form, "textBoxPosition").Text.Split('\n').Single(l => l.StartsWith("RA apparent"));
+                Angle ra = Angle.FromHms(raLine.Substring(raLine.IndexOf(':') + 1).Trim());
+                Click(form, "buttonFollow");
+                Assert.True(RunUntil(() => App.MountManager.GetLatestStatus().TargetRaDecAppNow != null));
+                Assert.InRange(Math.Abs((App.MountManager.GetLatestStatus().TargetRaDecAppNow.Ra - ra).TotalArcsec), 0, 60);
+            }
+            App.MountManager.StopMount();
+        }
+
+        [Fact]
+        public void MultiStepGotoGoesThroughItsSteps()
+        {
+            ConnectMount();
+            using (var form = new MultiStepGotoForm())
+            {
+                form.Show();
+                Field<NumericUpDown>(form, "numericDwellSec").Value = 0;
+                Angle lst = App.MountManager.LstNow;
+                form.SetTarget(new RaDec(lst - Angle.FromHours(1), Angle.FromDegs(30)));
+                Click(form, "buttonAdd");
+                form.SetTarget(new RaDec(lst + Angle.FromHours(1), Angle.FromDegs(40)));
+                Click(form, "buttonAdd");
+                Click(form, "buttonStart");
+                var status = Field<Label>(form, "labelStatus");
+                Assert.True(RunUntil(() => status.Text == "All steps done", 60000));
+                Assert.Equal(40, App.MountManager.TeleDecApparent.Degs, 0);
+            }
+            App.MountManager.StopMount();
+        }
+
+        [Fact]
+        public void BuildPointingModelMakesItsGridAndNeedsACamera()
+        {
+            using (var owner = new Form())
+            using (var form = new BuildPointingModelForm(owner))
+            {
+                form.Show();
+                Field<TextBox>(form, "textBoxAltitudes").Text = "30, 60";
+                Field<ucDoubleUpDown>(form, "numericPointsPerRing").IntValue = 6;
+                Click(form, "buttonGenerate");
+                var grid = Field<DataGridView>(form, "gridPoints");
+                Assert.Equal(12, grid.Rows.Count);
+                var custom = Field<AddCustomPointForm>(form, "_addCustomPointForm");
+                custom.GetType().GetMethod("ButtonAdd_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(custom, new object[] { null, null });
+                Assert.Equal(13, grid.Rows.Count);
+                Click(form, "buttonStart");
+                Assert.False(form.IsRunning);
+                Assert.Equal("No camera connected", Field<Label>(form, "labelStatus").Text);
+            }
+        }
+    }
+}
