@@ -17,7 +17,7 @@ namespace WelteRiaAuxStandIn
             Rot11 = 52, Rot12 = 53, Foc11 = 56, Foc12 = 57, GET_VERSION = 254;
 
         // result codes of the WelteRia and shutter boards
-        public const byte CMD_OK = 0, CMD_ERR_OUTOFRANGE = 1, CMD_ERR_MISSINGPARAM = 2, CMD_ERR_UNSUPPORTED = 3, CMD_ERR_FAILED = 4;
+        public const byte CMD_OK = 0, CMD_ERR_OUTOFRANGE = 1, CMD_ERR_MISSINGPARAM = 2, CMD_ERR_UNSUPPORTED = 3, CMD_ERR_FAILED = 4, CMD_ERR_LOCKED = 5;
 
         readonly Dictionary<byte, Board> _boards = new Dictionary<byte, Board>();
         readonly byte _controllerAddress;
@@ -233,6 +233,8 @@ namespace WelteRiaAuxStandIn
         byte[] _netStatic = { 60, 10, 168, 192, 0, 255, 255, 255, 1, 10, 168, 192 };
         byte[] _serial = { 0x15, 0x02, 0x00, 0x07 };
         readonly byte[] _mac = { 0x00, 0x50, 0xC2, 0x3B, 0x10, 0x07 };
+        byte[] _programmedMac = { 0x00, 0x50, 0xC2, 0x3B, 0x10, 0x07 };
+        byte _hardwareLock;
         readonly byte[] _eeprom = Enumerable.Repeat((byte)0xFF, 1024).ToArray();
 
         // M1 mirror 0, ambient 1, M2 mirror 2, backplate 3, M3 mirror 4, OTA controller board 129
@@ -347,6 +349,20 @@ namespace WelteRiaAuxStandIn
                         return _serial;
                     _serial = data.Take(4).ToArray();
                     return new byte[0];
+                case 243: // CMD_DEVMACADDR: the programmed MAC; writing it fails while the hardware settings are locked
+                    if (data.Length == 0)
+                        return _programmedMac;
+                    if (_hardwareLock != 0)
+                        return new[] { AuxBus.CMD_ERR_LOCKED };
+                    if (data.Length < 6)
+                        return new[] { AuxBus.CMD_ERR_MISSINGPARAM };
+                    _programmedMac = data.Take(6).ToArray();
+                    return new[] { AuxBus.CMD_OK };
+                case 244: // CMD_DEVLOCK: read or set the hardware lock
+                    if (data.Length == 0)
+                        return new[] { _hardwareLock };
+                    _hardwareLock = data[0];
+                    return new[] { AuxBus.CMD_OK };
                 case 250: // CMD_EEPROM
                     return Eeprom(_eeprom, data);
                 case AuxBus.GET_VERSION:
