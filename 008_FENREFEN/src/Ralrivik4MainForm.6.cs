@@ -27,7 +27,7 @@ namespace FENREFEN
             _lviFieldAngleRateAtTargetArcsecPerSec, _lviFieldAngleRateOfPathArcsecPerSec, _lviSolarDist;
 
         private Form _activeDevicesForm, _filterWheelForm, _maestroHighFreqLoggingForm, _maestroExperimentalFeaturesForm, _preSlewWaypointForm;
-        private GUI.Forms.MultiStepGotoForm _multiStepGotoForm;
+        private MultiStepGotoForm _multiStepGotoForm;
         private AltaNix.Forms.VirtualEyepieceForm _virtualEyepieceForm;
 
         private ExposureParameters? _exposureParameters;

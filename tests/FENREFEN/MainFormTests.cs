@@ -24,12 +24,12 @@ namespace Tests.FENREFEN
             File.WriteAllText(Path.Combine(mainDir, "Settings", "FENREFEN.cfg"),
                 "Devices.Mount = Simulator.Mount\nLatitude = 45.5\nHttpServer.Port = 18240\nTcpServer.Port = 19240\n");
             File.WriteAllText(Path.Combine(mainDir, "Settings", "GUI.cfg"), "ConfirmBeforeClosing = false\n");
-            TalviRen.Paths.Fenrefen.MainDirOverride = mainDir;
+            global::TalviRen.Paths.Fenrefen.MainDirOverride = mainDir;
             Form = new Ralrivik4MainForm();
             Form.Show();
         }
 
-        public void Dispose() => Form.Close();
+        public void Dispose() { Form.Close(); Form.Dispose(); }
     }
 
     public class MainFormTests : IClassFixture<MainFormFixture>
@@ -96,6 +96,7 @@ namespace Tests.FENREFEN
             Call("buttonGotoRaDec_Click");
             Run(3);
             Assert.NotEqual(before, App.MountManager.GetLatestStatus().TeleAltitude.Degs, 3);
+            Call("timerRefresh_Tick");
             Assert.Equal(App.MountManager.GetLatestStatus().TeleRa2000.ToHms(), StatusRow("Tele RA (J2000)"));
             Assert.True(Get<ZedGraph.ZedGraphControl>("graphError").GraphPane.CurveList[0].Points.Count > 0);
 
@@ -139,8 +140,9 @@ namespace Tests.FENREFEN
         [Fact]
         public void WrapRegionBelowTheBoundaryIsAppliedAndShown()
         {
-            Get<TalviRen.UserControls.ucDoubleUpDown>("numericAzmRangeBoundary").DoubleValue = 90;
-            var direction = Get<TalviRen.UserControls.ucCyclicButton>("buttonAzmRangeDirection");
+            Get<TabControl>("tabControlLeft").SelectedTab = Get<TabPage>("tabPageMountAdvanced");
+            Get<global::TalviRen.UserControls.ucDoubleUpDown>("numericAzmRangeBoundary").DoubleValue = 90;
+            var direction = Get<global::TalviRen.UserControls.ucCyclicButton>("buttonAzmRangeDirection");
             while ((int)direction.Value != -1) direction.PerformClick();
             Call("buttonApplyWrapRegion_Click");
             Assert.Equal(-270, App.MountManager.AzmWrapMinLimit.Degs, 6);
