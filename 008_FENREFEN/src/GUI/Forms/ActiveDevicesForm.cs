@@ -1,5 +1,4 @@
 using FENREFEN.Devices;
-using FENREFEN.Devices.PW;
 using FENREFEN.Services;
 using FENREFEN.Services.PortSelectorService;
 using AltaNix;

@@ -42,7 +42,7 @@ namespace FENREFEN.GUI.Forms
             for (double deltaHours = 0; deltaHours < 36; deltaHours += (1 / 60d))
             {
                 var utcTime2 = utcTime.AddHours(deltaHours);
-                var (hoursToWait, isNight) = TempManager.SunRiseSet.GetNextSunriseSunsetWithBuffer(
+                var (hoursToWait, isNight) = Services.TempManager.SunRiseSet.GetNextSunriseSunsetWithBuffer(
                     numericSunAltitudeDegs.DoubleValue,
                     numericHoursBeforeSunset.DoubleValue,
                     numericHoursAfterSunrise.DoubleValue,
