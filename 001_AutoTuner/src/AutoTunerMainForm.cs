@@ -242,6 +242,16 @@ namespace AutoTuner
 				_projectNameFilenameSafe = Path.GetFileName(Path.GetDirectoryName(Path.GetDirectoryName(file)));
 			}
 
+			OptimizeBothAxes();
+		}
+
+		/// <summary>
+		/// Shows the analyze page and optimizes both axes into their tuning files. The flag makes
+		/// any timer tick delivered meanwhile return at once, and the finally clears it even if
+		/// optimization throws.
+		/// </summary>
+		private void OptimizeBothAxes()
+		{
 			wizardPages.SelectedTab = pageAnalyze;
 			try {
 				_isRunningOptimization = true;
@@ -434,17 +444,8 @@ namespace AutoTuner
 					if (script.Status == DataCollectionStatus.Complete) {
 						menuButtonSendToMount.Enabled = false;
 						panelAnalysisAdvancedControls.Enabled = false;
-						wizardPages.SelectedTab = pageAnalyze;
-						try {
-							// Both axes are optimized synchronously on the UI thread inside this
-							// tick. The flag makes any tick delivered meanwhile return at once,
-							// and the finally clears it even if optimization throws.
-							_isRunningOptimization = true;
-							OptimizeAndSaveToFile(0);
-							OptimizeAndSaveToFile(1);
-						} finally {
-							_isRunningOptimization = false;
-						}
+						// Both axes are optimized synchronously on the UI thread inside this tick.
+						OptimizeBothAxes();
 						menuButtonSendToMount.Enabled = true;
 						panelAnalysisAdvancedControls.Enabled = true;
 					}
