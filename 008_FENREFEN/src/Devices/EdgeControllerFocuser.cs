@@ -6,12 +6,14 @@ namespace FENREFEN.Devices
 {
     /// <summary>
     /// The focuser of an edge controller, reached through its HTTP API (EdgeControllerClient):
-    /// GET v1/status/components for the status, POST v1/focuser/move-to-position for a goto.
+    /// GET v1/status/components for the status, POST v1/focuser/move-to-position for a goto,
+    /// POST v1/focuser/stop for a stop.
     /// </summary>
     class EdgeControllerFocuser : IBasicFocuser
     {
         public const string StatusRoute = "v1/status/components";
         public const string MoveRoute = "v1/focuser/move-to-position";
+        public const string StopRoute = "v1/focuser/stop";
 
         bool _isConnected = false;
 
@@ -69,7 +71,7 @@ namespace FENREFEN.Devices
 
         public void Stop()
         {
-            throw new NotSupportedException("The edge controller focuser has no stop command");
+            EdgeControllerClient.Post(ControllerSettings.IPAddress, StopRoute, "", ControllerSettings.BearerToken);
         }
 
         public void FindHome()

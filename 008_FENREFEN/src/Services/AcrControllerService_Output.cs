@@ -465,7 +465,7 @@ namespace FENREFEN.Services
 
                 _acr = new TalviRen.AcrController(acrServerAdapter);
 
-                _log.Info(string.Format("Connecting to ACR controller at {0}", _controllerSettings.IPAddress));
+                _log.Info(string.Format("Connecting to ACR controller at {0}", _controllerSettings.IPAddress.Value));
                 _acr.Connect(_controllerSettings.IPAddress);
 
                 LogAcrUptime();

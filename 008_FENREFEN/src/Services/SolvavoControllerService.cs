@@ -757,6 +757,7 @@ namespace FENREFEN.Services
             }
 
             axis.StopSlew();
+            this.Axis[axisIndex].IsGotoInProgress = false;
             this._axisMotionHandler[axisIndex] = AxisMotionHandler.None();
             _log.Debug($"SOLVAVO Axis {axisIndex}: Stop performed");
 
