@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Threading;
 using FENREFEN;
@@ -12,8 +13,7 @@ namespace Tests.FENREFEN
     [Collection("FENREFEN start")]
     public class DevicesEdgeController
     {
-        [Fact]
-        public void FocuserConnectsAndGoesToAPosition()
+        static void WithEdgeFocuser(Action job)
         {
             int port = Tests.Nancy.NancyHostTests.FreePort();
             var stub = Tests.Stubs.TalsaRenTests.StartStub("EdgeController", port + " secret");
@@ -25,13 +25,7 @@ namespace Tests.FENREFEN
             try
             {
                 App.SetupSelectedDevices();
-                Assert.True(App.Focuser.Exists(0, out var focuser));
-                focuser.Connect();
-                Assert.True(focuser.IsConnected);
-                focuser.Goto(1000);
-                var sw = Stopwatch.StartNew();
-                while (System.Math.Abs(focuser.GetStatus().Position - 1000) > 1 && sw.ElapsedMilliseconds < 10000) Thread.Sleep(50);
-                Assert.InRange(focuser.GetStatus().Position, 999, 1001);
+                job();
             }
             finally
             {
@@ -40,5 +34,29 @@ namespace Tests.FENREFEN
                 stub.Kill();
             }
         }
+
+        [Fact]
+        public void FocuserReportsMovingAndStopsThroughTheHttpApi() => WithEdgeFocuser(() =>
+        {
+            StandInAcr.Http("/focuser/connect");
+            StandInAcr.Http("/focuser/goto?target=3000");
+            Assert.Equal("true", StandInAcr.Status("focuser.is_moving"));
+            StandInAcr.Http("/focuser/stop");
+            Assert.Equal("false", StandInAcr.Status("focuser.is_moving"));
+            double stopped = StandInAcr.Num("focuser.position");
+            Assert.InRange(StandInAcr.Num("focuser.position"), Math.Max(1, stopped - 0.01), Math.Min(2999, stopped + 0.01));
+        });
+
+        [Fact]
+        public void FocuserConnectsAndGoesToAPosition() => WithEdgeFocuser(() =>
+        {
+            Assert.True(App.Focuser.Exists(0, out var focuser));
+            focuser.Connect();
+            Assert.True(focuser.IsConnected);
+            focuser.Goto(1000);
+            var sw = Stopwatch.StartNew();
+            while (Math.Abs(focuser.GetStatus().Position - 1000) > 1 && sw.ElapsedMilliseconds < 10000) Thread.Sleep(50);
+            Assert.InRange(focuser.GetStatus().Position, 999, 1001);
+        });
     }
 }

@@ -1,5 +1,11 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
+using System.Net;
+using System.Threading;
 using FENREFEN;
+using FENREFEN.Headless;
 using Xunit;
 
 namespace Tests.FENREFEN
@@ -11,6 +17,92 @@ namespace Tests.FENREFEN
     [Collection("FENREFEN start")]
     public class StandInAcr
     {
+        /// <summary>A GET through the program's HTTP server (the start fixture's port).</summary>
+        internal static string Http(string path) => new WebClient().DownloadString("http://127.0.0.1:18230" + path);
+
+        /// <summary>The focuser routes reach the focuser through the headless start's focus control.</summary>
+        static readonly HeadlessFocusControl Focus = Register();
+        static HeadlessFocusControl Register() { var focus = new HeadlessFocusControl(); focus.RegisterHttpServerEvents(); return focus; }
+
+        /// <summary>Runs the headless loop's updates for a while, then reads one key of the status report.</summary>
+        internal static string Status(string key, int msec = 200)
+        {
+            var sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < msec) { App.MountManager.Update(); App.RotatorManager.Iterate(); Focus.Iterate(); Thread.Sleep(5); }
+            return Http("/status").Split('\n').First(l => l.StartsWith(key + "=")).Substring(key.Length + 1).Trim();
+        }
+
+        internal static double Num(string key) => double.Parse(Status(key), CultureInfo.InvariantCulture);
+
+        /// <summary>The ACR stand-in as the given controller, the mount (and rotator) selected and connected over HTTP.</summary>
+        static void WithAcrMount(string controller, string mount, Action job, string rotator = "none")
+        {
+            var stub = StandInWelteRia.Start("Acr", "AcrStandIn", controller);
+            App.DeviceProfiles.AcrController.Settings.IPAddress.Value = "127.0.0.1";
+            App.Settings.Device_Mount = mount;
+            App.Settings.Device_Rotator1 = rotator;
+            try
+            {
+                App.SetupSelectedDevices();
+                Http("/mount/connect");
+                StandInWelteRia.WaitFor(() => Status("mount.is_connected") == "true");
+                job();
+            }
+            finally
+            {
+                App.Settings.Device_Mount = "Simulator.Mount";
+                App.Settings.Device_Rotator1 = "none";
+                App.SetupSelectedDevices();
+                stub.Kill();
+            }
+        }
+
+        [Fact]
+        public void WelvariaMountSlewsAndTracksThroughTheHttpApi() => WithAcrMount("welvaria", "ACR.WELVARIA.Mount", () =>
+        {
+            Http("/mount/enable?axis=0");
+            Http("/mount/enable?axis=1");
+            Http("/mount/goto_alt_az?alt_degs=35&az_degs=285");
+            StandInWelteRia.WaitFor(() => Math.Abs(Num("mount.altitude_degs") - 35) < 0.01, 20000);
+            Assert.InRange(Num("mount.azimuth_degs"), 284.99, 285.01);
+            double dec = Num("mount.dec_j2000_degs") + 1;
+            Http(FormattableString.Invariant($"/mount/goto_ra_dec_j2000?ra_hours={Num("mount.ra_j2000_hours")}&dec_degs={dec}"));
+            StandInWelteRia.WaitFor(() => Status("mount.is_tracking") == "true" && Status("mount.is_slewing") == "false", 20000);
+            Assert.InRange(Num("mount.dec_j2000_degs"), dec - 0.01, dec + 0.01);
+        });
+
+        [Fact]
+        public void Cdk700MountFindsItsHomeThroughTheHttpApi() => WithAcrMount("cdk700v2", "ACR.CDK700v2.Mount", () =>
+        {
+            Assert.Equal("false", Status("mount.axis1.is_position_initialized"));
+            Http("/mount/enable?axis=1");
+            Http("/mount/find_home?axis=1");
+            StandInWelteRia.WaitFor(() => Status("mount.axis1.is_position_initialized") == "true", 20000);
+            Assert.Equal("true", Status("mount.axis1.is_position_initialized"));
+        });
+
+        [Fact]
+        public void WelvariaHeaterWarmsItsMirrorThroughTheHttpApi() => WithAcrMount("welvaria", "ACR.WELVARIA.Mount", () =>
+        {
+            Http("/heaters/set_power?role=m1&power=100");
+            StandInWelteRia.WaitFor(() => Status("heater.heater1.is_on") == "true");
+            Assert.Equal("100", Status("heater.heater1.power_pct"));
+            Func<string, double> temp = key => double.Parse(Http("/temperatures/welvaria").Split('\n')
+                .First(l => l.StartsWith(key + "=")).Substring(key.Length + 1), CultureInfo.InvariantCulture);
+            StandInWelteRia.WaitFor(() => temp("temperature.primary") > temp("temperature.ambient") + 1.5);
+            Assert.True(temp("temperature.primary") > temp("temperature.ambient") + 1.5);
+        });
+
+        [Fact]
+        public void WelvariaRotatorGoesToAnAngleThroughTheHttpApi() => WithAcrMount("welvaria", "ACR.WELVARIA.Mount", () =>
+        {
+            Http("/rotator/enable");
+            StandInWelteRia.WaitFor(() => Status("rotator.is_enabled") == "true");
+            Http("/rotator/goto_mech?degs=60");
+            StandInWelteRia.WaitFor(() => Math.Abs(Num("rotator.mech_position_degs") - 60) < 0.01);
+            Assert.InRange(Num("rotator.mech_position_degs"), 59.99, 60.01);
+        }, "ACR.WELVARIA.Rotator_1");
+
         [Fact]
         public void WelvariaMountConnectsAndRunsItsFocuserFansAndM3()
         {

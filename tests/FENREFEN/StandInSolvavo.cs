@@ -23,6 +23,53 @@ namespace Tests.FENREFEN
             return (socat, StandInWelteRia.Start("WelteRiaAux", "WelteRiaAuxStandIn", $"--tty {link}1"), link + "0");
         }
 
+        /// <summary>The SOLVAVO controller on the stand-in, the IRF90 focuser selected and connected over HTTP.</summary>
+        static void WithIrfFocuser(Action job)
+        {
+            var (socat, stub, tty) = StartOnPty();
+            App.DeviceProfiles.SolvavoController_1.Settings.SerialPort.Value = tty;
+            App.Settings.Device_Focuser1 = App.DeviceProfiles.SolvavoIRF90Focuser.ConfigID;
+            try
+            {
+                App.SetupSelectedDevices();
+                StandInAcr.Http("/focuser/connect");
+                StandInWelteRia.WaitFor(() => StandInAcr.Status("focuser.is_connected") == "true");
+                job();
+            }
+            finally
+            {
+                App.Settings.Device_Focuser1 = "none";
+                App.SetupSelectedDevices();
+                stub.Kill();
+                socat.Kill();
+            }
+        }
+
+        [Fact]
+        public void IrfFocuserStopsThroughTheHttpApi() => WithIrfFocuser(() =>
+        {
+            double start = StandInAcr.Num("focuser.position");
+            StandInAcr.Http("/focuser/goto?target=" + (start + 1000));
+            StandInWelteRia.WaitFor(() => StandInAcr.Num("focuser.position") > start + 100);
+            StandInAcr.Http("/focuser/stop");
+            Assert.Equal("false", StandInAcr.Status("focuser.is_moving", 1000));
+            double stopped = StandInAcr.Num("focuser.position");
+            Assert.InRange(StandInAcr.Num("focuser.position"), stopped - 1, Math.Min(stopped + 1, start + 900));
+        });
+
+        [Fact]
+        public void SolvavoFansSwitchAndTemperaturesReadThroughTheHttpApi() => WithIrfFocuser(() =>
+        {
+            StandInAcr.Http("/fans/turn_off");
+            StandInWelteRia.WaitFor(() => StandInAcr.Status("fan.fan1.is_on") == "false");
+            Assert.Equal("false", StandInAcr.Status("fan.fan1.is_on"));
+            StandInAcr.Http("/fans/turn_on?roles=m1");
+            StandInWelteRia.WaitFor(() => StandInAcr.Status("fan.fan1.is_on") == "true");
+            Assert.Equal("true", StandInAcr.Status("fan.fan1.is_on"));
+            Assert.Equal("M1Mirror", StandInAcr.Status("temperature.sensor1.role"));
+            Assert.InRange(StandInAcr.Num("temperature.sensor1.temperature_c"), -20, 40);
+        });
+
         [Fact]
         public void IrfFocuserAndRotatorMoveOverASerialLine()
         {
