@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
 using FENREFEN;
@@ -10,35 +11,17 @@ using Xunit;
 namespace Tests.FENREFEN
 {
     /// <summary>
-    /// The main window on the built-in simulated mount (needs DISPLAY), driven through its own
-    /// controls; the timers' handlers are called as the window's timers would.
+    /// The main window on the built-in simulated mount, driven through its own controls; the
+    /// timers' handlers are called as the window's timers would.
     /// </summary>
-    public class MainFormFixture : IDisposable
-    {
-        public readonly Ralrivik4MainForm Form;
-
-        public MainFormFixture()
-        {
-            var mainDir = Path.Combine(Path.GetTempPath(), "fenrefen-form-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(mainDir, "Settings"));
-            File.WriteAllText(Path.Combine(mainDir, "Settings", "FENREFEN.cfg"),
-                "Devices.Mount = Simulator.Mount\nLatitude = 45.5\nHttpServer.Port = 18240\nTcpServer.Port = 19240\n");
-            File.WriteAllText(Path.Combine(mainDir, "Settings", "GUI.cfg"), "ConfirmBeforeClosing = false\n");
-            global::TalviRen.Paths.Fenrefen.MainDirOverride = mainDir;
-            Form = new Ralrivik4MainForm();
-            Form.Show();
-        }
-
-        public void Dispose() { Form.Close(); Form.Dispose(); }
-    }
-
-    public class MainFormTests : IClassFixture<MainFormFixture>
+    [Collection("FENREFEN start")]
+    public class MainFormTests
     {
         private readonly Ralrivik4MainForm _form;
 
-        public MainFormTests(MainFormFixture fixture)
+        public MainFormTests(FenrefenStartup start)
         {
-            _form = fixture.Form;
+            _form = start.Form;
         }
 
         private T Get<T>(string name) => (T)typeof(Ralrivik4MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_form);
@@ -158,6 +141,34 @@ namespace Tests.FENREFEN
             Assert.Same(Get<TabPage>("tabPageMount"), left.SelectedTab);
             Run(0.3);
             Assert.DoesNotContain(Get<TabPage>("tabPageFocus"), left.TabPages.Cast<TabPage>());
+        }
+
+        [Fact]
+        public void TcpSessionWithTheRunningProgramGetsItsReplies()
+        {
+            ConnectAndEnable();
+            using (var client = new TcpClient("127.0.0.1", 19230))
+            {
+                var reader = new StreamReader(client.GetStream());
+                var writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
+                Func<string, string> send = text =>
+                {
+                    writer.Write(text + "\n");
+                    var reply = reader.ReadLineAsync();
+                    while (!reply.IsCompleted) Run(0.02);
+                    return reply.Result;
+                };
+                Assert.Equal("beginstatus", send("status"));
+                string line, status = "";
+                while ((line = reader.ReadLine()) != "endstatus") status += line + "\n";
+                Assert.Contains("mount.latitude=45.5", status);
+
+                Assert.Equal("OK", send("gotoaltaz\n200:00:00\n40:00:00"));
+                Assert.Equal(40, global::TalviRen.Maths.Angle.FromDms(Get<TextBox>("textBoxGotoAltitude").Text).Degs, 3);
+                Assert.True(App.MountManager.IsSlewing);
+                Assert.Equal("OK", send("park"));
+                Assert.Equal("UNRECOGNIZED", send("nosuchcommand"));
+            }
         }
     }
 }

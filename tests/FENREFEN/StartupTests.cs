@@ -1,26 +1,38 @@
 using System;
 using System.IO;
-using System.Net.Sockets;
 using FENREFEN;
-using FENREFEN.Server;
 using Xunit;
 
 namespace Tests.FENREFEN
 {
     /// <summary>
-    /// Runs the program's start-up (Core.Startup) once, on a settings folder made here that
+    /// Starts the program once as its GUI start does (the main window, whose constructor runs
+    /// Core.Startup and the TCP server; needs DISPLAY), on a settings folder made here that
     /// selects the built-in simulated mount.
     /// </summary>
-    public class FenrefenStartup
+    public class FenrefenStartup : IDisposable
     {
+        public readonly Ralrivik4MainForm Form;
+
         public FenrefenStartup()
         {
             var mainDir = Path.Combine(Path.GetTempPath(), "fenrefen-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(mainDir, "Settings"));
             File.WriteAllText(Path.Combine(mainDir, "Settings", "FENREFEN.cfg"),
                 "Devices.Mount = Simulator.Mount\nLatitude = 45.5\nHttpServer.Port = 18230\nTcpServer.Port = 19230\n");
+            File.WriteAllText(Path.Combine(mainDir, "Settings", "GUI.cfg"), "ConfirmBeforeClosing = false\n");
             global::TalviRen.Paths.Fenrefen.MainDirOverride = mainDir;
-            Core.Startup();
+            Form = new Ralrivik4MainForm();
+            Form.Show();
+        }
+
+        /// <summary>Under Mono a form left undisposed with its owner fails in its finalizer, so the owned forms go first.</summary>
+        public void Dispose()
+        {
+            Form.Close();
+            Action<System.Windows.Forms.Form> dispose = null;
+            dispose = f => { foreach (var owned in f.OwnedForms) dispose(owned); f.Dispose(); };
+            dispose(Form);
         }
     }
 
@@ -62,36 +74,6 @@ namespace Tests.FENREFEN
             App.SetupSelectedDevices();
             Assert.True(App.SimulatedMountService.Exists());
             Assert.True(App.MountManager.Exists);
-        }
-
-        [Fact]
-        public void TcpServerAnswersOnTheConfiguredPort()
-        {
-            var server = new TcpServer();
-            server.StartListening();
-            try
-            {
-                using (var client = new TcpClient("127.0.0.1", 19230))
-                using (var reader = new StreamReader(client.GetStream()))
-                using (var writer = new StreamWriter(client.GetStream()) { AutoFlush = true })
-                {
-                    writer.WriteLine("status");
-                    Assert.Equal("beginstatus", reader.ReadLine());
-                    string line, status = "";
-                    while ((line = reader.ReadLine()) != "endstatus")
-                    {
-                        status += line + "\n";
-                    }
-                    Assert.Contains("mount.latitude=45.5", status);
-
-                    writer.WriteLine("nosuchcommand");
-                    Assert.Equal("UNRECOGNIZED", reader.ReadLine());
-                }
-            }
-            finally
-            {
-                server.StopListening();
-            }
         }
     }
 }
