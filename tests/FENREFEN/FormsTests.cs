@@ -262,5 +262,82 @@ namespace Tests.FENREFEN
                 Assert.Equal("No camera connected", Field<Label>(form, "labelStatus").Text);
             }
         }
+
+        [Fact]
+        public void PreSlewWaypointGoesViaTheWaypointToTheTarget()
+        {
+            ConnectMount();
+            using (var form = new PreSlewWaypointForm())
+            {
+                form.Show();
+                Field<TextBox>(form, "textBoxRa").Text = (App.MountManager.LstNow + Angle.FromHours(1)).ToHms();
+                Field<TextBox>(form, "textBoxDec").Text = Angle.FromDegs(20).ToDms();
+                Click(form, "buttonSlew");
+                var status = Field<Label>(form, "labelStatus");
+                Assert.True(RunUntil(() => status.Text.StartsWith("Waypoint passed"), 60000));
+                Assert.InRange(App.MountManager.TeleAltitude.Degs, 59.9, 60.1);
+                Assert.InRange(App.MountManager.TeleAzimuth.Degs, 179.9, 180.1);
+                Assert.True(RunUntil(() => App.MountManager.IsTracking && Math.Abs(App.MountManager.TeleDecApparent.Degs - 20) < 0.5, 60000));
+            }
+            App.MountManager.StopMount();
+        }
+
+        [Fact]
+        public void SlewDemoSlewsAboveTheMinimumAltitudeUntilStopped()
+        {
+            ConnectMount();
+            using (var form = new SlewDemoForm())
+            {
+                form.Show();
+                Field<NumericUpDown>(form, "numericMinAlt").Value = 60;
+                Field<NumericUpDown>(form, "numericDwellSec").Value = 0;
+                Click(form, "buttonStart");
+                var status = Field<Label>(form, "labelStatus");
+                Assert.True(RunUntil(() => status.Text.StartsWith("Slew 3:"), 90000));
+                Assert.InRange(App.MountManager.TeleAltitude.Degs, 59.9, 85.1);
+                Click(form, "buttonStop");
+                Assert.Equal("Stopped", status.Text);
+            }
+        }
+
+        [Fact]
+        public void TrackingScatterPlotGathersTheErrorWhileShown()
+        {
+            ConnectMount();
+            App.MountManager.TrackHere();
+            Assert.True(RunUntil(() => App.MountManager.IsTracking, 60000));
+            using (var form = new TrackingScatterPlotForm())
+            {
+                form.Show();
+                var label = Field<Label>(form, "labelRms");
+                Assert.True(RunUntil(() => label.Text.StartsWith("4 points")));
+                double rms0 = double.Parse(label.Text.Split(new[] { "axis 0 " }, StringSplitOptions.None)[1].Split('"')[0], System.Globalization.CultureInfo.InvariantCulture);
+                Assert.InRange(rms0, 0, 60);
+                Click(form, "buttonClear");
+                Assert.Equal("", label.Text);
+                Assert.Equal(0, Field<ZedGraph.ZedGraphControl>(form, "graph").GraphPane.CurveList[0].Points.Count);
+            }
+            App.MountManager.StopMount();
+        }
+
+        [Fact]
+        public void MountPathGraphDrawsTheTargetAndTelescopePaths()
+        {
+            ConnectMount();
+            App.MountManager.TrackHere();
+            Assert.True(RunUntil(() => App.MountManager.IsTracking, 60000));
+            using (var form = new MountPathGraphForm())
+            {
+                form.Show();
+                var curves = Field<ZedGraph.ZedGraphControl>(form, "graph").GraphPane.CurveList;
+                Assert.True(RunUntil(() => curves["Target"].Points.Count >= 3));
+                ZedGraph.PointPair target = curves["Target"].Points[2], telescope = curves["Telescope"].Points[2];
+                Assert.InRange(Math.Abs(target.X - telescope.X), 0, 0.5);
+                Assert.InRange(Math.Abs(target.Y - telescope.Y), 0, 0.5);
+                Click(form, "buttonClear");
+                Assert.Equal(0, curves["Telescope"].Points.Count);
+            }
+            App.MountManager.StopMount();
+        }
     }
 }
