@@ -339,5 +339,80 @@ namespace Tests.FENREFEN
             }
             App.MountManager.StopMount();
         }
+
+        [Fact]
+        public void MotionControllerTesterMovesAFocuserAxisOfTheAcrController()
+        {
+            var stub = StandInWelteRia.Start("Acr", "AcrStandIn", "welvaria");
+            App.DeviceProfiles.AcrController.Settings.IPAddress.Value = "127.0.0.1";
+            App.Settings.Device_Mount = App.DeviceProfiles.AcrPW1000Mount.ConfigID;
+            App.Settings.Device_Focuser1 = App.DeviceProfiles.AcrPW1000InstrumentFocuser1.ConfigID;
+            try
+            {
+                App.SetupSelectedDevices();
+                App.MountManager.Connect();
+                Assert.True(RunUntil(() => App.MountManager.IsConnected));
+                Assert.True(App.Focuser.Exists(0, out var focuser));
+                focuser.EnableDisableDrive(true);
+                Assert.True(App.AcrControllerService.Exists(out var acr));
+                using (var form = new MotionControllerServiceTesterForm())
+                {
+                    form.SetMotionController(acr);
+                    form.Show();
+                    Field<NumericUpDown>(form, "numericAxis").Value = 4;
+                    Field<ucDoubleUpDown>(form, "numericTarget").DoubleValue = 1500;
+                    var status = Field<TextBox>(form, "textBoxStatus");
+                    Assert.True(RunUntil(() => status.Text.Contains("(Focuser1): enabled")));
+                    Click(form, "buttonGoto");
+                    Assert.True(RunUntil(() => status.Text.Contains("(Focuser1): enabled  position 1500.0000")));
+                }
+            }
+            finally
+            {
+                App.Settings.Device_Mount = "Simulator.Mount";
+                App.Settings.Device_Focuser1 = "none";
+                App.SetupSelectedDevices();
+                stub.Kill();
+            }
+        }
+
+        [Fact]
+        public void ElmoTuningReadsAndWritesTheGainsOfAnLMountDrive()
+        {
+            using (var standIn = new Tests.Stubs.ElmoStandIn())
+            {
+                var controller = App.DeviceProfiles.ElmoController.Settings;
+                controller.ConnectionMethod.Value = global::FENREFEN.Settings.ConnectionMethod.Ethernet;
+                controller.IPAddress.Value = "127.0.0.1:" + standIn.Port;
+                App.Settings.Device_Mount = App.DeviceProfiles.ElmoL600Mount.ConfigID;
+                try
+                {
+                    App.SetupSelectedDevices();
+                    App.MountManager.Connect();
+                    Assert.True(RunUntil(() => App.MountManager.IsConnected));
+                    using (var form = new ElmoTuningForm())
+                    {
+                        form.Show();
+                        var status = Field<Label>(form, "labelStatus");
+                        Click(form, "buttonRead");
+                        Assert.True(RunUntil(() => status.Text == "Read from drive"));
+                        Assert.Equal(40, form.Parameters.PositionKp);
+                        Assert.Equal(30, form.Parameters.VelocityKi);
+                        Field<ucDoubleUpDown[]>(form, "numerics")[3].DoubleValue = 25;
+                        Click(form, "buttonWrite");
+                        Assert.True(RunUntil(() => status.Text == "Written to drive"));
+                        Field<ucDoubleUpDown[]>(form, "numerics")[3].DoubleValue = 0;
+                        Click(form, "buttonRead");
+                        Assert.True(RunUntil(() => status.Text == "Read from drive"));
+                        Assert.Equal(25, form.Parameters.VelocityKi);
+                    }
+                }
+                finally
+                {
+                    App.Settings.Device_Mount = "Simulator.Mount";
+                    App.SetupSelectedDevices();
+                }
+            }
+        }
     }
 }
