@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -414,5 +415,59 @@ namespace Tests.FENREFEN
                 }
             }
         }
+
+        /// <summary>Runs act with the Maestro T600 mount connected to the Gold Maestro stand-in.</summary>
+        static void WithMaestroMount(Action act)
+        {
+            int port = Tests.Nancy.NancyHostTests.FreePort();
+            var stub = StandInWelteRia.Start("GoldMaestro", "GoldMaestroStandIn", port + " a01 a02 a03 a04");
+            App.DeviceProfiles.MaestroController.Settings.IPAddress.Value = "127.0.0.1:" + port;
+            App.Settings.Device_Mount = App.DeviceProfiles.MaestroT600Mount.ConfigID;
+            try
+            {
+                App.SetupSelectedDevices();
+                App.MountManager.Connect();
+                Assert.True(RunUntil(() => App.MountManager.IsConnected));
+                act();
+            }
+            finally
+            {
+                App.Settings.Device_Mount = "Simulator.Mount";
+                App.SetupSelectedDevices();
+                stub.Kill();
+            }
+        }
+
+        [Fact]
+        public void MaestroDriverOptionsStartAndStopTheMaestroLog() => WithMaestroMount(() =>
+        {
+            string logs = App.DeviceProfiles.MaestroController.Settings.StatusLogDirectory;
+            using (var form = new MaestroDriverOptionsForm())
+            {
+                form.Show();
+                Field<TextBox>(form, "textBoxDescription").Text = "formtest";
+                Click(form, "buttonStartLog");
+                Assert.True(RunUntil(() => Directory.Exists(logs) && Directory.GetFiles(logs, "*formtest.csv").Any(f => new FileInfo(f).Length > 0)));
+                Click(form, "buttonStopLog");
+                Assert.Equal("Logging stopped", Field<Label>(form, "labelStatus").Text);
+            }
+        });
+
+        [Fact]
+        public void MaestroExperimentalOptionsShowAndApplyTheServiceOptions() => WithMaestroMount(() =>
+        {
+            Assert.True(App.MaestroControllerService.Exists(out var maestro));
+            using (var form = new MaestroExperimentalFeaturesForm())
+            {
+                form.Show();
+                var useAux = Field<CheckBox>(form, "checkBoxUseAuxTimestamp");
+                Assert.Equal(maestro.UseAuxTimestampIfAvailable, useAux.Checked);
+                useAux.Checked = !useAux.Checked;
+                Field<NumericUpDown>(form, "numericFastRoundTripAttempts").Value = 7;
+                Click(form, "buttonApply");
+                Assert.Equal(useAux.Checked, maestro.UseAuxTimestampIfAvailable);
+                Assert.Equal(7, maestro.NumAttemptsToGetFastRoundTrip);
+            }
+        });
     }
 }
