@@ -20,11 +20,6 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         }
 
         /// <summary>
-        /// DriveHardwareType (005) names no GAS drive yet, so the GAS branches compare by name.
-        /// </summary>
-        private static bool IsGas(DriveHardwareType driveType) { return driveType.ToString() == "GAS"; }
-
-        /// <summary>
         /// Returns false only when the text matches none of the patterns. When the subindex is left
         /// out it is 1, and an absent value comes back as an empty string.
         /// </summary>
@@ -44,7 +39,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             Match m = null;
             bool isGmbus = false;
             // gmas
-            if (IsGas(driveType))
+            if (driveType == DriveHardwareType.GAS)
             {
                 string gmasPattern = @"(O|o)(J|j|H|h)\.(?<index>\d{4})";
                 Regex rgGmas = new Regex("^\\s*" + gmasPattern + subIndexPattern + setValuePattern + "\\s*$");
@@ -90,7 +85,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             {
                 index = ConvertCmdToIndex(strIndex[0], strIndex[1], driveType);
 
-                if (IsGas(driveType))
+                if (driveType == DriveHardwareType.GAS)
                 {
                     string axisId = m.Result("${axisIndex}");
                     // With no axis prefix the command goes to axis 1. Each further axis moves the
@@ -250,7 +245,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             char1 = char.ToUpper(char1);
             char2 = char.ToUpper(char2);
 
-            if (IsGas(driveType))
+            if (driveType == DriveHardwareType.GAS)
             {
                 return (ushort)(0x3000 +
                     0x24 * (char1 - 'A') +

@@ -547,31 +547,31 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		uint					WaitUntilConditionFBEx					(double refernceValue, int paramID, int paramIndex, MC_CONDITIONFB_OPERATION_TYPE condition,ushort sourceAxRef, PIVarDirection direction, byte execute);
 
 		// SDO
-		int						SendIntCmdViaSDO						(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = default(DraleLix.Common.EASComponents.Recording.DriveHardwareType));
-		float					SendFloatCmdViaSDO						(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = default(DraleLix.Common.EASComponents.Recording.DriveHardwareType));
+		int						SendIntCmdViaSDO						(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = DraleLix.Common.EASComponents.Recording.DriveHardwareType.Unknown);
+		float					SendFloatCmdViaSDO						(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = DraleLix.Common.EASComponents.Recording.DriveHardwareType.Unknown);
 		/// <summary>
 		/// isIntCommand selects how the reply is read. The two results come back in one I2FUnion.
 		/// </summary>
-		I2FUnion				SendCmdViaSDO							(string command, bool isIntCommand, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = default(DraleLix.Common.EASComponents.Recording.DriveHardwareType));
-		void					SendVoidCmdViaSDO						(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = default(DraleLix.Common.EASComponents.Recording.DriveHardwareType));
+		I2FUnion				SendCmdViaSDO							(string command, bool isIntCommand, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = DraleLix.Common.EASComponents.Recording.DriveHardwareType.Unknown);
+		void					SendVoidCmdViaSDO						(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = DraleLix.Common.EASComponents.Recording.DriveHardwareType.Unknown);
 		/// <summary>
 		/// The Ex form returns I2DUnion, a wider reply type than the I2FUnion of the non-Ex form.
 		/// </summary>
-		I2DUnion				SendCmdViaSdoEx							(string command, bool isIntCommand, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = default(DraleLix.Common.EASComponents.Recording.DriveHardwareType));
-		void					SendVoidCmdViaSdoEx						(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = default(DraleLix.Common.EASComponents.Recording.DriveHardwareType));
+		I2DUnion				SendCmdViaSdoEx							(string command, bool isIntCommand, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = DraleLix.Common.EASComponents.Recording.DriveHardwareType.Unknown);
+		void					SendVoidCmdViaSdoEx						(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = DraleLix.Common.EASComponents.Recording.DriveHardwareType.Unknown);
 		/// <summary>
 		/// This overload differs from the one above only by the dataLength argument. A call with
 		/// two arguments binds to the one above.
 		/// </summary>
-		void					SendVoidCmdViaSdoEx(string command, uint dataLength, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = default(DraleLix.Common.EASComponents.Recording.DriveHardwareType));
-		long					SendLongCmdViaSdoEx						(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = default(DraleLix.Common.EASComponents.Recording.DriveHardwareType));
-		ulong					SendULongCmdViaSdoEx					(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = default(DraleLix.Common.EASComponents.Recording.DriveHardwareType));
-		double					SendDoubleCmdViaSdoEx					(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = default(DraleLix.Common.EASComponents.Recording.DriveHardwareType));
+		void					SendVoidCmdViaSdoEx(string command, uint dataLength, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = DraleLix.Common.EASComponents.Recording.DriveHardwareType.Unknown);
+		long					SendLongCmdViaSdoEx						(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = DraleLix.Common.EASComponents.Recording.DriveHardwareType.Unknown);
+		ulong					SendULongCmdViaSdoEx					(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = DraleLix.Common.EASComponents.Recording.DriveHardwareType.Unknown);
+		double					SendDoubleCmdViaSdoEx					(string command, int timeout, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = DraleLix.Common.EASComponents.Recording.DriveHardwareType.Unknown);
 		/// <summary>
 		/// This is the only SDO method with a default timeout (500). All the others require the
 		/// caller to pass one. Like driveType, the default is compiled into callers.
 		/// </summary>
-		SdoCmdUnion				SendCmdViaSdoEx							(string command, uint dataLength, bool isIntData, int timeout = 500, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = default(DraleLix.Common.EASComponents.Recording.DriveHardwareType));
+		SdoCmdUnion				SendCmdViaSdoEx							(string command, uint dataLength, bool isIntData, int timeout = 500, DraleLix.Common.EASComponents.Recording.DriveHardwareType driveType = DraleLix.Common.EASComponents.Recording.DriveHardwareType.Unknown);
 		/// <summary>
 		/// length is a byte, so one frame carries at most 255 data bytes. The reply comes back
 		/// through an out struct.

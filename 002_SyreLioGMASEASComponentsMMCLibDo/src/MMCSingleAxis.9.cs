@@ -20,7 +20,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         /// <param name="dataLength">The number of bytes representing the value</param>
         /// <param name="timeout">The time in ms to wait for the controller response (optional)</param>
         /// <param name="driveType">Intended drive type</param>
-        public void SendVoidCmdViaSdoEx(string command, uint dataLength, int timeout, DriveHardwareType driveType = default(DriveHardwareType))
+        public void SendVoidCmdViaSdoEx(string command, uint dataLength, int timeout, DriveHardwareType driveType = DriveHardwareType.Maestro)
         {
             ushort index;
             byte subIndex;
@@ -89,7 +89,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         /// <param name="command">SDO command incorporated with Set flag - i.e. MoInfPosActual:#.0x[Value] or MoInfPosActual:#.[Value]</param>
         /// <param name="timeout">The time in ms to wait for the controller response</param>
         /// <param name="driveType">Intended drive type</param>
-        public long SendLongCmdViaSdoEx(string command, int timeout, DriveHardwareType driveType = default(DriveHardwareType))
+        public long SendLongCmdViaSdoEx(string command, int timeout, DriveHardwareType driveType = DriveHardwareType.Maestro)
         {
             // This overload is not one of the methods shown here. The result reads the iVal member
             // of the union, which must share storage with the member the call wrote for the value
@@ -104,7 +104,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         /// <param name="command">SDO command incorporated with Set flag - i.e. MoInfPosActual:#.0x[Value] or MoInfPosActual:#.[Value]</param>
         /// <param name="timeout">The time in ms to wait for the controller response</param>
         /// <param name="driveType">Intended drive type</param>
-        public ulong SendULongCmdViaSdoEx(string command, int timeout, DriveHardwareType driveType = default(DriveHardwareType))
+        public ulong SendULongCmdViaSdoEx(string command, int timeout, DriveHardwareType driveType = DriveHardwareType.Maestro)
         {
             I2DUnion ret = SendCmdViaSdoEx(command, true, timeout, driveType);
             return ret.uVal;
@@ -116,7 +116,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         /// <param name="command">SDO command incorporated with Set flag - i.e. MoInfPosActual:#.0x[Value] or MoInfPosActual:#.[Value]</param>
         /// <param name="timeout">The time in ms to wait for the controller response</param>
         /// <param name="driveType">Intended drive type</param>
-        public double SendDoubleCmdViaSdoEx(string command, int timeout, DriveHardwareType driveType = default(DriveHardwareType))
+        public double SendDoubleCmdViaSdoEx(string command, int timeout, DriveHardwareType driveType = DriveHardwareType.Maestro)
         {
             I2DUnion ret = SendCmdViaSdoEx(command, false, timeout, driveType);
             return ret.dVal;
@@ -129,7 +129,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         /// <param name="dataLength">The number of bytes representing the received value</param>
         /// <param name="timeout">The time in ms to wait for the controller response</param>
         /// <param name="driveType">Intended drive type</param>
-        public SdoCmdUnion SendCmdViaSdoEx(string command, uint dataLength, bool isIntData, int timeout = 500, DriveHardwareType driveType = default(DriveHardwareType))
+        public SdoCmdUnion SendCmdViaSdoEx(string command, uint dataLength, bool isIntData, int timeout = 500, DriveHardwareType driveType = DriveHardwareType.Maestro)
         {
             SdoCmdUnion ret = new SdoCmdUnion();
             ushort index;

@@ -58,10 +58,13 @@ namespace DraleLix.Common.EASComponents.Recording
     public enum DriveHardwareType
     {
         /// <summary>
-        /// Unlike the other enums here, this one starts at Gold = 0 with no Unknown member.
+        /// Unlike the other enums here, this one starts at Gold = 0; Unknown comes after the drives.
         /// </summary>
         Gold,
         SimplIQ,
-        PlatDrive
+        PlatDrive,
+        Maestro,
+        GAS,
+        Unknown
     }
 }
