@@ -21,7 +21,7 @@ namespace Stubs.TalsaRen
         // The goal: _target + _linear*t + _quadratic*t^2 (+ a square wave), t seconds since _start, followed at _rate.
         double _target, _linear, _quadratic, _bias, _amplitude, _freqHz, _rate, _accel, _decel;
         DateTime _start;
-        double _home = double.NaN, _min = double.MinValue, _max = double.MaxValue;
+        double _home = double.NaN, _ccw = double.NaN, _min = double.MinValue, _max = double.MaxValue;
         uint _inputs = 1 << 3; // input 3 set: emergency stop released
 
         public ushort ControlWord;
@@ -31,10 +31,11 @@ namespace Stubs.TalsaRen
 
         /// <summary>
         /// AXIS is ID[:KEY=VALUE,...]: ID is the rotary-switch alias (an ElmoRotarySwitchID name or a number); keys
-        /// are pos (counts), home (counts at and above which input 1, the home sensor, is on), min and max (hard
-        /// stops: the drive disables there), inputs (digital input bits), an Elmo command (CA[18]=..., CL[1]=4.0; a
-        /// value with a point is a float) or an object 0xIIII[.SS]. Unset: CA[18]=67108864, CA[41]=5, CL[1]=4.0,
-        /// 0x6075=4000 (mA).
+        /// are pos (counts), home (counts at and above which input 1, the home or CW region sensor, is on), ccw
+        /// (counts at and below which input 2, the CCW region sensor, is on), min and max (hard stops: the drive
+        /// disables there), inputs (digital input bits), an Elmo command (CA[18]=..., CL[1]=4.0; a value with a point
+        /// is a float) or an object 0xIIII[.SS]. Unset: CA[18]=67108864, CA[41]=5, CL[1]=4.0, 0x6075=4000 (mA); the
+        /// mount azimuth's region sensors overlap from -2 to +2 degrees, where its unwinders expect them.
         /// </summary>
         public static Drive Parse(int position, string spec)
         {
@@ -55,6 +56,7 @@ namespace Stubs.TalsaRen
                 {
                     case "pos": drive._pos = drive._target = value; break;
                     case "home": drive._home = value; break;
+                    case "ccw": drive._ccw = value; break;
                     case "min": drive._min = value; break;
                     case "max": drive._max = value; break;
                     case "inputs": drive._inputs = (uint)value; break;
@@ -73,6 +75,11 @@ namespace Stubs.TalsaRen
                         drive._sdo[(index, sub)] = kv[1].Contains('.') ? BitConverter.GetBytes((float)value) : BitConverter.GetBytes((int)value);
                         break;
                 }
+            }
+            if (alias == (ushort)ElmoRotarySwitchID.MountAxis0 && double.IsNaN(drive._home) && double.IsNaN(drive._ccw))
+            {
+                drive._home = -drive.Int("CA[18]") / 180.0;
+                drive._ccw = drive.Int("CA[18]") / 180.0;
             }
             return drive;
         }
@@ -168,7 +175,7 @@ namespace Stubs.TalsaRen
             axis.ActualVelCountsPerSec = axis.DemandVelCountsPerSec = _vel;
             ushort state = (ControlWord & 0x0F) == 0x0F ? (ushort)0x0027 : (ControlWord & 0x07) == 0x07 ? (ushort)0x0023 : (ControlWord & 0x07) == 0x06 ? (ushort)0x0021 : (ushort)0x0040;
             axis.StatusWord = (ushort)(state | (_vel == 0 ? 0x0400 : 0)); // bit 10: target reached
-            axis.DigitalInputs = _inputs | (_pos >= _home ? 1u << 16 : 0);
+            axis.DigitalInputs = _inputs | (_pos >= _home ? 1u << 16 : 0) | (_pos <= _ccw ? 1u << 17 : 0);
             axis.StatusRegister = Enabled ? 1u << 4 : 0; // Elmo SR bit 4: motor on
             axis.TargetPosCounts = Math.Round(Math.Max(int.MinValue, Math.Min(int.MaxValue, Goal(now))));
             axis.DigitalOutputs = DigitalOutputs;

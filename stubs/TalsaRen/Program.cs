@@ -25,7 +25,7 @@ namespace Stubs.TalsaRen
         static readonly UdpClient _udp = new UdpClient();
         static Drive[] _drives;
         static bool _cyclic;
-        static int _cycleDelayUsec = 10000;
+        static int _cycleDelayUsec = 1000;
         static ulong _loops;
         static IPEndPoint _udpTarget;
         // One I/O panel (index 0): its relay outputs (the enclosure fan is bit 0) and its inputs.

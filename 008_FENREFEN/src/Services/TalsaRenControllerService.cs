@@ -561,7 +561,7 @@ internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionC
 		{
 			_log.Info($"Reading current enclosure fan state: {_lastKnownEnclosureFanState}");
 			_client.GetIoPanelBits(ENCLOSURE_FAN_OUTPUT_PANEL, out var _, out var outputBits);
-			_lastKnownEnclosureFanState = BitfieldHelper.IsBitSet(outputBits, ENCLOSURE_FAN_OUTPUT_BIT);
+			_lastKnownEnclosureFanState = BitfieldHelper.IsBitSet(ENCLOSURE_FAN_OUTPUT_BIT, outputBits);
 			_log.Info($"Initial enclosure fan state: {_lastKnownEnclosureFanState}");
 		}
 		catch (Exception e)
