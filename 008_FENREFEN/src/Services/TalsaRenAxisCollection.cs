@@ -5,12 +5,11 @@ namespace FENREFEN.Services
     
     internal class TalsaRenAxisCollection : AxisCollection<TalsaRenAxis>
     {
-        /// <returns>An axis with address equal to <paramref name="apAddressAbs"/>, or null if no such axis exists.</returns>
+        /// <returns>An existing axis with address equal to <paramref name="apAddressAbs"/>, or null if no such axis exists.</returns>
         public TalsaRenAxis GetByApAddressAbs(int apAddressAbs)
         {
-            // Returns the first match when several axes share the address, and null when the
-            // collection is empty.
-            return _axes.Values.FirstOrDefault(axis => axis.ApAddressAbs == apAddressAbs);
+            // Axes not on the bus keep address 0, so only existing axes match.
+            return _axes.Values.FirstOrDefault(axis => axis.Exists && axis.ApAddressAbs == apAddressAbs);
         }
     }
 }
