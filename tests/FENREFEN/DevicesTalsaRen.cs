@@ -158,6 +158,20 @@ namespace Tests.FENREFEN
         }
 
         [Fact]
+        public void DomeRotationFollowsTheMount()
+        {
+            WithStandIn("MountAxis0 MountAxis1 " + Dome, () =>
+            {
+                Get("/mount/connect");
+                Get("/dome/rotation/enable");
+                Get("/dome/rotation/goto?position_degs=30");
+                Num("dome.rotation.position_degs", 30, 5000);
+                Get("/dome/rotation/follow");
+                Assert.Equal(0, Num("dome.rotation.position_degs", 0, 5000), 2);
+            }, mount: "TalsaRen.T600.Mount", dome: "TalsaRen.Enclosure700.Dome");
+        }
+
+        [Fact]
         public void ShutterOpensAndCloses()
         {
             WithStandIn(Dome, () =>
