@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace TalviRen
 {
@@ -22,21 +24,60 @@ namespace TalviRen
 
 		public void Run()
 		{
+			_lockFile = Path.Combine(Path.GetTempPath(), _mutexName + ".lock");
 			using (var mutex = new Mutex(true, _mutexName, out bool createdNew))
+			using (var lockFile = Platform.IsWindows ? null : new FileStream(_lockFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+			using (var watcher = Platform.IsWindows ? null : new FileSystemWatcher(Path.GetTempPath(), Path.GetFileName(_lockFile)))
 			{
-				if (!createdNew)
+				if (!createdNew || (lockFile != null && !TryLock(lockFile)))
 				{
 					AppAlreadyRunning?.Invoke();
 					return;
+				}
+				if (watcher != null)
+				{
+					// A write to the lock file (ShowOtherInstance in another copy) brings the first
+					// window of this copy to the front.
+					watcher.Changed += (s, e) =>
+					{
+						Form form = Application.OpenForms.Cast<Form>().FirstOrDefault();
+						form?.BeginInvoke(new Action(() => { form.Activate(); form.BringToFront(); }));
+					};
+					watcher.EnableRaisingEvents = true;
 				}
 				RunApp?.Invoke();
 				mutex.ReleaseMutex();
 			}
 		}
 
-		/// <summary>Brings the main window of another process of this program to the front; false if there is none.</summary>
+		/// <summary>
+		/// Mono's named mutexes hold only within one process, so there a lock on a file named after
+		/// the mutex tells a running copy apart.
+		/// </summary>
+		private static bool TryLock(FileStream lockFile)
+		{
+			try
+			{
+				lockFile.Lock(0, 1);
+				return true;
+			}
+			catch (IOException)
+			{
+				return false;
+			}
+		}
+
+		private static string _lockFile;
+
+		/// <summary>Brings the main window of another process of this program to the front; false if there is none.
+		/// Elsewhere than on Windows it writes to the lock file that the running copy watches.</summary>
 		public static bool ShowOtherInstance()
 		{
+			if (!Platform.IsWindows && _lockFile != null)
+			{
+				File.AppendAllText(_lockFile, "show" + Environment.NewLine);
+				return true;
+			}
 			var current = Process.GetCurrentProcess();
 			var other = Process.GetProcessesByName(current.ProcessName).FirstOrDefault(p => p.Id != current.Id && p.MainWindowHandle != IntPtr.Zero);
 			if (other == null || !Platform.IsWindows)

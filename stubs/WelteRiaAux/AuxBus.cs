@@ -240,6 +240,13 @@ namespace WelteRiaAuxStandIn
         // M1 mirror 0, ambient 1, M2 mirror 2, backplate 3, M3 mirror 4, OTA controller board 129
         readonly TempSensors _temps = new TempSensors(true, 0, -0.5, 1, 0, 2, -0.4, 3, 1.5, 4, -0.3, 129, 12);
 
+        /// <summary>Outputs 3 and 4 (the heaters of the program's five-output layout) warm the M1 and M2 mirrors.</summary>
+        public WelteRiaController()
+        {
+            _temps.List[0].HeaterDuty = () => _on[3] ? _duty[3] : 0;
+            _temps.List[2].HeaterDuty = () => _on[4] ? _duty[4] : 0;
+        }
+
         protected override void Step(double dt)
         {
             _temps.Step(dt);

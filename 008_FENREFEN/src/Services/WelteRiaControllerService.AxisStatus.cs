@@ -7,7 +7,8 @@ namespace FENREFEN.Services
     {
         /// <summary>
         /// Reads position, status word, following error and output signal of one focuser or
-        /// rotator axis into Axis[axisIndex]; an axis that is not set up is left as it is.
+        /// rotator axis into Axis[axisIndex], and whether its goto handler runs; an axis that is
+        /// not set up is left as it is.
         /// </summary>
         private void UpdateAxisStatus(int axisIndex, WelteRiaAxisClient client)
         {
@@ -26,6 +27,7 @@ namespace FENREFEN.Services
 
             var axis = Axis[axisIndex];
             axis.IsEnergized = statusWord.IsMotorEnabled;
+            axis.IsGotoInProgress = _axisMotionHandler[axisIndex].MotionType == AxisMotionType.GotoFixed;
             axis.HasError = Convert.ToInt32(statusWord.ErrorCode) != 0;
             axis.ErrorDescription = "Motor error: " + statusWord.ErrorCode;
             axis.MotorCountsRaw = Convert.ToDouble(vals[0]);

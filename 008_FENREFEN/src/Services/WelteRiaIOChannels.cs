@@ -30,26 +30,14 @@ namespace TalviRen.Hardware.Solvavo
             return Array.IndexOf(_roles, role);
         }
 
-        // Five outputs, as many as WelteRiaHeaterFanClient.GetOnOffStatus reports.
+        // Five outputs, as many as WelteRiaHeaterFanClient.GetOnOffStatus reports (one status byte,
+        // its low five bits); ReadFansHeaters reads one status per channel, so no layout may list
+        // more. Which output serves which role on the larger tubes is not in the code: they share
+        // this layout.
         public static readonly WelteRiaIOChannels DR350 = new WelteRiaIOChannels(
             WelteRiaIOChannelRole.Fan1, WelteRiaIOChannelRole.Fan2, WelteRiaIOChannelRole.Fan3,
             WelteRiaIOChannelRole.HeaterInduction1, WelteRiaIOChannelRole.HeaterInduction2);
 
-        public static readonly WelteRiaIOChannels RC700 = new WelteRiaIOChannels(
-            WelteRiaIOChannelRole.Fan1, WelteRiaIOChannelRole.Fan2, WelteRiaIOChannelRole.Fan3,
-            WelteRiaIOChannelRole.Fan4, WelteRiaIOChannelRole.Fan5, WelteRiaIOChannelRole.HeaterInduction1,
-            WelteRiaIOChannelRole.HeaterInduction2, WelteRiaIOChannelRole.HeaterInduction3);
-
-        public static readonly WelteRiaIOChannels RC1000 = new WelteRiaIOChannels(
-            WelteRiaIOChannelRole.Fan1, WelteRiaIOChannelRole.Fan2, WelteRiaIOChannelRole.Fan3,
-            WelteRiaIOChannelRole.Fan4, WelteRiaIOChannelRole.Fan5, WelteRiaIOChannelRole.Fan6,
-            WelteRiaIOChannelRole.Fan7, WelteRiaIOChannelRole.Fan8, WelteRiaIOChannelRole.HeaterInduction1,
-            WelteRiaIOChannelRole.HeaterInduction2, WelteRiaIOChannelRole.HeaterInduction3,
-            WelteRiaIOChannelRole.M3Heat, WelteRiaIOChannelRole.OutputSignalA);
-
-        public static readonly WelteRiaIOChannels CDK1000 = new WelteRiaIOChannels(
-            WelteRiaIOChannelRole.Fan1, WelteRiaIOChannelRole.Fan2, WelteRiaIOChannelRole.Fan3,
-            WelteRiaIOChannelRole.Fan4, WelteRiaIOChannelRole.Fan5, WelteRiaIOChannelRole.HeaterInduction1,
-            WelteRiaIOChannelRole.HeaterInduction2, WelteRiaIOChannelRole.M3Heat, WelteRiaIOChannelRole.OutputSignalA);
+        public static readonly WelteRiaIOChannels RC700 = DR350, RC1000 = DR350, CDK1000 = DR350;
     }
 }

@@ -40,6 +40,12 @@ namespace FENREFEN.GUI.Controls
 			// Theme the popup menus
 			WinFormsThemer.ApplyTheme(contextMenuMoreCommands);
 
+			// The three engineering items, hidden in the designer, show once the main window's
+			// engineering mode is on.
+			contextMenuMoreCommands.Opening += (s, e) =>
+				demoModeToolStripMenuItem.Visible = lowlevelControlToolStripMenuItem.Visible =
+					adjustLimitsToolStripMenuItem.Visible = App.IsEngineeringModeEnabled;
+
 			// Disable automatic timer refresh in the designer environment
 			if (LicenseManager.UsageMode == LicenseUsageMode.Designtime)
 			{
