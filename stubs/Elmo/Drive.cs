@@ -3,11 +3,12 @@
 // and read it, over a simple simulated axis. Not the drive's firmware: its own parameter table,
 // expression evaluator, profiler, control loops, signal generator and recorder, written from those
 // callers.
-// The axis is a mass with viscous friction, a second-order plant from current to position:
-// dv/dt = A*i - B*v, with A = 10 degrees/s^2 per amp (CA[18]/36 counts) and B = 0.5 /s. The loops:
+// The axis is a mass with viscous friction driven through a current loop with a dead time D and a
+// first-order lag T, from commanded current i to position: di'/dt = (i(t - D) - i')/T, dv/dt = A*i' - B*v,
+// with D = T = 0.5 ms, A = 10 degrees/s^2 per amp (CA[18]/36 counts) and B = 0.5 /s. The loops:
 // velocity command = FF[2]*profiler velocity + KP[3]*(profiler position - PX), current =
-// KP[2]*(e + KI[2]*integral(e)) with e the velocity error (KP[2] in A per count/s, KI[2] and KP[3] in
-// 1/s), limited to PL[1]. The signal generator (SE[], TW[80]) adds to the position, velocity or current
+// KP[2]*(e + 2*pi*KI[2]*integral(e)) with e the velocity error (KP[2] in A per count/s, KI[2] in Hz as
+// 006's TransferFunction.PI takes it, KP[3] in 1/s), limited to PL[1]. The signal generator (SE[], TW[80]) adds to the position, velocity or current
 // command as CA[68..70] choose; the recorder (RV, RC, RG, RL, RR, RP, BH) samples every RG cycles of
 // TS microseconds, and TW[81] fits a sine at SE[3] to the recorded signals (WS[91..94], quality
 // WS[99], WS[100]). Homing (HM[]) captures on the encoder's index marks, every 10 degrees from 5; the
@@ -37,7 +38,7 @@ namespace Stubs.Elmo
         static readonly Dictionary<string, string> Flags = new Dictionary<string, string>();
         static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>();
         static readonly int[] RecorderSignals = { 1, 2, 3, 4, 5, 8, 29 };
-        const double IndexMarkEveryDegs = 10, IndexMarkFirstDegs = 5, FrictionPerSec = 0.5;
+        const double IndexMarkEveryDegs = 10, IndexMarkFirstDegs = 5, FrictionPerSec = 0.5, CurrentLagSec = 0.0005, CurrentDelaySec = 0.0005;
         const int RecorderMaxSamples = 16384;
 
         static Drive()
@@ -58,7 +59,8 @@ namespace Stubs.Elmo
         double _simTime;
 
         // the axis: physical position (counts) and velocity, the encoder offset PX = raw + _offset
-        double _theta, _omega, _current, _currentFiltered;
+        double _theta, _omega, _current, _currentFiltered, _currentActual;
+        readonly Queue<double> _currentDelay = new Queue<double>();
         long _offset;
         // the profiler and loops
         enum Motion { Idle, Ptp, Jog, Stopping }
@@ -85,7 +87,7 @@ namespace Stubs.Elmo
             foreach (string accel in new[] { "AC", "DC", "SD" })
                 Set(accel, 0, countsPerRev / 36);
             Set("KP", 2, 4e-4);
-            Set("KI", 2, 30);
+            Set("KI", 2, 5);
             Set("KP", 3, 40);
             Set("FF", 2, 1);
             Set("ER", 2, countsPerRev / 10);
@@ -362,7 +364,7 @@ namespace Stubs.Elmo
                         _vCmd += Get("KP", 3) * (_pRef + _genPos - PX);
                     double e = _vCmd - _omega;
                     _integral += e * dt;
-                    current = Get("KP", 2) * (e + Get("KI", 2) * _integral) + _genCur;
+                    current = Get("KP", 2) * (e + 2 * Math.PI * Get("KI", 2) * _integral) + _genCur;
                 }
                 double limit = _currentFiltered > Get("CL", 1) ? Get("CL", 1) : Get("PL", 1);
                 current = Math.Max(-limit, Math.Min(limit, current));
@@ -370,8 +372,12 @@ namespace Stubs.Elmo
             _current = current;
             _currentFiltered += (Math.Abs(current) - _currentFiltered) * dt;
 
+            Record(); // the cycle's samples, before its current acts on the axis
             double before = _theta;
-            _omega += (countsPerDeg * 10 * current - FrictionPerSec * _omega) * dt;
+            _currentDelay.Enqueue(current);
+            double delayed = _currentDelay.Count > Math.Round(CurrentDelaySec / dt) ? _currentDelay.Dequeue() : 0;
+            _currentActual += (delayed - _currentActual) * Math.Min(1, dt / CurrentLagSec);
+            _omega += (countsPerDeg * 10 * _currentActual - FrictionPerSec * _omega) * dt;
             _theta += _omega * dt;
 
             if (MotorOn && Get("UM") != 1)
@@ -393,7 +399,6 @@ namespace Stubs.Elmo
                 if (Math.Floor((before - first) / mark) != Math.Floor((_theta - first) / mark))
                     Capture();
             }
-            Record();
         }
 
         double Wave(double cycles) => Get("SE", 8) == 1 ? Math.Sign(Math.Sin(2 * Math.PI * cycles)) : Math.Sin(2 * Math.PI * cycles);

@@ -123,4 +123,45 @@ namespace Tests.AutoTuner
 		private static T Control<T>(Form form, string name) =>
 			(T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 	}
+
+	public sealed class ElmoDrivesOnElmoPort : global::Tests.Stubs.ElmoStandIn
+	{
+		public ElmoDrivesOnElmoPort() : base(Mount.ElmoPort) { }
+	}
+
+	/// <summary>AutoTuner's Mount reaching the Elmo drive stand-in directly over UDP, one address per axis.</summary>
+	public class AutoTunerDriveTests : IClassFixture<ElmoDrivesOnElmoPort>
+	{
+		[Fact]
+		public void Drives_OverUdp_SweepOfTheLaggingPlantOptimizesToGainsInRange()
+		{
+			App.Settings.Mount.Value = MountInterface.UDP;
+			App.Settings.UdpIpAddressAxis0.Value = "127.0.0.1";
+			App.Settings.UdpIpAddressAxis1.Value = "127.0.0.2";
+			App.Mount.Connect(false);
+			try {
+				var script = new DataCollectionScript {
+					ProjectName = "drives " + Guid.NewGuid().ToString("N"), ProgressReport = new ProgressReport(), SkipHoming = true,
+					Axis0 = App.Mount.Axis0, Axis1 = App.Mount.Axis1, PeakSweepCurrentAmpsAxis0 = 1, MaxSlewPositionErrorDegs = 5, MaxSlewVelocityErrorDegsPerSec = 20,
+					Experiments = new List<Experiment> { new Experiment { Axis0Degs = 30, Axis1Degs = -20, AxisToScan = 0, NumPoints = 12, StartFreqHz = 20, EndFreqHz = 1250 } },
+				};
+				PlantSweep sweep = null;
+				script.SweepFinished += (axis, s) => sweep = s;
+				script.InitProgressReport();
+				while (script.Step()) System.Threading.Thread.Sleep(1);
+				Assert.Equal(DataCollectionStatus.Complete, script.Status);
+
+				// One iteration: the loops with the drive's own filters, which the plant's lag bounds.
+				var form = new ElmoGraphicalTuningForm(App.Mount.Axis0) { NumOptimizationIterations = 1 };
+				form.AddPlant(sweep);
+				form.OptimizeVelocityLoopRandom();
+				form.OptimizePositionLoopRandom();
+				ElmoTuningParameters tp = form.DataGridToTuningParameters();
+				Assert.InRange(tp.VelocityGain, 1e-4, 1e-2);
+				Assert.InRange(tp.PositionGain, 1, 1000);
+			} finally {
+				App.Mount.Disconnect();
+			}
+		}
+	}
 }

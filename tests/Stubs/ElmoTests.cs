@@ -15,18 +15,23 @@ namespace Tests.Stubs
     /// opens 006's ElmoCommSession to it as the L-mount service and AutoTuner do: TCP per axis port,
     /// UDP per axis address (with the stream sync AutoTuner runs first), and serial.
     /// </summary>
-    public sealed class ElmoStandIn : IDisposable
+    public class ElmoStandIn : IDisposable
     {
         readonly Process _process;
         public readonly int Port, UdpPort;
         public readonly string Pty = Path.Combine(Path.GetTempPath(), "elmo-test-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "-axis");
 
-        public ElmoStandIn()
+        public ElmoStandIn() : this(0) { }
+
+        /// <summary>udpPort 0: a free port for TCP and UDP; else the UDP port the client names (AutoTuner's Mount.ElmoPort).</summary>
+        protected ElmoStandIn(int udpPort)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             Port = UdpPort = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            if (udpPort != 0)
+                UdpPort = udpPort;
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(dir, "stubs", "Elmo")))
                 dir = Path.GetDirectoryName(dir);
@@ -122,8 +127,8 @@ namespace Tests.Stubs
 
         /// <summary>
         /// A current sine from the signal generator, its current and velocity recorded and fitted as
-        /// the frequency sweep does (ElmoRecorder's commands): the plant (a mass with friction) gives
-        /// velocity lagging the current by nearly 90 degrees (as the sweep expects), and 12 dB less gain at four times the frequency.
+        /// the frequency sweep does (ElmoRecorder's commands): the plant (a mass with friction behind the current loop's lag) gives
+        /// velocity lagging the current by a little more than 90 degrees (as the sweep expects), and 12 dB less gain at four times the frequency.
         /// </summary>
         [Fact]
         public void RecorderCaptureOfSignalGeneratorSineShowsPlantResponse()
