@@ -131,7 +131,7 @@ namespace FENREFEN.Services
                 try
                 {
                     var serialPort = _controllerSettings.SerialPort;
-                    _log.Info("Connecting to Delta-T controller via {0}", serialPort);
+                    _log.Info("Connecting to Delta-T controller via {0}", serialPort.Value);
                     _deltaT.Connect(serialPort);
                     // GetVersion runs right after connecting, so a controller that does not answer
                     // fails here and triggers the Disconnect in the catch block.
