@@ -3,7 +3,9 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using FENREFEN;
 using FENREFEN.Headless;
 using Xunit;
@@ -17,6 +19,9 @@ namespace Tests.FENREFEN
     [Collection("FENREFEN start")]
     public class StandInAcr
     {
+        readonly FenrefenStartup _start;
+        public StandInAcr(FenrefenStartup start) { _start = start; }
+
         /// <summary>A GET through the program's HTTP server (the start fixture's port).</summary>
         internal static string Http(string path) => new WebClient().DownloadString("http://127.0.0.1:18230" + path);
 
@@ -102,6 +107,37 @@ namespace Tests.FENREFEN
             StandInWelteRia.WaitFor(() => Math.Abs(Num("rotator.mech_position_degs") - 60) < 0.01);
             Assert.InRange(Num("rotator.mech_position_degs"), 59.99, 60.01);
         }, "ACR.WELVARIA.Rotator_1");
+
+        static T Field<T>(object form, string name) =>
+            (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+        [Fact]
+        public void TerminalWindowSendsALineAndShowsTheReply() => WithAcrMount("welvaria", "ACR.WELVARIA.Mount", () =>
+        {
+            var form = Field<global::FENREFEN.GUI.Forms.AcrTerminalForm>(_start.Form, "_acrTerminalForm");
+            form.Show();
+            var terminal = Field<global::TalviRen.UserControls.ucTextTerminal>(form, "ucTextTerminal");
+            terminal.CommandText = "P7042";
+            terminal.EnterCommand();
+            StandInWelteRia.WaitFor(() => { Application.DoEvents(); return terminal.OutputText.Contains("P7042" + Environment.NewLine + "11803"); });
+            form.Hide();
+            Assert.Contains("P7042" + Environment.NewLine + "11803", terminal.OutputText);
+        });
+
+        [Fact]
+        public void OptionsWindowSwitchesTheMountToTextJogCommands() => WithAcrMount("welvaria", "ACR.WELVARIA.Mount", () =>
+        {
+            Assert.True(App.AcrControllerService.Exists(out var acr));
+            var form = Field<global::FENREFEN.Forms.AcrControllerOptionsForm>(_start.Form, "_acrOptionsForm");
+            StandInWelteRia.WaitFor(() => { Application.DoEvents(); return form.Acr == acr; });
+            Field<CheckBox>(form, "checkBoxUseBinaryJogCommands").Checked = false;
+            Assert.False(acr.UseBinaryCommands);
+            Http("/mount/enable?axis=0");
+            Http("/mount/enable?axis=1");
+            Http("/mount/goto_alt_az?alt_degs=32&az_degs=283");
+            StandInWelteRia.WaitFor(() => Math.Abs(Num("mount.azimuth_degs") - 283) < 0.01);
+            Assert.InRange(Num("mount.altitude_degs"), 31.99, 32.01);
+        });
 
         [Fact]
         public void WelvariaMountConnectsAndRunsItsFocuserFansAndM3()
