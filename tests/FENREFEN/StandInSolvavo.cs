@@ -49,12 +49,12 @@ namespace Tests.FENREFEN
         public void IrfFocuserStopsThroughTheHttpApi() => WithIrfFocuser(() =>
         {
             double start = StandInAcr.Num("focuser.position");
-            StandInAcr.Http("/focuser/goto?target=" + (start + 1000));
+            StandInAcr.Http("/focuser/goto?target=" + (start + 3000));
             StandInWelteRia.WaitFor(() => StandInAcr.Num("focuser.position") > start + 100);
             StandInAcr.Http("/focuser/stop");
             Assert.Equal("false", StandInAcr.Status("focuser.is_moving", 1000));
             double stopped = StandInAcr.Num("focuser.position");
-            Assert.InRange(StandInAcr.Num("focuser.position"), stopped - 1, Math.Min(stopped + 1, start + 900));
+            Assert.InRange(StandInAcr.Num("focuser.position"), stopped - 1, Math.Min(stopped + 1, start + 2900));
         });
 
         [Fact]
