@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
+using AltaNix.Forms;
 using FENREFEN;
 using Xunit;
 
@@ -43,10 +44,44 @@ namespace Tests.FENREFEN
 
         private void ConnectAndEnable()
         {
+            Get<TabControl>("tabControlLeft").SelectedTab = Get<TabPage>("tabPageMount");
             Get<Button>("buttonConnect").PerformClick();
             Get<Button>("buttonEnableAxis0").PerformClick();
             Get<Button>("buttonEnableAxis1").PerformClick();
             Run(0.5);
+        }
+
+        /// <summary>Clicks the main menu item at the end of this path of item texts.</summary>
+        private void Menu(params string[] path)
+        {
+            ToolStripItemCollection items = Get<MenuStrip>("menuTop").Items;
+            ToolStripMenuItem item = null;
+            foreach (var text in path)
+            {
+                item = items.OfType<ToolStripMenuItem>().First(i => i.Text == text);
+                items = item.DropDownItems;
+            }
+            item.PerformClick();
+        }
+
+        /// <summary>Runs act and answers the first message box it opens with that button; returns the box's message.</summary>
+        private static string Answering(string button, Action act)
+        {
+            string message = null;
+            EventHandler idle = null;
+            idle = (sender, e) =>
+            {
+                var box = Application.OpenForms.OfType<ThemedMessageBox>().FirstOrDefault(f => f.Visible);
+                if (box == null) return;
+                Application.Idle -= idle;
+                message = box.Message;
+                Func<Control, Control[]> all = null;
+                all = c => c.Controls.Cast<Control>().SelectMany(d => new[] { d }.Concat(all(d))).ToArray();
+                all(box).OfType<Button>().First(b => b.Text == button).PerformClick();
+            };
+            Application.Idle += idle;
+            act();
+            return message;
         }
 
         private string StatusRow(string label) => Get<DataGridView>("dataGridMountStatus").Rows.Cast<DataGridViewRow>()
@@ -168,6 +203,138 @@ namespace Tests.FENREFEN
                 Assert.True(App.MountManager.IsSlewing);
                 Assert.Equal("OK", send("park"));
                 Assert.Equal("UNRECOGNIZED", send("nosuchcommand"));
+            }
+        }
+
+        [Fact]
+        public void SyncMakesTheMountReportTheEnteredPosition()
+        {
+            ConnectAndEnable();
+            var before = App.MountManager.GetLatestStatus();
+            Action<double> sync = decDegs =>
+            {
+                Get<TextBox>("textBoxRa").Text = before.TeleRaApparent.ToHms();
+                Get<TextBox>("textBoxDec").Text = global::TalviRen.Maths.Angle.FromDegs(decDegs).ToDms();
+                Get<RadioButton>("radioRaDecApparent").Checked = true;
+                Answering("OK", () => Call("buttonSync_Click"));
+                Run(0.3);
+            };
+            sync(before.TeleDecApparent.Degs + 0.5);
+            Assert.Equal(before.TeleDecApparent.Degs + 0.5, App.MountManager.GetLatestStatus().TeleDecApparent.Degs, 3);
+            sync(before.TeleDecApparent.Degs);
+        }
+
+        [Fact]
+        public void AddToModelConfirmsTheEnteredTargetAndThePointXPGateKeepsThePointOut()
+        {
+            ConnectAndEnable();
+            int points = App.MountManager.PointXP.NumCalPoints;
+            Get<TextBox>("textBoxRa").Text = "05:55:10";
+            Get<TextBox>("textBoxDec").Text = "45:00:00";
+            Get<RadioButton>("radioRaDecJ2000").Checked = true;
+            Assert.Contains("RA: 05:55:10", Answering("Add to model", () => Call("buttonAddToModel_Click")));
+            Assert.Equal(points, App.MountManager.PointXP.NumCalPoints);
+        }
+
+        [Fact]
+        public void FindHomeFromTheMountMenuNeedsBothAxesEnabledAndThenHomes()
+        {
+            ConnectAndEnable();
+            var axes = App.MountManager.MotionController.Axis;
+            axes[0].IsPositionInitialized = axes[1].IsPositionInitialized = false;
+            Get<Button>("buttonDisableAxis1").PerformClick();
+            Run(0.3);
+            Assert.Equal("Axis 1 must be enabled before finding home", Answering("OK", () => Menu("Mount", "Find home")));
+            Get<Button>("buttonEnableAxis1").PerformClick();
+            Run(0.3);
+            Menu("Mount", "Find home");
+            Run(0.3);
+            Assert.True(axes[0].IsPositionInitialized && axes[1].IsPositionInitialized);
+        }
+
+        [Fact]
+        public void SetParkHereThenParkReturnsThere()
+        {
+            ConnectAndEnable();
+            double alt = App.MountManager.GetLatestStatus().TeleAltitude.Degs;
+            Answering("Set Park", () => Menu("Mount", "Set park position"));
+            Get<TextBox>("textBoxGotoAltitude").Text = global::TalviRen.Maths.Angle.FromDegs(alt + 5).ToDms();
+            Get<TextBox>("textBoxGotoAzimuth").Text = App.MountManager.GetLatestStatus().TeleAzimuth.ToDms();
+            Call("buttonGotoAltAz_Click");
+            Run(3);
+            Menu("Mount", "Go to park position");
+            Run(5);
+            Assert.Equal(alt, App.MountManager.GetLatestStatus().TeleAltitude.Degs, 1);
+        }
+
+        [Fact]
+        public void SpiralButtonsStepByTheGridSpacingEntered()
+        {
+            Get<NumericUpDown>("numericSpiralOffsetArcmin").Value = 2;
+            Call("buttonSpiralNext_Click");
+            Assert.Equal(2, Math.Abs(App.MountManager.SpiralRaOffset.TotalArcmin) + Math.Abs(App.MountManager.SpiralDecOffset.TotalArcmin), 6);
+            Call("buttonSpiralReset_Click");
+            Assert.Equal(0, App.MountManager.SpiralRaOffset.TotalArcmin);
+        }
+
+        [Fact]
+        public void SlewTimeConstantIsAppliedToTheMotionController()
+        {
+            var controller = App.MountManager.MotionController;
+            double before = controller.PathTimeConstant;
+            var numeric = Get<NumericUpDown>("numericSlewTimeConstant");
+            numeric.Value = 0.25m;
+            Call("buttonApplySlewTimeConstant_Click");
+            Assert.Equal(0.25, controller.PathTimeConstant, 6);
+            numeric.Value = (decimal)before;
+            Call("buttonApplySlewTimeConstant_Click");
+        }
+
+        [Fact]
+        public void TrackingGraphShowsTheRmsCurvesWhenAsked()
+        {
+            var showRms = Get<CheckBox>("checkBoxShowRms");
+            showRms.Checked = true;
+            Assert.True(Get<ZedGraph.LineItem[]>("_axisRmsArcsec").All(c => c.IsVisible));
+            showRms.Checked = false;
+            Assert.False(Get<ZedGraph.LineItem[]>("_axisRmsArcsec").Any(c => c.IsVisible));
+        }
+
+        [Fact]
+        public void NotificationFromAnotherThreadShowsInTheNotificationWindowAndTheLogOpens()
+        {
+            Menu("Debug", "Raise notification from thread");
+            Run(1.5);
+            var notifications = Get<global::AltaNix.NotificationForm>("_notificationForm");
+            Assert.True(notifications.Visible);
+            Assert.Contains(notifications.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>(), i => i.SubItems[2].Text == "This is a notification from another thread");
+            Menu("File", "Log");
+            Assert.True(Get<global::AltaNix.NLogForm>("_nlogForm").Visible);
+        }
+
+        [Fact]
+        public void TcpServerMenuItemsStopAndStartListening()
+        {
+            Menu("Tools", "Stop TCP server");
+            Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", 19230));
+            Menu("Tools", "Start TCP server");
+            using (var client = new TcpClient("127.0.0.1", 19230)) Assert.True(client.Connected);
+        }
+
+        [Fact]
+        public void MenusOpenTheirWindows()
+        {
+            foreach (var path in new[] { new[] { "Mount", "Offsets" }, new[] { "Mount", "Axis positions" }, new[] { "Targets", "Track satellite" },
+                new[] { "Model", "Polar alignment monitor" }, new[] { "Tools", "ACR terminal" }, new[] { "Tools", "ACR controller settings" },
+                new[] { "Tools", "L-Mount terminal" }, new[] { "File", "View active hardware" }, new[] { "Tools", "Jog dome" },
+                new[] { "Tools", "Sunrise/sunset tester" } })
+            {
+                var before = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
+                Menu(path);
+                Application.DoEvents();
+                var opened = Application.OpenForms.Cast<Form>().Where(f => f.Visible).Except(before).ToList();
+                Assert.True(opened.Count == 1, string.Join(" > ", path));
+                opened[0].Hide();
             }
         }
     }

@@ -29,10 +29,11 @@ namespace Tests.FENREFEN
         /// <summary>Under Mono a form left undisposed with its owner fails in its finalizer, so the owned forms go first.</summary>
         public void Dispose()
         {
+            Action<System.Windows.Forms.Form> disposeOwned = null;
+            disposeOwned = f => { foreach (var owned in f.OwnedForms) { disposeOwned(owned); owned.Dispose(); } };
+            disposeOwned(Form);
             Form.Close();
-            Action<System.Windows.Forms.Form> dispose = null;
-            dispose = f => { foreach (var owned in f.OwnedForms) dispose(owned); f.Dispose(); };
-            dispose(Form);
+            Form.Dispose();
         }
     }
 
