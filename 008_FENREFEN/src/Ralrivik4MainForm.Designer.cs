@@ -132,7 +132,7 @@ namespace FENREFEN
                 Row(MakeLabel("End delay (sec)"), textBoxCameraEndDelay, buttonCameraExpose, MakeButton("Abort", buttonCameraAbortExposure_Click)),
                 fitsViewer);
 
-            tabControlLeft = new CustomTabControl { Dock = DockStyle.Left, Width = 470 };
+            tabControlLeft = new CustomTabControl { Dock = DockStyle.Left, Width = 560 };
             tabControlLeft.TabPages.AddRange(new[] { tabPageMount, tabPageGoto, tabPageMountAdvanced, tabPageFocus, tabPageRotate,
                 tabPageTemperature, tabPageM3, tabPageMirrorCover, tabPageDome, tabPageCamera });
 
