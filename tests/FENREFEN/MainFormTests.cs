@@ -210,6 +210,8 @@ namespace Tests.FENREFEN
         public void SyncMakesTheMountReportTheEnteredPosition()
         {
             ConnectAndEnable();
+            Get<Button>("buttonStop").PerformClick();
+            Run(0.3);
             var before = App.MountManager.GetLatestStatus();
             Action<double> sync = decDegs =>
             {
@@ -336,6 +338,35 @@ namespace Tests.FENREFEN
                 Assert.True(opened.Count == 1, string.Join(" > ", path));
                 opened[0].Hide();
             }
+        }
+
+        [Fact]
+        public void StartTrackingButtonTracksHere()
+        {
+            ConnectAndEnable();
+            Get<Button>("buttonStop").PerformClick();
+            Run(0.3);
+            Get<Button>("buttonTrackingOn").PerformClick();
+            Run(0.3);
+            Assert.True(App.MountManager.IsTracking);
+        }
+
+        [Fact]
+        public void ClickOnTheSkyChartFillsTheGotoFieldsAndShowsTheSelectedTarget()
+        {
+            var chart = (global::AltaNix.Controls.ucSkyViewer)Get<TabPage>("tabPageSkyViewer").Controls[0];
+            var zenith = chart.AltAzToXY(Math.PI / 2, 0);
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(chart, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)zenith.X, (int)zenith.Y, 0) });
+            Assert.Equal(45.5, global::TalviRen.Maths.Angle.FromDms(Get<TextBox>("textBoxDec").Text).Degs, 0);
+            Assert.True(Get<Form>("_selectedTargetForm").Visible);
+        }
+
+        [Fact]
+        public void ShowFullMountStatusShowsEveryStatusRow()
+        {
+            Menu("Mount", "Show full mount status");
+            Assert.Equal(Get<System.Collections.Generic.List<DataGridViewRow>>("_allMountStatusItems").Count, Get<DataGridView>("dataGridMountStatus").Rows.Count);
         }
     }
 }
