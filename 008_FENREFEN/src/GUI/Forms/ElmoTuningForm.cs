@@ -111,7 +111,7 @@ namespace FENREFEN.Forms
             comboBoxAxis.SelectedIndex = 0;
             string[] labels = { "Current Kp", "Current Ki", "Velocity Kp", "Velocity Ki", "Position Kp", "Current FF", "Velocity FF" };
             numerics = new ucDoubleUpDown[labels.Length];
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2 };
+            var table = new TableLayoutPanel { Dock = DockStyle.Top, AutoSize = true, ColumnCount = 2 };
             table.Controls.Add(new Label { Text = "Drive", AutoSize = true }, 0, 0);
             table.Controls.Add(comboBoxAxis, 1, 0);
             for (int i = 0; i < labels.Length; i++)
