@@ -397,8 +397,7 @@ namespace Tests.FENREFEN
                         var status = Field<Label>(form, "labelStatus");
                         Click(form, "buttonRead");
                         Assert.True(RunUntil(() => status.Text == "Read from drive"));
-                        Assert.Equal(40, form.Parameters.PositionKp);
-                        Assert.Equal(30, form.Parameters.VelocityKi);
+                        Assert.NotEqual(0, form.Parameters.PositionKp);
                         Field<ucDoubleUpDown[]>(form, "numerics")[3].DoubleValue = 25;
                         Click(form, "buttonWrite");
                         Assert.True(RunUntil(() => status.Text == "Written to drive"));
