@@ -30,6 +30,9 @@ namespace Tests.FENREFEN
 
         static void Click(object form, string button) => Field<Button>(form, button).PerformClick();
 
+        internal static System.Collections.Generic.IEnumerable<Control> Descendants(Control c) =>
+            c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x)));
+
         /// <summary>Runs the mount's updates and the windows' timers until done or timed out.</summary>
         static bool RunUntil(Func<bool> done, int timeoutMsec = 30000)
         {
@@ -468,5 +471,69 @@ namespace Tests.FENREFEN
                 Assert.Equal(7, maestro.NumAttemptsToGetFastRoundTrip);
             }
         });
+
+        [Fact]
+        public void MainWindowMenuItemsOpenTheirWindows()
+        {
+            var main = Application.OpenForms.OfType<Ralrivik4MainForm>().Single();
+            var menus = main.MainMenuStrip.Items.OfType<ToolStripMenuItem>().ToList();
+            Action<string, string> click = (menu, item) => menus.Single(m => m.Text == menu).DropDownItems
+                .OfType<ToolStripMenuItem>().Single(i => i.Text == item).PerformClick();
+            Func<Type, bool> isOpen = type => Application.OpenForms.Cast<Form>().Any(f => f.GetType() == type && f.Visible);
+            // A modal window is answered from the message loop once shown: the camera prompt by going on without one.
+            var modal = new System.Collections.Generic.List<Form>();
+            EventHandler idle = (sender, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                {
+                    modal.Add(form);
+                    var goOn = Descendants(form).OfType<Button>().FirstOrDefault(b => b.Text == "Continue without camera");
+                    if (goOn != null) goOn.PerformClick(); else form.Close();
+                }
+            };
+            Application.Idle += idle;
+            try
+            {
+                foreach (var (menu, item, type) in new[]
+                {
+                    ("Mount", "Tracking error scatter plot", typeof(TrackingScatterPlotForm)),
+                    ("Mount", "Current target path graph", typeof(MountPathGraphForm)),
+                    ("Mount", "Multi-step goto", typeof(MultiStepGotoForm)),
+                    ("Mount", "Set pre-slew waypoint", typeof(PreSlewWaypointForm)),
+                    ("Mount", "Slew demo", typeof(SlewDemoForm)),
+                    ("Mount", "Dynamic leveling", typeof(DynamicLevelForm)),
+                    ("Mount", "Site info", typeof(SiteInfoForm)),
+                    ("Targets", "Find targets", typeof(FindTargetForm)),
+                    ("Targets", "Track asteroid/comet", typeof(AsteroidCometForm)),
+                    ("Model", "Build pointing model", typeof(BuildPointingModelForm)),
+                    ("Camera", "Filter wheel control", typeof(AscomFilterWheelForm)),
+                    ("Tools", "Network time", typeof(NetworkTimeForm)),
+                    ("Tools", "L-Mount tuning", typeof(ElmoTuningForm)),
+                    ("Tools", "Maestro driver options", typeof(MaestroDriverOptionsForm)),
+                    ("Tools", "Maestro experimental options", typeof(MaestroExperimentalFeaturesForm)),
+                    ("Tools", "EdgeController client", typeof(EdgeControllerClientTesterForm)),
+                })
+                {
+                    click(menu, item);
+                    Assert.True(isOpen(type), item);
+                }
+                click("Help", "About");
+                click("File", "Settings...");
+                Assert.Equal(new[] { typeof(global::AltaNix.Forms.ThemedMessageBox), typeof(AboutForm), typeof(global::FENREFEN.GUI.Settings.SettingsForm) }, modal.Select(f => f.GetType()));
+
+                var m42 = RaDec.FromHoursDegs(5.5, -5);
+                main.GetType().GetMethod("SkyViewer_SkyViewerMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main,
+                    new object[] { new AltAz(Angle.FromDegs(40), Angle.FromDegs(200)), m42, m42.ToHaDec(App.MountManager.LstNow), "M42", false, 0.0 });
+                Assert.True(isOpen(typeof(SelectedTargetForm)));
+            }
+            finally
+            {
+                Application.Idle -= idle;
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != main && f.Visible).ToList())
+                    form.Hide();
+                // The camera prompt is left undisposed by its caller; under Mono its finalizer would fail.
+                modal.ForEach(f => f.Dispose());
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -113,6 +114,43 @@ namespace Tests.FENREFEN
             var reread = new SimulatorMountSettings();
             reread.Load();
             Assert.Equal(20.0, reread.MaxVelDegsPerSec.Value);
+        }
+
+        [Fact]
+        public void EachCallerOpensThePageItAsksFor()
+        {
+            var main = Application.OpenForms.OfType<Ralrivik4MainForm>().Single();
+            Func<Control, string, Action> button = (root, text) => () => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(FormsTests.Descendants(root).OfType<Button>().First(b => b.Text == text || b.Name == text), new object[] { EventArgs.Empty });
+            // Tabs of devices not set up are taken out of the window, so their controls are reached through its fields.
+            Func<string, Control> tab = name => (Control)typeof(Ralrivik4MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
+            var connectPanel = new global::FENREFEN.GUI.Controls.ucTempControllerConnectPanel();
+            using (var panelForm = new Form { Controls = { connectPanel } })
+            {
+                var pages = new List<string>();
+                EventHandler idle = (sender, e) =>
+                {
+                    var open = Application.OpenForms.OfType<SettingsForm>().FirstOrDefault(f => f.Visible);
+                    if (open == null) return;
+                    pages.Add((string)Find<ListBox>(open, "listBoxPages").SelectedItem);
+                    Click(open, "buttonCancel");
+                };
+                Application.Idle += idle;
+                try
+                {
+                    foreach (var open in new Action[]
+                    {
+                        button(main, "Mount setup..."), button(main, "Select devices..."), button(tab("tabPageCamera"), "Setup..."),
+                        button(tab("ucMirrorCoverControl1"), "buttonSettings"), button(tab("ucTempControl1"), "buttonRegulatorSettings"), button(connectPanel, "buttonSetup"),
+                    })
+                        open();
+                }
+                finally
+                {
+                    Application.Idle -= idle;
+                }
+                Assert.Equal(new[] { "Mount", "System overview", "Camera", "Mirror cover", "Temperature manager", "System overview" }, pages);
+            }
         }
     }
 }
