@@ -1,33 +1,47 @@
+using System;
 using System.Diagnostics;
 using System.Threading;
 using FENREFEN;
+using FENREFEN.Headless;
 using FENREFEN.Settings;
 using Xunit;
+using static Tests.FENREFEN.StandInWelteRia;
 
 namespace Tests.FENREFEN
 {
     /// <summary>
-    /// The WelteRia Series 5 focuser profile set up by the program on its StandardOTA controller
-    /// (WelteRiaControllerService), against the AUX bus stand-in over TCP.
+    /// The WelteRia Series 5 focuser and rotator profiles set up by the program on its StandardOTA
+    /// controller (WelteRiaControllerService), against the AUX bus stand-in over TCP.
     /// </summary>
     [Collection("FENREFEN start")]
     public class DevicesWelteRia
     {
-        [Fact]
-        public void FocuserConnectsEnablesAndGoesToAPosition()
+        static Process SetUp(Action<Ralrivik4Settings> select)
         {
             int port = Tests.Nancy.NancyHostTests.FreePort();
-            string exe = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../stubs/WelteRiaAux/bin/Debug/net48/WelteRiaAuxStandIn.exe"));
-            var process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {port}") { UseShellExecute = false, RedirectStandardOutput = true });
-            process.StandardOutput.ReadLine();
+            var stub = Start("WelteRiaAux", "WelteRiaAuxStandIn", port.ToString());
             var controller = App.DeviceProfiles.WelteRiaController_StandardOta.Settings;
             controller.ConnectionMethod.Value = ConnectionMethod.Ethernet;
             controller.IPAddress.Value = "127.0.0.1:" + port;
-            App.Settings.Device_Focuser1 = App.DeviceProfiles.WelteRiaSeries5Focuser1.ConfigID;
+            select(App.Settings);
+            App.SetupSelectedDevices();
+            return stub;
+        }
+
+        static void TearDown(Process stub)
+        {
+            App.Settings.Device_Focuser1 = "none";
+            App.Settings.Device_Rotator1 = "none";
+            App.SetupSelectedDevices();
+            stub.Kill();
+        }
+
+        [Fact]
+        public void FocuserConnectsEnablesAndGoesToAPosition()
+        {
+            var process = SetUp(s => s.Device_Focuser1 = App.DeviceProfiles.WelteRiaSeries5Focuser1.ConfigID);
             try
             {
-                App.SetupSelectedDevices();
                 Assert.True(App.Focuser.Exists(0, out var focuser));
                 focuser.Connect();
                 var sw = Stopwatch.StartNew();
@@ -41,9 +55,81 @@ namespace Tests.FENREFEN
             }
             finally
             {
-                App.Settings.Device_Focuser1 = "none";
-                App.SetupSelectedDevices();
-                process.Kill();
+                TearDown(process);
+            }
+        }
+
+        /// <summary>The HTTP focuser routes, with the headless loop's focuser control publishing the status.</summary>
+        [Fact]
+        public void FocuserRoutesStopAGotoAndFindHome()
+        {
+            var stub = SetUp(s => s.Device_Focuser1 = App.DeviceProfiles.WelteRiaSeries5Focuser1.ConfigID);
+            var control = new HeadlessFocusControl();
+            control.RegisterHttpServerEvents();
+            bool done = false;
+            new Thread(() => { while (!done) { control.Iterate(); Thread.Sleep(50); } }).Start();
+            try
+            {
+                Get("/focuser/connect");
+                WaitFor(() => Report("focuser.is_connected") == "true");
+                Get("/focuser/enable");
+                Assert.Equal("true", Report("focuser.is_moving", Get("/focuser/goto?target=20000")));
+                Assert.Equal("false", Report("focuser.is_moving", Get("/focuser/stop")));
+                Thread.Sleep(500);
+                Assert.InRange(Num("focuser.position"), 1, 10000);
+
+                Get("/focuser/find_home");
+                WaitFor(() => Math.Abs(Num("focuser.position") - 2400) < 1, 30000); // the encoder value set after homing
+                Assert.InRange(Num("focuser.position"), 2399, 2401);
+            }
+            finally
+            {
+                done = true;
+                TearDown(stub);
+            }
+        }
+
+        /// <summary>
+        /// The HTTP rotator routes while the simulated mount tracks, with the headless loop's mount
+        /// update and rotator iteration run here.
+        /// </summary>
+        [Fact]
+        public void RotatorRoutesGoToMechanicalAndFieldAnglesAndDerotate()
+        {
+            var stub = SetUp(s => s.Device_Rotator1 = App.DeviceProfiles.WelteRiaSeries5Rotator1.ConfigID);
+            bool done = false;
+            var loop = new Thread(() => { while (!done) { App.MountManager.Update(); App.RotatorManager.Iterate(); Thread.Sleep(5); } });
+            loop.Start();
+            try
+            {
+                Get("/rotator/connect");
+                WaitFor(() => Report("rotator.is_connected") == "true");
+                Get("/rotator/enable");
+                Get("/rotator/goto_mech?degs=-20");
+                WaitFor(() => Report("rotator.is_slewing") == "false" && Report("rotator.is_moving") == "false");
+                Assert.InRange(Num("rotator.mech_position_degs"), -20.01, -19.99);
+
+                Get("/mount/connect"); Get("/mount/enable?axis=0"); Get("/mount/enable?axis=1");
+                Get("/mount/goto_ra_dec_j2000?ra_hours=" + (Num("site.lmst_hours") + 23) % 24 + "&dec_degs=30");
+                WaitFor(() => Report("mount.is_tracking") == "true", 60000);
+                Get("/rotator/goto_field?degs=100");
+                WaitFor(() => Report("rotator.is_slewing") == "false", 30000);
+                Assert.InRange(Num("rotator.field_angle_degs"), 99.9, 100.1);
+                Get("/rotator/offset?degs=-15");
+                WaitFor(() => Report("rotator.is_slewing") == "false", 30000);
+                double field = Num("rotator.field_angle_degs"), mech = Num("rotator.mech_position_degs");
+                Assert.InRange(field, 84.8, 85.2);
+                Thread.Sleep(5000);
+                Assert.InRange(Num("rotator.field_angle_degs") - field, -0.01, 0.01);
+                Assert.NotEqual(mech, Num("rotator.mech_position_degs"));
+                Assert.Equal("true", Report("rotator.is_tracking_enabled"));
+            }
+            finally
+            {
+                Get("/rotator/stop");
+                done = true;
+                loop.Join();
+                TearDown(stub);
             }
         }
     }

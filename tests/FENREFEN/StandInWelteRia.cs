@@ -1,12 +1,18 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
+using System.Net;
 using System.Threading;
+using System.Drawing;
+using System.Windows.Forms;
 using FENREFEN;
+using FENREFEN.GUI.Controls;
 using FENREFEN.Services.FanService;
 using FENREFEN.Services.HeaterService;
 using FENREFEN.Settings;
 using TalviRen.Hardware.Solvavo;
+using VelriNor;
 using Xunit;
 
 namespace Tests.FENREFEN
@@ -24,6 +30,16 @@ namespace Tests.FENREFEN
             while (!done() && sw.ElapsedMilliseconds < ms) Thread.Sleep(50);
         }
 
+        internal static string Get(string path) => new WebClient().DownloadString("http://127.0.0.1:18230" + path);
+
+        /// <summary>One key of the status report: of the text given, or of a new /status.</summary>
+        internal static string Report(string key, string report = null)
+        {
+            return (report ?? Get("/status")).Split('\n').First(l => l.StartsWith(key + "=")).Substring(key.Length + 1).Trim();
+        }
+
+        internal static double Num(string key) => double.Parse(Report(key), CultureInfo.InvariantCulture);
+
         internal static Process Start(string folder, string exe, string args)
         {
             string path = System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
@@ -33,20 +49,34 @@ namespace Tests.FENREFEN
             return stub;
         }
 
-        [Fact]
-        public void LargeOtaControllerRunsM3FansHeatersTemperaturesAndMirrorCover()
+        /// <summary>Selects the LargeOTA controller's OTA accessory and mirror cover, pointed at a new stand-in.</summary>
+        static Process SetUpLargeOta()
         {
             int port = Tests.Nancy.NancyHostTests.FreePort();
             var stub = Start("WelteRiaAux", "WelteRiaAuxStandIn", port.ToString());
             var controller = App.DeviceProfiles.WelteRiaController_LargeOta.Settings;
             controller.ConnectionMethod.Value = ConnectionMethod.Ethernet;
             controller.IPAddress.Value = "127.0.0.1:" + port;
-            var s = App.Settings;
-            s.Device_OtaAccessory1 = App.DeviceProfiles.WelteRiaOtaAccessory_LargeOta.ConfigID;
-            s.Device_MirrorCover1 = App.DeviceProfiles.WelteRiaMirrorCover_LargeOta.ConfigID;
+            App.Settings.Device_OtaAccessory1 = App.DeviceProfiles.WelteRiaOtaAccessory_LargeOta.ConfigID;
+            App.Settings.Device_MirrorCover1 = App.DeviceProfiles.WelteRiaMirrorCover_LargeOta.ConfigID;
+            App.SetupSelectedDevices();
+            return stub;
+        }
+
+        static void TearDown(Process stub)
+        {
+            App.Settings.Device_OtaAccessory1 = "none";
+            App.Settings.Device_MirrorCover1 = "none";
+            App.SetupSelectedDevices();
+            stub.Kill();
+        }
+
+        [Fact]
+        public void LargeOtaControllerRunsM3FansHeatersTemperaturesAndMirrorCover()
+        {
+            var stub = SetUpLargeOta();
             try
             {
-                App.SetupSelectedDevices();
                 Assert.True(App.WelteRiaControllerService_LargeOta.Exists(out var service));
                 service.Connect();
                 Assert.True(App.M3.Exists(out var m3));
@@ -77,10 +107,96 @@ namespace Tests.FENREFEN
             }
             finally
             {
-                s.Device_OtaAccessory1 = "none";
-                s.Device_MirrorCover1 = "none";
-                App.SetupSelectedDevices();
-                stub.Kill();
+                TearDown(stub);
+            }
+        }
+
+        [Fact]
+        public void MirrorCoverRoutesOpenStopCloseAndResetFaults()
+        {
+            var stub = SetUpLargeOta();
+            try
+            {
+                Get("/mirrorcover/connect");
+                WaitFor(() => Report("mirrorcover.is_connected") == "true");
+                Get("/mirrorcover/open");
+                WaitFor(() => Report("mirrorcover.overall_state_name") == "Opening");
+                Get("/mirrorcover/stop");
+                WaitFor(() => Report("mirrorcover.overall_state_name") == "PartlyOpen");
+                Assert.Equal("PartlyOpen", Report("mirrorcover.overall_state_name"));
+                Get("/mirrorcover/close");
+                WaitFor(() => Report("mirrorcover.overall_state_name") == "Closed", 20000);
+                Assert.Equal("Closed", Report("mirrorcover.overall_state_name", Get("/mirrorcover/reset_faults")));
+            }
+            finally
+            {
+                TearDown(stub);
+            }
+        }
+
+        [Fact]
+        public void FanAndHeaterRoutesAndTemperaturesInTheStatusReport()
+        {
+            var stub = SetUpLargeOta();
+            try
+            {
+                Get("/fans/connect");
+                WaitFor(() => Report("temperature.num_sensors") != "0" && Report("fan.is_connected") == "true");
+                Get("/fans/turn_on");
+                WaitFor(() => Report("fan.fan2.is_on") == "true");
+                Get("/fans/turn_off?roles=m1rear");
+                WaitFor(() => Report("fan.fan2.is_on") == "false");
+                Assert.Equal("M1RearFans", Report("fan.fan2.role"));
+                Assert.Equal("true", Report("fan.fan1.is_on"));
+
+                Assert.Equal("M1Mirror", Report("temperature.sensor0.role"));
+                double mirror = Num("temperature.sensor0.temperature_c");
+                Get("/heaters/set_power?role=m1&power=40");
+                WaitFor(() => Report("heater.heater1.power_pct") == "40");
+                WaitFor(() => Num("temperature.sensor0.temperature_c") > mirror + 0.2);
+                Assert.True(Num("temperature.sensor0.temperature_c") > mirror + 0.2);
+            }
+            finally
+            {
+                TearDown(stub);
+            }
+        }
+
+        /// <summary>Issue 21: the three VelriNor forms from the mirror-cover tab's Tools menu, on the controller's shutter board.</summary>
+        [Fact]
+        public void MirrorCoverTabOpensTheShutterFormsInEngineeringMode()
+        {
+            var stub = SetUpLargeOta();
+            var form = new Form();
+            var tab = new ucMirrorCoverControl { Dock = DockStyle.Fill };
+            form.Controls.Add(tab);
+            form.Show();
+            try
+            {
+                Get("/mirrorcover/connect");
+                WaitFor(() => Report("mirrorcover.is_connected") == "true");
+                var menu = tab.Controls.OfType<global::AltaNix.Controls.ucMenuButton>().Single().Menu;
+                menu.Show(tab, Point.Empty);
+                Assert.False(menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Low-level control").Available);
+                menu.Close();
+
+                App.IsEngineeringModeEnabled = true;
+                menu.Show(tab, Point.Empty);
+                foreach (var text in new[] { "Low-level control", "Demo mode", "Adjust limits" })
+                    menu.Items.Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
+                Application.DoEvents();
+                Assert.Single(Application.OpenForms.OfType<DemoModeForm>());
+                Assert.Single(Application.OpenForms.OfType<SetLimitsForm>());
+                var lowLevel = Application.OpenForms.OfType<LowLevelControlForm>().Single();
+                Tests.VelriNor.VelriNorTests.Click(lowLevel, "Status");
+                Assert.Contains("Lim: STATUS_CLOSED", Tests.VelriNor.VelriNorTests.Find<TextBox>(lowLevel, c => c.Multiline).Text);
+            }
+            finally
+            {
+                App.IsEngineeringModeEnabled = false;
+                foreach (var open in Application.OpenForms.Cast<Form>().ToList())
+                    open.Close();
+                TearDown(stub);
             }
         }
     }

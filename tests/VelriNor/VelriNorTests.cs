@@ -84,6 +84,38 @@ namespace Tests.VelriNor
 		}
 
 		/// <summary>
+		/// VelriNor.exe itself: a second start tells the running copy to come to the front and ends.
+		/// </summary>
+		[Fact]
+		public void SecondStartLeavesTheFirstRunningAndEnds()
+		{
+			string tmp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(tmp);
+			Func<Process> start = () =>
+			{
+				var info = new ProcessStartInfo("mono", "\"" + typeof(ShutterControlMainForm).Assembly.Location + "\"") { UseShellExecute = false };
+				info.EnvironmentVariables["TMPDIR"] = tmp;
+				return Process.Start(info);
+			};
+			Process first = start(), second = null;
+			try
+			{
+				AppTcpClient.SendCommand("status", 30000); // answers once the first copy's window runs
+				second = start();
+				Assert.True(second.WaitForExit(30000));
+				Assert.Equal(0, second.ExitCode);
+				Assert.False(first.HasExited);
+				Assert.Contains("show", File.ReadAllText(Path.Combine(tmp, "VelriNorSingleInstanceMutex.lock")));
+			}
+			finally
+			{
+				first.Kill();
+				if (second != null && !second.HasExited)
+					second.Kill();
+			}
+		}
+
+		/// <summary>
 		/// Sends a command as "VelriNor.exe command" does, keeping the window answering meanwhile.
 		/// </summary>
 		internal static int Send(string command)
