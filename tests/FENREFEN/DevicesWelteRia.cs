@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Threading;
 using FENREFEN;
 using FENREFEN.Headless;
-using FENREFEN.Settings;
 using Xunit;
 using static Tests.FENREFEN.StandInWelteRia;
 
@@ -16,30 +15,12 @@ namespace Tests.FENREFEN
     [Collection("FENREFEN start")]
     public class DevicesWelteRia
     {
-        static Process SetUp(Action<Ralrivik4Settings> select)
-        {
-            int port = Tests.Nancy.NancyHostTests.FreePort();
-            var stub = Start("WelteRiaAux", "WelteRiaAuxStandIn", port.ToString());
-            var controller = App.DeviceProfiles.WelteRiaController_StandardOta.Settings;
-            controller.ConnectionMethod.Value = ConnectionMethod.Ethernet;
-            controller.IPAddress.Value = "127.0.0.1:" + port;
-            select(App.Settings);
-            App.SetupSelectedDevices();
-            return stub;
-        }
-
-        static void TearDown(Process stub)
-        {
-            App.Settings.Device_Focuser1 = "none";
-            App.Settings.Device_Rotator1 = "none";
-            App.SetupSelectedDevices();
-            stub.Kill();
-        }
+        static Process StandardOta(Action<Ralrivik4Settings> select) => SetUp(App.DeviceProfiles.WelteRiaController_StandardOta, select);
 
         [Fact]
         public void FocuserConnectsEnablesAndGoesToAPosition()
         {
-            var process = SetUp(s => s.Device_Focuser1 = App.DeviceProfiles.WelteRiaSeries5Focuser1.ConfigID);
+            var process = StandardOta(s => s.Device_Focuser1 = App.DeviceProfiles.WelteRiaSeries5Focuser1.ConfigID);
             try
             {
                 Assert.True(App.Focuser.Exists(0, out var focuser));
@@ -63,7 +44,7 @@ namespace Tests.FENREFEN
         [Fact]
         public void FocuserRoutesStopAGotoAndFindHome()
         {
-            var stub = SetUp(s => s.Device_Focuser1 = App.DeviceProfiles.WelteRiaSeries5Focuser1.ConfigID);
+            var stub = StandardOta(s => s.Device_Focuser1 = App.DeviceProfiles.WelteRiaSeries5Focuser1.ConfigID);
             var control = new HeadlessFocusControl();
             control.RegisterHttpServerEvents();
             bool done = false;
@@ -96,7 +77,7 @@ namespace Tests.FENREFEN
         [Fact]
         public void RotatorRoutesGoToMechanicalAndFieldAnglesAndDerotate()
         {
-            var stub = SetUp(s => s.Device_Rotator1 = App.DeviceProfiles.WelteRiaSeries5Rotator1.ConfigID);
+            var stub = StandardOta(s => s.Device_Rotator1 = App.DeviceProfiles.WelteRiaSeries5Rotator1.ConfigID);
             bool done = false;
             var loop = new Thread(() => { while (!done) { App.MountManager.Update(); App.RotatorManager.Iterate(); Thread.Sleep(5); } });
             loop.Start();

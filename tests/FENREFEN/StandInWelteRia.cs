@@ -7,6 +7,7 @@ using System.Threading;
 using System.Drawing;
 using System.Windows.Forms;
 using FENREFEN;
+using FENREFEN.Devices.Profiles;
 using FENREFEN.GUI.Controls;
 using FENREFEN.Services.FanService;
 using FENREFEN.Services.HeaterService;
@@ -49,27 +50,31 @@ namespace Tests.FENREFEN
             return stub;
         }
 
-        /// <summary>Selects the LargeOTA controller's OTA accessory and mirror cover, pointed at a new stand-in.</summary>
-        static Process SetUpLargeOta()
+        /// <summary>Points the controller at a new stand-in and sets up the devices that select chooses.</summary>
+        internal static Process SetUp(WelteRiaControllerDeviceProfile controller, Action<Ralrivik4Settings> select)
         {
             int port = Tests.Nancy.NancyHostTests.FreePort();
             var stub = Start("WelteRiaAux", "WelteRiaAuxStandIn", port.ToString());
-            var controller = App.DeviceProfiles.WelteRiaController_LargeOta.Settings;
-            controller.ConnectionMethod.Value = ConnectionMethod.Ethernet;
-            controller.IPAddress.Value = "127.0.0.1:" + port;
-            App.Settings.Device_OtaAccessory1 = App.DeviceProfiles.WelteRiaOtaAccessory_LargeOta.ConfigID;
-            App.Settings.Device_MirrorCover1 = App.DeviceProfiles.WelteRiaMirrorCover_LargeOta.ConfigID;
+            controller.Settings.ConnectionMethod.Value = ConnectionMethod.Ethernet;
+            controller.Settings.IPAddress.Value = "127.0.0.1:" + port;
+            select(App.Settings);
             App.SetupSelectedDevices();
             return stub;
         }
 
-        static void TearDown(Process stub)
+        internal static void TearDown(Process stub)
         {
-            App.Settings.Device_OtaAccessory1 = "none";
-            App.Settings.Device_MirrorCover1 = "none";
+            var s = App.Settings;
+            s.Device_Focuser1 = s.Device_Rotator1 = s.Device_OtaAccessory1 = s.Device_MirrorCover1 = "none";
             App.SetupSelectedDevices();
             stub.Kill();
         }
+
+        static Process SetUpLargeOta() => SetUp(App.DeviceProfiles.WelteRiaController_LargeOta, s =>
+        {
+            s.Device_OtaAccessory1 = App.DeviceProfiles.WelteRiaOtaAccessory_LargeOta.ConfigID;
+            s.Device_MirrorCover1 = App.DeviceProfiles.WelteRiaMirrorCover_LargeOta.ConfigID;
+        });
 
         [Fact]
         public void LargeOtaControllerRunsM3FansHeatersTemperaturesAndMirrorCover()
