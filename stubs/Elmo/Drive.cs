@@ -87,7 +87,7 @@ namespace Stubs.Elmo
             foreach (string accel in new[] { "AC", "DC", "SD" })
                 Set(accel, 0, countsPerRev / 36);
             Set("KP", 2, 4e-4);
-            Set("KI", 2, 5);
+            Set("KI", 2, 30);
             Set("KP", 3, 40);
             Set("FF", 2, 1);
             Set("ER", 2, countsPerRev / 10);

@@ -143,7 +143,7 @@ namespace Tests.AutoTuner
 				var script = new DataCollectionScript {
 					ProjectName = "drives " + Guid.NewGuid().ToString("N"), ProgressReport = new ProgressReport(), SkipHoming = true,
 					Axis0 = App.Mount.Axis0, Axis1 = App.Mount.Axis1, PeakSweepCurrentAmpsAxis0 = 1, MaxSlewPositionErrorDegs = 5, MaxSlewVelocityErrorDegsPerSec = 20,
-					Experiments = new List<Experiment> { new Experiment { Axis0Degs = 30, Axis1Degs = -20, AxisToScan = 0, NumPoints = 12, StartFreqHz = 20, EndFreqHz = 1250 } },
+					Experiments = new List<Experiment> { new Experiment { Axis0Degs = 30, Axis1Degs = -20, AxisToScan = 0, NumPoints = 12, StartFreqHz = 50, EndFreqHz = 1250 } },
 				};
 				PlantSweep sweep = null;
 				script.SweepFinished += (axis, s) => sweep = s;
