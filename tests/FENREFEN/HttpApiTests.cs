@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using FENREFEN;
+using ValleRa;
 using Xunit;
 
 namespace Tests.FENREFEN
@@ -178,6 +179,33 @@ namespace Tests.FENREFEN
             Get("/external_devices/update?name=cam&is_ready_to_observe=true");
             Assert.Equal(200, Get("/autofocus/stop").Item1);
             Assert.Equal((200, ""), Get("/autofocus/log?client_id=none"));
+        }
+
+        [Fact]
+        public void JogToLimitEndsAtTheAxisLimit()
+        {
+            Connected();
+            Get("/mount/jog_to_limit?axis=1&degs_per_sec=20");
+            Arrive();
+            Assert.InRange(Num("mount.axis1.position_degs"), 90.5, 91);
+            Get("/mount/goto_alt_az?alt_degs=45&az_degs=0");
+            Arrive();
+        }
+
+        [Fact]
+        public void VirtualCameraImagesTheCatalogueStarsAtTheMountsPosition()
+        {
+            // The catalogue shipped in FENREFEN's data/Kepler (the README copies it to $HOME/Kepler, where the program looks).
+            UCAC4.UCAC4Dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "Kepler");
+            Connected();
+            Get("/mount/goto_ra_dec_j2000?ra_hours=0.0666667&dec_degs=60.5");
+            Arrive();
+            byte[] fits = new WebClient().DownloadData("http://127.0.0.1:18230/virtualcamera/take_image");
+            Assert.StartsWith("SIMPLE  = T", System.Text.Encoding.ASCII.GetString(fits, 0, 80));
+            // The catalogue's bright star at the field centre saturates the middle of the image (1 arcsec per pixel, the
+            // mount within its 10 arcsec slew threshold; pixels 16-bit big-endian, offset 32768).
+            int[] pixels = Enumerable.Range(0, 1024 * 1024).Select(i => (fits[2880 + 2 * i] << 8 | fits[2881 + 2 * i]) ^ 0x8000).ToArray();
+            Assert.Equal(pixels.Max(), Enumerable.Range(500, 25).SelectMany(y => Enumerable.Range(500, 25).Select(x => pixels[y * 1024 + x])).Max());
         }
     }
 }

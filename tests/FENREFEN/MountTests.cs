@@ -1,6 +1,8 @@
 using System.Diagnostics;
 using System.Threading;
 using FENREFEN;
+using FENREFEN.Mount;
+using FENREFEN.Mount.Targets;
 using TalviRen.Astro;
 using Xunit;
 using Angle = TalviRen.Maths.Angle;
@@ -45,6 +47,70 @@ namespace Tests.FENREFEN
             Assert.InRange(Angle.SphericalDistance(mount.TeleRaApparent, mount.TeleDecApparent, target.Ra, target.Dec).TotalArcsec, 0, 1);
             mount.StopMount();
             mount.Disconnect();
+        }
+
+        /// <summary>Connects, runs the follow command and waits until the mount tracks the target's computed apparent place.</summary>
+        static void FollowEndsOn(System.Action follow, MountTarget target)
+        {
+            var mount = App.MountManager;
+            mount.Connect();
+            Assert.True(UpdateUntil(() => mount.IsConnected));
+            follow();
+            Assert.True(UpdateUntil(() => mount.IsTracking && Angle.SphericalDistance(mount.TeleRaApparent, mount.TeleDecApparent,
+                target.GetRaDecApparent(mount.GetLatestStatus().JulianDate).Ra, target.GetRaDecApparent(mount.GetLatestStatus().JulianDate).Dec).TotalArcsec < 2));
+            mount.StopMount();
+        }
+
+        [Fact]
+        public void FollowingMarsEndsOnItsComputedPosition()
+        {
+            FollowEndsOn(() => App.MountManager.FollowSolarSystemTarget(PlanetNames.Mars),
+                new SolarSystemMountTarget(PlanetNames.Mars, App.Settings.Site, App.Settings.HeightMeters));
+        }
+
+        [Fact]
+        public void FollowingAnAsteroidEndsOnItsComputedPosition()
+        {
+            double d = System.Math.PI / 180, jd = AstroTime.JulianDay();
+            OrbitalElements Elements() => new OrbitalElements { MajorAxis = 2.77, Eccentricity = 0.078, Inclination = 10.6 * d,
+                asc_node = 80.3 * d, arg_per = 73.6 * d, JulDayOfPerihelion = jd - 400 };
+            FollowEndsOn(() => App.MountManager.FollowAsteroidComet(Elements()),
+                new AsteroidCometMountTarget(Elements(), App.Settings.Site, App.Settings.HeightMeters));
+        }
+
+        [Fact]
+        public void SolarAvoidanceRoutesTheSlewAroundTheSun()
+        {
+            // Behind the main window's expiry check (which ends the program when avoidance is enabled): the
+            // manager's own switch. At a pole the Sun stays within 24 degrees of the horizon at any date.
+            var mount = App.MountManager;
+            mount.Connect();
+            Assert.True(UpdateUntil(() => mount.IsConnected));
+            mount.PointXP.Latitude = 89.5;
+            try
+            {
+                var site = LatLon.FromDegs(mount.PointXP.Latitude, mount.PointXP.Longitude);
+                double jd = AstroTime.JulianDay();
+                AltAz sun = new Sun().GetRaDec(jd).ToAltAz(site, jd);
+                double sunAz = sun.Az.RerangeDegs(-180).Degs;
+                mount.AzmWrapMinLimit = Angle.FromDegs(sunAz - 180);
+                mount.GotoCoordPair(CoordType.ObservedAltAz, Angle.FromDegs(sunAz - 45), sun.Alt);
+                Assert.True(UpdateUntil(() => mount.GetLatestStatus().UpdateCount > 0 && !mount.IsSlewing, 60000));
+
+                mount.SolarAvoidanceEnabled = true;
+                mount.SolarAvoidanceRadius = Angle.FromDegs(20);
+                mount.GotoRaDecApp(AltAz.FromDegs(sun.Alt.Degs, sunAz + 45).ToRaDec(site, jd));
+                double closest = 180;
+                Assert.True(UpdateUntil(() => (closest = System.Math.Min(closest, mount.GetLatestStatus().SolarDistance.Degs)) > 0 && mount.IsTracking, 60000));
+                Assert.InRange(closest, 12, 180);
+            }
+            finally
+            {
+                mount.SolarAvoidanceEnabled = false;
+                mount.StopMount();
+                mount.AzmWrapMinLimit = Angle.FromDegs(-180);
+                mount.PointXP.Latitude = App.Settings.Latitude.Degs;
+            }
         }
     }
 }

@@ -84,6 +84,7 @@ namespace FENREFEN.Mount
                     target.MaxSecondsFromReferenceTime = Math.Max(0, (limits[i] - pos) / rates[i]);
             }
             MotionController.SetTarget(target);
+            _jogEndUtc = target.ReferenceTimeUtc.AddSeconds(target.MaxSecondsFromReferenceTime);
         }
 
         private MountManagerStatus ReadPositionNow()
@@ -117,7 +118,8 @@ namespace FENREFEN.Mount
             status.TeleAzimuth = Angle.FromRads(az);
             status.TeleHa = (status.Lmst - status.TeleRaApparent).RerangeHours(0, 24);
             status.FieldAngleAtCurrentPosition = FieldAngle(raApp, decApp, jd, lst);
-            status.IsSlewing = _isJogging;
+            // A jog ends where its target ends (at the limit for a jog to limit).
+            status.IsSlewing = _isJogging && status.UtcTimestamp < _jogEndUtc;
         }
 
         private void UpdateTarget(MountManagerStatus status, RaDec sun)

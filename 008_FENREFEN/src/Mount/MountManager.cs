@@ -47,6 +47,7 @@ namespace FENREFEN.Mount
         private double _lastAxis0TargetDegs = double.NaN;
         private bool _hasArrived;
         private bool _isJogging;
+        private DateTime _jogEndUtc;
 
         public MountManager(MountSettingsBase settings, bool exists)
         {
