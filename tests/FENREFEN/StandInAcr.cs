@@ -68,7 +68,7 @@ namespace Tests.FENREFEN
             Http("/mount/enable?axis=0");
             Http("/mount/enable?axis=1");
             Http("/mount/goto_alt_az?alt_degs=35&az_degs=285");
-            StandInWelteRia.WaitFor(() => Math.Abs(Num("mount.altitude_degs") - 35) < 0.01, 20000);
+            StandInWelteRia.WaitFor(() => Math.Abs(Num("mount.altitude_degs") - 35) < 0.01 && Math.Abs(Num("mount.azimuth_degs") - 285) < 0.01, 20000);
             Assert.InRange(Num("mount.azimuth_degs"), 284.99, 285.01);
             double dec = Num("mount.dec_j2000_degs") + 1;
             Http(FormattableString.Invariant($"/mount/goto_ra_dec_j2000?ra_hours={Num("mount.ra_j2000_hours")}&dec_degs={dec}"));

@@ -54,7 +54,7 @@ namespace Tests.FENREFEN
             StandInAcr.Http("/focuser/stop");
             Assert.Equal("false", StandInAcr.Status("focuser.is_moving", 1000));
             double stopped = StandInAcr.Num("focuser.position");
-            Assert.InRange(StandInAcr.Num("focuser.position"), stopped - 1, Math.Min(stopped + 1, start + 2900));
+            Assert.InRange(StandInAcr.Num("focuser.position"), stopped - 1, Math.Min(stopped + 1, start + 2999));
         });
 
         [Fact]

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using FENREFEN;
 using Xunit;
 
@@ -24,6 +26,9 @@ namespace Tests.FENREFEN
             global::TalviRen.Paths.Fenrefen.MainDirOverride = mainDir;
             Form = new Ralrivik4MainForm();
             Form.Show();
+            // The whole run's log in one Mono text box slows every append (as the user's Pause does, it is kept back).
+            var log = typeof(Ralrivik4MainForm).GetField("_nlogForm", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form);
+            ((CheckBox)typeof(global::TalviRen.Forms.NLogForm).GetField("checkBoxPause", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(log)).Checked = true;
         }
 
         /// <summary>Under Mono a form left undisposed with its owner fails in its finalizer, so the owned forms go first.</summary>
