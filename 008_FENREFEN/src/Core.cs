@@ -117,7 +117,9 @@ namespace FENREFEN
 				if(tempFanHeaterTimer.ElapsedMilliseconds > 200)
 				{
 					headlessFocuser.Iterate();
-					App.TempManager.Update();
+					// As the window's regulation checkbox does, starting from the same setting.
+					if((bool)App.TempManagerSettings.AutoEnableTempRegulation)
+						App.TempManager.Update();
 					tempFanHeaterTimer.Restart();
 				}
 
