@@ -50,6 +50,14 @@ namespace FENREFEN
 
         public bool IsRunning => timerStep.Enabled;
 
+        /// <summary>The custom-point window is this window's own; Mono leaves owned forms undisposed.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _addCustomPointForm.Dispose();
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// Replaces the points by rings at the altitudes entered, each with the given number of
         /// points spread evenly in azimuth.
