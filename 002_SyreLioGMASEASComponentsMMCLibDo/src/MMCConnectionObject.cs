@@ -1565,14 +1565,14 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
                 case 0: // Async operation reply
                     ThreadPool.QueueUserWorkItem(e =>
                     {
-                        Thread.CurrentThread.Name = threadName;
+                        if (Thread.CurrentThread.Name == null) Thread.CurrentThread.Name = threadName; // a pool thread keeps the name of its first item
                         AsyncReplyEventProcess(dataBuff);
                     });
                     break;
                 case 19: // Global Async operation reply
                     ThreadPool.QueueUserWorkItem(e =>
                     {
-                        Thread.CurrentThread.Name = threadName;
+                        if (Thread.CurrentThread.Name == null) Thread.CurrentThread.Name = threadName;
                         GlobalAsyncReplyEventProcess(dataBuff);
                     });
                     break;

@@ -7,6 +7,8 @@
 // object dictionary per axis for SDO. Every reply is computed from the request and the state.
 //
 // Start: mono GoldMaestroStandIn.exe [tcpPort=4000] [axis names, default a01 a02 a03]
+// (an axis name may carry drive parameters and switches on its inputs 1 and 2, on below or
+// above a position in counts: a01:CA[18]=1000000:CA[41]=24:in1<0:in2>0)
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -20,25 +22,42 @@ namespace GoldMaestroStandIn
     public static class Program
     {
         const short NC_OK = 0, NC_NODE_NOT_FOUND = -9, NC_NODE_DISABLED = -10, NC_NOT_SUPPORTED_FB_TYPE = -15, NC_INVALID_AXIS_ID = -173;
+        const int HM1 = ((0x3000 + 26 * ('H' - 'A') + ('M' - 'A')) << 8) | 1; // drive command HM[1] in the object dictionary
         const uint ERROR_STOP = 0x400, DISABLED = 0x200, STAND_STILL = 0x80, DISCRETE_MOTION = 0x40;
 
         class Axis
         {
             public string Name;
             public bool Powered, Error;
-            public double Position, Target, Rate;
+            public double Position, Target, Rate, Acceleration, Velocity;
             public readonly Stopwatch Clock = Stopwatch.StartNew();
             public readonly Dictionary<int, int> Sdo = new Dictionary<int, int>();
+            public readonly List<Tuple<int, bool, double>> Switches = new List<Tuple<int, bool, double>>();
 
-            /// <summary>Advances the position toward the target for the time passed since the last call.</summary>
+            /// <summary>
+            /// Advances the axis for the time passed since the last call, in 1 ms steps: the
+            /// velocity changes at the commanded acceleration (at once where none was given) toward
+            /// the commanded rate, slowing so as to stop at the target.
+            /// </summary>
             public void Update()
             {
-                double dt = Clock.Elapsed.TotalSeconds;
+                double t = Clock.Elapsed.TotalSeconds;
                 Clock.Restart();
-                double step = Rate * dt, left = Target - Position;
-                Position = Math.Abs(left) <= step ? Target : Position + Math.Sign(left) * step;
+                for (double dt; t > 0; t -= dt)
+                {
+                    dt = Math.Min(t, 0.001);
+                    double left = Target - Position, a = Acceleration > 0 ? Acceleration : double.PositiveInfinity;
+                    double wanted = left == 0 ? 0 : Math.Sign(left) * Math.Min(Rate, Math.Sqrt(2 * a * Math.Abs(left)));
+                    Velocity += Math.Max(-a * dt, Math.Min(a * dt, wanted - Velocity));
+                    Position += Velocity * dt;
+                    if (Math.Sign(Target - Position) != Math.Sign(left) || (Math.Abs(Target - Position) < 1e-6 && Math.Abs(Velocity) < a * dt))
+                    {
+                        Position = Target;
+                        Velocity = 0;
+                    }
+                }
             }
-            public bool Moving { get { return Position != Target; } }
+            public bool Moving { get { return Position != Target || Velocity != 0; } }
         }
 
         static readonly List<Axis> Axes = new List<Axis>();
@@ -50,7 +69,24 @@ namespace GoldMaestroStandIn
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 4000;
             var names = args.Length > 1 ? new List<string>(args).GetRange(1, args.Length - 1) : new List<string> { "a01", "a02", "a03" };
-            foreach (var n in names) Axes.Add(new Axis { Name = n });
+            foreach (var n in names)
+            {
+                // name[:XY[i]=value...]: drive commands set in the axis's object dictionary
+                var parts = n.Split(':');
+                var axis = new Axis { Name = parts[0] };
+                for (int i = 1; i < parts.Length; i++)
+                {
+                    var sw = System.Text.RegularExpressions.Regex.Match(parts[i], @"^in([12])([<>])(-?\d+)$");
+                    if (sw.Success) // a switch wired to input 1 or 2, on below or above a position (counts)
+                    {
+                        axis.Switches.Add(Tuple.Create(int.Parse(sw.Groups[1].Value), sw.Groups[2].Value == ">", double.Parse(sw.Groups[3].Value)));
+                        continue;
+                    }
+                    var m = System.Text.RegularExpressions.Regex.Match(parts[i], @"^([A-Z])([A-Z])\[(\d+)\]=(-?\d+)$");
+                    axis.Sdo[((0x3000 + 26 * (m.Groups[1].Value[0] - 'A') + (m.Groups[2].Value[0] - 'A')) << 8) | int.Parse(m.Groups[3].Value)] = int.Parse(m.Groups[4].Value);
+                }
+                Axes.Add(axis);
+            }
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Console.WriteLine("Gold Maestro stand-in on 127.0.0.1:" + port + ", axes " + string.Join(" ", names));
@@ -141,18 +177,21 @@ namespace GoldMaestroStandIn
                 case 0x2023: // power on/off
                     ax.Powered = q[12] != 0;
                     ax.Target = ax.Position;
+                    ax.Velocity = 0;
                     return Reply(q, BE(1u), Status(NC_OK));
-                case 0x2024: // reset
+                case 0x2024: // reset (a plain status reply, no function-block handle)
                     ax.Error = false;
-                    return Reply(q, BE(1u), Status(NC_OK));
+                    return Reply(q, Status(NC_OK));
                 case 0x201B: // move absolute: position double, velocity float
                     if (!ax.Powered || ax.Error)
                         return Reply(q, BE(0u), Status(NC_NODE_DISABLED));
                     ax.Target = Double(q, 8);
                     ax.Rate = Math.Abs(Single(q, 16));
+                    ax.Acceleration = q.Length >= 24 ? Math.Abs(Single(q, 20)) : 0;
                     return Reply(q, BE(1u), Status(NC_OK));
                 case 0x2022: // stop: halt where the axis is
                     ax.Target = ax.Position;
+                    ax.Velocity = 0;
                     return Reply(q, BE(1u), Status(NC_OK));
                 case 0x2028: // read status: state, status, error, axis error, status word
                 {
@@ -162,11 +201,20 @@ namespace GoldMaestroStandIn
                 case 0x202E: // actual position
                     return Reply(q, BE(ax.Position), Status(NC_OK), new byte[4]);
                 case 0x2033: // actual velocity
-                    return Reply(q, BE(ax.Moving ? Math.Sign(ax.Target - ax.Position) * ax.Rate : 0.0), Status(NC_OK), new byte[4]);
+                    return Reply(q, BE(ax.Velocity), Status(NC_OK), new byte[4]);
                 case 0x203E: // SDO: data, length, slave, index, subindex, service (1 write, 2 read)
                 {
                     int key = (U16(q, 18) << 8) | q[20];
                     if (q[21] == 1) ax.Sdo[key] = (int)U32(q, 8);
+                    if (q[21] == 1 && key == HM1 && ax.Sdo[key] == 1) // homing armed (immediate): the position becomes HM[2]
+                    {
+                        int v;
+                        double shift = (ax.Sdo.TryGetValue(HM1 + 1, out v) ? v : 0) - ax.Position;
+                        ax.Position += shift;
+                        ax.Target += shift;
+                        ax.Sdo[HM1 + 6] = (int)Math.Round(ax.Position);
+                        ax.Sdo[HM1] = 0;
+                    }
                     int value = ObjectValue(ax, key);
                     udp = AsyncReply(U16(q, 2), axRef, q[21] == 2 ? value : 0);
                     return Reply(q, BE((uint)value), BE(U32(q, 12)), Status(NC_OK));
@@ -186,7 +234,13 @@ namespace GoldMaestroStandIn
                 case 0x6041: return StatusWord(ax);
                 case 0x6061: return OperationMode;
                 case 0x6064: return (int)Math.Round(ax.Position);
+                case 0x60FD: // digital inputs: general-purpose inputs from bit 16, each on where its switch is
+                    int inputs = 0;
+                    foreach (var sw in ax.Switches)
+                        if (sw.Item2 ? ax.Position > sw.Item3 : ax.Position < sw.Item3) inputs |= 1 << (15 + sw.Item1);
+                    return inputs;
                 case 0x607A: return (int)Math.Round(ax.Target);
+                case 0x606B: return (int)Math.Round(ax.Velocity); // velocity demand
             }
             int v;
             return ax.Sdo.TryGetValue(key, out v) ? v : 0;

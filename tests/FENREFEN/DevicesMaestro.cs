@@ -1,12 +1,17 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using FENREFEN;
+using FENREFEN.Mount;
 using SyreLio.GMAS.EASComponents.MMCLibDotNET;
 using TalviRenMaestro;
 using Xunit;
+using Angle = TalviRen.Maths.Angle;
 
 namespace Tests.FENREFEN
 {
@@ -14,8 +19,116 @@ namespace Tests.FENREFEN
     /// The Maestro client that MaestroControllerService drives, against the Gold Maestro stand-in
     /// (stubs/GoldMaestro) on 127.0.0.1 with four of the six axes.
     /// </summary>
+    [Collection("FENREFEN start")]
     public class DevicesMaestro
     {
+        /// <summary>Selects the device with the stand-in running the given axes, runs the job, selects "none" again.</summary>
+        static void WithStandIn(string axes, Action<string> select, string configID, Action job)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/GoldMaestro/bin/Debug/net48/GoldMaestroStandIn.exe"));
+            var standIn = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {port} {axes}") { UseShellExecute = false, RedirectStandardOutput = true });
+            standIn.StandardOutput.ReadLine();
+            App.DeviceProfiles.MaestroController.Settings.IPAddress.Value = "127.0.0.1:" + port;
+            select(configID);
+            try
+            {
+                App.SetupSelectedDevices();
+                job();
+            }
+            finally
+            {
+                select("none");
+                App.SetupSelectedDevices();
+                standIn.Kill();
+            }
+        }
+
+        /// <summary>Runs the mount's loop for a while (as the headless loop does), then reads one key of the HTTP status report.</summary>
+        static string Status(string key, int updateMsec = 300)
+        {
+            var sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < updateMsec) { App.MountManager.Update(); Thread.Sleep(5); }
+            return Get("/status").Split('\n').First(l => l.StartsWith(key + "=")).Substring(key.Length + 1);
+        }
+
+        static string Get(string path) => new WebClient().DownloadString("http://127.0.0.1:18230" + path);
+        static double Num(string key, int updateMsec = 300) => double.Parse(Status(key, updateMsec), CultureInfo.InvariantCulture);
+
+        [Fact]
+        public void T600MountConnectsEnablesSlewsAndTracks()
+        {
+            WithStandIn("a01:CA[18]=100000000:CA[41]=24:in1<0:in2>0 a02:CA[18]=100000000", id => App.Settings.Device_Mount = id, "Maestro.T600.Mount", () =>
+            {
+                Get("/mount/connect"); Get("/mount/enable?axis=0"); Get("/mount/enable?axis=1");
+                Assert.Equal("true", Status("mount.axis0.is_enabled"));
+                Get("/mount/goto_alt_az?alt_degs=60&az_degs=30");
+                for (int i = 0; i < 300 && Status("mount.is_slewing", 100) == "true"; i++) { }
+                Assert.InRange(Num("mount.altitude_degs"), 59.99, 60.01);
+                Get("/mount/goto_ra_dec_j2000?ra_hours=" + (Num("site.lmst_hours") + 23) % 24 + "&dec_degs=30");
+                for (int i = 0; i < 300 && Status("mount.is_slewing", 100) == "true"; i++) { }
+                Assert.Equal("true", Status("mount.is_tracking"));
+                double az = Num("mount.axis0.position_degs");
+                Assert.InRange(Num("mount.dec_j2000_degs", 2000), 29.99, 30.01);
+                Assert.NotEqual(az, Num("mount.axis0.position_degs"));
+                Assert.Equal("true", Status("mount.is_connected"));
+            });
+            App.Settings.Device_Mount = "Simulator.Mount";
+            App.SetupSelectedDevices();
+        }
+
+        /// <summary>The WELVARIA mount with its instrument focuser and rotator selected, on a stand-in with axes a01-a04.</summary>
+        static void WithWelvaria(Action job)
+        {
+            WithStandIn("a01:CA[18]=100000000:CA[41]=24:in1<0:in2>0 a02:CA[18]=100000000 a03:CA[18]=100000000:CA[41]=24:in1<0:in2>0 a04:in1>709270", id =>
+            {
+                App.Settings.Device_Mount = id == "none" ? "Simulator.Mount" : id;
+                App.Settings.Device_Focuser1 = id == "none" ? "none" : "Maestro.PW1000Instrument.Focuser_1";
+                App.Settings.Device_Rotator1 = id == "none" ? "none" : "Maestro.WELVARIA.Rotator_1";
+            }, "Maestro.WELVARIA.Mount", job);
+        }
+
+        static void Until(Func<bool> done, int msec = 10000)
+        {
+            var sw = Stopwatch.StartNew();
+            while (!done() && sw.ElapsedMilliseconds < msec) Thread.Sleep(20);
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void WelvariaFocuserMovesAndFindsHome()
+        {
+            WithWelvaria(() =>
+            {
+                Assert.True(App.Focuser.Exists(0, out var focuser));
+                focuser.Connect();
+                focuser.EnableDisableDrive(true);
+                Until(() => focuser.GetStatus().IsEnabled);
+                focuser.Goto(1000);
+                Until(() => Math.Abs(focuser.GetStatus().Position - 1000) < 0.01);
+                focuser.FindHome();
+                Until(() => App.MaestroControllerService.Exists(out var service) && service.Axis[3].IsPositionInitialized, 60000);
+                Until(() => Math.Abs(focuser.GetStatus().Position - 2000) < 1);
+            });
+        }
+
+        [Fact]
+        public void WelvariaRotatorMoves()
+        {
+            WithWelvaria(() =>
+            {
+                Assert.True(App.Rotator.Exists(0, out var rotator));
+                rotator.Connect();
+                rotator.EnableDisableDrive(true);
+                Until(() => rotator.GetStatus().IsEnabled);
+                rotator.GotoMechPos(30);
+                Until(() => Math.Abs(rotator.GetStatus().Position - 30) < 0.01);
+            });
+        }
+
         [Fact]
         public void ConnectsEnablesMovesAndReadsDriveCommands()
         {

@@ -914,13 +914,12 @@ namespace FENREFEN.Services
 			MaestroAxisStatus axisStatus = status.Axis[axisIndex];
 			int posCounts = axisStatus.PosCounts;
 			double posDegs = motorAxis.MotorCountsToAngle(posCounts).Degs;
-			// Input1 is the CCW region sensor and Input2 the CW sensor. Note that Unwind takes CW
-			// first.
+			// Input1 is the CCW region sensor and Input2 the CW sensor.
 			bool ccwLimitDetected = axisStatus.Input1;
 			bool cwLimitDetected = axisStatus.Input2;
 
 			// Unwind
-			AbsoluteEncoderUnwinderResult result = unwinder.Unwind(posDegs, cwLimitDetected, ccwLimitDetected);
+			AbsoluteEncoderUnwinderResult result = unwinder.Unwind(posDegs, ccwLimitDetected, cwLimitDetected);
 			this._log.Info(result.ToString());
 			// On error the axis is left un-unwound. Connect still goes on to mark rotators as
 			// initialized after this call.
@@ -1280,7 +1279,7 @@ namespace FENREFEN.Services
 			var posDegs = this.Axis[0].MotorCountsToAngle(axisStatus.PosCounts).Degs;
 			var ccwLimitDetected = axisStatus.Input1;
 			var cwLimitDetected = axisStatus.Input2;
-			var result = this._azimuthEncoderUnwinder.Unwind(posDegs, cwLimitDetected, ccwLimitDetected);
+			var result = this._azimuthEncoderUnwinder.Unwind(posDegs, ccwLimitDetected, cwLimitDetected);
 
 			string errorMessage = null;
 			if (result.HasError)
