@@ -63,6 +63,7 @@ namespace GoldMaestroStandIn
         static readonly List<Axis> Axes = new List<Axis>();
         static byte OperationMode = 2; // EtherCAT pre-operational until enabled
         static IPEndPoint EventChannel;
+        static readonly Dictionary<uint, Tuple<List<uint>, List<ushort>>> BulkReads = new Dictionary<uint, Tuple<List<uint>, List<ushort>>>();
         static readonly UdpClient Udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
 
         public static void Main(string[] args)
@@ -164,6 +165,31 @@ namespace GoldMaestroStandIn
                 }
                 case 0x108D: // operation mode
                     return Reply(q, Status(NC_OK), new[] { OperationMode, (byte)0 });
+                case 0x10C9: // configure a bulk read: 32 parameter IDs, configuration, 100 axis references, their count
+                {
+                    var read = new List<uint>();
+                    for (int i = 0; i < 32 && U32(q, 8 + 4 * i) != 0; i++) read.Add(U32(q, 8 + 4 * i));
+                    var nodes = new List<ushort>();
+                    for (int i = 0; i < U16(q, 340); i++) nodes.Add(U16(q, 140 + 2 * i));
+                    BulkReads[U32(q, 136)] = Tuple.Create(read, nodes);
+                    var factors = new byte[350 * 4];
+                    for (int i = 0; i < read.Count * nodes.Count; i++) BE(1f).CopyTo(factors, 4 * i);
+                    return Reply(q, factors, Status(NC_OK));
+                }
+                case 0x10CA: // perform a bulk read: per axis, the configured parameters
+                {
+                    Tuple<List<uint>, List<ushort>> config;
+                    if (!BulkReads.TryGetValue(U32(q, 8), out config))
+                        return Reply(q, new byte[350 * 4 + 4], Status(NC_NOT_SUPPORTED_FB_TYPE));
+                    var values = new byte[350 * 4];
+                    int n = 0;
+                    foreach (ushort node in config.Item2)
+                    {
+                        Axes[node].Update();
+                        foreach (uint parameter in config.Item1) BE((uint)Parameter(Axes[node], parameter)).CopyTo(values, 4 * n++);
+                    }
+                    return Reply(q, values, BE(0u), Status(NC_OK));
+                }
                 case 0x108C: // enable operational mode
                     OperationMode = 8;
                     return Reply(q, Status(NC_OK));
@@ -195,8 +221,7 @@ namespace GoldMaestroStandIn
                     return Reply(q, BE(1u), Status(NC_OK));
                 case 0x2028: // read status: state, status, error, axis error, status word
                 {
-                    uint state = ax.Error ? ERROR_STOP : !ax.Powered ? DISABLED : ax.Moving ? DISCRETE_MOTION : STAND_STILL;
-                    return Reply(q, BE(state), Status(NC_OK), BE((ushort)(ax.Error ? 1 : 0)), BE(StatusWord(ax)));
+                    return Reply(q, BE(State(ax)), Status(NC_OK), BE((ushort)(ax.Error ? 1 : 0)), BE(StatusWord(ax)));
                 }
                 case 0x202E: // actual position
                     return Reply(q, BE(ax.Position), Status(NC_OK), new byte[4]);
@@ -221,6 +246,29 @@ namespace GoldMaestroStandIn
                 }
             }
             return Reply(q, Status(NC_NOT_SUPPORTED_FB_TYPE));
+        }
+
+        /// <summary>
+        /// A parameter of the axis by its MMC parameter number (state, DS402 status word, positions,
+        /// velocities, digital inputs).
+        /// </summary>
+        static int Parameter(Axis ax, uint parameter)
+        {
+            switch (parameter)
+            {
+                case 3: return (int)State(ax);
+                case 90: return StatusWord(ax);
+                case 10: case 11: return (int)Math.Round(ax.Position);
+                case 12: return (int)Math.Round(ax.Target);
+                case 13: case 14: return (int)Math.Round(ax.Velocity);
+                case 0x57: return ObjectValue(ax, 0x60FD << 8);
+            }
+            return 0;
+        }
+
+        static uint State(Axis ax)
+        {
+            return ax.Error ? ERROR_STOP : !ax.Powered ? DISABLED : ax.Moving ? DISCRETE_MOTION : STAND_STILL;
         }
 
         /// <summary>
@@ -282,6 +330,7 @@ namespace GoldMaestroStandIn
         static byte[] Cat(byte[] a, byte[] b) { var r = new byte[a.Length + b.Length]; a.CopyTo(r, 0); b.CopyTo(r, a.Length); return r; }
         static byte[] BE(ushort v) { return new[] { (byte)(v >> 8), (byte)v }; }
         static byte[] BE(uint v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
+        static byte[] BE(float v) { var b = BitConverter.GetBytes(v); Array.Reverse(b); return b; }
         static byte[] BE(double v) { var b = BitConverter.GetBytes(v); Array.Reverse(b); return b; }
         static ushort U16(byte[] b, int o) { return (ushort)((b[o] << 8) | b[o + 1]); }
         static uint U32(byte[] b, int o) { return (uint)((b[o] << 24) | (b[o + 1] << 16) | (b[o + 2] << 8) | b[o + 3]); }

@@ -7,31 +7,37 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using FENREFEN;
-using FENREFEN.Mount;
 using SyreLio.GMAS.EASComponents.MMCLibDotNET;
 using TalviRenMaestro;
 using Xunit;
-using Angle = TalviRen.Maths.Angle;
 
 namespace Tests.FENREFEN
 {
     /// <summary>
-    /// The Maestro client that MaestroControllerService drives, against the Gold Maestro stand-in
-    /// (stubs/GoldMaestro) on 127.0.0.1 with four of the six axes.
+    /// The Maestro profiles (T600 mount through the HTTP API, WELVARIA focuser and rotator) on
+    /// MaestroControllerService, and the Maestro client it drives, against the Gold Maestro stand-in
+    /// (stubs/GoldMaestro) on 127.0.0.1.
     /// </summary>
     [Collection("FENREFEN start")]
     public class DevicesMaestro
     {
-        /// <summary>Selects the device with the stand-in running the given axes, runs the job, selects "none" again.</summary>
-        static void WithStandIn(string axes, Action<string> select, string configID, Action job)
+        /// <summary>Starts the stand-in with the given axes on a free port.</summary>
+        static Process StartStandIn(string axes, out int port)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/GoldMaestro/bin/Debug/net48/GoldMaestroStandIn.exe"));
             var standIn = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {port} {axes}") { UseShellExecute = false, RedirectStandardOutput = true });
             standIn.StandardOutput.ReadLine();
+            return standIn;
+        }
+
+        /// <summary>Selects the device with the stand-in running the given axes, runs the job, selects "none" again.</summary>
+        static void WithStandIn(string axes, Action<string> select, string configID, Action job)
+        {
+            var standIn = StartStandIn(axes, out int port);
             App.DeviceProfiles.MaestroController.Settings.IPAddress.Value = "127.0.0.1:" + port;
             select(configID);
             try
@@ -132,17 +138,7 @@ namespace Tests.FENREFEN
         [Fact]
         public void ConnectsEnablesMovesAndReadsDriveCommands()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "stubs", "GoldMaestro")))
-                dir = Path.GetDirectoryName(dir);
-            string exe = Path.Combine(dir, "stubs", "GoldMaestro", "bin", "Debug", "net48", "GoldMaestroStandIn.exe");
-            var standIn = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {port} a01 a02 a03 a04")
-                { UseShellExecute = false, RedirectStandardOutput = true });
-            standIn.StandardOutput.ReadLine();
+            var standIn = StartStandIn("a01 a02 a03 a04", out int port);
             var maestro = new MaestroClient();
             try
             {

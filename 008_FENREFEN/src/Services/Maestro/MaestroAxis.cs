@@ -15,11 +15,7 @@ namespace TalviRenMaestro
         // CiA 402 objects
         const ushort OBJ_ERROR_CODE = 0x603F;
         const ushort OBJ_TORQUE_ACTUAL = 0x6077;
-        const ushort OBJ_TARGET_POSITION = 0x607A;
         const ushort OBJ_SOFTWARE_POSITION_LIMIT = 0x607D;
-        const ushort OBJ_VELOCITY_DEMAND = 0x606B;
-        const ushort OBJ_FOLLOWING_ERROR = 0x60F4;
-        const ushort OBJ_DIGITAL_INPUTS = 0x60FD;
 
         private readonly MMCSingleAxis _axis;
         private bool _isAuxCounterRunning = false;
@@ -117,20 +113,24 @@ namespace TalviRenMaestro
             return Upload(index, subIndex);
         }
 
-        public MaestroAxisStatus ReadStatus()
+        public ushort AxisReference => _axis.AxisReference;
+
+        /// <summary>
+        /// The status from this axis's values in a bulk read (in the order of MaestroClient.BulkReadParameters,
+        /// from the given offset); torque and, where set, the error code and aux counter come by SDO.
+        /// </summary>
+        public MaestroAxisStatus ReadStatus(uint[] bulk, int at)
         {
-            ushort axisError = 0, statusWord = 0;
             var status = new MaestroAxisStatus();
-            status.AxisStatus = (MC_STATE_SINGLE)_axis.ReadStatus(ref axisError, ref statusWord);
-            status.AxisErrorID = axisError;
-            status.StatusWord = statusWord;
-            status.PosCounts = (int)Math.Round(_axis.GetActualPosition());
-            status.VelCountsPerSec = _axis.GetActualVelocity();
-            status.TargetPosCounts = Upload(OBJ_TARGET_POSITION, 0);
-            status.TargetVelCountsPerSec = Upload(OBJ_VELOCITY_DEMAND, 0);
-            status.FollowingErrorCounts = Upload(OBJ_FOLLOWING_ERROR, 0);
+            status.AxisStatus = (MC_STATE_SINGLE)bulk[at];
+            status.StatusWord = (ushort)bulk[at + 1];
+            status.PosCounts = (int)bulk[at + 2];
+            status.FollowingErrorCounts = (int)bulk[at + 3] - status.PosCounts;
+            status.TargetPosCounts = (int)bulk[at + 4];
+            status.VelCountsPerSec = (int)bulk[at + 5];
+            status.TargetVelCountsPerSec = (int)bulk[at + 6];
+            int inputs = (int)bulk[at + 7];
             status.RawTorque = (short)Upload(OBJ_TORQUE_ACTUAL, 0);
-            int inputs = Upload(OBJ_DIGITAL_INPUTS, 0);
             // General-purpose inputs start at bit 16 of the digital inputs object.
             status.Input1 = (inputs & (1 << 16)) != 0;
             status.Input2 = (inputs & (1 << 17)) != 0;
