@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -28,6 +29,9 @@ namespace Tests.FENREFEN
             (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
         static void Click(object form, string button) => Field<Button>(form, button).PerformClick();
+
+        internal static System.Collections.Generic.IEnumerable<Control> Descendants(Control c) =>
+            c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x)));
 
         /// <summary>Runs the mount's updates and the windows' timers until done or timed out.</summary>
         static bool RunUntil(Func<bool> done, int timeoutMsec = 30000)
@@ -260,6 +264,275 @@ namespace Tests.FENREFEN
                 Click(form, "buttonStart");
                 Assert.False(form.IsRunning);
                 Assert.Equal("No camera connected", Field<Label>(form, "labelStatus").Text);
+            }
+        }
+
+        [Fact]
+        public void PreSlewWaypointGoesViaTheWaypointToTheTarget()
+        {
+            ConnectMount();
+            using (var form = new PreSlewWaypointForm())
+            {
+                form.Show();
+                Field<TextBox>(form, "textBoxRa").Text = (App.MountManager.LstNow + Angle.FromHours(1)).ToHms();
+                Field<TextBox>(form, "textBoxDec").Text = Angle.FromDegs(20).ToDms();
+                Click(form, "buttonSlew");
+                var status = Field<Label>(form, "labelStatus");
+                Assert.True(RunUntil(() => status.Text.StartsWith("Waypoint passed"), 60000));
+                Assert.InRange(App.MountManager.TeleAltitude.Degs, 59.9, 60.1);
+                Assert.InRange(App.MountManager.TeleAzimuth.Degs, 179.9, 180.1);
+                Assert.True(RunUntil(() => App.MountManager.IsTracking && Math.Abs(App.MountManager.TeleDecApparent.Degs - 20) < 0.5, 60000));
+            }
+            App.MountManager.StopMount();
+        }
+
+        [Fact]
+        public void SlewDemoSlewsAboveTheMinimumAltitudeUntilStopped()
+        {
+            ConnectMount();
+            using (var form = new SlewDemoForm())
+            {
+                form.Show();
+                Field<NumericUpDown>(form, "numericMinAlt").Value = 60;
+                Field<NumericUpDown>(form, "numericDwellSec").Value = 0;
+                Click(form, "buttonStart");
+                var status = Field<Label>(form, "labelStatus");
+                Assert.True(RunUntil(() => status.Text.StartsWith("Slew 3:"), 90000));
+                Assert.InRange(App.MountManager.TeleAltitude.Degs, 59.9, 85.1);
+                Click(form, "buttonStop");
+                Assert.Equal("Stopped", status.Text);
+            }
+        }
+
+        [Fact]
+        public void TrackingScatterPlotGathersTheErrorWhileShown()
+        {
+            ConnectMount();
+            App.MountManager.TrackHere();
+            Assert.True(RunUntil(() => App.MountManager.IsTracking, 60000));
+            using (var form = new TrackingScatterPlotForm())
+            {
+                form.Show();
+                var label = Field<Label>(form, "labelRms");
+                Assert.True(RunUntil(() => label.Text.StartsWith("4 points")));
+                double rms0 = double.Parse(label.Text.Split(new[] { "axis 0 " }, StringSplitOptions.None)[1].Split('"')[0], System.Globalization.CultureInfo.InvariantCulture);
+                Assert.InRange(rms0, 0, 60);
+                Click(form, "buttonClear");
+                Assert.Equal("", label.Text);
+                Assert.Equal(0, Field<ZedGraph.ZedGraphControl>(form, "graph").GraphPane.CurveList[0].Points.Count);
+            }
+            App.MountManager.StopMount();
+        }
+
+        [Fact]
+        public void MountPathGraphDrawsTheTargetAndTelescopePaths()
+        {
+            ConnectMount();
+            App.MountManager.TrackHere();
+            Assert.True(RunUntil(() => App.MountManager.IsTracking, 60000));
+            using (var form = new MountPathGraphForm())
+            {
+                form.Show();
+                var curves = Field<ZedGraph.ZedGraphControl>(form, "graph").GraphPane.CurveList;
+                Assert.True(RunUntil(() => curves["Target"].Points.Count >= 3));
+                ZedGraph.PointPair target = curves["Target"].Points[2], telescope = curves["Telescope"].Points[2];
+                Assert.InRange(Math.Abs(target.X - telescope.X), 0, 0.5);
+                Assert.InRange(Math.Abs(target.Y - telescope.Y), 0, 0.5);
+                Click(form, "buttonClear");
+                Assert.Equal(0, curves["Telescope"].Points.Count);
+            }
+            App.MountManager.StopMount();
+        }
+
+        [Fact]
+        public void MotionControllerTesterMovesAFocuserAxisOfTheAcrController()
+        {
+            var stub = StandInWelteRia.Start("Acr", "AcrStandIn", "welvaria");
+            App.DeviceProfiles.AcrController.Settings.IPAddress.Value = "127.0.0.1";
+            App.Settings.Device_Mount = App.DeviceProfiles.AcrPW1000Mount.ConfigID;
+            App.Settings.Device_Focuser1 = App.DeviceProfiles.AcrPW1000InstrumentFocuser1.ConfigID;
+            try
+            {
+                App.SetupSelectedDevices();
+                App.MountManager.Connect();
+                Assert.True(RunUntil(() => App.MountManager.IsConnected));
+                Assert.True(App.Focuser.Exists(0, out var focuser));
+                focuser.EnableDisableDrive(true);
+                Assert.True(App.AcrControllerService.Exists(out var acr));
+                using (var form = new MotionControllerServiceTesterForm())
+                {
+                    form.SetMotionController(acr);
+                    form.Show();
+                    Field<NumericUpDown>(form, "numericAxis").Value = 4;
+                    Field<ucDoubleUpDown>(form, "numericTarget").DoubleValue = 1500;
+                    var status = Field<TextBox>(form, "textBoxStatus");
+                    Assert.True(RunUntil(() => status.Text.Contains("(Focuser1): enabled")));
+                    Click(form, "buttonGoto");
+                    Assert.True(RunUntil(() => status.Text.Contains("(Focuser1): enabled  position 1500.0000")));
+                }
+            }
+            finally
+            {
+                App.Settings.Device_Mount = "Simulator.Mount";
+                App.Settings.Device_Focuser1 = "none";
+                App.SetupSelectedDevices();
+                stub.Kill();
+            }
+        }
+
+        [Fact]
+        public void ElmoTuningReadsAndWritesTheGainsOfAnLMountDrive()
+        {
+            using (var standIn = new Tests.Stubs.ElmoStandIn())
+            {
+                var controller = App.DeviceProfiles.ElmoController.Settings;
+                controller.ConnectionMethod.Value = global::FENREFEN.Settings.ConnectionMethod.Ethernet;
+                controller.IPAddress.Value = "127.0.0.1:" + standIn.Port;
+                App.Settings.Device_Mount = App.DeviceProfiles.ElmoL600Mount.ConfigID;
+                try
+                {
+                    App.SetupSelectedDevices();
+                    App.MountManager.Connect();
+                    Assert.True(RunUntil(() => App.MountManager.IsConnected));
+                    using (var form = new ElmoTuningForm())
+                    {
+                        form.Show();
+                        var status = Field<Label>(form, "labelStatus");
+                        Click(form, "buttonRead");
+                        Assert.True(RunUntil(() => status.Text == "Read from drive"));
+                        Assert.NotEqual(0, form.Parameters.PositionKp);
+                        Field<ucDoubleUpDown[]>(form, "numerics")[3].DoubleValue = 25;
+                        Click(form, "buttonWrite");
+                        Assert.True(RunUntil(() => status.Text == "Written to drive"));
+                        Field<ucDoubleUpDown[]>(form, "numerics")[3].DoubleValue = 0;
+                        Click(form, "buttonRead");
+                        Assert.True(RunUntil(() => status.Text == "Read from drive"));
+                        Assert.Equal(25, form.Parameters.VelocityKi);
+                    }
+                }
+                finally
+                {
+                    App.Settings.Device_Mount = "Simulator.Mount";
+                    App.SetupSelectedDevices();
+                }
+            }
+        }
+
+        /// <summary>Runs act with the Maestro T600 mount connected to the Gold Maestro stand-in.</summary>
+        static void WithMaestroMount(Action act)
+        {
+            int port = Tests.Nancy.NancyHostTests.FreePort();
+            var stub = StandInWelteRia.Start("GoldMaestro", "GoldMaestroStandIn", port + " a01 a02 a03 a04");
+            App.DeviceProfiles.MaestroController.Settings.IPAddress.Value = "127.0.0.1:" + port;
+            App.Settings.Device_Mount = App.DeviceProfiles.MaestroT600Mount.ConfigID;
+            try
+            {
+                App.SetupSelectedDevices();
+                App.MountManager.Connect();
+                Assert.True(RunUntil(() => App.MountManager.IsConnected));
+                act();
+            }
+            finally
+            {
+                App.Settings.Device_Mount = "Simulator.Mount";
+                App.SetupSelectedDevices();
+                stub.Kill();
+            }
+        }
+
+        [Fact]
+        public void MaestroDriverOptionsStartAndStopTheMaestroLog() => WithMaestroMount(() =>
+        {
+            string logs = App.DeviceProfiles.MaestroController.Settings.StatusLogDirectory;
+            using (var form = new MaestroDriverOptionsForm())
+            {
+                form.Show();
+                Field<TextBox>(form, "textBoxDescription").Text = "formtest";
+                Click(form, "buttonStartLog");
+                Assert.True(RunUntil(() => Directory.Exists(logs) && Directory.GetFiles(logs, "*formtest.csv").Any(f => new FileInfo(f).Length > 0)));
+                Click(form, "buttonStopLog");
+                Assert.Equal("Logging stopped", Field<Label>(form, "labelStatus").Text);
+            }
+        });
+
+        [Fact]
+        public void MaestroExperimentalOptionsShowAndApplyTheServiceOptions() => WithMaestroMount(() =>
+        {
+            Assert.True(App.MaestroControllerService.Exists(out var maestro));
+            using (var form = new MaestroExperimentalFeaturesForm())
+            {
+                form.Show();
+                var useAux = Field<CheckBox>(form, "checkBoxUseAuxTimestamp");
+                Assert.Equal(maestro.UseAuxTimestampIfAvailable, useAux.Checked);
+                useAux.Checked = !useAux.Checked;
+                Field<NumericUpDown>(form, "numericFastRoundTripAttempts").Value = 7;
+                Click(form, "buttonApply");
+                Assert.Equal(useAux.Checked, maestro.UseAuxTimestampIfAvailable);
+                Assert.Equal(7, maestro.NumAttemptsToGetFastRoundTrip);
+            }
+        });
+
+        [Fact]
+        public void MainWindowMenuItemsOpenTheirWindows()
+        {
+            var main = Application.OpenForms.OfType<Ralrivik4MainForm>().Single();
+            var menus = main.MainMenuStrip.Items.OfType<ToolStripMenuItem>().ToList();
+            Action<string, string> click = (menu, item) => menus.Single(m => m.Text == menu).DropDownItems
+                .OfType<ToolStripMenuItem>().Single(i => i.Text == item).PerformClick();
+            Func<Type, bool> isOpen = type => Application.OpenForms.Cast<Form>().Any(f => f.GetType() == type && f.Visible);
+            // A modal window is answered from the message loop once shown: the camera prompt by going on without one.
+            var modal = new System.Collections.Generic.List<Form>();
+            EventHandler idle = (sender, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                {
+                    modal.Add(form);
+                    var goOn = Descendants(form).OfType<Button>().FirstOrDefault(b => b.Text == "Continue without camera");
+                    if (goOn != null) goOn.PerformClick(); else form.Close();
+                }
+            };
+            Application.Idle += idle;
+            try
+            {
+                foreach (var (menu, item, type) in new[]
+                {
+                    ("Mount", "Tracking error scatter plot", typeof(TrackingScatterPlotForm)),
+                    ("Mount", "Current target path graph", typeof(MountPathGraphForm)),
+                    ("Mount", "Multi-step goto", typeof(MultiStepGotoForm)),
+                    ("Mount", "Set pre-slew waypoint", typeof(PreSlewWaypointForm)),
+                    ("Mount", "Slew demo", typeof(SlewDemoForm)),
+                    ("Mount", "Dynamic leveling", typeof(DynamicLevelForm)),
+                    ("Mount", "Site info", typeof(SiteInfoForm)),
+                    ("Targets", "Find targets", typeof(FindTargetForm)),
+                    ("Targets", "Track asteroid/comet", typeof(AsteroidCometForm)),
+                    ("Model", "Build pointing model", typeof(BuildPointingModelForm)),
+                    ("Camera", "Filter wheel control", typeof(AscomFilterWheelForm)),
+                    ("Tools", "Network time", typeof(NetworkTimeForm)),
+                    ("Tools", "L-Mount tuning", typeof(ElmoTuningForm)),
+                    ("Tools", "Maestro driver options", typeof(MaestroDriverOptionsForm)),
+                    ("Tools", "Maestro experimental options", typeof(MaestroExperimentalFeaturesForm)),
+                    ("Tools", "EdgeController client", typeof(EdgeControllerClientTesterForm)),
+                })
+                {
+                    click(menu, item);
+                    Assert.True(isOpen(type), item);
+                }
+                click("Help", "About");
+                click("File", "Settings...");
+                Assert.Equal(new[] { typeof(global::AltaNix.Forms.ThemedMessageBox), typeof(AboutForm), typeof(global::FENREFEN.GUI.Settings.SettingsForm) }, modal.Select(f => f.GetType()));
+
+                var m42 = RaDec.FromHoursDegs(5.5, -5);
+                main.GetType().GetMethod("SkyViewer_SkyViewerMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main,
+                    new object[] { new AltAz(Angle.FromDegs(40), Angle.FromDegs(200)), m42, m42.ToHaDec(App.MountManager.LstNow), "M42", false, 0.0 });
+                Assert.True(isOpen(typeof(SelectedTargetForm)));
+            }
+            finally
+            {
+                Application.Idle -= idle;
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != main && f.Visible).ToList())
+                    form.Hide();
+                // The camera prompt is left undisposed by its caller; under Mono its finalizer would fail.
+                modal.ForEach(f => f.Dispose());
             }
         }
     }
