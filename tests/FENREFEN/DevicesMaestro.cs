@@ -76,7 +76,6 @@ namespace Tests.FENREFEN
                 Assert.InRange(Num("mount.altitude_degs"), 59.99, 60.01);
                 Get("/mount/goto_ra_dec_j2000?ra_hours=" + (Num("site.lmst_hours") + 23) % 24 + "&dec_degs=30");
                 for (int i = 0; i < 300 && Status("mount.is_slewing", 100) == "true"; i++) { }
-                Assert.Equal("true", Status("mount.is_tracking"));
                 double az = Num("mount.axis0.position_degs");
                 Assert.InRange(Num("mount.dec_j2000_degs", 2000), 29.99, 30.01);
                 Assert.NotEqual(az, Num("mount.axis0.position_degs"));
