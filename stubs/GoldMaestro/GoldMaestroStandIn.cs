@@ -7,6 +7,8 @@
 // object dictionary per axis for SDO. Every reply is computed from the request and the state.
 //
 // Start: mono GoldMaestroStandIn.exe [tcpPort=4000] [axis names, default a01 a02 a03]
+// (an axis name may carry drive parameters and switches on its inputs 1 and 2, on below or
+// above a position in counts: a01:CA[18]=1000000:CA[41]=24:in1<0:in2>0)
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -20,37 +22,72 @@ namespace GoldMaestroStandIn
     public static class Program
     {
         const short NC_OK = 0, NC_NODE_NOT_FOUND = -9, NC_NODE_DISABLED = -10, NC_NOT_SUPPORTED_FB_TYPE = -15, NC_INVALID_AXIS_ID = -173;
+        const int HM1 = ((0x3000 + 26 * ('H' - 'A') + ('M' - 'A')) << 8) | 1; // drive command HM[1] in the object dictionary
         const uint ERROR_STOP = 0x400, DISABLED = 0x200, STAND_STILL = 0x80, DISCRETE_MOTION = 0x40;
 
         class Axis
         {
             public string Name;
             public bool Powered, Error;
-            public double Position, Target, Rate;
+            public double Position, Target, Rate, Acceleration, Velocity;
             public readonly Stopwatch Clock = Stopwatch.StartNew();
             public readonly Dictionary<int, int> Sdo = new Dictionary<int, int>();
+            public readonly List<Tuple<int, bool, double>> Switches = new List<Tuple<int, bool, double>>();
 
-            /// <summary>Advances the position toward the target for the time passed since the last call.</summary>
+            /// <summary>
+            /// Advances the axis for the time passed since the last call, in 1 ms steps: the
+            /// velocity changes at the commanded acceleration (at once where none was given) toward
+            /// the commanded rate, slowing so as to stop at the target.
+            /// </summary>
             public void Update()
             {
-                double dt = Clock.Elapsed.TotalSeconds;
+                double t = Clock.Elapsed.TotalSeconds;
                 Clock.Restart();
-                double step = Rate * dt, left = Target - Position;
-                Position = Math.Abs(left) <= step ? Target : Position + Math.Sign(left) * step;
+                for (double dt; t > 0; t -= dt)
+                {
+                    dt = Math.Min(t, 0.001);
+                    double left = Target - Position, a = Acceleration > 0 ? Acceleration : double.PositiveInfinity;
+                    double wanted = left == 0 ? 0 : Math.Sign(left) * Math.Min(Rate, Math.Sqrt(2 * a * Math.Abs(left)));
+                    Velocity += Math.Max(-a * dt, Math.Min(a * dt, wanted - Velocity));
+                    Position += Velocity * dt;
+                    if (Math.Sign(Target - Position) != Math.Sign(left) || (Math.Abs(Target - Position) < 1e-6 && Math.Abs(Velocity) < a * dt))
+                    {
+                        Position = Target;
+                        Velocity = 0;
+                    }
+                }
             }
-            public bool Moving { get { return Position != Target; } }
+            public bool Moving { get { return Position != Target || Velocity != 0; } }
         }
 
         static readonly List<Axis> Axes = new List<Axis>();
         static byte OperationMode = 2; // EtherCAT pre-operational until enabled
         static IPEndPoint EventChannel;
+        static readonly Dictionary<uint, Tuple<List<uint>, List<ushort>>> BulkReads = new Dictionary<uint, Tuple<List<uint>, List<ushort>>>();
         static readonly UdpClient Udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
 
         public static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 4000;
             var names = args.Length > 1 ? new List<string>(args).GetRange(1, args.Length - 1) : new List<string> { "a01", "a02", "a03" };
-            foreach (var n in names) Axes.Add(new Axis { Name = n });
+            foreach (var n in names)
+            {
+                // name[:XY[i]=value...]: drive commands set in the axis's object dictionary
+                var parts = n.Split(':');
+                var axis = new Axis { Name = parts[0] };
+                for (int i = 1; i < parts.Length; i++)
+                {
+                    var sw = System.Text.RegularExpressions.Regex.Match(parts[i], @"^in([12])([<>])(-?\d+)$");
+                    if (sw.Success) // a switch wired to input 1 or 2, on below or above a position (counts)
+                    {
+                        axis.Switches.Add(Tuple.Create(int.Parse(sw.Groups[1].Value), sw.Groups[2].Value == ">", double.Parse(sw.Groups[3].Value)));
+                        continue;
+                    }
+                    var m = System.Text.RegularExpressions.Regex.Match(parts[i], @"^([A-Z])([A-Z])\[(\d+)\]=(-?\d+)$");
+                    axis.Sdo[((0x3000 + 26 * (m.Groups[1].Value[0] - 'A') + (m.Groups[2].Value[0] - 'A')) << 8) | int.Parse(m.Groups[3].Value)] = int.Parse(m.Groups[4].Value);
+                }
+                Axes.Add(axis);
+            }
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Console.WriteLine("Gold Maestro stand-in on 127.0.0.1:" + port + ", axes " + string.Join(" ", names));
@@ -128,6 +165,31 @@ namespace GoldMaestroStandIn
                 }
                 case 0x108D: // operation mode
                     return Reply(q, Status(NC_OK), new[] { OperationMode, (byte)0 });
+                case 0x10C9: // configure a bulk read: 32 parameter IDs, configuration, 100 axis references, their count
+                {
+                    var read = new List<uint>();
+                    for (int i = 0; i < 32 && U32(q, 8 + 4 * i) != 0; i++) read.Add(U32(q, 8 + 4 * i));
+                    var nodes = new List<ushort>();
+                    for (int i = 0; i < U16(q, 340); i++) nodes.Add(U16(q, 140 + 2 * i));
+                    BulkReads[U32(q, 136)] = Tuple.Create(read, nodes);
+                    var factors = new byte[350 * 4];
+                    for (int i = 0; i < read.Count * nodes.Count; i++) BE(1f).CopyTo(factors, 4 * i);
+                    return Reply(q, factors, Status(NC_OK));
+                }
+                case 0x10CA: // perform a bulk read: per axis, the configured parameters
+                {
+                    Tuple<List<uint>, List<ushort>> config;
+                    if (!BulkReads.TryGetValue(U32(q, 8), out config))
+                        return Reply(q, new byte[350 * 4 + 4], Status(NC_NOT_SUPPORTED_FB_TYPE));
+                    var values = new byte[350 * 4];
+                    int n = 0;
+                    foreach (ushort node in config.Item2)
+                    {
+                        Axes[node].Update();
+                        foreach (uint parameter in config.Item1) BE((uint)Parameter(Axes[node], parameter)).CopyTo(values, 4 * n++);
+                    }
+                    return Reply(q, values, BE(0u), Status(NC_OK));
+                }
                 case 0x108C: // enable operational mode
                     OperationMode = 8;
                     return Reply(q, Status(NC_OK));
@@ -141,38 +203,72 @@ namespace GoldMaestroStandIn
                 case 0x2023: // power on/off
                     ax.Powered = q[12] != 0;
                     ax.Target = ax.Position;
+                    ax.Velocity = 0;
                     return Reply(q, BE(1u), Status(NC_OK));
-                case 0x2024: // reset
+                case 0x2024: // reset (a plain status reply, no function-block handle)
                     ax.Error = false;
-                    return Reply(q, BE(1u), Status(NC_OK));
+                    return Reply(q, Status(NC_OK));
                 case 0x201B: // move absolute: position double, velocity float
                     if (!ax.Powered || ax.Error)
                         return Reply(q, BE(0u), Status(NC_NODE_DISABLED));
                     ax.Target = Double(q, 8);
                     ax.Rate = Math.Abs(Single(q, 16));
+                    ax.Acceleration = q.Length >= 24 ? Math.Abs(Single(q, 20)) : 0;
                     return Reply(q, BE(1u), Status(NC_OK));
                 case 0x2022: // stop: halt where the axis is
                     ax.Target = ax.Position;
+                    ax.Velocity = 0;
                     return Reply(q, BE(1u), Status(NC_OK));
                 case 0x2028: // read status: state, status, error, axis error, status word
                 {
-                    uint state = ax.Error ? ERROR_STOP : !ax.Powered ? DISABLED : ax.Moving ? DISCRETE_MOTION : STAND_STILL;
-                    return Reply(q, BE(state), Status(NC_OK), BE((ushort)(ax.Error ? 1 : 0)), BE(StatusWord(ax)));
+                    return Reply(q, BE(State(ax)), Status(NC_OK), BE((ushort)(ax.Error ? 1 : 0)), BE(StatusWord(ax)));
                 }
                 case 0x202E: // actual position
                     return Reply(q, BE(ax.Position), Status(NC_OK), new byte[4]);
                 case 0x2033: // actual velocity
-                    return Reply(q, BE(ax.Moving ? Math.Sign(ax.Target - ax.Position) * ax.Rate : 0.0), Status(NC_OK), new byte[4]);
+                    return Reply(q, BE(ax.Velocity), Status(NC_OK), new byte[4]);
                 case 0x203E: // SDO: data, length, slave, index, subindex, service (1 write, 2 read)
                 {
                     int key = (U16(q, 18) << 8) | q[20];
                     if (q[21] == 1) ax.Sdo[key] = (int)U32(q, 8);
+                    if (q[21] == 1 && key == HM1 && ax.Sdo[key] == 1) // homing armed (immediate): the position becomes HM[2]
+                    {
+                        int v;
+                        double shift = (ax.Sdo.TryGetValue(HM1 + 1, out v) ? v : 0) - ax.Position;
+                        ax.Position += shift;
+                        ax.Target += shift;
+                        ax.Sdo[HM1 + 6] = (int)Math.Round(ax.Position);
+                        ax.Sdo[HM1] = 0;
+                    }
                     int value = ObjectValue(ax, key);
                     udp = AsyncReply(U16(q, 2), axRef, q[21] == 2 ? value : 0);
                     return Reply(q, BE((uint)value), BE(U32(q, 12)), Status(NC_OK));
                 }
             }
             return Reply(q, Status(NC_NOT_SUPPORTED_FB_TYPE));
+        }
+
+        /// <summary>
+        /// A parameter of the axis by its MMC parameter number (state, DS402 status word, positions,
+        /// velocities, digital inputs).
+        /// </summary>
+        static int Parameter(Axis ax, uint parameter)
+        {
+            switch (parameter)
+            {
+                case 3: return (int)State(ax);
+                case 90: return StatusWord(ax);
+                case 10: case 11: return (int)Math.Round(ax.Position);
+                case 12: return (int)Math.Round(ax.Target);
+                case 13: case 14: return (int)Math.Round(ax.Velocity);
+                case 0x57: return ObjectValue(ax, 0x60FD << 8);
+            }
+            return 0;
+        }
+
+        static uint State(Axis ax)
+        {
+            return ax.Error ? ERROR_STOP : !ax.Powered ? DISABLED : ax.Moving ? DISCRETE_MOTION : STAND_STILL;
         }
 
         /// <summary>
@@ -186,7 +282,13 @@ namespace GoldMaestroStandIn
                 case 0x6041: return StatusWord(ax);
                 case 0x6061: return OperationMode;
                 case 0x6064: return (int)Math.Round(ax.Position);
+                case 0x60FD: // digital inputs: general-purpose inputs from bit 16, each on where its switch is
+                    int inputs = 0;
+                    foreach (var sw in ax.Switches)
+                        if (sw.Item2 ? ax.Position > sw.Item3 : ax.Position < sw.Item3) inputs |= 1 << (15 + sw.Item1);
+                    return inputs;
                 case 0x607A: return (int)Math.Round(ax.Target);
+                case 0x606B: return (int)Math.Round(ax.Velocity); // velocity demand
             }
             int v;
             return ax.Sdo.TryGetValue(key, out v) ? v : 0;
@@ -228,6 +330,7 @@ namespace GoldMaestroStandIn
         static byte[] Cat(byte[] a, byte[] b) { var r = new byte[a.Length + b.Length]; a.CopyTo(r, 0); b.CopyTo(r, a.Length); return r; }
         static byte[] BE(ushort v) { return new[] { (byte)(v >> 8), (byte)v }; }
         static byte[] BE(uint v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
+        static byte[] BE(float v) { var b = BitConverter.GetBytes(v); Array.Reverse(b); return b; }
         static byte[] BE(double v) { var b = BitConverter.GetBytes(v); Array.Reverse(b); return b; }
         static ushort U16(byte[] b, int o) { return (ushort)((b[o] << 8) | b[o + 1]); }
         static uint U32(byte[] b, int o) { return (uint)((b[o] << 24) | (b[o + 1] << 16) | (b[o + 2] << 8) | b[o + 3]); }
