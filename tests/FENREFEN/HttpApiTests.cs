@@ -136,6 +136,7 @@ namespace Tests.FENREFEN
             double jd = Num("mount.julian_date");
             Get("/mount/radecpath/new");
             Get($"/mount/radecpath/add_point?jd={jd - 0.01}&ra_j2000_hours=6&dec_j2000_degs=20");
+            Assert.Equal((400, "Path contains only 1 points. Must have more than 2 points"), Get("/mount/radecpath/apply"));
             Get($"/mount/radecpath/add_point?jd={jd + 0.05}&ra_j2000_hours=6.5&dec_j2000_degs=25");
             Assert.Equal(2, Get("/mount/radecpath/show").Item2.Trim().Split('\n').Length);
 
