@@ -20,6 +20,8 @@ namespace FENREFEN.GUI.Controls
             numericAzimuthDegs = new TalviRen.UserControls.ucDoubleUpDown { Width = 90, DecimalPlaces = 2, Maximum = 360 };
             Controls.Add(Column(
                 Row(MakeButton("Connect", Safe(() => App.DomeManager.Connect())), MakeButton("Disconnect", Safe(() => App.DomeManager.Disconnect()))),
+                Row(MakeButton("Enable", Safe(() => { App.DomeManager.SetRotationAxisEnabled(true); App.DomeManager.SetShutterAxisEnabled(true); })),
+                    MakeButton("Disable", Safe(() => { App.DomeManager.SetRotationAxisEnabled(false); App.DomeManager.SetShutterAxisEnabled(false); }))),
                 Row(MakeButton("Open shutter", Safe(() => App.DomeManager.OpenShutter())), MakeButton("Close shutter", Safe(() => App.DomeManager.CloseShutter())),
                     MakeButton("Stop shutter", Safe(() => App.DomeManager.StopDomeShutter()))),
                 Row(MakeLabel("Azimuth (degs)"), numericAzimuthDegs, MakeButton("Goto", Safe(() => App.DomeManager.GoToDomeRotation(numericAzimuthDegs.DoubleValue))),
