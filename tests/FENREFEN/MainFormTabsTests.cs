@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using FENREFEN;
-using FENREFEN.Settings;
+using FENREFEN.Devices.Profiles;
 using TalviRen.Hardware.Solvavo;
 using Xunit;
 
@@ -103,7 +103,7 @@ namespace Tests.FENREFEN
         [Fact]
         public void RotateTabMovesTheWelteRiaRotator()
         {
-            WithWelteRia(App.DeviceProfiles.WelteRiaController_StandardOta.Settings, s => s.Device_Rotator1 = App.DeviceProfiles.WelteRiaSeries5Rotator1.ConfigID, () =>
+            WithWelteRia(App.DeviceProfiles.WelteRiaController_StandardOta, s => s.Device_Rotator1 = App.DeviceProfiles.WelteRiaSeries5Rotator1.ConfigID, () =>
             {
                 var tab = Tab<Control>("tabPageRotate", "ucRotatorControl1");
                 Button(tab, "Connect").PerformClick();
@@ -120,7 +120,7 @@ namespace Tests.FENREFEN
         [Fact]
         public void M3TabSwitchesThePort()
         {
-            WithWelteRia(App.DeviceProfiles.WelteRiaController_LargeOta.Settings, s => s.Device_OtaAccessory1 = App.DeviceProfiles.WelteRiaOtaAccessory_LargeOta.ConfigID, () =>
+            WithWelteRia(App.DeviceProfiles.WelteRiaController_LargeOta, s => s.Device_OtaAccessory1 = App.DeviceProfiles.WelteRiaOtaAccessory_LargeOta.ConfigID, () =>
             {
                 var tab = Tab<Control>("tabPageM3", "ucM3Control1");
                 Button(tab, "Connect").PerformClick();
@@ -136,7 +136,7 @@ namespace Tests.FENREFEN
         [Fact]
         public void TemperatureTabConnectsSwitchesTheFansAndListsTheTemperatures()
         {
-            WithWelteRia(App.DeviceProfiles.WelteRiaController_LargeOta.Settings, s => s.Device_OtaAccessory1 = App.DeviceProfiles.WelteRiaOtaAccessory_LargeOta.ConfigID, () =>
+            WithWelteRia(App.DeviceProfiles.WelteRiaController_LargeOta, s => s.Device_OtaAccessory1 = App.DeviceProfiles.WelteRiaOtaAccessory_LargeOta.ConfigID, () =>
             {
                 var tab = Tab<Control>("tabPageTemperature", "ucTempControl1");
                 RunUntil(tab, () => true);
@@ -154,7 +154,7 @@ namespace Tests.FENREFEN
         [Fact]
         public void MirrorCoverTabOpensTheCover()
         {
-            WithWelteRia(App.DeviceProfiles.WelteRiaController_LargeOta.Settings, s => s.Device_MirrorCover1 = App.DeviceProfiles.WelteRiaMirrorCover_LargeOta.ConfigID, () =>
+            WithWelteRia(App.DeviceProfiles.WelteRiaController_LargeOta, s => s.Device_MirrorCover1 = App.DeviceProfiles.WelteRiaMirrorCover_LargeOta.ConfigID, () =>
             {
                 var tab = Tab<Control>("tabPageMirrorCover", "ucMirrorCoverControl1");
                 RunUntil(tab, () => true);
@@ -223,23 +223,16 @@ namespace Tests.FENREFEN
         }
 
         /// <summary>Selects the WelteRia devices on the controller, with the AUX bus stand-in running, for the job.</summary>
-        private static void WithWelteRia(global::FENREFEN.Settings.Devices.Controllers.WelteRiaControllerSettings controller, Action<Ralrivik4Settings> select, Action job)
+        private static void WithWelteRia(WelteRiaControllerDeviceProfile controller, Action<Ralrivik4Settings> select, Action job)
         {
-            int port = Tests.Nancy.NancyHostTests.FreePort();
-            var stub = StandInWelteRia.Start("WelteRiaAux", "WelteRiaAuxStandIn", port.ToString());
-            controller.ConnectionMethod.Value = ConnectionMethod.Ethernet;
-            controller.IPAddress.Value = "127.0.0.1:" + port;
-            select(App.Settings);
+            var stub = StandInWelteRia.SetUp(controller, select);
             try
             {
-                App.SetupSelectedDevices();
                 job();
             }
             finally
             {
-                App.Settings.Device_Focuser1 = App.Settings.Device_Rotator1 = App.Settings.Device_OtaAccessory1 = App.Settings.Device_MirrorCover1 = "none";
-                App.SetupSelectedDevices();
-                stub.Kill();
+                StandInWelteRia.TearDown(stub);
             }
         }
     }
