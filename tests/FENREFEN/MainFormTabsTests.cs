@@ -216,6 +216,7 @@ namespace Tests.FENREFEN
             }
             finally
             {
+                Get<Form>(_form, "_domeJogForm").Hide();
                 App.Settings.Device_Dome1 = "none";
                 App.SetupSelectedDevices();
                 stub.Kill();
