@@ -39,6 +39,9 @@ namespace Tests.FENREFEN
             disposeOwned(Form);
             Form.Close();
             Form.Dispose();
+            // Forms left undisposed are finalized now, while the display is there; at domain unload Mono's finalizers fail.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
     }
 
