@@ -309,7 +309,8 @@ namespace Tests.FENREFEN
         {
             ConnectMount();
             App.MountManager.TrackHere();
-            Assert.True(RunUntil(() => App.MountManager.IsTracking, 60000));
+            var axes = App.MountManager.MotionController.Axis;
+            Assert.True(RunUntil(() => App.MountManager.IsTracking && Math.Abs(axes[0].DistToTarget.TotalArcsec) < 1 && Math.Abs(axes[1].DistToTarget.TotalArcsec) < 1, 60000));
             using (var form = new TrackingScatterPlotForm())
             {
                 form.Show();
