@@ -124,9 +124,9 @@ namespace PWTools.ElmoTester
 		}
 
 		/// <summary>
-		/// Tries NumOptimizationIterations velocity filter sets (NumNotchFilters notches and a low
-		/// pass, random over the measured frequencies; the first try has none) and keeps the one
-		/// allowing the highest velocity gain.
+		/// Tries NumOptimizationIterations velocity filter sets (NumNotchFilters notches, random over
+		/// the measured frequencies; the first try has none) and keeps the one allowing the highest
+		/// velocity gain.
 		/// </summary>
 		public void OptimizeVelocityLoopRandom()
 		{
@@ -135,7 +135,6 @@ namespace PWTools.ElmoTester
 					tp.VelFilter[k] = new ElmoFilterParameters();
 					if (first) continue;
 					if (k < NumNotchFilters) tp.VelFilter[k].FilterType = ElmoFilterType.Notch;
-					else if (k == NumNotchFilters) tp.VelFilter[k].FilterType = ElmoFilterType.LowPass;
 					TuningOptimizer.RandomizeFilterParameters(freqs, rnd, tp.VelFilter[k]);
 				}
 			});
