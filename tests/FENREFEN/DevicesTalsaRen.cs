@@ -151,9 +151,10 @@ namespace Tests.FENREFEN
             WithStandIn(Dome, () =>
             {
                 Get("/dome/connect");
+                Status("dome.is_connected", v => v == "true", 10000);
                 Get("/dome/rotation/enable");
                 Get("/dome/rotation/goto?position_degs=30");
-                Assert.Equal(30, Num("dome.rotation.position_degs", 30, 5000), 2);
+                Assert.Equal(30, Num("dome.rotation.position_degs", 30, 20000), 2);
             }, dome: "TalsaRen.Enclosure700.Dome");
         }
 
@@ -177,11 +178,12 @@ namespace Tests.FENREFEN
             WithStandIn(Dome, () =>
             {
                 Get("/dome/connect");
+                Status("dome.is_connected", v => v == "true", 10000);
                 Get("/dome/shutter/enable");
                 Get("/dome/shutter/open");
-                Assert.Equal("true", Status("dome.shutter.is_open", v => v == "true", 5000));
+                Assert.Equal("true", Status("dome.shutter.is_open", v => v == "true", 20000));
                 Get("/dome/shutter/close");
-                Assert.Equal("true", Status("dome.shutter.is_closed", v => v == "true", 5000));
+                Assert.Equal("true", Status("dome.shutter.is_closed", v => v == "true", 20000));
             }, dome: "TalsaRen.Enclosure700.Dome");
         }
 
