@@ -153,6 +153,7 @@ namespace Tests.FENREFEN
                 Get("/dome/connect");
                 Status("dome.is_connected", v => v == "true", 10000);
                 Get("/dome/rotation/enable");
+                Status("dome.rotation.is_enabled", v => v == "true", 10000);
                 Get("/dome/rotation/goto?position_degs=30");
                 Assert.Equal(30, Num("dome.rotation.position_degs", 30, 20000), 2);
             }, dome: "TalsaRen.Enclosure700.Dome");
@@ -180,6 +181,7 @@ namespace Tests.FENREFEN
                 Get("/dome/connect");
                 Status("dome.is_connected", v => v == "true", 10000);
                 Get("/dome/shutter/enable");
+                Status("dome.shutter.is_enabled", v => v == "true", 10000);
                 Get("/dome/shutter/open");
                 Assert.Equal("true", Status("dome.shutter.is_open", v => v == "true", 20000));
                 Get("/dome/shutter/close");
