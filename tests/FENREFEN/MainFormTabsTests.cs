@@ -112,7 +112,7 @@ namespace Tests.FENREFEN
                 Button(tab, "Enable").PerformClick();
                 Get<global::TalviRen.UserControls.ucDoubleUpDown>(tab, "numericMechPosDegs").DoubleValue = 30;
                 Button(tab, "Goto").PerformClick();
-                RunUntil(tab, () => Math.Abs(rotator.GetStatus().Position - 30) < 0.01);
+                RunUntil(tab, () => Get<Label>(tab, "labelStatus").Text.Contains("position 30.000 degs, enabled"));
                 Assert.Contains("position 30.000 degs, enabled", Get<Label>(tab, "labelStatus").Text);
             });
         }
