@@ -200,7 +200,9 @@ namespace Tests.FENREFEN
 
                 Assert.Equal("OK", send("gotoaltaz\n200:00:00\n40:00:00"));
                 Assert.Equal(40, global::TalviRen.Maths.Angle.FromDms(Get<TextBox>("textBoxGotoAltitude").Text).Degs, 3);
-                Assert.True(App.MountManager.IsSlewing);
+                var slew = Stopwatch.StartNew();
+                while (Math.Abs(App.MountManager.TeleAltitude.Degs - 40) > 0.01 && slew.Elapsed.TotalSeconds < 60) Run(0.1);
+                Assert.InRange(App.MountManager.TeleAltitude.Degs, 39.99, 40.01);
                 Assert.Equal("OK", send("park"));
                 Assert.Equal("UNRECOGNIZED", send("nosuchcommand"));
             }
