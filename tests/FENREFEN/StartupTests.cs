@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using FENREFEN;
@@ -37,6 +38,8 @@ namespace Tests.FENREFEN
             Action<System.Windows.Forms.Form> disposeOwned = null;
             disposeOwned = f => { foreach (var owned in f.OwnedForms) { disposeOwned(owned); owned.Dispose(); } };
             disposeOwned(Form);
+            foreach (var open in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f != Form && !f.IsDisposed).ToList())
+                open.Dispose();
             Form.Close();
             Form.Dispose();
             // Forms left undisposed are finalized now, while the display is there; at domain unload Mono's finalizers fail.
