@@ -536,5 +536,35 @@ namespace Tests.FENREFEN
                 modal.ForEach(f => f.Dispose());
             }
         }
+
+        /// <summary>Issue 9: Tools, Temperature regulation; connected to the program's sensors (WelteRia stand-in), its M1 heater button warms the mirror, which its status and graph show.</summary>
+        [Fact]
+        public void TemperatureRegulationWindowHeatsM1AndGraphsItsTemperature()
+        {
+            var stub = StandInWelteRia.SetUp(App.DeviceProfiles.WelteRiaController_LargeOta, s => s.Device_OtaAccessory1 = App.DeviceProfiles.WelteRiaOtaAccessory_LargeOta.ConfigID);
+            Form form = null;
+            try
+            {
+                Assert.True(App.WelteRiaControllerService_LargeOta.Exists(out var service));
+                service.Connect();
+                Assert.True(RunUntil(() => App.TemperatureInterfaces.GetAllValidTempSensors().Count > 0));
+                Application.OpenForms.OfType<Ralrivik4MainForm>().Single().MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "Tools")
+                    .DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Temperature regulation").PerformClick();
+                form = Application.OpenForms.OfType<global::FENREFEN.GUI.TempManager.DewHeaterManagerMainForm>().Single();
+                Field<CheckBox>(form, "checkBoxConnectFenrefen").Checked = true;
+                Click(form, "buttonHeater1On");
+                var m1 = Field<ZedGraph.LineItem>(form, "_m1Line").Points;
+                Assert.True(RunUntil(() => m1.Count > 1 && m1[m1.Count - 1].Y > m1[0].Y + 0.3));
+                Assert.True(App.HeaterController.Exists(out var heaters));
+                Assert.Equal(100, heaters.GetStatus().GetHeater(global::FENREFEN.Services.HeaterService.HeaterRole.M1Heater).PowerPercent);
+                Assert.Contains($"Primary:       {m1[m1.Count - 1].Y:0.00} C", Field<TextBox>(form, "textBoxStatus").Text);
+                Assert.Contains("Heater1:       On", Field<TextBox>(form, "textBoxStatus").Text);
+            }
+            finally
+            {
+                form?.Close();
+                StandInWelteRia.TearDown(stub);
+            }
+        }
     }
 }

@@ -124,7 +124,9 @@ public class DewHeaterManagerMainForm : Form
 		TempMgr.Settings.Load();
 		try
 		{
-			_ascomUtil = AscomUtilities_Util.Create("ASCOM.Utilities.Util");
+			// A COM class (Windows only); off Windows no weather driver connects, so nothing needs it.
+			if (Platform.IsWindows)
+				_ascomUtil = AscomUtilities_Util.Create("ASCOM.Utilities.Util");
 		}
 		catch (Exception ex)
 		{
