@@ -559,6 +559,7 @@ namespace Tests.FENREFEN
                 Assert.Equal(100, heaters.GetStatus().GetHeater(global::FENREFEN.Services.HeaterService.HeaterRole.M1Heater).PowerPercent);
                 Assert.Contains($"Primary:       {m1[m1.Count - 1].Y:0.00} C", Field<TextBox>(form, "textBoxStatus").Text);
                 Assert.Contains("Heater1:       On", Field<TextBox>(form, "textBoxStatus").Text);
+                Assert.Equal(0, Field<ZedGraph.LineItem>(form, "_backplateLine").Points.Count); // no backplate sensor: no curve
             }
             finally
             {

@@ -252,7 +252,7 @@ public class DewHeaterManagerMainForm : Form
 		}
 		// Sentinel for "no connected interface has a valid reading for this role"; callers treat
 		// anything at or below -100 as missing, so it must stay below that limit.
-		return -99.0;
+		return -199.0;
 	}
 
 	/// <summary>
@@ -520,7 +520,7 @@ public class DewHeaterManagerMainForm : Form
 				bool heatPrimary = false;
 				bool heatSecondary = false;
 				bool coolPrimary = false;
-				// Every reading is checked against -100 because -99 (no sensor) and -999 (not
+				// Every reading is checked against -100 because -199 (no sensor) and -999 (not
 				// read) are sentinels; a heating decision made on a sentinel would compare against
 				// a fake temperature.
 				if (TempMgr.Settings.HeatRelativeToDewPoint && dewPoint > -100.0 && m1Temp > -100.0 && m1Temp - dewPoint < primaryDewPointDelta)
@@ -585,7 +585,7 @@ public class DewHeaterManagerMainForm : Form
 		}
 		textBoxStatus.Text = stringBuilder.ToString();
 		// The header is written only on the first row. Values that were never read go to the file
-		// as their sentinels (-999, -99) rather than blanks, so the columns stay numeric.
+		// as their sentinels (-999, -199) rather than blanks, so the columns stay numeric.
 		if (_csvWriter != null)
 		{
 			_csvWriter.WriteHeaderOnce("Local time", "Ambient_SOLVAVO", "Ambient_DT", "Primary", "Secondary", "Backplate", "Humidity", "Weather station temperature", "Dew point", "Heater1", "Heater2", "Fans",
