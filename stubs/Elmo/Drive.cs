@@ -12,7 +12,7 @@
 // command as CA[68..70] choose; the recorder (RV, RC, RG, RL, RR, RP, BH) samples every RG cycles of
 // TS microseconds, and TW[81] fits a sine at SE[3] to the recorded signals (WS[91..94], quality
 // WS[99], WS[100]). Homing (HM[]) captures on the encoder's index marks, every 10 degrees from 5; the
-// region sensor (input 1, IP bit 16) is high on the positive half turn (axis 0) or the negative one.
+// region sensor (input 1, IP bit 16) is high on the half turn above its edge (axis 0, azimuth) or below it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -225,10 +225,12 @@ namespace Stubs.Elmo
             return sr;
         }
 
-        /// <summary>Region sensor: high on the positive half turn for axis 0, on the negative half turn for the others.</summary>
+        /// <summary>Region sensor as 006's L-mount homing defaults expect it: high on the half turn above 7.5 degrees for
+        /// axis 0 (azimuth; index mark searched below), below 42.5 for the others (altitude, edge inside its travel; mark
+        /// searched above). The searched mark is 2.5 degrees past the edge, the other 7.5 back, beyond the stop from 10 degrees/s.</summary>
         bool RegionSensor()
         {
-            double degs = _theta / CountsPerRev * 360 % 360;
+            double degs = (_theta / CountsPerRev * 360 - (_axis == 0 ? 7.5 : 42.5)) % 360;
             if (degs > 180) degs -= 360;
             if (degs <= -180) degs += 360;
             return _axis == 0 ? degs > 0 : degs <= 0;

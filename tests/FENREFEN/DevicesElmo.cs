@@ -85,10 +85,11 @@ namespace Tests.FENREFEN
             {
                 new WebClient().DownloadString("http://127.0.0.1:18230/mount/find_home");
                 Assert.True(RunUntil(() => service.Axis[0].IsPositionInitialized && service.Axis[1].IsPositionInitialized, 60000));
-                // The index mark reads 0 (no home position set); the axis stops past it from the homing speed (5 degrees/s at SD 20: 0.625 degrees).
+                // The index mark reads 0 (no home position set); the axis stops past it from the L-mount homing speed (10 degrees/s
+                // at SD 10: 5 degrees), the azimuth searching it below its region sensor's edge, the altitude above.
                 Assert.True(RunUntil(() => Math.Abs(service.Axis[0].EstimatedMotorVelocityPerSec.Degs) + Math.Abs(service.Axis[1].EstimatedMotorVelocityPerSec.Degs) < 0.01));
-                Assert.InRange(Math.Abs(service.Axis[0].MotorPosition.Degs), 0.5, 0.7);
-                Assert.InRange(Math.Abs(service.Axis[1].MotorPosition.Degs), 0.5, 0.7);
+                Assert.InRange(service.Axis[0].MotorPosition.Degs, -5.5, -4.5);
+                Assert.InRange(service.Axis[1].MotorPosition.Degs, 4.5, 5.5);
             });
         }
 

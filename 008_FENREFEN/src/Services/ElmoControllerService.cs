@@ -389,12 +389,12 @@ namespace FENREFEN.Services
 
         private ElmoHomingScript CreateHomingScript(int i)
         {
-            var script = new ElmoHomingScript(_drive[i])
-            {
-                VelDegsPerSec = _mountSettings.MaxVelDegsPerSec / 4.0,
-                AccelDegsPerSecSqr = _mountSettings.AccelDegsPerSecSqr,
-                UseInput2RegionSensor = i == 0 && _mountSettings.Axis0HomingUseInput2,
-            };
+            var script = new ElmoHomingScript(_drive[i]);
+            if (i == 0)
+                script.SetLMountAzimuthDefaultSettings();
+            else
+                script.SetLMountAltitudeDefaultSettings();
+            script.UseInput2RegionSensor = i == 0 && _mountSettings.Axis0HomingUseInput2;
             double homeDegs = i == 0 ? _mountSettings.Axis0HomePositionDegs : _mountSettings.Axis1HomePositionDegs;
             if (homeDegs != -999.0)
                 script.SetMotorTicks = _myAxes[i].AngleToIntMotorCounts(Angle.FromDegs(homeDegs));
