@@ -89,39 +89,6 @@ namespace Tests.AutoTuner
 			Assert.Equal(DataCollectionStatus.Failed, script.Status);
 			Assert.Equal(ProgressReportItemState.Failed, script.ProgressReport.Items[0].State);
 		}
-
-		/// <summary>The main window's backup, restore and analyze pages, driven through their handlers.</summary>
-		[Fact]
-		public void MainForm_BacksUpRestoresAndAnalyzesSweeps()
-		{
-			using (var form = new AutoTunerMainForm()) {
-				Click(form, "ButtonBackUpTuning_Click");
-				Click(form, "buttonStartBackup_Click");
-				string axis0File = Control<TextBox>(form, "textBoxBackupAxis0Filename").Text;
-				Assert.Equal(0.002, ElmoTuningParameters.FromGprmFile(axis0File).VelocityGain);
-
-				App.Mount.Axis0.SetValue("KP[2]", 0.5);
-				Control<CheckBox>(form, "checkBoxRestoreAxis0Params").Checked = true;
-				Control<TextBox>(form, "textBoxRestoreAxis0Filename").Text = axis0File;
-				Click(form, "buttonRestoreFromBackup_Click");
-				Assert.Equal(0.002, App.Mount.Axis0.GetDouble("KP[2]"));
-
-				string sweeps = Paths.AutoTuner.FreqSweepDir("analyze " + Guid.NewGuid().ToString("N"));
-				Directory.CreateDirectory(sweeps);
-				string csv = Path.Combine(sweeps, "Axis1 sweep.csv");
-				var plant = new PlantSweep();
-				foreach (double f in FreqSpacing.GetFreqs(20, 2, 500)) plant.Samples.Add(new PlantSample(f, 60 - 20 * Math.Log10(f), -90));
-				File.WriteAllText(csv, plant.ToCsvString());
-				form.GetType().GetMethod("AnalyzeSweepFiles", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new[] { csv } });
-				Assert.Single(Directory.GetFiles(Path.Combine(Path.GetDirectoryName(sweeps), "Parameters"), "Axis1 tuning parameters *.tprm"));
-			}
-		}
-
-		private static void Click(Form form, string handler) =>
-			form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
-
-		private static T Control<T>(Form form, string name) =>
-			(T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 	}
 
 	public sealed class ElmoDrivesOnElmoPort : global::Tests.Stubs.ElmoStandIn
@@ -129,11 +96,11 @@ namespace Tests.AutoTuner
 		public ElmoDrivesOnElmoPort() : base(Mount.ElmoPort) { }
 	}
 
-	/// <summary>AutoTuner's Mount reaching the Elmo drive stand-in directly over UDP, one address per axis.</summary>
+	/// <summary>AutoTuner's Mount reaching the Elmo drive stand-in directly over UDP, one address per axis, and the main window's jobs on it.</summary>
 	public class AutoTunerDriveTests : IClassFixture<ElmoDrivesOnElmoPort>
 	{
 		[Fact]
-		public void Drives_OverUdp_SweepOfTheLaggingPlantOptimizesToGainsInRange()
+		public void Drives_OverUdp_SweepIsOptimizedSentBackedUpAndRestoredThroughTheMainWindow()
 		{
 			App.Settings.Mount.Value = MountInterface.UDP;
 			App.Settings.UdpIpAddressAxis0.Value = "127.0.0.1";
@@ -145,23 +112,44 @@ namespace Tests.AutoTuner
 					Axis0 = App.Mount.Axis0, Axis1 = App.Mount.Axis1, PeakSweepCurrentAmpsAxis0 = 1, MaxSlewPositionErrorDegs = 5, MaxSlewVelocityErrorDegsPerSec = 20,
 					Experiments = new List<Experiment> { new Experiment { Axis0Degs = 30, Axis1Degs = -20, AxisToScan = 0, NumPoints = 12, StartFreqHz = 50, EndFreqHz = 1250 } },
 				};
-				PlantSweep sweep = null;
-				script.SweepFinished += (axis, s) => sweep = s;
 				script.InitProgressReport();
 				while (script.Step()) System.Threading.Thread.Sleep(1);
 				Assert.Equal(DataCollectionStatus.Complete, script.Status);
 
-				// One iteration: the loops with the drive's own filters, which the plant's lag bounds.
-				var form = new ElmoGraphicalTuningForm(App.Mount.Axis0) { NumOptimizationIterations = 1 };
-				form.AddPlant(sweep);
-				form.OptimizeVelocityLoopRandom();
-				form.OptimizePositionLoopRandom();
-				ElmoTuningParameters tp = form.DataGridToTuningParameters();
-				Assert.InRange(tp.VelocityGain, 1e-4, 1e-2);
-				Assert.InRange(tp.PositionGain, 1, 1000);
+				using (var form = new AutoTunerMainForm()) {
+					Click(form, "ButtonBackUpTuning_Click");
+					Click(form, "buttonStartBackup_Click");
+					string backup = Control<TextBox>(form, "textBoxBackupAxis0Filename").Text;
+					double driveGain = App.Mount.Axis0.GetDouble("KP[2]");
+					Assert.Equal(driveGain, ElmoTuningParameters.FromGprmFile(backup).VelocityGain);
+
+					// Analyze: the saved sweep file through the window's own optimize (100,000 iterations per loop) into a .tprm file.
+					form.GetType().GetMethod("AnalyzeSweepFiles", BindingFlags.NonPublic | BindingFlags.Instance)
+						.Invoke(form, new object[] { Directory.GetFiles(Paths.AutoTuner.FreqSweepDir(script.ProjectName)) });
+					ElmoTuningParameters tp = ElmoTuningParameters.FromGprmFile(Directory.GetFiles(Paths.AutoTuner.TuningParamDir(script.ProjectName), "Axis0 tuning parameters *.tprm").Single());
+					Assert.InRange(tp.VelocityGain, 1e-4, 1e-2);
+					Assert.InRange(tp.PositionGain, 1, 1000);
+
+					Click(form, "ButtonSendAxis0_Click");
+					Assert.Equal(tp.VelocityGain, App.Mount.Axis0.GetDouble("KP[2]"), 9);
+
+					Control<CheckBox>(form, "checkBoxRestoreAxis0Params").Checked = true;
+					Control<TextBox>(form, "textBoxRestoreAxis0Filename").Text = backup;
+					Click(form, "buttonRestoreFromBackup_Click");
+					Assert.Equal(driveGain, App.Mount.Axis0.GetDouble("KP[2]"), 9);
+					// Send saved the optimized tuning to flash.
+					ElmoController.LoadFromFlash(App.Mount.Axis0);
+					Assert.Equal(tp.VelocityGain, App.Mount.Axis0.GetDouble("KP[2]"), 9);
+				}
 			} finally {
 				App.Mount.Disconnect();
 			}
 		}
+
+		private static void Click(Form form, string handler) =>
+			form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+
+		private static T Control<T>(Form form, string name) =>
+			(T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 	}
 }

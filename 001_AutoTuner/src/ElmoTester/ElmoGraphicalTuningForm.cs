@@ -140,12 +140,15 @@ namespace PWTools.ElmoTester
 			});
 		}
 
-		/// <summary>Keeps the velocity loop and tries position low-pass filters (the first try has none) for the highest position gain.</summary>
+		/// <summary>
+		/// Keeps the velocity loop and the grid's position filter types, tries random parameters for
+		/// them (None filters stay as they are; the first try keeps the grid's values) and keeps the
+		/// set allowing the highest position gain.
+		/// </summary>
 		public void OptimizePositionLoopRandom()
 		{
 			Optimize(true, (tp, rnd, freqs, first) => {
-				tp.PosFilter[0] = new ElmoFilterParameters { FilterType = first ? ElmoFilterType.None : ElmoFilterType.LowPass };
-				TuningOptimizer.RandomizeFilterParameters(freqs, rnd, tp.PosFilter[0]);
+				if (!first) foreach (ElmoFilterParameters f in tp.PosFilter) TuningOptimizer.RandomizeFilterParameters(freqs, rnd, f);
 			});
 		}
 
