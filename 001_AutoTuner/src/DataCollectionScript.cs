@@ -122,6 +122,7 @@ namespace AutoTuner
 			} else {
 				for (int i = 0; i < 2; i++) {
 					Report($"Homing axis {i}");
+					Axis(i).SendCommand("MO=1"); // homing needs the motor on, as the slews below turn it on
 					var homing = new ElmoHomingScript(Axis(i));
 					if (i == 0) homing.SetLMountAzimuthDefaultSettings(); else homing.SetLMountAltitudeDefaultSettings();
 					homing.ReportStatus += Report;
@@ -134,6 +135,8 @@ namespace AutoTuner
 						Fail($"Homing axis {i} failed: {homing.ErrorMessage}");
 						yield break;
 					}
+					// Homing ends at the index capture while the axis still stops; the slews turn the motor off and on.
+					while (Axis(i).GetInt("MS") == 2) yield return null;
 				}
 				IsHomed = true;
 			}

@@ -108,13 +108,14 @@ namespace Tests.AutoTuner
 			App.Mount.Connect(false);
 			try {
 				var script = new DataCollectionScript {
-					ProjectName = "drives " + Guid.NewGuid().ToString("N"), ProgressReport = new ProgressReport(), SkipHoming = true,
+					ProjectName = "drives " + Guid.NewGuid().ToString("N"), ProgressReport = new ProgressReport(),
 					Axis0 = App.Mount.Axis0, Axis1 = App.Mount.Axis1, PeakSweepCurrentAmpsAxis0 = 1, MaxSlewPositionErrorDegs = 5, MaxSlewVelocityErrorDegsPerSec = 20,
 					Experiments = new List<Experiment> { new Experiment { Axis0Degs = 30, Axis1Degs = -20, AxisToScan = 0, NumPoints = 12, StartFreqHz = 50, EndFreqHz = 1250 } },
 				};
 				script.InitProgressReport();
 				while (script.Step()) System.Threading.Thread.Sleep(1);
-				Assert.Equal(DataCollectionStatus.Complete, script.Status);
+				Assert.True(DataCollectionStatus.Complete == script.Status, script.ErrorMessage);
+				Assert.True(script.IsHomed);
 
 				using (var form = new AutoTunerMainForm()) {
 					Click(form, "ButtonBackUpTuning_Click");
