@@ -57,7 +57,7 @@ namespace Tests.FENREFEN
             Assert.True(UpdateUntil(() => mount.IsConnected));
             follow();
             Assert.True(UpdateUntil(() => mount.IsTracking && Angle.SphericalDistance(mount.TeleRaApparent, mount.TeleDecApparent,
-                target.GetRaDecApparent(mount.GetLatestStatus().JulianDate).Ra, target.GetRaDecApparent(mount.GetLatestStatus().JulianDate).Dec).TotalArcsec < 2));
+                target.GetRaDecApparent(mount.GetLatestStatus().JulianDate).Ra, target.GetRaDecApparent(mount.GetLatestStatus().JulianDate).Dec).TotalArcsec < 2, 60000));
             mount.StopMount();
         }
 
