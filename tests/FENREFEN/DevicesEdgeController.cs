@@ -38,10 +38,10 @@ namespace Tests.FENREFEN
         [Fact]
         public void FocuserReportsMovingAndStopsThroughTheHttpApi() => WithEdgeFocuser(() =>
         {
-            StandInAcr.Http("/focuser/connect");
-            StandInAcr.Http("/focuser/goto?target=3000");
+            StandInWelteRia.Get("/focuser/connect");
+            StandInWelteRia.Get("/focuser/goto?target=3000");
             Assert.Equal("true", StandInAcr.Status("focuser.is_moving"));
-            StandInAcr.Http("/focuser/stop");
+            StandInWelteRia.Get("/focuser/stop");
             Assert.Equal("false", StandInAcr.Status("focuser.is_moving"));
             double stopped = StandInAcr.Num("focuser.position");
             Assert.InRange(StandInAcr.Num("focuser.position"), Math.Max(1, stopped - 0.01), Math.Min(2999, stopped + 0.01));

@@ -83,7 +83,7 @@ namespace Tests.FENREFEN
         {
             WithLMount(service =>
             {
-                new WebClient().DownloadString("http://127.0.0.1:18230/mount/find_home");
+                StandInWelteRia.Get("/mount/find_home");
                 Assert.True(RunUntil(() => service.Axis[0].IsPositionInitialized && service.Axis[1].IsPositionInitialized, 60000));
                 // The index mark reads 0 (no home position set); the axis stops past it from the L-mount homing speed (10 degrees/s
                 // at SD 10: 5 degrees), the azimuth searching it below its region sensor's edge, the altitude above.

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -53,33 +51,22 @@ namespace Tests.FENREFEN
             }
         }
 
-        /// <summary>Runs the mount's loop for a while (as the headless loop does), then reads one key of the HTTP status report.</summary>
-        static string Status(string key, int updateMsec = 300)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < updateMsec) { App.MountManager.Update(); Thread.Sleep(5); }
-            return Get("/status").Split('\n').First(l => l.StartsWith(key + "=")).Substring(key.Length + 1);
-        }
-
-        static string Get(string path) => new WebClient().DownloadString("http://127.0.0.1:18230" + path);
-        static double Num(string key, int updateMsec = 300) => double.Parse(Status(key, updateMsec), CultureInfo.InvariantCulture);
-
         [Fact]
         public void T600MountConnectsEnablesSlewsAndTracks()
         {
             WithStandIn("a01:CA[18]=100000000:CA[41]=24:in1<0:in2>0 a02:CA[18]=100000000", id => App.Settings.Device_Mount = id, "Maestro.T600.Mount", () =>
             {
-                Get("/mount/connect"); Get("/mount/enable?axis=0"); Get("/mount/enable?axis=1");
-                Assert.Equal("true", Status("mount.axis0.is_enabled"));
-                Get("/mount/goto_alt_az?alt_degs=60&az_degs=30");
-                for (int i = 0; i < 300 && Status("mount.is_slewing", 100) == "true"; i++) { }
-                Assert.InRange(Num("mount.altitude_degs"), 59.99, 60.01);
-                Get("/mount/goto_ra_dec_j2000?ra_hours=" + (Num("site.lmst_hours") + 23) % 24 + "&dec_degs=30");
-                for (int i = 0; i < 300 && Status("mount.is_slewing", 100) == "true"; i++) { }
-                double az = Num("mount.axis0.position_degs");
-                Assert.InRange(Num("mount.dec_j2000_degs", 2000), 29.99, 30.01);
-                Assert.NotEqual(az, Num("mount.axis0.position_degs"));
-                Assert.Equal("true", Status("mount.is_connected"));
+                StandInWelteRia.Get("/mount/connect"); StandInWelteRia.Get("/mount/enable?axis=0"); StandInWelteRia.Get("/mount/enable?axis=1");
+                Assert.Equal("true", StandInAcr.Status("mount.axis0.is_enabled"));
+                StandInWelteRia.Get("/mount/goto_alt_az?alt_degs=60&az_degs=30");
+                for (int i = 0; i < 300 && StandInAcr.Status("mount.is_slewing", 100) == "true"; i++) { }
+                Assert.InRange(StandInAcr.Num("mount.altitude_degs"), 59.99, 60.01);
+                StandInWelteRia.Get("/mount/goto_ra_dec_j2000?ra_hours=" + (StandInAcr.Num("site.lmst_hours") + 23) % 24 + "&dec_degs=30");
+                for (int i = 0; i < 300 && StandInAcr.Status("mount.is_slewing", 100) == "true"; i++) { }
+                double az = StandInAcr.Num("mount.axis0.position_degs");
+                Assert.InRange(StandInAcr.Num("mount.dec_j2000_degs", 2000), 29.99, 30.01);
+                Assert.NotEqual(az, StandInAcr.Num("mount.axis0.position_degs"));
+                Assert.Equal("true", StandInAcr.Status("mount.is_connected"));
             });
             App.Settings.Device_Mount = "Simulator.Mount";
             App.SetupSelectedDevices();

@@ -73,16 +73,13 @@ namespace Tests.FENREFEN
             }
         }
 
-        static void Get(string path) => new WebClient().DownloadString("http://127.0.0.1:18230" + path);
-
         /// <summary>Reads one key of the status report once it meets the condition, or after the time.</summary>
         static string Status(string key, Func<string, bool> until = null, int msec = 0)
         {
             var sw = Stopwatch.StartNew();
             while (true)
             {
-                string text = new WebClient().DownloadString("http://127.0.0.1:18230/status");
-                string value = text.Split('\n').First(l => l.StartsWith(key + "=")).Substring(key.Length + 1).Trim();
+                string value = StandInWelteRia.Report(key);
                 if (sw.ElapsedMilliseconds >= msec || (until?.Invoke(value) ?? false))
                     return value;
                 Thread.Sleep(100);
@@ -97,12 +94,12 @@ namespace Tests.FENREFEN
         {
             WithStandIn("MountAxis0 MountAxis1", () =>
             {
-                Get("/mount/connect");
-                Get("/mount/enable?axis=0");
-                Get("/mount/enable?axis=1");
+                StandInWelteRia.Get("/mount/connect");
+                StandInWelteRia.Get("/mount/enable?axis=0");
+                StandInWelteRia.Get("/mount/enable?axis=1");
                 Assert.Equal("true", Status("mount.axis1.is_enabled", v => v == "true", 2000));
                 string lmst = Status("site.lmst_hours");
-                Get("/mount/goto_ra_dec_apparent?ra_hours=" + lmst + "&dec_degs=60");
+                StandInWelteRia.Get("/mount/goto_ra_dec_apparent?ra_hours=" + lmst + "&dec_degs=60");
                 Assert.Equal("true", Status("mount.is_tracking", v => v == "true", 30000));
                 Assert.InRange(double.Parse(Status("mount.altitude_degs"), CultureInfo.InvariantCulture), 75, 76);
             }, mount: "TalsaRen.T600.Mount");
@@ -113,9 +110,9 @@ namespace Tests.FENREFEN
         {
             WithStandIn("MountAxis0 MountAxis1 Focuser1", () =>
             {
-                Get("/focuser/connect");
-                Get("/focuser/enable");
-                Get("/focuser/goto?target=2000");
+                StandInWelteRia.Get("/focuser/connect");
+                StandInWelteRia.Get("/focuser/enable");
+                StandInWelteRia.Get("/focuser/goto?target=2000");
                 Assert.Equal(2000, Num("focuser.position", 2000, 5000), 2);
             }, mount: "TalsaRen.WELVARIA.Mount", focuser: "TalsaRen.PW1000Instrument.Focuser_1");
         }
@@ -125,9 +122,9 @@ namespace Tests.FENREFEN
         {
             WithStandIn("MountAxis0 MountAxis1 Rotator1", () =>
             {
-                Get("/rotator/connect");
-                Get("/rotator/enable");
-                Get("/rotator/goto_mech?degs=30");
+                StandInWelteRia.Get("/rotator/connect");
+                StandInWelteRia.Get("/rotator/enable");
+                StandInWelteRia.Get("/rotator/goto_mech?degs=30");
                 Assert.Equal(30, Num("rotator.mech_position_degs", 30, 5000), 2);
             }, mount: "TalsaRen.WELVARIA.Mount", rotator: "TalsaRen.WELVARIA.Rotator_1");
         }
@@ -150,11 +147,11 @@ namespace Tests.FENREFEN
         {
             WithStandIn(Dome, () =>
             {
-                Get("/dome/connect");
+                StandInWelteRia.Get("/dome/connect");
                 Status("dome.is_connected", v => v == "true", 10000);
-                Get("/dome/rotation/enable");
+                StandInWelteRia.Get("/dome/rotation/enable");
                 Status("dome.rotation.is_enabled", v => v == "true", 10000);
-                Get("/dome/rotation/goto?position_degs=30");
+                StandInWelteRia.Get("/dome/rotation/goto?position_degs=30");
                 Assert.Equal(30, Num("dome.rotation.position_degs", 30, 20000), 2);
             }, dome: "TalsaRen.Enclosure700.Dome");
         }
@@ -164,11 +161,11 @@ namespace Tests.FENREFEN
         {
             WithStandIn("MountAxis0 MountAxis1 " + Dome, () =>
             {
-                Get("/mount/connect");
-                Get("/dome/rotation/enable");
-                Get("/dome/rotation/goto?position_degs=30");
+                StandInWelteRia.Get("/mount/connect");
+                StandInWelteRia.Get("/dome/rotation/enable");
+                StandInWelteRia.Get("/dome/rotation/goto?position_degs=30");
                 Num("dome.rotation.position_degs", 30, 5000);
-                Get("/dome/rotation/follow");
+                StandInWelteRia.Get("/dome/rotation/follow");
                 Assert.Equal(0, Num("dome.rotation.position_degs", 0, 5000), 2);
             }, mount: "TalsaRen.T600.Mount", dome: "TalsaRen.Enclosure700.Dome");
         }
@@ -178,13 +175,13 @@ namespace Tests.FENREFEN
         {
             WithStandIn(Dome, () =>
             {
-                Get("/dome/connect");
+                StandInWelteRia.Get("/dome/connect");
                 Status("dome.is_connected", v => v == "true", 10000);
-                Get("/dome/shutter/enable");
+                StandInWelteRia.Get("/dome/shutter/enable");
                 Status("dome.shutter.is_enabled", v => v == "true", 10000);
-                Get("/dome/shutter/open");
+                StandInWelteRia.Get("/dome/shutter/open");
                 Assert.Equal("true", Status("dome.shutter.is_open", v => v == "true", 20000));
-                Get("/dome/shutter/close");
+                StandInWelteRia.Get("/dome/shutter/close");
                 Assert.Equal("true", Status("dome.shutter.is_closed", v => v == "true", 20000));
             }, dome: "TalsaRen.Enclosure700.Dome");
         }
@@ -194,13 +191,13 @@ namespace Tests.FENREFEN
         {
             WithStandIn(Dome, () =>
             {
-                Get("/dome/connect");
-                Get("/dome/fan/on");
+                StandInWelteRia.Get("/dome/connect");
+                StandInWelteRia.Get("/dome/fan/on");
                 Thread.Sleep(300);
-                Get("/dome/disconnect");
-                Get("/dome/connect");
+                StandInWelteRia.Get("/dome/disconnect");
+                StandInWelteRia.Get("/dome/connect");
                 Assert.Equal("true", Status("dome.fan0.is_on"));
-                Get("/dome/fan/off");
+                StandInWelteRia.Get("/dome/fan/off");
                 Assert.Equal("false", Status("dome.fan0.is_on"));
             }, dome: "TalsaRen.Enclosure700.Dome");
         }

@@ -22,9 +22,6 @@ namespace Tests.FENREFEN
         readonly FenrefenStartup _start;
         public StandInAcr(FenrefenStartup start) { _start = start; }
 
-        /// <summary>A GET through the program's HTTP server (the start fixture's port).</summary>
-        internal static string Http(string path) => new WebClient().DownloadString("http://127.0.0.1:18230" + path);
-
         /// <summary>The focuser routes reach the focuser through the headless start's focus control.</summary>
         static readonly HeadlessFocusControl Focus = Register();
         static HeadlessFocusControl Register() { var focus = new HeadlessFocusControl(); focus.RegisterHttpServerEvents(); return focus; }
@@ -34,10 +31,10 @@ namespace Tests.FENREFEN
         {
             var sw = Stopwatch.StartNew();
             while (sw.ElapsedMilliseconds < msec) { App.MountManager.Update(); App.RotatorManager.Iterate(); Focus.Iterate(); Thread.Sleep(5); }
-            return Http("/status").Split('\n').First(l => l.StartsWith(key + "=")).Substring(key.Length + 1).Trim();
+            return StandInWelteRia.Report(key);
         }
 
-        internal static double Num(string key) => double.Parse(Status(key), CultureInfo.InvariantCulture);
+        internal static double Num(string key, int msec = 200) => double.Parse(Status(key, msec), CultureInfo.InvariantCulture);
 
         /// <summary>The ACR stand-in as the given controller, the mount (and rotator) selected and connected over HTTP.</summary>
         static void WithAcrMount(string controller, string mount, Action job, string rotator = "none")
@@ -49,7 +46,7 @@ namespace Tests.FENREFEN
             try
             {
                 App.SetupSelectedDevices();
-                Http("/mount/connect");
+                StandInWelteRia.Get("/mount/connect");
                 StandInWelteRia.WaitFor(() => Status("mount.is_connected") == "true");
                 job();
             }
@@ -65,13 +62,13 @@ namespace Tests.FENREFEN
         [Fact]
         public void WelvariaMountSlewsAndTracksThroughTheHttpApi() => WithAcrMount("welvaria", "ACR.WELVARIA.Mount", () =>
         {
-            Http("/mount/enable?axis=0");
-            Http("/mount/enable?axis=1");
-            Http("/mount/goto_alt_az?alt_degs=35&az_degs=285");
+            StandInWelteRia.Get("/mount/enable?axis=0");
+            StandInWelteRia.Get("/mount/enable?axis=1");
+            StandInWelteRia.Get("/mount/goto_alt_az?alt_degs=35&az_degs=285");
             StandInWelteRia.WaitFor(() => Math.Abs(Num("mount.altitude_degs") - 35) < 0.01 && Math.Abs(Num("mount.azimuth_degs") - 285) < 0.01, 20000);
             Assert.InRange(Num("mount.azimuth_degs"), 284.99, 285.01);
             double dec = Num("mount.dec_j2000_degs") + 1;
-            Http(FormattableString.Invariant($"/mount/goto_ra_dec_j2000?ra_hours={Num("mount.ra_j2000_hours")}&dec_degs={dec}"));
+            StandInWelteRia.Get(FormattableString.Invariant($"/mount/goto_ra_dec_j2000?ra_hours={Num("mount.ra_j2000_hours")}&dec_degs={dec}"));
             StandInWelteRia.WaitFor(() => Status("mount.is_tracking") == "true" && Status("mount.is_slewing") == "false", 20000);
             Assert.InRange(Num("mount.dec_j2000_degs"), dec - 0.01, dec + 0.01);
         });
@@ -80,8 +77,8 @@ namespace Tests.FENREFEN
         public void Cdk700MountFindsItsHomeThroughTheHttpApi() => WithAcrMount("cdk700v2", "ACR.CDK700v2.Mount", () =>
         {
             Assert.Equal("false", Status("mount.axis1.is_position_initialized"));
-            Http("/mount/enable?axis=1");
-            Http("/mount/find_home?axis=1");
+            StandInWelteRia.Get("/mount/enable?axis=1");
+            StandInWelteRia.Get("/mount/find_home?axis=1");
             StandInWelteRia.WaitFor(() => Status("mount.axis1.is_position_initialized") == "true", 20000);
             Assert.Equal("true", Status("mount.axis1.is_position_initialized"));
         });
@@ -89,11 +86,10 @@ namespace Tests.FENREFEN
         [Fact]
         public void WelvariaHeaterWarmsItsMirrorThroughTheHttpApi() => WithAcrMount("welvaria", "ACR.WELVARIA.Mount", () =>
         {
-            Http("/heaters/set_power?role=m1&power=100");
+            StandInWelteRia.Get("/heaters/set_power?role=m1&power=100");
             StandInWelteRia.WaitFor(() => Status("heater.heater1.is_on") == "true");
             Assert.Equal("100", Status("heater.heater1.power_pct"));
-            Func<string, double> temp = key => double.Parse(Http("/temperatures/welvaria").Split('\n')
-                .First(l => l.StartsWith(key + "=")).Substring(key.Length + 1), CultureInfo.InvariantCulture);
+            Func<string, double> temp = key => double.Parse(StandInWelteRia.Report(key, StandInWelteRia.Get("/temperatures/welvaria")), CultureInfo.InvariantCulture);
             StandInWelteRia.WaitFor(() => temp("temperature.primary") > temp("temperature.ambient") + 1.5);
             Assert.True(temp("temperature.primary") > temp("temperature.ambient") + 1.5);
         });
@@ -101,9 +97,9 @@ namespace Tests.FENREFEN
         [Fact]
         public void WelvariaRotatorGoesToAnAngleThroughTheHttpApi() => WithAcrMount("welvaria", "ACR.WELVARIA.Mount", () =>
         {
-            Http("/rotator/enable");
+            StandInWelteRia.Get("/rotator/enable");
             StandInWelteRia.WaitFor(() => Status("rotator.is_enabled") == "true");
-            Http("/rotator/goto_mech?degs=60");
+            StandInWelteRia.Get("/rotator/goto_mech?degs=60");
             StandInWelteRia.WaitFor(() => Math.Abs(Num("rotator.mech_position_degs") - 60) < 0.01);
             Assert.InRange(Num("rotator.mech_position_degs"), 59.99, 60.01);
         }, "ACR.WELVARIA.Rotator_1");
@@ -132,9 +128,9 @@ namespace Tests.FENREFEN
             StandInWelteRia.WaitFor(() => { Application.DoEvents(); return form.Acr == acr; });
             Field<CheckBox>(form, "checkBoxUseBinaryJogCommands").Checked = false;
             Assert.False(acr.UseBinaryCommands);
-            Http("/mount/enable?axis=0");
-            Http("/mount/enable?axis=1");
-            Http("/mount/goto_alt_az?alt_degs=32&az_degs=283");
+            StandInWelteRia.Get("/mount/enable?axis=0");
+            StandInWelteRia.Get("/mount/enable?axis=1");
+            StandInWelteRia.Get("/mount/goto_alt_az?alt_degs=32&az_degs=283");
             StandInWelteRia.WaitFor(() => Math.Abs(Num("mount.azimuth_degs") - 283) < 0.01);
             Assert.InRange(Num("mount.altitude_degs"), 31.99, 32.01);
         });

@@ -32,7 +32,7 @@ namespace Tests.FENREFEN
             try
             {
                 App.SetupSelectedDevices();
-                StandInAcr.Http("/focuser/connect");
+                StandInWelteRia.Get("/focuser/connect");
                 StandInWelteRia.WaitFor(() => StandInAcr.Status("focuser.is_connected") == "true");
                 job();
             }
@@ -49,9 +49,9 @@ namespace Tests.FENREFEN
         public void IrfFocuserStopsThroughTheHttpApi() => WithIrfFocuser(() =>
         {
             double start = StandInAcr.Num("focuser.position");
-            StandInAcr.Http("/focuser/goto?target=" + (start + 3000));
+            StandInWelteRia.Get("/focuser/goto?target=" + (start + 3000));
             StandInWelteRia.WaitFor(() => StandInAcr.Num("focuser.position") > start + 100);
-            StandInAcr.Http("/focuser/stop");
+            StandInWelteRia.Get("/focuser/stop");
             Assert.Equal("false", StandInAcr.Status("focuser.is_moving", 1000));
             double stopped = StandInAcr.Num("focuser.position");
             Assert.InRange(StandInAcr.Num("focuser.position"), stopped - 1, Math.Min(stopped + 1, start + 2999));
@@ -60,10 +60,10 @@ namespace Tests.FENREFEN
         [Fact]
         public void SolvavoFansSwitchAndTemperaturesReadThroughTheHttpApi() => WithIrfFocuser(() =>
         {
-            StandInAcr.Http("/fans/turn_off");
+            StandInWelteRia.Get("/fans/turn_off");
             StandInWelteRia.WaitFor(() => StandInAcr.Status("fan.fan1.is_on") == "false");
             Assert.Equal("false", StandInAcr.Status("fan.fan1.is_on"));
-            StandInAcr.Http("/fans/turn_on?roles=m1");
+            StandInWelteRia.Get("/fans/turn_on?roles=m1");
             StandInWelteRia.WaitFor(() => StandInAcr.Status("fan.fan1.is_on") == "true");
             Assert.Equal("true", StandInAcr.Status("fan.fan1.is_on"));
             Assert.Equal("M1Mirror", StandInAcr.Status("temperature.sensor1.role"));
