@@ -22,7 +22,10 @@ namespace GoldMaestroStandIn
     public static class Program
     {
         const short NC_OK = 0, NC_NODE_NOT_FOUND = -9, NC_NODE_DISABLED = -10, NC_NOT_SUPPORTED_FB_TYPE = -15, NC_INVALID_AXIS_ID = -173;
-        const int HM1 = ((0x3000 + 26 * ('H' - 'A') + ('M' - 'A')) << 8) | 1; // drive command HM[1] in the object dictionary
+        static readonly int HM1 = Key('H', 'M', 1);
+
+        /// <summary>The object dictionary key (index << 8 | subindex) of drive command XY[n]: index 0x3000 + 26*(X-'A') + (Y-'A').</summary>
+        static int Key(char x, char y, int n) { return ((0x3000 + 26 * (x - 'A') + (y - 'A')) << 8) | n; }
         const uint ERROR_STOP = 0x400, DISABLED = 0x200, STAND_STILL = 0x80, DISCRETE_MOTION = 0x40;
 
         class Axis
@@ -84,7 +87,7 @@ namespace GoldMaestroStandIn
                         continue;
                     }
                     var m = System.Text.RegularExpressions.Regex.Match(parts[i], @"^([A-Z])([A-Z])\[(\d+)\]=(-?\d+)$");
-                    axis.Sdo[((0x3000 + 26 * (m.Groups[1].Value[0] - 'A') + (m.Groups[2].Value[0] - 'A')) << 8) | int.Parse(m.Groups[3].Value)] = int.Parse(m.Groups[4].Value);
+                    axis.Sdo[Key(m.Groups[1].Value[0], m.Groups[2].Value[0], int.Parse(m.Groups[3].Value))] = int.Parse(m.Groups[4].Value);
                 }
                 Axes.Add(axis);
             }
