@@ -1,8 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using FENREFEN;
 using SyreLio.GMAS.EASComponents.MMCLibDotNET;
@@ -22,14 +19,8 @@ namespace Tests.FENREFEN
         /// <summary>Starts the stand-in with the given axes on a free port.</summary>
         static Process StartStandIn(string axes, out int port)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/GoldMaestro/bin/Debug/net48/GoldMaestroStandIn.exe"));
-            var standIn = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {port} {axes}") { UseShellExecute = false, RedirectStandardOutput = true });
-            standIn.StandardOutput.ReadLine();
-            return standIn;
+            port = Tests.Nancy.NancyHostTests.FreePort();
+            return StandInWelteRia.Start("GoldMaestro", "GoldMaestroStandIn", $"{port} {axes}");
         }
 
         /// <summary>Selects the device with the stand-in running the given axes, runs the job, selects "none" again.</summary>
