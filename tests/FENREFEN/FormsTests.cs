@@ -473,13 +473,14 @@ namespace Tests.FENREFEN
             }
         });
 
+        static void ClickMenu(Form main, string menu, string item) => main.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == menu)
+            .DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == item).PerformClick();
+
         [Fact]
         public void MainWindowMenuItemsOpenTheirWindows()
         {
             var main = Application.OpenForms.OfType<Ralrivik4MainForm>().Single();
-            var menus = main.MainMenuStrip.Items.OfType<ToolStripMenuItem>().ToList();
-            Action<string, string> click = (menu, item) => menus.Single(m => m.Text == menu).DropDownItems
-                .OfType<ToolStripMenuItem>().Single(i => i.Text == item).PerformClick();
+            Action<string, string> click = (menu, item) => ClickMenu(main, menu, item);
             Func<Type, bool> isOpen = type => Application.OpenForms.Cast<Form>().Any(f => f.GetType() == type && f.Visible);
             // A modal window is answered from the message loop once shown: the camera prompt by going on without one.
             var modal = new System.Collections.Generic.List<Form>();
@@ -548,8 +549,7 @@ namespace Tests.FENREFEN
                 Assert.True(App.WelteRiaControllerService_LargeOta.Exists(out var service));
                 service.Connect();
                 Assert.True(RunUntil(() => App.TemperatureInterfaces.GetAllValidTempSensors().Count > 0));
-                Application.OpenForms.OfType<Ralrivik4MainForm>().Single().MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "Tools")
-                    .DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Temperature regulation").PerformClick();
+                ClickMenu(Application.OpenForms.OfType<Ralrivik4MainForm>().Single(), "Tools", "Temperature regulation");
                 form = Application.OpenForms.OfType<global::FENREFEN.GUI.TempManager.DewHeaterManagerMainForm>().Single();
                 Field<CheckBox>(form, "checkBoxConnectFenrefen").Checked = true;
                 Click(form, "buttonHeater1On");
