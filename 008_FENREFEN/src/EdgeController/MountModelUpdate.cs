@@ -1,6 +1,6 @@
 using NLog;
 using TalviRen.Datastruct;
-using PXPLib;
+using TalviRen.PointXP;
 using System;
 using System.Collections.Generic;
 using System.IO;

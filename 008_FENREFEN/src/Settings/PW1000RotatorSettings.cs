@@ -20,8 +20,8 @@ namespace FENREFEN.Settings
 			DefaultFilename = "PW1000Rotators.cfg";
 			DefaultDirectory = Paths.Fenrefen.Settings;
 
-			Add(out Rotator1PAOffsetDegs, "Rotator1PAOffsetDegs", 0);
-			Add(out Rotator2PAOffsetDegs, "Rotator2PAOffsetDegs", 0);
+			Add(ref Rotator1PAOffsetDegs, "Rotator1PAOffsetDegs", 0);
+			Add(ref Rotator2PAOffsetDegs, "Rotator2PAOffsetDegs", 0);
 		}
 	} 
 }

@@ -38,25 +38,25 @@ namespace FENREFEN.Settings
 			this.DefaultFilename = "WelteRia.cfg";
 			this.DefaultDirectory = TalviRen.Paths.Fenrefen.Settings;
 
-			Add(out Exists,			"Exists",				false);
-			Add(out UseFocuser,		"UseFocuser",			false);
-			Add(out UseRotator,		"UseRotator",			false);
-			Add(out UseM3, 			"UseM3", 				false);
-			Add(out FocuserVelCounts, 	"FocuserVelCounts", 	50000);
-			Add(out FocuserAccelCounts, "FocuserAccelCounts", 	100000);
+			Add(ref Exists,			"Exists",				false);
+			Add(ref UseFocuser,		"UseFocuser",			false);
+			Add(ref UseRotator,		"UseRotator",			false);
+			Add(ref UseM3, 			"UseM3", 				false);
+			Add(ref FocuserVelCounts, 	"FocuserVelCounts", 	50000);
+			Add(ref FocuserAccelCounts, "FocuserAccelCounts", 	100000);
 			// Focuser counts per micron; with this default, a 10 micron move is about 4644 counts.
-			Add(out FocuserCountsPerMicron, "FocuserCountsPerMicron", 464.4283);
-			Add(out RotatorVelCounts, 	"RotatorVelCounts", 	50000);
-			Add(out RotatorAccelCounts, "RotatorAccelCounts", 	100000);
+			Add(ref FocuserCountsPerMicron, "FocuserCountsPerMicron", 464.4283);
+			Add(ref RotatorVelCounts, 	"RotatorVelCounts", 	50000);
+			Add(ref RotatorAccelCounts, "RotatorAccelCounts", 	100000);
 			// Rotator target and readback are both scaled by this, so 90 degrees becomes
 			// round(0.25 * 3637531) = 909383 counts.
-			Add(out RotatorCountsPerRevolution, "RotatorCountsPerRevolution", 		3637531);
+			Add(ref RotatorCountsPerRevolution, "RotatorCountsPerRevolution", 		3637531);
 
 			// With the serial port used, the bus talks on this port to the controller at the given
 			// address.
-			Add(out UseSerialPort, 		"UseSerialPort", 		true);
-			Add(out SerialPort,			"SerialPort", 			"COM18");
-			Add(out ControllerAddress, 	"ControllerAddress", 	49);
+			Add(ref UseSerialPort, 		"UseSerialPort", 		true);
+			Add(ref SerialPort,			"SerialPort", 			"COM18");
+			Add(ref ControllerAddress, 	"ControllerAddress", 	49);
 		}
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using TalviRen.Datastruct;
-using TalviRen.CymeRa;
 using System.IO;
 using System.Reflection;
 
@@ -347,7 +346,7 @@ namespace TalviRen.Hardware.CymeRa
             {
                 // The checksum covers the 128 body bytes built so far. It is appended in the
                 // builder's current little-endian order, giving 130 bytes.
-                ushort checksum = CymeRaChecksums.SendConfigChecksum(builder.GetBytes());
+                ushort checksum = TalviRen.CymeRa.CymeRaChecksums.SendConfigChecksum(builder.GetBytes());
                 builder.AddUInt16(checksum);
             }
 

@@ -1,10 +1,7 @@
-using TalviRen.Util;
 using System;
 
 namespace TalviRen.Hardware.Solvavo
 {
-    public delegate void SolvavoCommLogEventHandler(string text);
-
         /// <summary>
         /// SolvavoCommLogger is a class that blindly writes all out-going and incoming
         /// data passing over a given serial connection.

@@ -12,7 +12,7 @@ namespace FENREFEN.Services.FanService
         public FanRoleNames()
         {
             Set(FanRole.M1Fans, "Primary mirror");
-            Set(FanRole.M1BackplateFans, "Rear");
+            Set(FanRole.M1RearFans, "Rear");
             Set(FanRole.M1SideFans, "Side");
             Set(FanRole.M2Fans, "Secondary mirror");
             Set(FanRole.M3Fans, "M3 mirror");
