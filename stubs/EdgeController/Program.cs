@@ -1,17 +1,13 @@
 // Stand-in for the Edge controller that 008_FENREFEN/src/EdgeController/EdgeControllerClient.cs talks to
-// (the EdgeController.General.Focuser profile and MountModelUpdate). Not the device: a plain HTTP JSON server
-// on 127.0.0.1 that checks the bearer token, keeps one focuser whose z position moves toward its target at a
-// fixed rate, and accepts and stores mount-model replacements.
+// (the EdgeController.General.Focuser profile). Not the device: a plain HTTP JSON server on 127.0.0.1 that checks
+// the bearer token and keeps one focuser whose z position moves toward its target at a fixed rate.
 // Usage: EdgeController.exe <port> [bearerToken]   (an empty token is what the program's default setting sends)
 using System;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Text;
-using System.Xml;
-using System.Xml.Linq;
 
 namespace Stubs.EdgeController
 {
@@ -21,7 +17,6 @@ namespace Stubs.EdgeController
 
         static double _position, _target;
         static DateTime _lastUpdate = DateTime.UtcNow;
-        static XElement _mountModel;
 
         static void Main(string[] args)
         {
@@ -85,14 +80,6 @@ namespace Stubs.EdgeController
                     break;
                 case "/v1/focuser/stop":
                     _target = _position;
-                    Reply(ctx, 204, null);
-                    break;
-                case "/v1/mount/replace-mount-model":
-                    using (var reader = JsonReaderWriterFactory.CreateJsonReader(Encoding.UTF8.GetBytes(body), XmlDictionaryReaderQuotas.Max))
-                    {
-                        _mountModel = XElement.Load(reader);
-                    }
-                    Console.WriteLine($"Mount model stored: {_mountModel.Element("points")?.Elements().Count() ?? 0} points");
                     Reply(ctx, 204, null);
                     break;
                 default:
