@@ -13,10 +13,12 @@ namespace Tests.FENREFEN
     [Collection("FENREFEN start")]
     public class DevicesEdgeController
     {
+        static Process _stub;
+
         static void WithEdgeFocuser(Action job)
         {
             int port = Tests.Nancy.NancyHostTests.FreePort();
-            var stub = Tests.Stubs.TalsaRenTests.StartStub("EdgeController", port + " secret");
+            var stub = _stub = Tests.Stubs.TalsaRenTests.StartStub("EdgeController", port + " secret");
             stub.StandardOutput.ReadLine();
             var settings = App.DeviceProfiles.EdgeControllerFocuser.Settings;
             settings.IPAddress.Value = "127.0.0.1:" + port;
@@ -31,7 +33,7 @@ namespace Tests.FENREFEN
             {
                 App.Settings.Device_Focuser1 = "none";
                 App.SetupSelectedDevices();
-                stub.Kill();
+                if (!stub.HasExited) stub.Kill();
             }
         }
 
@@ -57,6 +59,17 @@ namespace Tests.FENREFEN
             var sw = Stopwatch.StartNew();
             while (Math.Abs(focuser.GetStatus().Position - 1000) > 1 && sw.ElapsedMilliseconds < 10000) Thread.Sleep(50);
             Assert.InRange(focuser.GetStatus().Position, 999, 1001);
+        });
+
+        [Fact]
+        public void StoppedControllerLeavesTheFocuserDisconnectedWithItsError() => WithEdgeFocuser(() =>
+        {
+            StandInWelteRia.Get("/focuser/connect");
+            Assert.Equal("true", StandInAcr.Status("focuser.is_connected"));
+            _stub.Kill();
+            _stub.WaitForExit();
+            Assert.Equal("false", StandInAcr.Status("focuser.is_connected"));
+            Assert.Equal("true", StandInWelteRia.Report("focuser.has_error"));
         });
     }
 }

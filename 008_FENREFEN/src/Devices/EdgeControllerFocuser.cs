@@ -54,7 +54,17 @@ namespace FENREFEN.Devices
             {
                 return new BasicFocuserStatus();
             }
-            var focuserStatus = ReadFocuserStatus();
+            V1StatusComponentsResponseFocuserStatus focuserStatus;
+            try
+            {
+                focuserStatus = ReadFocuserStatus();
+            }
+            catch (Exception ex)
+            {
+                // A controller that stops answering is a lost connection, as with the other focusers.
+                _isConnected = false;
+                return new BasicFocuserStatus { ErrorMessage = ex.Message };
+            }
             return new BasicFocuserStatus
             {
                 IsEnabled = focuserStatus.Connected,
