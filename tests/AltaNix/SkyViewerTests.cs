@@ -40,5 +40,25 @@ namespace Tests.AltaNix
 				Assert.Equal("Sky position", clicked);
 			}
 		}
+
+		[Fact]
+		public void AClickedStarsHaAltAzAreOfItsApparentPlace()
+		{
+			using (var chart = new ClickableSkyViewer { Size = new Size(300, 300) })
+			{
+				chart.ObserverLocation = LatLon.FromDegs(40, 0);
+				chart.JulianDay = AstroTime.JulianDay(2026, 7, 1);
+				var vega = new SkyChartObject { Name = "Vega", RaDec = RaDec.FromHoursDegs(18.615649, 38.783689) };
+				chart.Objects.Add(vega);
+				AltAz altAz = null;
+				HaDec haDec = null;
+				chart.SkyViewerMouseClick += (a, raDec, h, name, hasMag, mag) => { altAz = a; haDec = h; };
+				chart.Click(chart.AltAzToXY(vega.RaDec.ToAltAz(chart.ObserverLocation, chart.JulianDay)));
+				var apparent = vega.RaDec.J2000ToJD(chart.JulianDay);
+				Assert.Equal(apparent.ToHaDec(chart.ObserverLocation, chart.JulianDay).Ha.Hours, haDec.Ha.Hours, 5);
+				Assert.Equal(apparent.ToAltAz(chart.ObserverLocation, chart.JulianDay).Alt.Degs, altAz.Alt.Degs, 4);
+				Assert.Equal(apparent.ToAltAz(chart.ObserverLocation, chart.JulianDay).Az.Degs, altAz.Az.Degs, 4);
+			}
+		}
 	}
 }

@@ -226,8 +226,9 @@ namespace AltaNix.Controls
 			if (nearest != null)
 			{
 				raDec = nearest.RaDec;
-				altAz = raDec.ToAltAz(ObserverLocation, jd);
-				haDec = raDec.ToHaDec(ObserverLocation, jd);
+				var apparent = raDec.J2000ToJD(jd);
+				altAz = apparent.ToAltAz(ObserverLocation, jd);
+				haDec = apparent.ToHaDec(ObserverLocation, jd);
 			}
 			else
 			{
