@@ -99,6 +99,8 @@ namespace FENREFEN
 
 			var headlessFocuser = new FENREFEN.Headless.HeadlessFocusControl();
 			headlessFocuser.RegisterHttpServerEvents();
+			new FENREFEN.Headless.HeadlessAutoFocus().RegisterHttpServerEvents();
+			bool hasWrittenAutoFocusConfig = false;
 
 			// We want to loop at a minimum rate for time-sensitive updates.
 			// But we also want to support immediate changes, so sleep a
@@ -117,6 +119,8 @@ namespace FENREFEN
 				if(tempFanHeaterTimer.ElapsedMilliseconds > 200)
 				{
 					headlessFocuser.Iterate();
+					if(!hasWrittenAutoFocusConfig)
+						hasWrittenAutoFocusConfig = FENREFEN.Headless.HeadlessAutoFocus.WriteClientConfig();
 					// As the window's regulation checkbox does, starting from the same setting.
 					if((bool)App.TempManagerSettings.AutoEnableTempRegulation)
 						App.TempManager.Update();

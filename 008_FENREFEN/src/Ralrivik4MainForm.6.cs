@@ -109,6 +109,12 @@ namespace FENREFEN
             ShowHideControls();
             UpdateMountStatusRows();
 
+            // The AutoFocus client configuration is written once, as soon as a focuser is configured.
+            if (!_hasWrittenAutoFocusConfig)
+            {
+                _hasWrittenAutoFocusConfig = Headless.HeadlessAutoFocus.WriteClientConfig();
+            }
+
             if (App.AcrControllerService.Exists(out var acr) && _acrOptionsForm.Acr != acr)
             {
                 _acrOptionsForm.Acr = acr;

@@ -159,6 +159,7 @@ namespace FENREFEN
             // read application state.
             Core.Startup();
             ucFocusControl1.RegisterHttpServerEvents();
+            new Headless.HeadlessAutoFocus().RegisterHttpServerEvents();
             SetupTcpServer();
             // This sets Gui.SkyViewer, which the find-target handlers below and the quick overlay
             // callback use.

@@ -1,6 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using FENREFEN;
 using FENREFEN.Headless;
 using Xunit;
@@ -66,6 +70,36 @@ namespace Tests.FENREFEN
             finally
             {
                 done = true;
+                TearDown(stub);
+            }
+        }
+
+        /// <summary>
+        /// /autofocus/start with no focuser, then with the focuser and no camera: each run ends at once with its reason in
+        /// the client's log; and the window's refresh writes the AutoFocus client configuration once a focuser is set up.
+        /// </summary>
+        [Fact]
+        public void AutofocusEndsWithoutACameraAndTheClientConfigurationIsWritten()
+        {
+            string[] Run() { Get("/autofocus/start?client_id=c1"); WaitFor(() => Report("autofocus.is_running") == "false"); return Get("/autofocus/log?client_id=c1").Split('\n'); }
+            Assert.Contains("Autofocus ended: no focuser connected", Run());
+
+            var stub = StandardOta(s => s.Device_Focuser1 = App.DeviceProfiles.WelteRiaSeries5Focuser1.ConfigID);
+            var form = Application.OpenForms.OfType<Ralrivik4MainForm>().Single();
+            try
+            {
+                Get("/focuser/connect");
+                WaitFor(() => Report("focuser.is_connected") == "true");
+                Assert.Equal(new[] { "Autofocus started", "Autofocus ended: no camera connected", "" }, Run());
+                Assert.Equal("false", Report("autofocus.success"));
+
+                File.Delete(global::TalviRen.Paths.AutoFocusClientConfigFile);
+                typeof(Ralrivik4MainForm).GetField("_hasWrittenAutoFocusConfig", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, false);
+                WaitFor(() => { Application.DoEvents(); return File.Exists(global::TalviRen.Paths.AutoFocusClientConfigFile); });
+                Assert.Contains("ServerPort=18230", File.ReadAllLines(global::TalviRen.Paths.AutoFocusClientConfigFile));
+            }
+            finally
+            {
                 TearDown(stub);
             }
         }
