@@ -15,7 +15,7 @@ namespace Tests.FENREFEN
     {
         static void WithEdgeFocuser(Action job)
         {
-            int port = Tests.Nancy.NancyHostTests.FreePort();
+            int port = StandInWelteRia.FreePort();
             var stub = Tests.Stubs.TalsaRenTests.StartStub("EdgeController", port + " secret");
             stub.StandardOutput.ReadLine();
             var settings = App.DeviceProfiles.EdgeControllerFocuser.Settings;

@@ -19,7 +19,7 @@ namespace Tests.FENREFEN
         /// <summary>Starts the stand-in with the given axes on a free port.</summary>
         static Process StartStandIn(string axes, out int port)
         {
-            port = Tests.Nancy.NancyHostTests.FreePort();
+            port = StandInWelteRia.FreePort();
             return StandInWelteRia.Start("GoldMaestro", "GoldMaestroStandIn", $"{port} {axes}");
         }
 

@@ -169,7 +169,7 @@ namespace Tests.FENREFEN
         [Fact]
         public void EdgeControllerTesterGetsTheStatusWithTheToken()
         {
-            int port = Tests.Nancy.NancyHostTests.FreePort();
+            int port = StandInWelteRia.FreePort();
             var stub = Tests.Stubs.TalsaRenTests.StartStub("EdgeController", port + " secret");
             stub.StandardOutput.ReadLine();
             try
@@ -422,7 +422,7 @@ namespace Tests.FENREFEN
         /// <summary>Runs act with the Maestro T600 mount connected to the Gold Maestro stand-in.</summary>
         static void WithMaestroMount(Action act)
         {
-            int port = Tests.Nancy.NancyHostTests.FreePort();
+            int port = StandInWelteRia.FreePort();
             var stub = StandInWelteRia.Start("GoldMaestro", "GoldMaestroStandIn", port + " a01 a02 a03 a04");
             App.DeviceProfiles.MaestroController.Settings.IPAddress.Value = "127.0.0.1:" + port;
             App.Settings.Device_Mount = App.DeviceProfiles.MaestroT600Mount.ConfigID;

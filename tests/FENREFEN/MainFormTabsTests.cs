@@ -67,7 +67,7 @@ namespace Tests.FENREFEN
         [Fact]
         public void FocusTabMovesTheEdgeFocuser()
         {
-            int port = Tests.Nancy.NancyHostTests.FreePort();
+            int port = StandInWelteRia.FreePort();
             var stub = Tests.Stubs.TalsaRenTests.StartStub("EdgeController", port + " secret");
             stub.StandardOutput.ReadLine();
             var settings = App.DeviceProfiles.EdgeControllerFocuser.Settings;

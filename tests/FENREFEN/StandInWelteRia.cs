@@ -41,6 +41,15 @@ namespace Tests.FENREFEN
 
         internal static double Num(string key) => double.Parse(Report(key), CultureInfo.InvariantCulture);
 
+        internal static int FreePort()
+        {
+            var l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
         internal static Process Start(string folder, string exe, string args)
         {
             string path = System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
@@ -53,7 +62,7 @@ namespace Tests.FENREFEN
         /// <summary>Points the controller at a new stand-in and sets up the devices that select chooses.</summary>
         internal static Process SetUp(WelteRiaControllerDeviceProfile controller, Action<Ralrivik4Settings> select)
         {
-            int port = Tests.Nancy.NancyHostTests.FreePort();
+            int port = FreePort();
             var stub = Start("WelteRiaAux", "WelteRiaAuxStandIn", port.ToString());
             controller.Settings.ConnectionMethod.Value = ConnectionMethod.Ethernet;
             controller.Settings.IPAddress.Value = "127.0.0.1:" + port;

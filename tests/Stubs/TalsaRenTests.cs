@@ -31,7 +31,7 @@ namespace Tests.Stubs
         /// <summary>Starts the stand-in with the given drives and connects 006's client as the service does.</summary>
         TalsaRenClient Connect(string axes)
         {
-            int port = Tests.Nancy.NancyHostTests.FreePort();
+            int port = Tests.FENREFEN.StandInWelteRia.FreePort();
             _stub = StartStub("TalsaRen", $"--port {port} {axes}");
             _stub.StandardOutput.ReadLine(); // it says where it listens once it does
             var session = new TalsaRenCommSession();

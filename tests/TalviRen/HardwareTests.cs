@@ -137,7 +137,7 @@ namespace Tests.TalviRen
         [Fact]
         public void ShutterAutoCloseAcknowledgedOnTheDrive()
         {
-            int port = Tests.Nancy.NancyHostTests.FreePort();
+            int port = Tests.FENREFEN.StandInWelteRia.FreePort();
             var stub = Tests.Stubs.TalsaRenTests.StartStub("TalsaRen", $"--port {port} DomeShutter:UI[3]=99000003,UI[8]=1");
             try
             {
