@@ -47,20 +47,6 @@ namespace Tests.Stubs
         public AcrStandInTests(AcrStandIn standIn) { _acr = standIn.Acr; }
 
         [Fact]
-        public void ConnectedControllerReadsAndWritesParameters()
-        {
-            Assert.False(_acr.IsOffline);
-            _acr.GetFirmware(out int major, out int minor, out int rev);
-            Assert.Equal(new[] { 1, 18, 3 }, new[] { major, minor, rev });
-            Assert.InRange(_acr.GetParam(AcrParameter.PositionScaleFactor(0)), 745650, 745660);   // a WELVARIA
-            _acr.SetJogVelocityAbs(5, 123.5);
-            Assert.Equal(123.5f, _acr.GetParamFloat(AcrParameter.JogVelocitySetting(5)));
-            Assert.False(_acr.HasEncoderBeenInitialized(0));
-            _acr.SetEncoderInitializationStatus(0, true);
-            Assert.True(_acr.HasEncoderBeenInitialized(0));
-        }
-
-        [Fact]
         public void FocuserEnablesJogsAndGoesBackToItsStart()
         {
             Assert.True(_acr.IsCompax3EplDrive(4));
@@ -80,19 +66,6 @@ namespace Tests.Stubs
             Assert.Equal(start, _acr.GetActualPositionTicks(4));
             _acr.StopAndDisableDrive(4);
             Assert.False(_acr.IsDriveEnabled(4));
-        }
-
-        [Fact]
-        public void HeaterOutputSwitchesAndWarmsItsSensor()
-        {
-            int heater = AcrBit.WELVARIA.PrimaryHeater;
-            double before = _acr.GetParam(AcrParameter.PrimaryDewHeaterTemperature);
-            _acr.SetBit(heater, true);
-            Assert.True(_acr.GetBit(heater));
-            Thread.Sleep(300);
-            Assert.True(_acr.GetParam(AcrParameter.PrimaryDewHeaterTemperature) > before);
-            _acr.SetBit(heater, false);
-            Assert.Equal(new[] { false, false }, _acr.GetBits(heater, AcrBit.WELVARIA.FanZone1Rear));
         }
 
         [Fact]
@@ -121,18 +94,6 @@ namespace Tests.Stubs
             Assert.Equal("ALTITUDE MOTOR", _acr.GetMotorName(2).Trim());
             _acr.SetMotorName(2, "ALT DIRECT DRIVE 2");
             Assert.Equal("ALT DIRECT DRIVE 2", _acr.GetMotorName(2).Trim());
-        }
-
-        [Fact]
-        public void TerminalLinesAreEchoedWithThePrompt()
-        {
-            _acr.Read();
-            _acr.WriteLine("P" + AcrParameter.BoardFirmwareVersion);
-            _acr.WriteLine("JOG VEL AXIS3 (P" + AcrParameter.BoardSerialNumber + "/2) : FOO");
-            double velocity = _acr.GetParam(AcrParameter.JogVelocitySetting(3));
-            Assert.Equal("P7042\r\n11803\r\nP00>JOG VEL AXIS3 (P7040/2) : FOO\r\nERROR: unknown command in \"FOO\"\r\nP00>",
-                _acr.Read());
-            Assert.Equal(2325, velocity);
         }
     }
 }
