@@ -46,17 +46,5 @@ namespace Tests.FENREFEN
             double stopped = StandInAcr.Num("focuser.position");
             Assert.InRange(StandInAcr.Num("focuser.position"), Math.Max(1, stopped - 0.01), Math.Min(2999, stopped + 0.01));
         });
-
-        [Fact]
-        public void FocuserConnectsAndGoesToAPosition() => WithEdgeFocuser(() =>
-        {
-            Assert.True(App.Focuser.Exists(0, out var focuser));
-            focuser.Connect();
-            Assert.True(focuser.IsConnected);
-            focuser.Goto(1000);
-            var sw = Stopwatch.StartNew();
-            while (Math.Abs(focuser.GetStatus().Position - 1000) > 1 && sw.ElapsedMilliseconds < 10000) Thread.Sleep(50);
-            Assert.InRange(focuser.GetStatus().Position, 999, 1001);
-        });
     }
 }

@@ -114,6 +114,11 @@ namespace Tests.FENREFEN
                 StandInWelteRia.Get("/focuser/enable");
                 StandInWelteRia.Get("/focuser/goto?target=2000");
                 Assert.Equal(2000, Num("focuser.position", 2000, 5000), 2);
+                StandInWelteRia.Get("/focuser/goto?target=0");
+                Assert.Equal("false", StandInWelteRia.Report("focuser.is_moving", StandInWelteRia.Get("/focuser/stop")));
+                double stopped = double.Parse(Status("focuser.position", null, 300), CultureInfo.InvariantCulture);
+                Assert.Equal(stopped, double.Parse(Status("focuser.position", null, 300), CultureInfo.InvariantCulture));
+                Assert.InRange(stopped, 1, 1999);
             }, mount: "TalsaRen.WELVARIA.Mount", focuser: "TalsaRen.PW1000Instrument.Focuser_1");
         }
 

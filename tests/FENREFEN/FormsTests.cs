@@ -498,6 +498,9 @@ namespace Tests.FENREFEN
             {
                 foreach (var (menu, item, type) in new[]
                 {
+                    ("File", "View active hardware", typeof(ActiveDevicesForm)),
+                    ("Mount", "Offsets", typeof(OffsetCoordinatesForm)),
+                    ("Mount", "Axis positions", typeof(AxisPositionForm)),
                     ("Mount", "Tracking error scatter plot", typeof(TrackingScatterPlotForm)),
                     ("Mount", "Current target path graph", typeof(MountPathGraphForm)),
                     ("Mount", "Multi-step goto", typeof(MultiStepGotoForm)),
@@ -507,13 +510,20 @@ namespace Tests.FENREFEN
                     ("Mount", "Site info", typeof(SiteInfoForm)),
                     ("Targets", "Find targets", typeof(FindTargetForm)),
                     ("Targets", "Track asteroid/comet", typeof(AsteroidCometForm)),
+                    ("Targets", "Track satellite", typeof(SatelliteForm)),
                     ("Model", "Build pointing model", typeof(BuildPointingModelForm)),
+                    ("Model", "Polar alignment monitor", typeof(PolarAlignmentForm)),
                     ("Camera", "Filter wheel control", typeof(AscomFilterWheelForm)),
                     ("Tools", "Network time", typeof(NetworkTimeForm)),
                     ("Tools", "L-Mount tuning", typeof(ElmoTuningForm)),
                     ("Tools", "Maestro driver options", typeof(MaestroDriverOptionsForm)),
                     ("Tools", "Maestro experimental options", typeof(MaestroExperimentalFeaturesForm)),
                     ("Tools", "EdgeController client", typeof(EdgeControllerClientTesterForm)),
+                    ("Tools", "ACR terminal", typeof(AcrTerminalForm)),
+                    ("Tools", "ACR controller settings", typeof(AcrControllerOptionsForm)),
+                    ("Tools", "L-Mount terminal", typeof(ElmoTerminalForm)),
+                    ("Tools", "Jog dome", typeof(global::AltaNix.SingleInstanceForm)),
+                    ("Tools", "Sunrise/sunset tester", typeof(SunRiseSetTesterForm)),
                 })
                 {
                     click(menu, item);

@@ -88,10 +88,12 @@ namespace Tests.FENREFEN
             Get("/mount/goto_coord_pair?c0=120&c1=50&type=altaz");
             Arrive();
             Assert.InRange(Num("mount.azimuth_degs"), 119.9, 120.1);
-            Get("/mount/goto_ra_dec_j2000?ra_hours=" + (Num("site.lmst_hours") + 23) % 24 + "&dec_degs=30");
+            double ra = (Num("site.lmst_hours") + 23) % 24;
+            Get("/mount/goto_ra_dec_j2000?ra_hours=" + ra + "&dec_degs=30");
             Arrive();
             Assert.InRange(Num("mount.dec_j2000_degs", 1000), 29.99, 30.01);
             Assert.Equal("true", Status("mount.is_tracking"));
+            Assert.InRange(Num("mount.ra_j2000_hours", 2000), ra - 0.0001, ra + 0.0001); // held there while tracking
         }
 
         [Fact]

@@ -326,23 +326,6 @@ namespace Tests.FENREFEN
         }
 
         [Fact]
-        public void MenusOpenTheirWindows()
-        {
-            foreach (var path in new[] { new[] { "Mount", "Offsets" }, new[] { "Mount", "Axis positions" }, new[] { "Targets", "Track satellite" },
-                new[] { "Model", "Polar alignment monitor" }, new[] { "Tools", "ACR terminal" }, new[] { "Tools", "ACR controller settings" },
-                new[] { "Tools", "L-Mount terminal" }, new[] { "File", "View active hardware" }, new[] { "Tools", "Jog dome" },
-                new[] { "Tools", "Sunrise/sunset tester" } })
-            {
-                var before = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
-                Menu(path);
-                Application.DoEvents();
-                var opened = Application.OpenForms.Cast<Form>().Where(f => f.Visible).Except(before).ToList();
-                Assert.True(opened.Count == 1, string.Join(" > ", path));
-                opened[0].Hide();
-            }
-        }
-
-        [Fact]
         public void StartTrackingButtonTracksHere()
         {
             ConnectAndEnable();

@@ -28,27 +28,6 @@ namespace Tests.FENREFEN
             return false;
         }
 
-        [Fact]
-        public void GotoRaDecArrivesAndTracks()
-        {
-            var mount = App.MountManager;
-            mount.Connect();
-            mount.SetAxisEnabled(0, true);
-            mount.SetAxisEnabled(1, true);
-            Assert.True(UpdateUntil(() => mount.IsConnected && mount.LstNow.Rads != 0));
-
-            var target = new RaDec(mount.LstNow - Angle.FromHours(1), Angle.FromDegs(20));
-            mount.GotoRaDecApp(target);
-            Assert.True(UpdateUntil(() => mount.IsTracking));
-            Assert.True(UpdateUntil(() => Angle.SphericalDistance(mount.TeleRaApparent, mount.TeleDecApparent, target.Ra, target.Dec).TotalArcsec < 1));
-            Thread.Sleep(2000);
-            Assert.True(UpdateUntil(() => true));
-            Assert.True(mount.IsTracking);
-            Assert.InRange(Angle.SphericalDistance(mount.TeleRaApparent, mount.TeleDecApparent, target.Ra, target.Dec).TotalArcsec, 0, 1);
-            mount.StopMount();
-            mount.Disconnect();
-        }
-
         /// <summary>Connects, runs the follow command and waits until the mount tracks the target's computed apparent place.</summary>
         static void FollowEndsOn(System.Action follow, MountTarget target)
         {

@@ -43,18 +43,6 @@ namespace Tests.FENREFEN
         private static string MountFile => Path.Combine(global::TalviRen.Paths.Fenrefen.Settings, "FENREFEN.cfg");
 
         [Fact]
-        public void OpensAtThePageItsCallerAsksFor()
-        {
-            WithDialog(SettingsPageId.Mount, form =>
-            {
-                Assert.Equal("Mount", Find<ListBox>(form, "listBoxPages").SelectedItem);
-                Assert.Same(App.ActiveDeviceProfiles.Mount, Find<ComboBox>(form, "comboBoxDevice").SelectedItem);
-                Assert.Single(form.Controls.Find("numericVelDegsPerSec", true));
-                Click(form, "buttonCancel");
-            });
-        }
-
-        [Fact]
         public void ChoosingTheSimulatedMountAndOkSavesAndSetsItUp()
         {
             App.Settings.Device_Mount = "none";

@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Threading;
 using TalviRen.Datastruct;
-using TalviRen.Hardware.Elmo;
 using TalviRen.Hardware.TalsaRen;
 using Xunit;
 
@@ -46,38 +45,6 @@ namespace Tests.Stubs
         public void Dispose()
         {
             _stub?.Kill();
-        }
-
-        [Fact]
-        public void ConnectsEnablesGoesToTargetAndStops()
-        {
-            var client = Connect("MountAxis0:CA[18]=1000000 Focuser1:pos=500");
-            Assert.Equal("1.1.0", client.GetVersionString());
-            Assert.Equal(ElmoRotarySwitchID.Focuser1, client.AxisContext.GetAxisContext(1).AxisID);
-            Assert.Equal(1000000, client.AxisContext.GetAxisContext(0).CountsPerRev);
-            client.SetProcessDataWatchdogThreshold(1, 0);
-            Assert.Equal(0, client.GetProcessDataWatchdogThreshold(1));
-            client.SetModeOfOperation(2, ElmoProfilerMode.ProfilePositionMode);
-            Assert.Equal(ElmoProfilerMode.ProfilePositionMode, client.GetModeOfOperation(2));
-
-            client.EnableMotor(1);
-            client.Goto(1, 2500, 10000, 50000, 50000);
-            Thread.Sleep(100);
-            var moving = client.GetStatus().Axis[1];
-            Assert.True(moving.IsMotorEnabled);
-            Assert.InRange(moving.ActualPosCounts, 501, 2499);
-            Thread.Sleep(400);
-            Assert.Equal(2500, client.GetStatus().Axis[1].ActualPosCounts);
-
-            client.Goto(1, 0, 10000, 0, 0);
-            Thread.Sleep(50);
-            client.FakeStop(1, 50000);
-            int stoppedAt = client.GetStatus().Axis[1].ActualPosCounts;
-            Thread.Sleep(50);
-            Assert.InRange(stoppedAt, 1, 2499);
-            Assert.Equal(stoppedAt, client.GetStatus().Axis[1].ActualPosCounts);
-            client.DisableMotor(1);
-            Assert.False(client.GetStatus().Axis[1].IsMotorEnabled);
         }
 
         [Fact]

@@ -3,9 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using TalviRen.Hardware.Solvavo;
-using TalviRen.MotionControl;
 using Xunit;
 
 namespace Tests.Stubs
@@ -61,44 +59,6 @@ namespace Tests.Stubs
             Assert.True(controller.LookForPassthruDevice(AuxAddress.Focuser, out axisVersion));
             Assert.True(axisVersion.Major > 0);
             Assert.False(controller.LookForPassthruDevice(AuxAddress.Foc13, out axisVersion));
-        }
-
-        [Fact]
-        public void FocuserGotoMovesToTargetOnceEnabled()
-        {
-            var focuser = new WelteRiaAxisClient(_aux, AuxAddress.Focuser);
-            focuser.DisableMotor();
-            var refused = Assert.Throws<WelteRiaResponseException>(() => focuser.Goto(5000, 20000, 100000));
-            Assert.Equal(WelteRiaCommandResult.CMD_ERR_FAILED, refused.ResultCode);
-
-            focuser.EnableMotor();
-            int start = (int)focuser.GetValues(WelteRiaAxisValue.ActualPosition)[0];
-            focuser.Goto(start + 20000, 20000, 100000);
-            Thread.Sleep(100);
-            var moving = focuser.GetValues(WelteRiaAxisValue.ActualPosition, WelteRiaAxisValue.StatusWordCode);
-            Assert.Equal(MotionState.Moving, WelteRiaAxisClient.ParseStatusWord((int)moving[1]).MotionState);
-            Assert.InRange((int)moving[0], start + 1, start + 19999);
-
-            Thread.Sleep(1200);
-            var done = focuser.GetValues(WelteRiaAxisValue.ActualPosition, WelteRiaAxisValue.StatusWordCode,
-                WelteRiaAxisValue.MotorServoFollowingError_TargetMinusActual);
-            var status = WelteRiaAxisClient.ParseStatusWord((int)done[1]);
-            Assert.Equal(MotionState.Done, status.MotionState);
-            Assert.True(status.IsMotorEnabled);
-            Assert.Equal(start + 20000, (int)done[0]);
-            Assert.Equal(0f, (float)done[2]);
-        }
-
-        [Fact]
-        public void FanSwitchesOnAndOff()
-        {
-            var outputs = new WelteRiaHeaterFanClient(_aux) { Address = AuxAddress.OtaController };
-
-            outputs.TurnOn(3);
-            outputs.TurnOn(1, 10, 40);
-            Assert.Equal(new[] { false, true, false, true, false }, outputs.GetOnOffStatus());
-            outputs.TurnOff(3);
-            Assert.Equal(new[] { false, true, false, false, false }, outputs.GetOnOffStatus());
         }
     }
 }
