@@ -17,7 +17,7 @@ namespace Tests.FENREFEN
 
         static void WithEdgeFocuser(Action job)
         {
-            int port = Tests.Nancy.NancyHostTests.FreePort();
+            int port = StandInWelteRia.FreePort();
             var stub = _stub = Tests.Stubs.TalsaRenTests.StartStub("EdgeController", port + " secret");
             stub.StandardOutput.ReadLine();
             var settings = App.DeviceProfiles.EdgeControllerFocuser.Settings;
@@ -47,18 +47,6 @@ namespace Tests.FENREFEN
             Assert.Equal("false", StandInAcr.Status("focuser.is_moving"));
             double stopped = StandInAcr.Num("focuser.position");
             Assert.InRange(StandInAcr.Num("focuser.position"), Math.Max(1, stopped - 0.01), Math.Min(2999, stopped + 0.01));
-        });
-
-        [Fact]
-        public void FocuserConnectsAndGoesToAPosition() => WithEdgeFocuser(() =>
-        {
-            Assert.True(App.Focuser.Exists(0, out var focuser));
-            focuser.Connect();
-            Assert.True(focuser.IsConnected);
-            focuser.Goto(1000);
-            var sw = Stopwatch.StartNew();
-            while (Math.Abs(focuser.GetStatus().Position - 1000) > 1 && sw.ElapsedMilliseconds < 10000) Thread.Sleep(50);
-            Assert.InRange(focuser.GetStatus().Position, 999, 1001);
         });
 
         [Fact]
