@@ -325,6 +325,26 @@ namespace Tests.FENREFEN
             using (var client = new TcpClient("127.0.0.1", 19230)) Assert.True(client.Connected);
         }
 
+        /// <summary>Issue 29: Tools, Run AutoTuner disconnects the mount and starts AutoTuner from its folder beside the program, which keeps running (its window open) until killed.</summary>
+        [Fact]
+        public void RunAutoTunerDisconnectsAndStartsAutoTuner()
+        {
+            ConnectAndEnable();
+            string exe = Path.Combine(global::TalviRen.Paths.CurrentExecutableDir, "AutoTuner", "AutoTuner.exe");
+            Answering("Disconnect and run AutoTuner", () => Menu("Tools", "Run AutoTuner"));
+            Run(0.3);
+            Assert.False(App.MountManager.IsConnected);
+            var autoTuner = Process.GetProcesses().Single(p => { try { return File.ReadAllText($"/proc/{p.Id}/cmdline").Contains(exe); } catch (IOException) { return false; } });
+            try
+            {
+                Assert.False(autoTuner.WaitForExit(10000));
+            }
+            finally
+            {
+                autoTuner.Kill();
+            }
+        }
+
         [Fact]
         public void MenusOpenTheirWindows()
         {
