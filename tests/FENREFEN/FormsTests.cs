@@ -205,6 +205,18 @@ namespace Tests.FENREFEN
             }
         }
 
+        /// <summary>Issue 29: the day/night and hours to sunset or sunrise that Site info, the sunrise/sunset tester and
+        /// the dew-heater manager show, at the default site in the afternoon (sun 23 degrees up) and at midnight.</summary>
+        [Fact]
+        public void SunriseSunsetTellsDayFromNight()
+        {
+            var site = new LatLon(Angle.FromDegs(33.87047), Angle.FromDegs(-118.247083));
+            var afternoon = global::FENREFEN.Services.TempManager.SunRiseSet.GetNextSunriseSunsetWithBuffer(0, 0, 0, new DateTime(2026, 12, 13, 22, 15, 0, DateTimeKind.Utc), site);
+            var midnight = global::FENREFEN.Services.TempManager.SunRiseSet.GetNextSunriseSunsetWithBuffer(0, 0, 0, new DateTime(2026, 12, 14, 8, 0, 0, DateTimeKind.Utc), site);
+            Assert.Equal((2.4, false), (Math.Round(afternoon.nextDawnDuskHours, 1), afternoon.night));
+            Assert.Equal((6.9, true), (Math.Round(midnight.nextDawnDuskHours, 1), midnight.night));
+        }
+
         [Fact]
         public void AsteroidCometFormHasTheMountFollowTheElements()
         {

@@ -103,11 +103,11 @@ namespace FENREFEN.Services.TempManager {
 
             // Determine if it is night from where the current hour angle falls
             // relative to the buffered sunrise and sunset.
-            if (currentHa > hoursUntilBufferedSunrise && currentHa < hoursUntilBufferedSunset) {
+            if (currentHa > hoursBufferedSunrise && currentHa < hoursBufferedSunset) {
                 return false;
             }
 
-            if (currentHa > hoursUntilBufferedSunset && currentHa < hoursUntilBufferedSunrise) {
+            if (currentHa > hoursBufferedSunset && currentHa < hoursBufferedSunrise) {
                 return true;
             }
 
