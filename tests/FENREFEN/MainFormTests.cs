@@ -364,6 +364,31 @@ namespace Tests.FENREFEN
             Assert.True(Get<Form>("_selectedTargetForm").Visible);
         }
 
+        /// <summary>Issue 31: Mars is on the sky chart at its J2000 place; clicked there and sent by the selected-target window's Goto, the mount follows it.</summary>
+        [Fact]
+        public void MarsClickedOnTheSkyChartIsFollowedByGoto()
+        {
+            ConnectAndEnable();
+            var chart = (global::AltaNix.Controls.ucNewSkyViewer)Get<TabPage>("tabPageSkyViewer").Controls[0];
+            chart.Invalidate();
+            using (var bitmap = new System.Drawing.Bitmap(chart.Width, chart.Height)) chart.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, chart.Width, chart.Height));
+            var mars = chart.Objects.Single(o => o.Name == "Mars");
+            var p = chart.AltAzToXY(mars.RaDec.ToAltAz(chart.ObserverLocation, chart.JulianDay));
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(chart, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)p.X, (int)p.Y, 0) });
+            var selected = Get<global::FENREFEN.Forms.SelectedTargetForm>("_selectedTargetForm");
+            ((Button)selected.GetType().GetField("buttonGoto", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(selected)).PerformClick();
+
+            var ephemeris = new global::FENREFEN.Mount.Targets.SolarSystemMountTarget(global::FENREFEN.Mount.PlanetNames.Mars, App.Settings.Site, App.Settings.HeightMeters);
+            Func<global::TalviRen.Astro.RaDec, double> arcsecFromMount = raDec =>
+                global::TalviRen.Maths.Angle.SphericalDistance(App.MountManager.TeleRaApparent, App.MountManager.TeleDecApparent, raDec.Ra, raDec.Dec).TotalArcsec;
+            var sw = Stopwatch.StartNew();
+            while (!(App.MountManager.IsTracking && arcsecFromMount(ephemeris.GetRaDecApparent(App.MountManager.GetLatestStatus().JulianDate)) < 2) && sw.Elapsed.TotalSeconds < 60) Run(0.1);
+            Assert.InRange(arcsecFromMount(ephemeris.GetRaDecApparent(App.MountManager.GetLatestStatus().JulianDate)), 0, 2);
+            Assert.InRange(arcsecFromMount(mars.RaDec.J2000ToNow()), 0, 5);
+            App.MountManager.StopMount();
+        }
+
         [Fact]
         public void ShowFullMountStatusShowsEveryStatusRow()
         {

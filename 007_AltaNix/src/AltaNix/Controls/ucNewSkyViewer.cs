@@ -9,7 +9,7 @@ namespace AltaNix.Controls
 {
 	/// <summary>
 	/// The sky chart of the main window: the sky (grids, constellation lines, galactic plane,
-	/// catalogue objects, the Sun) is drawn into a cached bitmap, remade every
+	/// catalogue objects, the Sun, the Moon and the planets) is drawn into a cached bitmap, remade every
 	/// CachedBitmapRefreshIntervalMsec; the overlays and DrawQuickOverlayCallback are drawn over
 	/// it on every repaint (InvalidateOverlays). The context menu switches the layers; the mouse
 	/// wheel zooms and dragging pans where allowed.
@@ -130,7 +130,13 @@ namespace AltaNix.Controls
 		{
 			foreach (var obj in _solarSystemObjects) Objects.Remove(obj);
 			_solarSystemObjects.Clear();
-			_solarSystemObjects.Add(new SkyChartObject { Name = "Sun", RaDec = new Sun().GetRaDec(JulianDay) });
+			// The Moon, the Sun and the planets at their J2000 places, as the other objects are.
+			var planets = new Planets(ObserverLocation.Latitude.Rads, ObserverLocation.Longitude.Rads, 0, Planets.EmbeddedResource);
+			for (int i = 0; i < planets.All.Plan.Length; i++)
+			{
+				planets.CalculatePlanetPosition(i, JulianDay);
+				_solarSystemObjects.Add(new SkyChartObject { Name = planets.All.Plan[i].Name, RaDec = RaDec.FromRads(planets.All.Plan[i].RA, planets.All.Plan[i].Dec) });
+			}
 			Objects.AddRange(_solarSystemObjects);
 		}
 
