@@ -504,6 +504,8 @@ namespace FENREFEN
 				_virtualEyepieceForm.VirtualEyepiece.ShowOrientation = true;
 			}
 
+			// The stars come from the UCAC4 catalogue that the virtual camera finds.
+			if (string.IsNullOrEmpty(ValleRa.UCAC4.UCAC4Dir)) ValleRa.UCAC4.UCAC4Dir = PlateSolveCatalog.AutoDetectUcac4CatalogPath() ?? "";
 			_virtualEyepieceForm.Show();
 		}
 

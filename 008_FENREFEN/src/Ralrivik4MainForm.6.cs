@@ -212,6 +212,23 @@ namespace FENREFEN
                     axes[1].NegativeSoftwareLimit.Degs, axes[1].PositiveSoftwareLimit.Degs);
                 _axisPositionForm.Refresh();
             }
+
+            // The virtual eyepiece shows the UCAC4 stars (the virtual camera's catalogue) around the mount's J2000 position.
+            if (_virtualEyepieceForm?.Visible == true && ValleRa.UCAC4.VerifyCatalog())
+            {
+                VirtualEyepiece eyepiece = _virtualEyepieceForm.VirtualEyepiece;
+                eyepiece.StarField.Center = new RaDec(status.TeleRa2000, status.TeleDec2000);
+                var stars = new ValleRa.UCAC4.UC4Type[20000];
+                int numStars = 0;
+                double radiusRads = Math.Sqrt(eyepiece.Width * eyepiece.Width + eyepiece.Height * eyepiece.Height) / 2 * eyepiece.StarField.ArcsecPerPixel / 206264.8;
+                ValleRa.UCAC4.MakeUC4Catalog(status.TeleRa2000.Rads, status.TeleDec2000.Rads, radiusRads, 99999, stars, ref numStars, stars.Length - 1);
+                eyepiece.StarField.Stars.Clear();
+                for (int i = 0; i < numStars; i++)
+                {
+                    eyepiece.StarField.Stars.Add(new SkyChartObject { RaDec = RaDec.FromRads(ValleRa.MathLib.MasToRad(stars[i].RAmAS), ValleRa.MathLib.MasToRad(stars[i].DecmAS)), HasMag = true, Mag = stars[i].Mag / 1000.0 });
+                }
+                eyepiece.Invalidate();
+            }
         }
 
         private void AddTemperatureGraphPoints()
