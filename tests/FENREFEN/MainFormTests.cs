@@ -367,6 +367,58 @@ namespace Tests.FENREFEN
             Assert.True(Get<Form>("_selectedTargetForm").Visible);
         }
 
+        /// <summary>Issue 31: Mars is on the sky chart at its J2000 place; clicked there and sent by the selected-target window's Goto, the mount follows it.</summary>
+        [Fact]
+        public void MarsClickedOnTheSkyChartIsFollowedByGoto()
+        {
+            ConnectAndEnable();
+            var chart = (global::AltaNix.Controls.ucNewSkyViewer)Get<TabPage>("tabPageSkyViewer").Controls[0];
+            chart.Invalidate();
+            using (var bitmap = new System.Drawing.Bitmap(chart.Width, chart.Height)) chart.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, chart.Width, chart.Height));
+            var mars = chart.Objects.Single(o => o.Name == "Mars");
+            var p = chart.AltAzToXY(mars.RaDec.ToAltAz(chart.ObserverLocation, chart.JulianDay));
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(chart, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)p.X, (int)p.Y, 0) });
+            var selected = Get<global::FENREFEN.Forms.SelectedTargetForm>("_selectedTargetForm");
+            ((Button)selected.GetType().GetField("buttonGoto", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(selected)).PerformClick();
+
+            var ephemeris = new global::FENREFEN.Mount.Targets.SolarSystemMountTarget(global::FENREFEN.Mount.PlanetNames.Mars, App.Settings.Site, App.Settings.HeightMeters);
+            Func<global::TalviRen.Astro.RaDec, double> arcsecFromMount = raDec =>
+                global::TalviRen.Maths.Angle.SphericalDistance(App.MountManager.TeleRaApparent, App.MountManager.TeleDecApparent, raDec.Ra, raDec.Dec).TotalArcsec;
+            var sw = Stopwatch.StartNew();
+            while (!(App.MountManager.IsTracking && arcsecFromMount(ephemeris.GetRaDecApparent(App.MountManager.GetLatestStatus().JulianDate)) < 2) && sw.Elapsed.TotalSeconds < 60) Run(0.1);
+            Assert.InRange(arcsecFromMount(ephemeris.GetRaDecApparent(App.MountManager.GetLatestStatus().JulianDate)), 0, 2);
+            Assert.InRange(arcsecFromMount(mars.RaDec.J2000ToNow()), 0, 5);
+            App.MountManager.StopMount();
+        }
+
+        /// <summary>Issue 31: with the mount on the Pleiades, the virtual eyepiece shows the catalogue's Alcyone where it lies from the mount's position.</summary>
+        [Fact]
+        public void VirtualEyepieceShowsTheCatalogueStarsAtTheMountsPosition()
+        {
+            // The catalogue shipped in FENREFEN's data/Kepler (the README copies it to $HOME/Kepler, where the program looks).
+            global::ValleRa.UCAC4.UCAC4Dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "Kepler");
+            ConnectAndEnable();
+            Get<TextBox>("textBoxRa").Text = "03:47:24";
+            Get<TextBox>("textBoxDec").Text = "24:06:00";
+            Get<RadioButton>("radioRaDecJ2000").Checked = true;
+            Call("buttonGotoRaDec_Click");
+            var sw = Stopwatch.StartNew();
+            while (!(App.MountManager.IsTracking && Math.Abs(App.MountManager.GetLatestStatus().TeleDec2000.Degs - 24.1) < 1e-4) && sw.Elapsed.TotalSeconds < 60) Run(0.1);
+            Menu("Targets", "Virtual eyepiece");
+            Run(0.3);
+            var form = Get<global::AltaNix.Forms.VirtualEyepieceForm>("_virtualEyepieceForm");
+            var eyepiece = form.VirtualEyepiece;
+            using (var bitmap = new System.Drawing.Bitmap(eyepiece.Width, eyepiece.Height))
+            {
+                eyepiece.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, eyepiece.Width, eyepiece.Height));
+                // Alcyone (RA 3h47m29.08s, Dec +24d06m18.5s) is 69.6" east and 18.5" north of the centre: at 2.5" a pixel, 28 left and 7 up.
+                Assert.Equal(System.Drawing.Color.White.ToArgb(), bitmap.GetPixel(eyepiece.Width / 2 - 28, eyepiece.Height / 2 - 7).ToArgb());
+            }
+            form.Hide();
+            App.MountManager.StopMount();
+        }
+
         [Fact]
         public void ShowFullMountStatusShowsEveryStatusRow()
         {
