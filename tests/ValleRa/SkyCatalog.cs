@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ValleRa;
 using Xunit;
 
@@ -43,6 +44,10 @@ namespace Tests.ValleRa
         public static void Use()
         {
             MatchLib.SetCatalogLocation(Dir);
+            // The reader keeps the first index it reads (a zero at [10,10] means "not read yet"): drop one that another
+            // test read from another catalogue (FENREFEN's data/Kepler).
+            foreach (string index in new[] { "UC4Index", "UC4Mag14Index" })
+                typeof(UCAC4).GetField(index, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new int[181, 361]);
             MatchLib.EnableTriangleMatch = true;
             MatchLib.EnableLocalOrcaMatch = MatchLib.EnableAllSkyMatch = false;
         }
