@@ -392,29 +392,42 @@ namespace Tests.FENREFEN
             App.MountManager.StopMount();
         }
 
-        /// <summary>Issue 31: with the mount on the Pleiades, the virtual eyepiece shows the catalogue's Alcyone where it lies from the mount's position.</summary>
+        /// <summary>Issue 31: with the mount on the Pleiades, the virtual eyepiece shows the catalogue's Alcyone where it lies from the mount's position.
+        /// Issue 34: sent on to RA 22h Dec +10, where the catalogue has no stars, the field stays empty, and back on the Pleiades Alcyone returns.</summary>
         [Fact]
         public void VirtualEyepieceShowsTheCatalogueStarsAtTheMountsPosition()
         {
             // The catalogue shipped in FENREFEN's data/Kepler (the README copies it to $HOME/Kepler, where the program looks).
             global::ValleRa.UCAC4.UCAC4Dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "Kepler");
             ConnectAndEnable();
-            Get<TextBox>("textBoxRa").Text = "03:47:24";
-            Get<TextBox>("textBoxDec").Text = "24:06:00";
-            Get<RadioButton>("radioRaDecJ2000").Checked = true;
-            Call("buttonGotoRaDec_Click");
-            var sw = Stopwatch.StartNew();
-            while (!(App.MountManager.IsTracking && Math.Abs(App.MountManager.GetLatestStatus().TeleDec2000.Degs - 24.1) < 1e-4) && sw.Elapsed.TotalSeconds < 60) Run(0.1);
+            Action<string, string, double> gotoJ2000 = (ra, dec, decDegs) =>
+            {
+                Get<TextBox>("textBoxRa").Text = ra;
+                Get<TextBox>("textBoxDec").Text = dec;
+                Get<RadioButton>("radioRaDecJ2000").Checked = true;
+                Call("buttonGotoRaDec_Click");
+                var sw = Stopwatch.StartNew();
+                do Run(0.1); while (!(App.MountManager.IsTracking && Math.Abs(App.MountManager.GetLatestStatus().TeleDec2000.Degs - decDegs) < 1e-4) && sw.Elapsed.TotalSeconds < 60);
+            };
+            gotoJ2000("03:47:24", "24:06:00", 24.1);
             Menu("Targets", "Virtual eyepiece");
             Run(0.3);
             var form = Get<global::AltaNix.Forms.VirtualEyepieceForm>("_virtualEyepieceForm");
             var eyepiece = form.VirtualEyepiece;
-            using (var bitmap = new System.Drawing.Bitmap(eyepiece.Width, eyepiece.Height))
+            Action alcyoneShown = () =>
             {
-                eyepiece.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, eyepiece.Width, eyepiece.Height));
-                // Alcyone (RA 3h47m29.08s, Dec +24d06m18.5s) is 69.6" east and 18.5" north of the centre: at 2.5" a pixel, 28 left and 7 up.
-                Assert.Equal(System.Drawing.Color.White.ToArgb(), bitmap.GetPixel(eyepiece.Width / 2 - 28, eyepiece.Height / 2 - 7).ToArgb());
-            }
+                using (var bitmap = new System.Drawing.Bitmap(eyepiece.Width, eyepiece.Height))
+                {
+                    eyepiece.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, eyepiece.Width, eyepiece.Height));
+                    // Alcyone (RA 3h47m29.08s, Dec +24d06m18.5s) is 69.6" east and 18.5" north of the centre: at 2.5" a pixel, 28 left and 7 up.
+                    Assert.Equal(System.Drawing.Color.White.ToArgb(), bitmap.GetPixel(eyepiece.Width / 2 - 28, eyepiece.Height / 2 - 7).ToArgb());
+                }
+            };
+            alcyoneShown();
+            gotoJ2000("22:00:00", "10:00:00", 10);
+            Assert.Empty(eyepiece.StarField.Stars);
+            gotoJ2000("03:47:24", "24:06:00", 24.1);
+            alcyoneShown();
             form.Hide();
             App.MountManager.StopMount();
         }

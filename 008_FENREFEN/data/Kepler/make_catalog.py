@@ -3,7 +3,7 @@
 records: SeqNum, RA mas, Dec mas as int32; Mag mmag, RA PM, Dec PM, flags as int16, little endian).
 It holds stars around RA 1 deg, Dec +60.5 deg (zone Z150), the Pleiades' brightest (Z113, Z114), one star
 each in Z000 and Z179, which the catalogue check asks for, and one in Z010 below RA 10 deg, so that the index's
-[10, 10] entry is not the 0 that tells the reader its index is not read yet.
+[10, 10] entry is not the 0 that tells the reader its index is not read yet. The other zone files are written empty.
 Index.UC4 is the reader's whole 181 x 361 int32 table, written degree by degree (the reader
 reads all of it, so it can't be shorter): for each zone and RA degree, the number of the zone's stars
 below that RA. The Orca pattern files hold one empty record each (the camera does not plate solve).
@@ -28,8 +28,8 @@ os.makedirs("UC4", exist_ok=True)
 os.makedirs("Orca", exist_ok=True)
 seq = 1
 counts = {}
-for zone in sorted(stars):
-    zone_stars = sorted(stars[zone])
+for zone in range(180):  # every zone file, as in a full UCAC4: the reader opens the file of each zone in the field
+    zone_stars = sorted(stars.get(zone, []))
     with open("UC4/Z%03d.UC4" % zone, "wb") as f:
         for ra, dec, mag in zone_stars:
             f.write(struct.pack("<iiihhhh", seq, round(ra * 3600000), round(dec * 3600000), mag, 0, 0, 0))
