@@ -7,6 +7,8 @@ using System.Threading;
 using System.Windows.Forms;
 using FENREFEN;
 using FENREFEN.Headless;
+using SimpleFits;
+using TalviRen.Drivers.Camera;
 using Xunit;
 using static Tests.FENREFEN.StandInWelteRia;
 
@@ -100,6 +102,47 @@ namespace Tests.FENREFEN
             }
             finally
             {
+                TearDown(stub);
+            }
+        }
+
+        /// <summary>A camera driver that is not connected; each exposure is ready at once with a value above 32767.</summary>
+        class Camera : CameraDriver
+        {
+            public override void Connect() => IsConnected = true;
+            public override void Disconnect() => IsConnected = false;
+            public override void Dispose() { }
+            public override void BeginExposure(ExposureParameters parameters) => ExposureState = ExposureState.ReadyForDownload;
+            public override void AbortExposure() => ExposureState = ExposureState.Idle;
+            public override int[,] DownloadImageYX() { ExposureState = ExposureState.Idle; return new[,] { { 100, 40000 } }; }
+            public override ExposureState ExposureState { get; protected set; }
+        }
+
+        /// <summary>
+        /// /autofocus/start connects the configured camera, saves the focus series without clipping it, and shows no
+        /// best position of an earlier run while it runs.
+        /// </summary>
+        [Fact]
+        public void AutofocusConnectsTheCameraAndSavesTheSeries()
+        {
+            var stub = StandardOta(s => s.Device_Focuser1 = App.DeviceProfiles.WelteRiaSeries5Focuser1.ConfigID);
+            var camera = new Camera();
+            App.Camera.Set(camera);
+            App.HttpServer.AutofocusBestPosition = 1234; // as an earlier run leaves it
+            string folder = Path.Combine(global::TalviRen.Paths.Fenrefen.Images, "AutoFocus");
+            try
+            {
+                Get("/focuser/connect");
+                WaitFor(() => Report("focuser.is_connected") == "true");
+                Get("/focuser/enable");
+                Assert.Equal("0", Report("autofocus.best_position", Get("/autofocus/start?client_id=c1")));
+                WaitFor(() => Report("autofocus.is_running") == "false", 60000);
+                Assert.Contains("Saved " + Path.Combine(folder, "AutoFocus_05.fit"), Get("/autofocus/log?client_id=c1"));
+                Assert.Equal(40000, new FitsImage(Path.Combine(folder, "AutoFocus_01.fit")).PixelsYX[0, 1]);
+            }
+            finally
+            {
+                App.Camera.Remove(camera);
                 TearDown(stub);
             }
         }

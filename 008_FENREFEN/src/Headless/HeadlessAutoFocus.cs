@@ -48,6 +48,7 @@ namespace FENREFEN.Headless
             }
             _stopRequested = false;
             App.HttpServer.AutofocusSuccess = false;
+            App.HttpServer.AutofocusBestPosition = App.HttpServer.AutofocusTolerance = 0;
             // Set here, before the run's thread starts, so the start route's wait sees it.
             App.HttpServer.IsAutofocusRunning = true;
             Task.Run(() =>
@@ -75,7 +76,19 @@ namespace FENREFEN.Headless
                 Log("Autofocus ended: no focuser connected");
                 return;
             }
-            if (!App.Camera.Exists(out CameraDriver camera) || !camera.IsConnected)
+            if (App.Camera.Exists(out CameraDriver camera) && !camera.IsConnected)
+            {
+                try
+                {
+                    camera.Connect();
+                }
+                catch (Exception ex)
+                {
+                    Log("Autofocus ended: unable to connect to camera: " + ex.Message);
+                    return;
+                }
+            }
+            if (camera == null || !camera.IsConnected)
             {
                 Log("Autofocus ended: no camera connected");
                 return;
@@ -107,7 +120,7 @@ namespace FENREFEN.Headless
                 double[,] pixelsYX = new double[pixels.GetLength(0), pixels.GetLength(1)];
                 Array.Copy(pixels, pixelsYX, pixels.Length);
                 string filename = Path.Combine(folder, $"AutoFocus_{i + 1:00}.fit");
-                new FitsImage(pixelsYX, FitsDataType.Double).SaveFile(filename, 16);
+                new FitsImage(pixelsYX, FitsDataType.Double).SaveFile(filename, -32);
                 Log("Saved " + filename);
                 if (firstImage == null) firstImage = filename;
             }
