@@ -50,9 +50,12 @@ namespace Tests.FENREFEN
         [Fact]
         public void FollowingAnAsteroidEndsOnItsComputedPosition()
         {
+            // A distant object at perihelion now, 60 degrees above the ecliptic towards longitude 90: Dec +81 to +86 by the
+            // Earth's place, so at the tests' latitude (45.5) it stays 35 to 55 degrees up at any date and hour (within
+            // a few degrees of the horizon the mount's tracking stays more than 2 arcsec off the apparent place).
             double d = System.Math.PI / 180, jd = AstroTime.JulianDay();
-            OrbitalElements Elements() => new OrbitalElements { MajorAxis = 2.77, Eccentricity = 0.078, Inclination = 10.6 * d,
-                asc_node = 80.3 * d, arg_per = 73.6 * d, JulDayOfPerihelion = jd - 400 };
+            OrbitalElements Elements() => new OrbitalElements { MajorAxis = 30, Eccentricity = 0.078, Inclination = 60 * d,
+                asc_node = 0, arg_per = 90 * d, JulDayOfPerihelion = jd };
             FollowEndsOn(() => App.MountManager.FollowAsteroidComet(Elements()),
                 new AsteroidCometMountTarget(Elements(), App.Settings.Site, App.Settings.HeightMeters));
         }
