@@ -34,8 +34,9 @@ namespace FENREFEN.Server
         public void StartListening()
         {
             IPAddress address = App.Settings.TcpServerAllowExternalConnections ? IPAddress.Any : IPAddress.Loopback;
-            _listener = new TcpListener(address, Port);
-            _listener.Start();
+            TcpListener listener = new TcpListener(address, Port);
+            listener.Start();
+            _listener = listener;
             Thread listenerThread = new Thread(Listen);
             listenerThread.Name = "TcpServerListenerThread";
             listenerThread.IsBackground = true;

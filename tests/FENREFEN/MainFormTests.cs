@@ -319,6 +319,7 @@ namespace Tests.FENREFEN
         [Fact]
         public void TcpServerMenuItemsStopAndStartListening()
         {
+            Assert.Throws<SocketException>(() => App.TcpServer.StartListening());
             Menu("Tools", "Stop TCP server");
             Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", 19230));
             Menu("Tools", "Start TCP server");
