@@ -48,6 +48,8 @@ namespace Tests.FENREFEN
             Get<Button>("buttonConnect").PerformClick();
             Get<Button>("buttonEnableAxis0").PerformClick();
             Get<Button>("buttonEnableAxis1").PerformClick();
+            // As in MountTests' FollowEndsOn: without refraction the read-back place is exact also where Mars or the Pleiades have set.
+            App.MountManager.PointXP.EnableRefraction = false;
             Run(0.5);
         }
 

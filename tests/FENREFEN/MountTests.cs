@@ -32,6 +32,9 @@ namespace Tests.FENREFEN
         static void FollowEndsOn(System.Action follow, MountTarget target)
         {
             var mount = App.MountManager;
+            // Without refraction the read-back apparent place is exact at any altitude (PointXP's inverse refraction is 2" to
+            // 100" off from 1.25 to 5.4 degrees below the horizon, where the target may be).
+            mount.PointXP.EnableRefraction = false;
             mount.Connect();
             Assert.True(UpdateUntil(() => mount.IsConnected));
             follow();
@@ -51,8 +54,7 @@ namespace Tests.FENREFEN
         public void FollowingAnAsteroidEndsOnItsComputedPosition()
         {
             // A distant object at perihelion now, 60 degrees above the ecliptic towards longitude 90: Dec +81 to +86 by the
-            // Earth's place, so at the tests' latitude (45.5) it stays 35 to 55 degrees up at any date and hour (within
-            // a few degrees of the horizon the mount's tracking stays more than 2 arcsec off the apparent place).
+            // Earth's place, so at the tests' latitude (45.5) it stays 35 to 55 degrees up at any date and hour.
             double d = System.Math.PI / 180, jd = AstroTime.JulianDay();
             OrbitalElements Elements() => new OrbitalElements { MajorAxis = 30, Eccentricity = 0.078, Inclination = 60 * d,
                 asc_node = 0, arg_per = 90 * d, JulDayOfPerihelion = jd };
