@@ -270,7 +270,7 @@ namespace Tests.FENREFEN
             Run(3);
             Menu("Mount", "Go to park position");
             Run(5);
-            Assert.Equal(alt, App.MountManager.GetLatestStatus().TeleAltitude.Degs, 1);
+            Assert.Equal(alt, App.MountManager.GetLatestStatus().TeleAltitude.Degs, 0.05);
         }
 
         [Fact]
