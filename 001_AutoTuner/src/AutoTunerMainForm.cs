@@ -743,12 +743,24 @@ namespace AutoTuner
 
 		private void ButtonSendAxis0_Click(object sender, EventArgs e)
 		{
-			SendOptimizedParameters(0);
+			try {
+				SendOptimizedParameters(0);
+			} catch (Exception ex) {
+				string errorMsg = "Error sending parameters to axis 0: " + ex.Message;
+				_log.Error(ex, errorMsg);
+				ThemedMessageBox.ShowError(errorMsg, "Error");
+			}
 		}
 
 		private void ButtonSendAxis1_Click(object sender, EventArgs e)
 		{
-			SendOptimizedParameters(1);
+			try {
+				SendOptimizedParameters(1);
+			} catch (Exception ex) {
+				string errorMsg = "Error sending parameters to axis 1: " + ex.Message;
+				_log.Error(ex, errorMsg);
+				ThemedMessageBox.ShowError(errorMsg, "Error");
+			}
 		}
 
 		/// <summary>
