@@ -175,9 +175,9 @@ namespace DraleLix.GMAS.MMCLibDotNET
                 case PI_VAR_TYPES.ePI_UNSIGNED_LONG_LONG: return typeof(ulong);
                 case PI_VAR_TYPES.ePI_FLOAT: return typeof(float);
                 case PI_VAR_TYPES.ePI_DOUBLE: return typeof(double);
-                // Bitwise variables map to string, whose marshaled size is pointer sized, so such
+                // Bitwise variables map to IntPtr, whose marshaled size is pointer sized, so such
                 // entries take 4 or 8 bytes depending on the process.
-                case PI_VAR_TYPES.ePI_BITWISE: return typeof(string);
+                case PI_VAR_TYPES.ePI_BITWISE: return typeof(IntPtr);
                 default: return typeof(bool);
             }
         }
