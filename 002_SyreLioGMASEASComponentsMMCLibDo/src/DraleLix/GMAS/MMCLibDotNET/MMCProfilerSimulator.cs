@@ -231,15 +231,16 @@ namespace DraleLix.GMAS.MMCLibDotNET
         }
 
         /// <summary>
-        /// The finaliser runs on the finaliser thread and closes the shared static _service, so a
-        /// forgotten instance being collected can tear down the connection a newer instance is
-        /// using.
+        /// The finaliser runs on the finaliser thread and closes the shared static _service only
+        /// when this instance is still the current one, so a replaced instance being collected
+        /// leaves a newer instance's connection alone.
         /// </summary>
         ~MMCProfilerSimulator()
         {
             try
             {
-                CloseSimulator();
+                if (ReferenceEquals(_simulator, this))
+                    CloseSimulator();
             }
             finally
             {
@@ -372,8 +373,8 @@ namespace DraleLix.GMAS.MMCLibDotNET
         }
 
         /// <summary>
-        /// Close releases this object's handle to the process. The following WaitForExit and Kill
-        /// then act on a closed Process object; any exception from them is caught and logged.
+        /// The process is given the timeout to exit and is killed otherwise; Close then releases
+        /// this object's handle to the process. Any exception is caught and logged.
         /// _serverProcess is always cleared, even on failure.
         /// </summary>
         private void CloseServerProcess(int timeout = 2000)
@@ -384,12 +385,12 @@ namespace DraleLix.GMAS.MMCLibDotNET
                 if (_serverProcess != null && _serverProcess.HasExited == false)
                 {
                     PrintToLog("Stop the Server Process");
-                    _serverProcess.Close();
                     if (!_serverProcess.WaitForExit(timeout))
                     {
                         PrintToLog("Kill the Server Process");
                         _serverProcess.Kill();
                     }
+                    _serverProcess.Close();
                 }
                 else
                 {
@@ -543,14 +544,13 @@ namespace DraleLix.GMAS.MMCLibDotNET
         }
 
         /// <summary>
-        /// A new instance is built whenever the pipe is not open. In in-process mode
-        /// CommunicationState is always Faulted, so every call replaces the singleton and
-        /// reinitialises the service. The flag is overwritten on every call, including when the
-        /// existing instance is reused.
+        /// In separate-process mode a new instance is built whenever the pipe is not open; in
+        /// in-process mode an existing instance is reused. The flag is overwritten on every call,
+        /// including when the existing instance is reused.
         /// </summary>
         internal static IMMCProfilerSimulator GetInstance(bool throwExceptionOnNotSupportedFunction = false)
         {
-            if (_simulator == null || (CommunicationState != CommunicationState.Opened))
+            if (_simulator == null || (ProfilerSimulatorService.UseSeparateProcess && CommunicationState != CommunicationState.Opened))
             {
                 _simulator = new MMCProfilerSimulator();
             }
