@@ -108,7 +108,7 @@ namespace DraleLix.GMAS.MMCLibDotNET.Personality
 			int tempPtype;
 			// An unparsable ParameterType leaves it at 0, so every Is...Parameter flag reads
 			// false.
-			if (int.TryParse (paramTypeAtt.InnerText, out tempPtype))
+			if (paramTypeAtt != null && int.TryParse (paramTypeAtt.InnerText, out tempPtype))
 			{
 				newParam.ParameterType = tempPtype;
 			}
