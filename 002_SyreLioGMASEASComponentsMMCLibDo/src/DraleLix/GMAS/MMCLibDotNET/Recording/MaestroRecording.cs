@@ -407,8 +407,8 @@ namespace DraleLix.GMAS.MMCLibDotNET.Recording
             if (_typesArray[signalNum].Item2 < (uint)PIVarDirection.ePI_NONE && typ == 15 && !_isUploadMode)
             {
                 bitNumInByte = (int)(!_personality.ContainesFeature(MaestroFeatureVersion_PI_MANAGER3) ? 
-                    (uint)(Convert.ToInt32(_setup.SignalData[signalNum].PIData.BitOfsset) % 8) : 
-                    _setup.SignalData[signalNum].PIData.BitNumberInByte % 8);
+                    (uint)(Convert.ToInt32(_setup.SignalData[_actualSignalsIndexes[signalNum]].PIData.BitOfsset) % 8) : 
+                    _setup.SignalData[_actualSignalsIndexes[signalNum]].PIData.BitNumberInByte % 8);
             }
 
             // startIndex counts bytes and i is the 32-bit word holding them. For example, with
@@ -504,6 +504,12 @@ namespace DraleLix.GMAS.MMCLibDotNET.Recording
                     }
                 case (int)MaestroParamType.BOOLEAN:
                     {
+                        // In enhanced mode a boolean takes one byte, so only its own byte of the
+                        // word is kept.
+                        if (IsEnhancedRecording)
+                        {
+                            val = GetValueByte((uint)val, startIndex);
+                        }
                         if (!_isUploadMode)
                         {
                             // Keeps only the configured bit. For example, a val of 0b0100 with
@@ -755,6 +761,7 @@ namespace DraleLix.GMAS.MMCLibDotNET.Recording
                 //BYTE 8 bits, SBYTE 8 bits
                 case (int)MaestroParamType.BYTE:
                 case (int)MaestroParamType.SBYTE:
+                case (int)MaestroParamType.BOOLEAN:
                     size = 8;
                     break;
                 //WORD 16 bits, SWORD 16 bits
@@ -773,6 +780,10 @@ namespace DraleLix.GMAS.MMCLibDotNET.Recording
                 //DOUBLE 64 bits, TIME_LONG
                 case (int)MaestroParamType.DOUBLE:
                 case (int)MaestroParamType.TIME_LONG:
+                case (int)MaestroParamType.QWORD:
+                case (int)MaestroParamType.TIME_LONG_DIFF:
+                case (int)MaestroParamType.LONG:
+                case (int)MaestroParamType.SQWORD:
                     size = 64;
                     break;
             }
@@ -1077,13 +1088,13 @@ namespace DraleLix.GMAS.MMCLibDotNET.Recording
                 paramArray[2] = uint.Parse(trgSetup.Delay.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture);
 
                 // Levels are sent as 64-bit values split across two words, low word first.
-                ulong low64 = (ulong)trgSetup.Low;
+                ulong low64 = (ulong)(long)trgSetup.Low;
                 uint lowLowBits = (uint)(low64 & 0xFFFFFFFF);
-                uint lowHighBits = 0;
+                uint lowHighBits = (uint)(low64 >> 32);
 
-                ulong high64 = (ulong)trgSetup.High;
+                ulong high64 = (ulong)(long)trgSetup.High;
                 uint highLowBits = (uint)(high64 & 0xFFFFFFFF);
-                uint highHighBits = 0;
+                uint highHighBits = (uint)(high64 >> 32);
 
 
                 int bitOfsset = 0;
@@ -1103,6 +1114,8 @@ namespace DraleLix.GMAS.MMCLibDotNET.Recording
                         lowLowBits = bTmp.UData;
                         bTmp.FData = (float)trgSetup.High;
                         highLowBits = bTmp.UData;
+                        lowHighBits = 0;
+                        highHighBits = 0;
                     }
                     else if (trgSig.IsPI == false && (trgSig.SignalMetaData.SignalType == 2 || trgSig.SignalMetaData.SignalType == 1) ||
                         trgSig.PIData != null && trgSig.PIData.DataType == "10")
@@ -1431,7 +1444,10 @@ namespace DraleLix.GMAS.MMCLibDotNET.Recording
             // These are the types whose second header slot is skipped in enhanced mode.
             return type == (uint)MaestroParamType.DOUBLE || 
                    type == (uint)MaestroParamType.QWORD ||
-                   type == (uint)MaestroParamType.LONG;
+                   type == (uint)MaestroParamType.LONG ||
+                   type == (uint)MaestroParamType.TIME_LONG ||
+                   type == (uint)MaestroParamType.SQWORD ||
+                   type == (uint)MaestroParamType.TIME_LONG_DIFF;
         }
 
         #endregion
