@@ -85,11 +85,11 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             _slaveNumber = slaveNumber;
 
             // Slaves are copied only when both a count and an array are given. The source array
-            // must hold at least slaveNumber entries, or CopyTo throws.
+            // must hold at least slaveNumber entries, or the copy throws.
             if (_slaveNumber > 0 && slaves != null)
             {
                 _slaves = new ushort[_slaveNumber];
-                slaves.CopyTo(_slaves, 0);
+                Array.Copy(slaves, 0, _slaves, 0, _slaveNumber);
             }
             else
             {
@@ -358,7 +358,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         private void WaitForLastFoEAcknowledge()
         {
             int waitSec = 60;
-            var stat = new FOEStatus { ucProgress = 100 };
+            var stat = new FOEStatus { ucProgress = 100, ucFOEStarted = 1 };
 
             while (stat.ucFOEStarted != 0 && waitSec != 0)
             {
