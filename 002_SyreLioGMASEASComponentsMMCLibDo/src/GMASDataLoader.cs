@@ -554,8 +554,10 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
                 if ((uint)ex.LibraryError != (uint)LibraryErrors.MMC_LIB_OK)
                 {
                     // Error occurred
+                    bool wasPolling;
                     lock (syncRoot)
                     {
+                        wasPolling = _tm != null;
                         TmSyncStop();
                         FOEStatus = null;
                         if (_foeStatus != null && _started)
@@ -563,6 +565,10 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
                             _foeStatus(ref FOEStatus);
                         }
                         _started = false;
+                    }
+                    if (wasPolling)
+                    {
+                        RaiseOnFinish(_hndl, _type, Error.ConnectionError, true);
                     }
                 }
             }
