@@ -101,7 +101,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
 			}
 
 			// Body fields start after the 8-byte header; offsets run 8, 12, 16, 20, 22, 24, then
-			// the spare block from 28 to 59.
+			// the spare block from 28 to the end of the reply.
 			Int16 dataUsed = 8;
 
 			EndOfProfile = swap(BitConverter.ToUInt32(data, dataUsed));
@@ -117,9 +117,9 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
 			TableIndex = swap(BitConverter.ToUInt32(data, dataUsed));
 			dataUsed += 4;
 
-			// The spare copy reads 32 bytes from offset 28, reaching past the 56 bytes the length
-			// check allows, so a 56-byte buffer makes this indexing throw.
-			for (int i = 0; i < Spare.Length; ++i)
+			// The spare copy reads from offset 28 up to the 56 bytes the length check allows;
+			// any remaining spare bytes stay zero.
+			for (int i = 0; i < Spare.Length && dataUsed < length; ++i)
 			{
 				Spare[i] = data[dataUsed];
 				++dataUsed;
