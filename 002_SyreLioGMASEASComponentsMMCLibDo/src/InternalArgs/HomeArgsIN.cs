@@ -14,7 +14,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
 
 		/// <summary>
 		/// 8 + 4 floats (16) + 4 enums (16) + 4 + 1 = 45 bytes, padded by Marshal.SizeOf to 48.
-		/// Length is header + 48, and Execute at byte 48 falls inside that.
+		/// Length is header + 48, and Execute at byte 52 falls inside that.
 		/// </summary>
 		private struct HomeArgs
 		{
@@ -90,16 +90,16 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
 			BitConverter.GetBytes(Length).CopyTo(outData, 4);
 			BitConverter.GetBytes(axisReference).CopyTo(outData, 6);
 			BitConverter.GetBytes(Position).CopyTo(outData, 8);
-			BitConverter.GetBytes(Acceleration).CopyTo(outData, 12);
-			BitConverter.GetBytes(Velocity).CopyTo(outData, 16);
-			BitConverter.GetBytes(DistanceLimit).CopyTo(outData, 20);
-			BitConverter.GetBytes(TorqueLimit).CopyTo(outData, 24);
-			BitConverter.GetBytes(HomingMode).CopyTo(outData, 28);
-			BitConverter.GetBytes(BufferMode).CopyTo(outData, 32);
-			BitConverter.GetBytes(Direction).CopyTo(outData, 36);
-			BitConverter.GetBytes(SwitchMode).CopyTo(outData, 40);
-			BitConverter.GetBytes(TimeLimit).CopyTo(outData, 44);
-			outData[48] = this.Execute;
+			BitConverter.GetBytes(Acceleration).CopyTo(outData, 16);
+			BitConverter.GetBytes(Velocity).CopyTo(outData, 20);
+			BitConverter.GetBytes(DistanceLimit).CopyTo(outData, 24);
+			BitConverter.GetBytes(TorqueLimit).CopyTo(outData, 28);
+			BitConverter.GetBytes(HomingMode).CopyTo(outData, 32);
+			BitConverter.GetBytes(BufferMode).CopyTo(outData, 36);
+			BitConverter.GetBytes(Direction).CopyTo(outData, 40);
+			BitConverter.GetBytes(SwitchMode).CopyTo(outData, 44);
+			BitConverter.GetBytes(TimeLimit).CopyTo(outData, 48);
+			outData[52] = this.Execute;
 
 			return outData;
 		}
