@@ -82,7 +82,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
             // Bytes 2..3 of the header are not written and stay zero.
             BitConverter.GetBytes(CommandID).CopyTo(ret, 0);
             BitConverter.GetBytes(Length).CopyTo(ret, 4);
-            BitConverter.GetBytes(AxisReference).CopyTo(ret, 6);
+            BitConverter.GetBytes(swap(AxisReference)).CopyTo(ret, 6);
             BitConverter.GetBytes(EventsMask).CopyTo(ret, 8);
             BitConverter.GetBytes(Port).CopyTo(ret, 12);
             // The octets are written in order without swapping, so First is the leftmost part of
