@@ -112,6 +112,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
             var size = Size();
             var arr = new Byte[size];
             var ptr = Marshal.AllocHGlobal(size);
+            Marshal.Copy(arr, 0, ptr, size);
             Marshal.StructureToPtr(this, ptr, true);
             Marshal.Copy(ptr, arr, 0, size);
             Marshal.FreeHGlobal(ptr);
