@@ -50,9 +50,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
             byte[] bytes = new byte[(int)Length];
             BitConverter.GetBytes(ucCmyd).CopyTo(bytes, 0);
             BitConverter.GetBytes(sLength).CopyTo(bytes, 4);
-            // The axis reference is written in its own order here, while other requests pass it
-            // through swap.
-            BitConverter.GetBytes(AxisReference).CopyTo(bytes, 6);
+            // The axis reference is swapped like in the other requests.
+            BitConverter.GetBytes(swap(AxisReference)).CopyTo(bytes, 6);
             BitConverter.GetBytes(scode).CopyTo(bytes, 8);
             // Byte 12 is the type; bytes 13 to 15 stay zero, which fills out the 16-byte request.
             bytes[12] = CType;

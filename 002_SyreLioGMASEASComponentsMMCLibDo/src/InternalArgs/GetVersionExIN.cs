@@ -61,8 +61,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
             BitConverter.GetBytes(Len).CopyTo(Data, 4);
 
             int i = 8; // 8 = size of header CommandID+len+axisRef+status and reserved to be used by the user, we dont use this
-			// Unlike the length and command ID, the axis reference is written here without swap.
-			BitConverter.GetBytes(AxisReference).CopyTo(Data, 6);
+			// Like the length and command ID, the axis reference is swapped.
+			BitConverter.GetBytes(swap(AxisReference)).CopyTo(Data, 6);
             Data[i] = dummy;
 
             return Data;

@@ -58,8 +58,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
             BitConverter.GetBytes(Len).CopyTo(Data, 4);
 
             int i = 8;
-			// The axis reference is written here without swap, unlike the command ID and length.
-			BitConverter.GetBytes(AxisReference).CopyTo(Data, 6);
+			// The axis reference is swapped like the command ID and length.
+			BitConverter.GetBytes(swap(AxisReference)).CopyTo(Data, 6);
             Data[i] = dummy;
 
             return Data;

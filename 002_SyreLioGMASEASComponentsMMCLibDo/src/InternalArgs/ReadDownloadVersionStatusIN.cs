@@ -32,8 +32,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
 
 			BitConverter.GetBytes(usCommandID).CopyTo(retVal, 0);
 			BitConverter.GetBytes(usLength).CopyTo(retVal, 4);
-			// Unlike the other requests, the axis reference is copied here without swap.
-			BitConverter.GetBytes(AxisReference).CopyTo(retVal, 6);
+			// The axis reference is swapped like the other header fields.
+			BitConverter.GetBytes(swap(AxisReference)).CopyTo(retVal, 6);
 
 			// The payload byte carries no value; it only fills the one-byte length the header
 			// declares.
