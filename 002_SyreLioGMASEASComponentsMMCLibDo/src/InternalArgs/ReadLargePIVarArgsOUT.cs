@@ -142,9 +142,9 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
             switch (eVarType)
             {
                 case LARGE_VAR_TYPE.BYTE_ARR:
-                        // The loop bounds start at 8 but end at Size(), so fewer than Size() bytes
-                        // are copied into the raw array.
-                        for (int i = j; i < PI_LARGE_VAR_UNION.Size(); i++)
+                        // The loop bounds start at 8 and span Size() bytes, so the whole value area
+                        // is copied into the raw array.
+                        for (int i = j; i < j + PI_LARGE_VAR_UNION.Size(); i++)
                             unVal._rawData[i - j] = data[i];
                     break;
                 case LARGE_VAR_TYPE.DOUBLE:
