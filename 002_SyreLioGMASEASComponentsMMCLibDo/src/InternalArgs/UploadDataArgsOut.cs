@@ -112,8 +112,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
         }
 
         /// <summary>
-        /// This overload reads the 350 values first, from offset 8, then status and error at
-        /// 1408..1411. It decodes the same bytes differently from the two-argument overload.
+        /// This overload reads status and error first, at 8..11, then the 350 values from
+        /// offset 12, the same layout as the two-argument overload.
         /// </summary>
         public override bool DataIn(int length, byte[] data, ref short error, ref ushort status)
         {
@@ -142,14 +142,15 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
                 return false;
             }
             int i = 8;
+            status = this.usStatus = swap(BitConverter.ToUInt16(data, i));
+            i += 2;
+            error = this.usErrorID =  swap(BitConverter.ToInt16(data, i));
+            i += 2;
             for (int j = 0; j < 350; j++) //350 is P15_FILE_BUFFER_SIZE
             {
                 ulUpdatData[j] = swap(BitConverter.ToInt32(data, i));  //every item of ulUpdatData is unsigned int while here is int
                 i += 4;
             }
-            status = this.usStatus = swap(BitConverter.ToUInt16(data, i));
-            i += 2;
-            error = this.usErrorID =  swap(BitConverter.ToInt16(data, i));
 
             return true;
         }
