@@ -35,9 +35,9 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             FromBytes(data, offset, swap);
         }
         /// <summary>
-        /// Reads fields in wire order and returns the offset just past the last byte read. The
-        /// spare ints and the last three spare bytes are not read. When swap is set, each value's
-        /// byte order is reversed.
+        /// Reads fields in wire order, steps over the three spare bytes and the spare ints without
+        /// reading them, and returns the offset just past the whole struct. When swap is set, each
+        /// value's byte order is reversed.
         /// </summary>
         public int FromBytes(byte[] data, int offset = 0, bool swap = false)
         {
@@ -78,6 +78,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 
             cAutoOffset = Convert.ToByte(data[offset]);
             offset++;
+            offset += sizeof(byte) * 3 + sizeof(int) * 100;
 
             return offset;
         }
@@ -87,13 +88,13 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         {
             if (size == 0)
             {
-                // Cached on first call: 16 nodes, plus 4 + 32 + 4 + 800. The auto offset and spare
-                // bytes are not counted, while FromBytes reads one auto offset byte.
+                // Cached on first call: 16 nodes, plus 4 + 32 + 4 + 4 + 400, as FromBytes consumes.
                 size = MC_KIN_NODE_DUAL_HEAD_DEF.Size() * 16 + //sNode[16];
                 4 + //PCS_ROTATION_ANGLE_UNITS_ENUM eRotAngleUnits;
                 32 + //double dOffsetX2, dOffsetY2, dOffsetZ2, dOffsetW; 
                 sizeof(int) + //int iNumAxes;
-                800; //int[100] lSpare;
+                4 + //byte cAutoOffset, cSpare1, cSpare2, cSpare3;
+                400; //int[100] lSpare;
             }
             return size;
         }

@@ -41,8 +41,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         }
 
         /// <summary>
-        /// Reads 32 + 640 + 4 + 4 + 1 = 681 bytes and returns the offset just past cAutoOffset. The
-        /// spare bytes and spare ints are not read.
+        /// Reads 32 + 640 + 4 + 4 + 1 = 681 bytes, then steps over the spare bytes and spare ints
+        /// without reading them, and returns the offset just past the whole struct.
         /// </summary>
         public int FromBytes(byte[] data, int offset = 0, bool swap = false)
         {
@@ -73,14 +73,15 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             // A single byte has no byte order, so swap does not apply here.
             cAutoOffset = System.Convert.ToByte(data[offset]);
             offset += 1;
+            offset += sizeof(byte) * 3 + sizeof(int) * 100;
             return offset;// data offset + size of struct
         }
 
         private static uint size;
 
         /// <summary>
-        /// Cached after the first call. Example: 640 + 4 + 32 + 4 + 8*100 = 1480. This counts the
-        /// spare area as 100 eight-byte values, which is not what FromBytes reads.
+        /// Cached after the first call. Example: 640 + 4 + 32 + 4 + 4 + 4*100 = 1084. This counts the
+        /// four byte fields and the spare area as 100 four-byte values, as FromBytes consumes.
         /// </summary>
         public static uint Size()
         {
@@ -90,7 +91,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             size += sizeof(uint);
             size += sizeof (double)*4;
             size += sizeof(int);
-            size += sizeof(long) * 100;
+            size += sizeof(byte) * 4;
+            size += sizeof(int) * 100;
             return size;
         }
 
