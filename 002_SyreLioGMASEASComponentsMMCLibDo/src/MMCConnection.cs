@@ -60,8 +60,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		static MMCConnection()
 		{
 			// All access to Connections runs on one map; opening, closing and lookup by handle or
-			// address take its lock, though several of the per-handle helpers below read it
-			// without the lock.
+			// address take its lock.
 			Connections = new Dictionary<Int32, MMCConnectionObject>();
 		}
 
@@ -295,7 +294,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 			// the 15000 ms default comes back and nothing is changed.
 			int result = 15000;
 			MMCConnectionObject mmcCon;
-			if (Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) != null) {
 				result = mmcCon.SendReceiveSystemTimeout;
 				mmcCon.SendReceiveSystemTimeout = timeout;
 			}
@@ -305,7 +304,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		internal static void UploadUserFileInProcess(Int32 hndl, bool val)
 		{
 			MMCConnectionObject mmcCon;
-			if (Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) != null) {
 				mmcCon.UploadUserFileInProcess = val;
 			}
 		}
@@ -313,7 +312,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		internal static void DownloadResFileInProcess(Int32 hndl, bool val)
 		{
 			MMCConnectionObject mmcCon;
-			if (Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) != null) {
 				mmcCon.DlResFileInProcess = val;
 				MMCDebugLogger.Debug($"ResFile Downloading to {mmcCon.DestinationAddress} {(val ? "in process" : "not in process")}");
 			}
@@ -322,7 +321,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		internal static void DownloadFWInProcess(Int32 hndl, bool val)
 		{
 			MMCConnectionObject mmcCon;
-			if (Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) != null) {
 				mmcCon.FWInProcess = val;
 				MMCDebugLogger.Debug($"Firmware Downloading to {mmcCon.DestinationAddress} {(val ? "in process" : "not in process")}");
 			}
@@ -339,7 +338,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		public static bool IsOnline(Int32 hndl, bool usePoll)
 		{
 			MMCConnectionObject mmcCon;
-			if (Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) != null) {
 				return mmcCon.IsSocketConnected(usePoll);
 			}
 			return false;
@@ -360,7 +359,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		public static Int32 GetUDPListenerPortNumber(Int32 hndl)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return 0;
 			}
 			        // 0 here means no UDP channel.
@@ -522,8 +521,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		/// </example>
 		public static void SendMessage(Int32 hndl, IInParam inParam, ref IOutParam outParam)
 		{
-			MMCConnectionObject mmcCon;
-			if (Connections.TryGetValue(hndl, out mmcCon)) {
+			MMCConnectionObject mmcCon = GetConnection(hndl);
+			if (mmcCon != null) {
 				mmcCon.SendMessage(inParam, ref outParam);
 			}
 			else {
@@ -547,7 +546,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 			bool prevPollBeforeSend = false;
 			MMCConnectionObject mmcCon = null;
 			try {
-				if (Connections.TryGetValue(hndl, out mmcCon)) {
+				if ((mmcCon = GetConnection(hndl)) != null) {
 					prevTimeout = mmcCon.SetSendReceiveTimeoutForSocket(sendReceiveTimeout);
 					prevPollBeforeSend = mmcCon.PollBeforeSend;
 					// Polling is forced on for this call only; the old timeout and poll flag come
@@ -581,7 +580,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 			bool previousPollBeforeSend = false;
 			MMCConnectionObject mmcCon = null;
 			try {
-				if (Connections.TryGetValue(hndl, out mmcCon)) {
+				if ((mmcCon = GetConnection(hndl)) != null) {
 					previousPollBeforeSend = mmcCon.PollBeforeSend;
 					// Polling is skipped to cut round trip time; recording status and data reads
 					// go through here because they are called often.
@@ -607,7 +606,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		{
 			//try to find an open connection with the given hndl
 			MMCConnectionObject mmcCon;
-			if (Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) != null) {
 				mmcCon.SendMessageFileTransfer(inParam, ref outParam, server);
 			}
 			else {
@@ -625,7 +624,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 			bool prevPollBeforeSend = false;
 			MMCConnectionObject mmcCon = null;
 			try {
-				if (Connections.TryGetValue(hndl, out mmcCon)) {
+				if ((mmcCon = GetConnection(hndl)) != null) {
 					prevTimeout = mmcCon.SetSendReceiveTimeoutForSocket(sendReceiveTimeout);
 					prevPollBeforeSend = mmcCon.PollBeforeSend;
 					mmcCon.PollBeforeSend = true;
@@ -655,7 +654,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		public static void SendSyncMessage(Int32 hndl, IInParam inParam, ref IOutParam outParam, SingleAxisCBFunc cb, IMMCAxis singleAxis, int timeout)
 		{
 			MMCConnectionObject mmcCon;
-			if (Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) != null) {
 				mmcCon.SendSyncMessage(inParam, ref outParam, cb, singleAxis, timeout);
 			}
 			else {
@@ -758,6 +757,10 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             // The reply fills the caller's SwapOutParam directly, so after WaitForRead the caller
             // reads the result from the object it passed in.
             _response.DataIn(readData.Length, readData);
+          }
+          else
+          {
+            startEvent.Set();
           }
         }
         catch (Exception)
@@ -1120,6 +1123,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 				MMCDebugLogger.Debug($"Group Name cannot be retrieved: Error {o.ErrorID}");
 				return 0xFFFF; //void ref
 			}
+			axisRef = o.AxisIdx;
 			return axisRef;
 		}
 
@@ -1310,7 +1314,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 			MMCConnectionObject mmcCon;
 			// The first return value says whether the handle exists; isEnable holds the setting
 			// itself.
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				isEnable = false;
 				return false;
 			}
@@ -1327,7 +1331,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		public static Boolean EnableWarning(Int32 hndl, bool enable)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -1630,7 +1634,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 			MMCConnectionObject mmcCon;
 			// The local copy of the mask is updated only after the controller accepted it, so a
 			// failed call leaves it unchanged.
-			if (Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) != null) {
 				mmcCon.EventMask = eventMask;
 			}
 
@@ -1661,7 +1665,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         return false;
       }
       MMCConnectionObject mmcCon;
-      if (Connections.TryGetValue(hndl, out mmcCon))
+      if ((mmcCon = GetConnection(hndl)) != null)
       {
         // Only the cleared bits are removed from the cached mask; other bits stay as they were.
         mmcCon.EventMask &= ~eventMask;
@@ -1690,7 +1694,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 				MMCException.Throw(hndl, "GetEventMask Exception", inParam.CommandID, GetDestinationAddress(hndl), inParam.AxisName, inParam.AxisReference, LibraryErrors.NoError, (MMCErrors)o.ErrorID, o.Status, inParam.DataOut());
 			}
 			MMCConnectionObject mmcCon;
-			if (Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) != null) {
 				// The reply refreshes the cached mask so it matches what the controller really
 				// holds.
 				mmcCon.EventMask = (UInt32)o.EventMask;
@@ -1725,7 +1729,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 			}
 
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -1746,7 +1750,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		  }
 
 		  MMCConnectionObject mmcCon;
-		  if (!Connections.TryGetValue(hndl, out mmcCon)) {
+		  if ((mmcCon = GetConnection(hndl)) == null) {
 		    return false;
 		  }
 
@@ -1762,7 +1766,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterEndMotionEventCallback(Int32 hndl, MotionEndEvent cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -1779,7 +1783,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterGlobalAsyncReplayCallback(Int32 hndl, GlobalAsyncReplayCallback cb)
     {
       MMCConnectionObject mmcCon;
-      if (!Connections.TryGetValue(hndl, out mmcCon))
+      if ((mmcCon = GetConnection(hndl)) == null)
       {
         return false;
       }
@@ -1796,7 +1800,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 	  public static Boolean RegisterEndHomingEventCallback(Int32 hndl, HomingEndEvent cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon))
+			if ((mmcCon = GetConnection(hndl)) == null)
 			{
 				return false;
 			}
@@ -1814,7 +1818,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterHBeatEventCallback(Int32 hndl, HBeatEventCallback cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -1830,7 +1834,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterPdoRcvEventCallback(Int32 hndl, PdoRcvEventCallback cb)
     {
       MMCConnectionObject mmcCon;
-      if (!Connections.TryGetValue(hndl, out mmcCon))
+      if ((mmcCon = GetConnection(hndl)) == null)
       {
         return false;
       }
@@ -1847,7 +1851,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterErrorStateCallback(Int32 hndl, ErrorStateEventCallback cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -1863,7 +1867,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterCommunicationFailCallback(Int32 hndl, CommunicationFailEvent cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -1879,7 +1883,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterEmergencyEventCallback(Int32 hndl, EmergencyEventCallback cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -1895,7 +1899,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterTouchProbeEndCallback(Int32 hndl, TouchProbeEndCallback cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -1911,7 +1915,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterModbusWriteCallback(Int32 hndl, ModbusWriteCallback cb)
     {
       MMCConnectionObject mmcCon;
-      if (!Connections.TryGetValue(hndl, out mmcCon))
+      if ((mmcCon = GetConnection(hndl)) == null)
       {
         return false;
       }
@@ -1928,7 +1932,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterUserProgramCallback(Int32 hndl, UserProgramEventCallback cb)
     {
       MMCConnectionObject mmcCon;
-      if (!Connections.TryGetValue(hndl, out mmcCon))
+      if ((mmcCon = GetConnection(hndl)) == null)
       {
         return false;
       }
@@ -1945,7 +1949,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterTableUnderflowCallback(Int32 hndl, TableUnderflowEventCallback cb)
     {
       MMCConnectionObject mmcCon;
-      if (!Connections.TryGetValue(hndl, out mmcCon))
+      if ((mmcCon = GetConnection(hndl)) == null)
       {
         return false;
       }
@@ -1962,7 +1966,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterUDPDataErrorCallback(Int32 hndl, UDPCallbackDataError cb)
     {
       MMCConnectionObject mmcCon;
-      if (!Connections.TryGetValue(hndl, out mmcCon))
+      if ((mmcCon = GetConnection(hndl)) == null)
       {
         return false;
       }
@@ -1979,7 +1983,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterPolicyEndedCallback(Int32 hndl, PolicyEndedCallback cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -1995,7 +1999,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterFBNotificationCallback(Int32 hndl, FBNotificationEventCallback cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -2010,7 +2014,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
     public static Boolean RegisterStopOnLimitCallback(Int32 hndl, StopOnLimitEventCallback cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -2024,7 +2028,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		public static Boolean RegisterNodeConnectedCallback(Int32 hndl, NodeConnectedEventCallback cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
@@ -2038,7 +2042,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 		public static Boolean RegisterNodeInitFinishedCallback(Int32 hndl, NodeInitFinishedEventCallback cb)
 		{
 			MMCConnectionObject mmcCon;
-			if (!Connections.TryGetValue(hndl, out mmcCon)) {
+			if ((mmcCon = GetConnection(hndl)) == null) {
 				return false;
 			}
 
