@@ -53,8 +53,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 
 
         /// <summary>
-        /// Returns 0 for a blank name, a send failure or a nonzero controller error, so callers
-        /// cannot tell these cases from a real reference of 0.
+        /// Returns 0 for a blank name or a nonzero controller error, so callers cannot tell these
+        /// cases from a real reference of 0. A send failure is rethrown to the caller.
         /// </summary>
         public static UInt16 GetGroupRefByName(int mmcHandle, string grpName)
         {
@@ -80,7 +80,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             }
             catch (System.Exception)
             {
-                return 0;
+                throw;
             }
 
             var axisOut = getGroupOUT as GetAxisByNameOUT;
