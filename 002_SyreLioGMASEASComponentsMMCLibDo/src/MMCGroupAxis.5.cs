@@ -278,6 +278,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 			ReadGroupParametersArgsOUT argsOut;
 			IOutParam iout;
 			argsIn = new ReadGroupParametersArgsIN();
+			argsIn.AxisName = AxisName;
+			argsIn.AxisReference = AxisReference;
 			// Only the first numOfParams entries are copied, so argsArray must hold at least that
 			// many. The request's Parameters array must have room for them as well.
 			for (int i = 0; i < numOfParams; i++)
