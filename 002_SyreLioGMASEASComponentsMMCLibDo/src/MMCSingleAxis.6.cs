@@ -440,7 +440,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 					ulValue = ((uint)(ulValue & (~ulMask)));
 				// The whole updated 32-bit word is sent, not a single bit. Example: read
 				// 0x00000005, output 1 set to 1, so the mask is 0x2 and 0x00000007 is written.
-				SetDigOutputs32Bit(iOutputNumber, ulValue);
+				SetDigOutputs32Bit(0, ulValue);
 
 			}
 			catch (MMCException e)
