@@ -627,7 +627,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
 
 
             IOutParam outPar = new DefaultOutputArgs();
-            DefaultOutputFBArgs outPartmp = null;
+            DefaultOutputArgs outPartmp = null;
             try
             {
                 SendMessage(inPar, ref outPar);
@@ -640,9 +640,9 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
                 LastStatus = mmcEx.Status;
                 throw mmcEx;
             }
-            // If the reply is not of type DefaultOutputFBArgs, the cast yields null and the method
+            // If the reply is not of type DefaultOutputArgs, the cast yields null and the method
             // reports MMC_LIB_DATA_ERR.
-            outPartmp = outPar as DefaultOutputFBArgs;
+            outPartmp = outPar as DefaultOutputArgs;
             //  Check the reply packet
             if (outPartmp == null)
             {
