@@ -31,7 +31,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             ConnectionHandle = c_hndl;
             GetAxisByName(ref axisRef);
             GetDriveID(ref driveID);
-            _syncSendLockObj = new object();
+            Interlocked.CompareExchange(ref _syncSendLockObj, new object(), null);
             // The handle is created only if no earlier setup created it, and starts signalled.
             if (_eventWaitHandle == null)
             {

@@ -212,7 +212,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             driveRef = driveReference;
             GetDriveID(ref driveID);
 
-            MMCAxis._syncSendLockObj = new Object();
+            Interlocked.CompareExchange(ref MMCAxis._syncSendLockObj, new Object(), null);
 
             // create a singleton event wait handle
             if (_eventWaitHandle == null)
