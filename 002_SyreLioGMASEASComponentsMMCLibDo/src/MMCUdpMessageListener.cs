@@ -90,7 +90,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
                 var ep = new IPEndPoint(RemoteAddress, Port);
                 _startWorkerEvent.Set();
                 // This blocks until a datagram arrives or the socket's ReceiveTimeout runs out.
-                // That timeout is the value in _timeout when StartListener ran.
+                // That timeout is the value passed to StartWaiting.
                 ResponseData = _udpClient.Receive(ref ep);
             }
             catch (Exception e)
@@ -196,6 +196,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             }
 
             _timeout = timeout;
+            _udpClient.Client.ReceiveTimeout = timeout;
             // The event is cleared first so WaitOne below waits for this worker, not for an
             // earlier Set.
             _startWorkerEvent.Reset();
