@@ -94,6 +94,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             string res = Encoding.ASCII.GetString(pAliasing);
             // The name ends at the first zero byte; a zero first byte gives an empty string.
             int ptrPos = res.IndexOf('\0');
+            if (ptrPos < 0)
+                ptrPos = res.Length;
             if (ptrPos <= 0)
                 return String.Empty;
 

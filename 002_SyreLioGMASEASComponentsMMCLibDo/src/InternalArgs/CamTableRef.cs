@@ -94,8 +94,10 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET.InternalArgs
 
 			int indx = s.IndexOf('\0');
 
-			// Returns empty when the path has no NUL at all, including the case of exactly 100
-			// characters, and also when the buffer starts with NUL.
+			// A path of exactly 100 characters has no NUL and runs to the end of the buffer.
+			// Returns empty when the buffer starts with NUL.
+			if (indx < 0)
+				indx = s.Length;
 			if (indx <= 0)
 				return String.Empty;
 
