@@ -51,10 +51,11 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         {
             try
             {
-                // Only the first resolved address of each name is used. If it is not IPv4,
-                // SendPing rejects it and the catch below turns that into false.
-                IPAddress hostIP = Dns.GetHostAddresses(hostAddress)[0];
-                IPAddress destIP = Dns.GetHostAddresses(destAddress)[0];
+                // The first IPv4 address of each name is used. A host with none gives null, which
+                // leaves the source to the system; a destination with none makes SendPing throw,
+                // and the catch below turns that into false.
+                IPAddress hostIP = Array.Find(Dns.GetHostAddresses(hostAddress), a => a.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork);
+                IPAddress destIP = Array.Find(Dns.GetHostAddresses(destAddress), a => a.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork);
 
                 return IsAddressAccessible(hostIP, destIP, timeout, cycles);
 
@@ -132,7 +133,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         {
             if ((destAddress == null)
                 || (destAddress.AddressFamily != System.Net.Sockets.AddressFamily.InterNetwork)
-                || (destAddress.Equals(IPAddress.Any)))
+                || (destAddress.Equals(IPAddress.Any))
+                || ((hostAddress != null) && (hostAddress.AddressFamily != System.Net.Sockets.AddressFamily.InterNetwork)))
             {
                 throw new ArgumentException();
             }
@@ -152,8 +154,8 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             };
 
             // The reply buffer holds one reply structure followed by a copy of the echoed data, so
-            // it grows with the request size.
-            var replySize = Interop.ReplyMarshalLength + sendBuffer.Length;
+            // it grows with the request size, plus room for an ICMP error message.
+            var replySize = Interop.ReplyMarshalLength + sendBuffer.Length + 8;
 
             var replyBuffer = Marshal.AllocHGlobal(replySize);
 
@@ -165,6 +167,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
                 var nativeCode = Interop.IcmpSendEcho2Ex(Interop.IcmpHandle,
                     IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, srcAddr, dstAddr,
                     sendBuffer, (short)sendBuffer.Length, ref opt, replyBuffer, replySize, timeout);
+                var lastError = Marshal.GetLastWin32Error();
 
                 // Measured around the call; used only when no reply arrived.
                 var roundTripTime = (DateTime.Now - dt);
@@ -186,7 +189,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
                 {
                     // With no reply, the round trip is the measured elapsed time and no data is
                     // attached.
-                    return new PingReply(nativeCode, reply.Status, new IPAddress(reply.Address), roundTripTime);
+                    return new PingReply(nativeCode, lastError, new IPAddress(reply.Address), roundTripTime);
                 }
 
                 return new PingReply(nativeCode, reply.Status,
