@@ -26,14 +26,14 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         {
             get
             {
-                if (ContainsKey(CurrentFile))
+                if (CurrentFile != null && ContainsKey(CurrentFile))
                     return this[CurrentFile];
                 else
                     return UserFileTransferStatus.Undefined;
             }
             set
             {
-                if (ContainsKey(CurrentFile))
+                if (CurrentFile != null && ContainsKey(CurrentFile))
                     this[CurrentFile] = value;
             }
         }
@@ -45,7 +45,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         {
             get
             {
-                if (!ContainsKey(CurrentFile))
+                if (CurrentFile == null || !ContainsKey(CurrentFile))
                     return false;
                 else
                     return string.IsNullOrEmpty(NextFile);
@@ -61,7 +61,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         {
             get
             {
-                if (!ContainsKey(CurrentFile))
+                if (CurrentFile == null || !ContainsKey(CurrentFile))
                     return string.Empty;
                 else
                 {
@@ -86,7 +86,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         {
             get
             {
-                if (!ContainsKey(CurrentFile))
+                if (CurrentFile == null || !ContainsKey(CurrentFile))
                     return string.Empty;
                 else
                 {
@@ -150,7 +150,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
         /// </summary>
         public bool CurrentFileVerifyAndIncrementIfNeed(string folder, LoadType transferType)
         {
-            if (!ContainsKey(CurrentFile))
+            if (CurrentFile == null || !ContainsKey(CurrentFile))
                 return false;
             if (!Directory.Exists(folder))
                 return false;
