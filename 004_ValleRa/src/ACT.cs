@@ -462,7 +462,7 @@ namespace ValleRa
 				// result below 2π because LTRad < 2π and t < 1.
 				LTRiseRad = LTRad + t * (2 * Math.PI);
 				if (LTRiseRad > 2 * Math.PI) LTRiseRad = LTRiseRad - 2 * Math.PI;
-				H2 = RA2000_1 + ArcCosH;
+				H2 = RA + ArcCosH;
 				t = (H2 - LSTRad) / (2 * Math.PI * 366.2422 / 365.2422);
 				if (t < 0)
 					t = t + 1;
@@ -471,7 +471,7 @@ namespace ValleRa
 			}
 			// Transit happens when the hour angle is zero, that is, when local sidereal time
 			// equals RA.
-			H = RA2000_1;
+			H = RA;
 			t = (H - LSTRad) / (2 * Math.PI * 366.2422 / 365.2422);
 			if (t < 0) t = t + 1;
 			LTTransitRad = LTRad + t * (2 * Math.PI);
@@ -644,8 +644,16 @@ namespace ValleRa
 			// coordinates.
 			if (Math.Abs(DecRad0 * 180.0 / Math.PI) > 86.0)
 			{
-                CelestialToEclipticTrue(JD, RARad0, DecRad0, ref LambdaRad0, ref BetaRad0);
-                EclipticToCelestialMean(JD, LambdaRad0 + Sign * NLongitude(JD), BetaRad0, ref RARad1, ref DecRad1);
+                if (Forward)
+                {
+                    CelestialToEclipticMean(JD, RARad0, DecRad0, ref LambdaRad0, ref BetaRad0);
+                    EclipticToCelestialTrue(JD, LambdaRad0 + Sign * NLongitude(JD), BetaRad0, ref RARad1, ref DecRad1);
+                }
+                else
+                {
+                    CelestialToEclipticTrue(JD, RARad0, DecRad0, ref LambdaRad0, ref BetaRad0);
+                    EclipticToCelestialMean(JD, LambdaRad0 + Sign * NLongitude(JD), BetaRad0, ref RARad1, ref DecRad1);
+                }
 
 				// A converted point can go past a pole. Folding dec back into [−π/2, π/2] then
 				// moves RA by π to keep the same direction.
