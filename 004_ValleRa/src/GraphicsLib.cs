@@ -143,10 +143,9 @@ namespace ValleRa
                 for (J=J0;J<=J1;J++)
                 {
                     index = 4 * (J * picW + I);
-                    if (index>=0 & index < NumBytes )
+                    if (I >= 0 & I < picW & index>=0 & index < NumBytes )
                     {
-                        // Region is written for any I,J in the array's bounds, even where the
-                        // pixel itself was not inside the buffer.
+                        // Region is written only where the pixel itself is inside the buffer.
                         if (AddToRegion) Region[I,J] =1;
                         ByteArray[index + 0] = B;
                         ByteArray[index + 1] = G;
@@ -170,7 +169,7 @@ namespace ValleRa
                 for (J = J0; J <= J1; J++)
                 {
                     index = 4 * (J * picW + I);
-                    if (index >= 0 & index < NumBytes)
+                    if (I >= 0 & I < picW & index >= 0 & index < NumBytes)
                     {                        
                         if (AddToRegion) Region[I,J]=1;
                         ByteArray[index + 0] = B;
@@ -625,7 +624,7 @@ namespace ValleRa
                         // still suppressed.
                         if (I < 0 || I > picW - 1 || J < 0 || J > picH - 1) { Flag = true; break; }
                         C = videobuffer.GetPixel(I,J);
-                        if (C==Col) Flag = true;
+                        if (C.ToArgb()==Col.ToArgb()) Flag = true;
                     }
                 }
             }
@@ -811,8 +810,9 @@ namespace ValleRa
                 J -= 1;
             }
             Int64 ja;
-            // ja and jb are the first and last rows painted in this column.
-            ja = J + 1;
+            // ja and jb are the first and last rows painted in this column. A loop that stopped at
+            // a border has also stepped over the border row.
+            ja = HaveBorder ? J + 2 : J + 1;
             J = j + 1;
             HaveBorder = false;
             while (HaveBorder == false && J <= jmax)
@@ -834,12 +834,11 @@ namespace ValleRa
                 J += 1; ;
             }
 
-            Int64 jb = J - 1;
+            Int64 jb = HaveBorder ? J - 2 : J - 1;
             if (i > imin)
             {
-                // Only rows ja+1 to jb-1 are used as seeds, so the two end rows of the run never
-                // start a fill in a neighbouring column.
-                for (J = (ja + 1); J <= (jb - 1); J++)
+                // Every row from ja to jb is used as a seed for the neighbouring column.
+                for (J = ja; J <= jb; J++)
                 {
                     if (Region[i - 1, (int)J] == 0)
                         FloodFill((i - 1), (int)J);
@@ -847,7 +846,7 @@ namespace ValleRa
             }
             if (i < imax)
             {
-                for (J = (ja + 1); J <= (jb - 1); J++)
+                for (J = ja; J <= jb; J++)
                 {
                     if (Region[i + 1, (int)J] == 0)
                         FloodFill((i + 1), (int)J);
@@ -966,10 +965,9 @@ namespace ValleRa
                     {
                         r=DistanceToLine(X0,Y0,X1,Y1,X,Y);                        
                         Ampl=Math.Pow(2.71828,-Math.Pow(r,2.0)/(2.0*Math.Pow(Sigma,2.0)));
-                        // The colour arguments go in as B,G,R, but DrawBasePixelAlfa takes R,G,B,
-                        // so red and blue are swapped on screen.
+                        // The colour arguments go in as R,G,B, the order DrawBasePixelAlfa takes.
                         DrawBasePixelAlfa((int)Math.Round(X),
-                                (int)Math.Round(Y),Ampl,B,G,R);
+                                (int)Math.Round(Y),Ampl,R,G,B);
                     }
                 }
             }
@@ -998,7 +996,7 @@ namespace ValleRa
                         r=DistanceToLine(X0,Y0,X1,Y1,X,Y);                        
                         Ampl=Math.Pow(2.71828,-Math.Pow(r,2.0)/(2.0*Math.Pow(Sigma,2.0)));
                         DrawBasePixelAlfa((int)Math.Round(X),
-                                (int)Math.Round(Y),Ampl,B,G,R);
+                                (int)Math.Round(Y),Ampl,R,G,B);
                     }
                 }
             }
