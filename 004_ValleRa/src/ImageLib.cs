@@ -178,9 +178,9 @@ namespace ValleRa
                     int loopTo1 = Height - 1;
                     for (J = 0; J <= loopTo1; J++)
                     {
-                        // Three bytes per pixel are assumed, laid out as B, G, R. Any other pixel
-                        // format will give wrong colours or an index error.
-                        K = 3 * I + J * Stride;
+                        // Each pixel starts with B, G, R; a 32-bit pixel has a fourth byte that is
+                        // skipped.
+                        K = Stride / Width * I + J * Stride;
                         RGBArray[I, J].B = ByteArray[K];
                         RGBArray[I, J].G = ByteArray[K + 1];
                         RGBArray[I, J].R = ByteArray[K + 2];
@@ -222,7 +222,7 @@ namespace ValleRa
             if (!LoadImageRet)
             {
             }
-            else if (Stride == Width) // Monochrome
+            else if (Stride / Width == 1) // Monochrome
             {
                 try
                 {
@@ -234,6 +234,9 @@ namespace ValleRa
                     Im.NumHeader = 0;
                     Im.Simple = true;
                     Im.NAxis = 2;
+                    Im.BitsPerPix = 8;
+                    Im.DataMin = 0d;
+                    Im.DataMax = 255d;
                     int loopTo = Width - 1;
                     for (I = 0; I <= loopTo; I++)
                     {
@@ -277,7 +280,7 @@ namespace ValleRa
                             // A 24-bit bitmap stores each pixel as B, G, R. Plane 0 therefore gets
                             // R and plane 2 gets B, and Data holds their sum, up to 765. Padding
                             // bytes at the end of each stride are never read.
-                            K = 3 * I + J * Stride;
+                            K = Stride / Width * I + J * Stride;
                             Im.DataMP[I, J, 2] = ByteArray[K];
                             Im.DataMP[I, J, 1] = ByteArray[K + 1];
                             Im.DataMP[I, J, 0] = ByteArray[K + 2];
@@ -383,7 +386,7 @@ namespace ValleRa
                 bool Done;
                 bool Below;
                 // Each call fills the whole vertical run in column i through pixel j. It then
-                // recurses into the neighbouring columns for every row strictly inside the run.
+                // recurses into the neighbouring columns for every row of the run.
                 if (A[i, j] > Threshold & Region[i, j] <= 0)
                 {
                     Jw = j;
@@ -401,9 +404,10 @@ namespace ValleRa
                         Jw -= 1L;
                     }
 
-                    // J0 and J1 are the inclusive ends of the run. The neighbour scans below use
-                    // J0+1 to J1-1 and so never touch rows outside this column's run.
-                    J0 = Jw + 1L;
+                    // J0 and J1 are the inclusive ends of the run. A walk that stopped at a pixel
+                    // outside the run has also stepped over it. The neighbour scans below use
+                    // J0 to J1 and so never touch rows outside this column's run.
+                    J0 = Done ? Jw + 2L : Jw + 1L;
                     Jw = j + 1;
                     Done = false;
                     while (!Done & Jw <= H - 1L)
@@ -416,10 +420,10 @@ namespace ValleRa
                         Jw += 1L;
                     }
 
-                    J1 = Jw - 1L;
+                    J1 = Done ? Jw - 2L : Jw - 1L;
                     if (i > 0)
                     {
-                        for (J = J0 + 1L; J <= J1 - 1L; J++)
+                        for (J = J0; J <= J1; J++)
                         {
                             if (A[i - 1, (int)J] > Threshold & Region[i - 1, (int)J] == 0)
                             {
@@ -430,7 +434,7 @@ namespace ValleRa
 
                     if (i < W - 1)
                     {
-                        for (J = J0 + 1L; J <= J1 - 1L; J++)
+                        for (J = J0; J <= J1; J++)
                         {
                             if (A[i + 1, (int)J] > Threshold & Region[i + 1, (int)J] == 0)
                             {
@@ -1231,15 +1235,14 @@ namespace ValleRa
                                     A = Eb.ReadByte();
                                     B = Eb.ReadByte();
                                     Val = A;
-                                    if (Im.BZero == 32768d & Val >= 128d)
+                                    if (Val >= 128d)
                                         Val = Val - 256d;
                                     // A 16-bit FITS sample is big-endian: the high byte A comes
-                                    // first. With BZERO 32768 the high byte is read as signed
-                                    // two's complement, so raw 0x8000 becomes -128*256 + 0 + 32768
-                                    // = 0 and 0x7FFF becomes 32767 + 32768 = 65535. With any other
-                                    // BZERO the high byte stays unsigned, and BSCALE is not
-                                    // applied on this path.
-                                    Val = Im.BZero + 256d * Val + B;
+                                    // first. The high byte is read as signed two's complement, so
+                                    // with BZERO 32768 raw 0x8000 becomes -128*256 + 0 + 32768
+                                    // = 0 and 0x7FFF becomes 32767 + 32768 = 65535. BSCALE scales
+                                    // the signed value before BZERO is added.
+                                    Val = Im.BZero + Im.BScale * (256d * Val + B);
                                     if (Im.N3 > 1)
                                     {
                                         Im.DataMP[j, k, L] = (float)Val;
