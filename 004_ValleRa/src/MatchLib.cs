@@ -4366,6 +4366,8 @@ namespace ValleRa
             // Each pattern file is loaded on first use and then kept in OrcaFile for later calls.
             if (!OrcaFile[CatNum].IsLoaded)
             {
+                if (!HaveCatalogInfo)
+                    GetOrcaCatalogInfo();
                 ReadDistOrcaCat(OrcaFile[CatNum].FullDistFileName, ref OrcaFile[CatNum].DistCat, ref OrcaFile[CatNum].NumCat);
                 OrcaFile[CatNum].IsLoaded = true;
             }
