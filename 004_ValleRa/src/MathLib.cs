@@ -115,7 +115,7 @@ namespace ValleRa {
 		public static void GetColor(int Val, ref byte R, ref byte G, ref byte B) {
 			R = checked((byte)(Val % 256));
 			G = checked((byte)Round((Val - R) / 256.0 % 256));
-			B = checked((byte)Round(Val / 256.0 / 256.0));
+			B = checked((byte)(Val / 256 / 256));
 		}
 		public static Color MakeColor(int Col) {
 			byte R = 0, G = 0, B = 0;
@@ -1551,14 +1551,14 @@ namespace ValleRa {
 			return B[N / 2];
 		}
 		/// <summary>
-		/// Comb sort with shrink factor 1.3, starting at gap (N-1)/2. At gap 1, after a swap the
+		/// Comb sort with shrink factor 1.3, starting at gap N/2. At gap 1, after a swap the
 		/// index steps back to K-1 and rechecks, like an insertion pass, so the last pass finishes
 		/// the ordering.
 		/// </summary>
 		public static void Sort(ref double[] A, int N) {
 			long I, J;
 			double P;
-			for (I = (N - 1) / 2; I != 0; I = (long)Conversion.Int(I / 1.3)) {
+			for (I = N / 2; I != 0; I = (long)Conversion.Int(I / 1.3)) {
 				for (J = I; (J <= N - 1); J++) {
 					var K = J - I;
 					checked {
