@@ -1165,6 +1165,8 @@ namespace ValleRa
 
             dThetaEnc = ThetaEnc2 - ThetaEnc;
             dPhiEnc = PhiEnc2 - PhiEnc;
+            if (dPhiEnc > Math.PI) dPhiEnc = dPhiEnc - 2 * Math.PI;
+            if (dPhiEnc < (-Math.PI)) dPhiEnc = dPhiEnc + 2 * Math.PI;
 
         }
 
@@ -1184,12 +1186,18 @@ namespace ValleRa
             ApparentToEnc(LSTRad, JD, RARadApp, DecRadApp + tickec, Tsign, ref ThetaEnctickec, ref PhiEnctickec);
 
             dThetaEnc_dDec = (ThetaEnctickec - ThetaEnc) / tickec;
-            dPhiEnc_dDec = (PhiEnctickec - PhiEnc) / tickec;
+            dPhiEnc_dDec = PhiEnctickec - PhiEnc;
+            if (dPhiEnc_dDec > Math.PI) dPhiEnc_dDec = dPhiEnc_dDec - 2 * Math.PI;
+            if (dPhiEnc_dDec < (-Math.PI)) dPhiEnc_dDec = dPhiEnc_dDec + 2 * Math.PI;
+            dPhiEnc_dDec = dPhiEnc_dDec / tickec;
 
             ApparentToEnc(LSTRad, JD, RARadApp + ticker, DecRadApp, Tsign, ref ThetaEnctick, ref PhiEnctick);
 
             dThetaEnc_dRA = (ThetaEnctick - ThetaEnc) / ticker;
-            dPhiEnc_dRA = (PhiEnctick - PhiEnc) / ticker;
+            dPhiEnc_dRA = PhiEnctick - PhiEnc;
+            if (dPhiEnc_dRA > Math.PI) dPhiEnc_dRA = dPhiEnc_dRA - 2 * Math.PI;
+            if (dPhiEnc_dRA < (-Math.PI)) dPhiEnc_dRA = dPhiEnc_dRA + 2 * Math.PI;
+            dPhiEnc_dRA = dPhiEnc_dRA / ticker;
 
         }
 
