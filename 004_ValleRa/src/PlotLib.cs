@@ -1158,10 +1158,15 @@ namespace ValleRa
         // Function automatically scales the plot area to include all graphics
         public void AutoSetPlotArea()
         {
-            // The range is seeded from graph 0, point 0, even if no graph was added. In that case
-            // it comes from whatever that slot holds.
-            Xmin = xPoint[0, 0];
-            Ymin = yPoint[0, 0];
+            // The range is seeded from graph 0, point 0, or from the first symbol when there is no
+            // graph point.
+            if (numGraph > 0 && numPoints[0] > 0) {
+                Xmin = xPoint[0, 0];
+                Ymin = yPoint[0, 0];
+            } else if (numSymbol > 0) {
+                Xmin = xSym[0];
+                Ymin = ySym[0];
+            }
             Xmax = Xmin;
             Ymax = Ymin;
             for (int i = 0; i <= numGraph - 1; i++) {
