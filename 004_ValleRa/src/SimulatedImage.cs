@@ -147,7 +147,7 @@ namespace ValleRa
                 }
             }
             // Noise is added before clipping, so no pixel ends above the saturation level.
-            AddGaussianNoise(ref Im, Amp2);
+            AddGaussianNoise(ref Im, Amp2 / Gain);
             Saturate(ref Im, Saturation);
         }
 
