@@ -57,7 +57,7 @@ namespace ValleRa
             System.IO.FileInfo FileMeta = new System.IO.FileInfo(FilePath);
             // The record count is the file length divided by 242 characters per record, rounded.
             // The count is returned even if the file does not exist.
-            int NumCat = (int)Math.Round(FileMeta.Length / 242.0);
+            int NumCat = FileMeta.Exists ? (int)Math.Round(FileMeta.Length / 242.0) : 0;
             // One spare slot beyond the record count.
             UCAC4Pre = new UCAC4PreType[NumCat + 1];
             NumRec = NumCat;
