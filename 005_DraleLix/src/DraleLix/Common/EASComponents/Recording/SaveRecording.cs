@@ -40,9 +40,9 @@ namespace DraleLix.Common.EASComponents.Recording
             // afternoon times are written the same way.
             sw.WriteLine("Creation Time" + delimiter + recordingDataModel.FileProperties.CreationTime.ToString("yyyy-MM-dd hh:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
             sw.WriteLine("Last Updated" + delimiter + recordingDataModel.FileProperties.LastUpdate.ToString("yyyy-MM-dd hh:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
-            sw.WriteLine("Resolution" + delimiter + recordingDataModel.RecordingProperties.Resolution);
-            sw.WriteLine("Sampling Time" + delimiter + recordingDataModel.RecordingProperties.SamplingTime);
-            sw.WriteLine("Recording Time" + delimiter + recordingDataModel.RecordingProperties.RecordingTime);
+            sw.WriteLine("Resolution" + delimiter + Convert.ToString(recordingDataModel.RecordingProperties.Resolution, CultureInfo.InvariantCulture));
+            sw.WriteLine("Sampling Time" + delimiter + Convert.ToString(recordingDataModel.RecordingProperties.SamplingTime, CultureInfo.InvariantCulture));
+            sw.WriteLine("Recording Time" + delimiter + Convert.ToString(recordingDataModel.RecordingProperties.RecordingTime, CultureInfo.InvariantCulture));
             sw.WriteLine();
 
             // Writing the chart properties.
@@ -97,13 +97,13 @@ namespace DraleLix.Common.EASComponents.Recording
 
         /// <summary>
         /// The signal data collection is rebuilt from the recording before writing; the result of
-        /// the inner Save is ignored, so this overload always returns true.
+        /// the inner Save is returned.
         /// </summary>
         public bool Save(RecordingDataModel recordingDataModel, String filePath, RecordingData recordingData)
         {
             CreateSignalsDataCollection(recordingDataModel, recordingData);
-            Save(recordingDataModel, filePath);
-            return true;
+            bool saved = Save(recordingDataModel, filePath);
+            return saved;
         }
 
 
@@ -203,14 +203,18 @@ namespace DraleLix.Common.EASComponents.Recording
                     }
                     foreach (KeyValuePair<int, SignalRecordingData> keyValuePair in collection.SignalDataList)
                     {
-                        // A signal shorter than the row count writes nothing for that row, so
-                        // later columns shift left instead of leaving an empty cell.
+                        // A signal shorter than the row count writes an empty cell for that row, so
+                        // later columns keep their positions.
                         if (keyValuePair.Value.Values.Count > i)
                         {
                             // Values use the invariant culture so the decimal point is always a
                             // dot; with the comma delimiter, other cultures' decimal commas would
                             // break the columns.
                             rawString.AppendFormat("{0}{1}", keyValuePair.Value.Values[i].ToString(CultureInfo.InvariantCulture), delimiter);
+                        }
+                        else
+                        {
+                            rawString.Append(delimiter);
                         }
                     }
                     fileToAppend.WriteLine(rawString.ToString());
