@@ -9,7 +9,11 @@ public static class ParseHelpers
 {
     public static T ParseXmlString<T>(string xmlString) where T : class
     {
-        return ParseXml<T>(StringToMemoryStream(xmlString));
+        using (var stringReader = new StringReader(xmlString))
+        {
+            XmlReader reader = XmlReader.Create(stringReader, new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Document });
+            return new XmlSerializer(typeof(T)).Deserialize(reader) as T;
+        }
     }
 
     public static T ParseXmlFile<T>(string filePath) where T : class
