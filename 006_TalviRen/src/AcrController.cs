@@ -385,7 +385,7 @@ namespace TalviRen
             SetParamInt(AcrParameter.SdoTransferDataType, (int)dataType);
             SetParamInt(AcrParameter.SdoTransferData, newValue);
             for (int ii = 0; ii < additionalValues.Length && ii < 8; ++ii)
-                SetParamInt(AcrParameter.SdoTransferData + ii, additionalValues[ii]);
+                SetParamInt(AcrParameter.SdoTransferData + 1 + ii, additionalValues[ii]);
             // Set last, after every data parameter is written. Additional values beyond eight are
             // not sent.
             SetBit(AcrBit.SendViaSdoTransfer, true);
@@ -643,7 +643,7 @@ namespace TalviRen
             {
                 // e.g. add. value: D2=1 / D3=45056 --> 65536*1+45056 [low*65536+high (bits 8..15 must be zero)]
 
-                double cosValue = (double)value;
+                double cosValue = valueAsDouble;
                 // Accepted range is [-2^23, 2^23). Adding 2^24 to negatives stores them as 24-bit
                 // two's complement. For example, -0.5 becomes 16777215.5.
                 if (cosValue < -8388608 || cosValue >= 8388608)
