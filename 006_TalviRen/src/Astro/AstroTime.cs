@@ -136,12 +136,9 @@ namespace TalviRen.Astro
             }
 
             var millis = TalviRen.Maths.MathUtil.RoundInt(1000 * (second - (int)second));
-            // Rounding can give 1000 ms (e.g. 59.9996 s). Capping at 999 keeps the DateTime
-            // constructor valid instead of carrying into the next second.
-            if (millis > 999)
-                millis = 999;
-
-            var result = new DateTime(year, month, day, hour, minute, (int)second, millis, DateTimeKind.Utc);
+            // Rounding can give 1000 ms (e.g. 59.9996 s). Adding the milliseconds after
+            // construction keeps the DateTime constructor valid and carries into the next second.
+            var result = new DateTime(year, month, day, hour, minute, (int)second, 0, DateTimeKind.Utc).AddMilliseconds(millis);
 
             return result;
         }
