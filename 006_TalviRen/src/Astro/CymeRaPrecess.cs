@@ -43,9 +43,9 @@ namespace TalviRen.Astro
 			double num3 = 2.0 - num2 + Math.Floor(num2 / 4.0);
 			double num4 = Math.Floor(365.25 * d);
 			double num5 = Math.Floor(30.6001 * (d2 + 1.0));
-			// For 2000 January 1 the sum is -13 + 730485 + 1 + 428 + 1720099.5, which gives
-			// 2451000.5.
-			double fromJd = num3 + num4 + num + num5 + 1720099.5;
+			// For 2000 January 1 the sum is -13 + 730134 + 1 + 428 + 1720994.5, which gives
+			// 2451544.5.
+			double fromJd = num3 + num4 + num + num5 + 1720994.5;
 			d = toTime.Year;
 			d2 = toTime.Month;
 			num = toTime.Day;
@@ -58,7 +58,7 @@ namespace TalviRen.Astro
 			num3 = 2.0 - num2 + Math.Floor(num2 / 4.0);
 			num4 = Math.Floor(365.25 * d);
 			num5 = Math.Floor(30.6001 * (d2 + 1.0));
-			double toJd = num3 + num4 + num + num5 + 1720099.5;
+			double toJd = num3 + num4 + num + num5 + 1720994.5;
 			Precess(fromRaRads, fromDecRads, out toRaRads, out toDecRads, fromJd, toJd);
 		}
 
