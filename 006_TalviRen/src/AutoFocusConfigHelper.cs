@@ -9,7 +9,7 @@ namespace TalviRen
   public class AutoFocusConfigHelper
   {
     /// <summary>
-    /// The file is rewritten only when it is absent or its first line contains OK_TO_OVERWRITE;
+    /// The file is rewritten only when it is absent, empty, or its first line contains OK_TO_OVERWRITE;
     /// otherwise the user's customised file is left untouched.
     /// </summary>
     public static void UpdateAutoFocusConfig(string focusServerType, int serverPort, string focusServerExe)
@@ -18,8 +18,8 @@ namespace TalviRen
       if (exists)
       {
         var allText = File.ReadAllLines(Paths.AutoFocusClientConfigFile);
-        // An existing but empty file makes allText[0] throw.
-        if (!allText[0].Contains("OK_TO_OVERWRITE"))
+        // An existing but empty file has no first line and is rewritten.
+        if (allText.Length > 0 && !allText[0].Contains("OK_TO_OVERWRITE"))
         {
           return;
         }
