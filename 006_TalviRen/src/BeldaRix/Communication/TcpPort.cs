@@ -74,24 +74,33 @@ namespace BeldaRix.Communication
 
         /// <summary>
         /// Re-arms the next read before raising DataReceived. _rxBuffer is not copied again until
-        /// this callback runs on the next completion, and exceptions end the read loop without a
-        /// trace.
+        /// this callback runs on the next completion. A read error or remote close closes the port.
         /// </summary>
         private void _RxDataAvailable(IAsyncResult ar)
         {
             try
             {
                 Int32 bytesRead = _tcpClient.GetStream().EndRead(ar);
+                // A 0-byte read means the remote side closed the connection.
+                if (bytesRead == 0)
+                {
+                    Close();
+                    return;
+                }
                 Byte[] data = new Byte[bytesRead];
                 Array.Copy(_rxBuffer, data, bytesRead);
                 _tcpClient.GetStream().BeginRead(_rxBuffer, 0, _RX_BUFFER_LENGTH, new AsyncCallback(_RxDataAvailable), this);
 
-                // A 0-byte read means the remote side closed the connection, but the read is still
-                // re-armed.
-                if (bytesRead != 0)
+                try
+                {
                     DataReceived?.Invoke(data);
+                }
+                catch { }
             }
-            catch { }
+            catch
+            {
+                Close();
+            }
         }
     }
 }
