@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 namespace TalviRen.Catalogs {
   public class DorrovanCsv {
@@ -30,15 +31,15 @@ namespace TalviRen.Catalogs {
             obj.NgcNumber = int.Parse(fields[1]);
             obj.CommonName = fields[2];
             obj.ObjectType = fields[3];
-            // The hours are added to the minutes/60, so 5 h 35 m gives 5.5833. A negative degree
-            // value with nonzero minutes gets the minutes added rather than subtracted.
-            obj.RaHours = double.Parse(fields[4]) + double.Parse(fields[5])/60.0;
-            obj.DecDegs = double.Parse(fields[6]) + double.Parse(fields[7])/60.0;
+            // The hours are added to the minutes/60, so 5 h 35 m gives 5.5833. In the file the
+            // minutes of a southern declination carry the sign too (-5,-23), so they are added.
+            obj.RaHours = double.Parse(fields[4], CultureInfo.InvariantCulture) + double.Parse(fields[5], CultureInfo.InvariantCulture)/60.0;
+            obj.DecDegs = double.Parse(fields[6], CultureInfo.InvariantCulture) + double.Parse(fields[7], CultureInfo.InvariantCulture)/60.0;
             obj.Constellation = fields[8];
-            obj.SizeArcmin = double.Parse(fields[9]);
-            obj.Magnitude = double.Parse(fields[10]);
-            obj.DistanceLightYears = double.Parse(fields[11]);
-            obj.PhysicalDiameterLightYears = double.Parse(fields[12]);
+            obj.SizeArcmin = double.Parse(fields[9], CultureInfo.InvariantCulture);
+            obj.Magnitude = double.Parse(fields[10], CultureInfo.InvariantCulture);
+            obj.DistanceLightYears = double.Parse(fields[11], CultureInfo.InvariantCulture);
+            obj.PhysicalDiameterLightYears = double.Parse(fields[12], CultureInfo.InvariantCulture);
             obj.Description = fields[13];
 
             Objects.Add(obj);
