@@ -125,7 +125,7 @@ namespace TalviRen.Config {
                     Set(key, (double)value);
                 } else if (value is int) {
                     Set(key, (int)value);
-                } else if (value is string) {
+                } else if (value is string || value == null) {
                     Set(key, (string)value);
                 } else if (value is bool) {
                     Set(key, (bool)value);
