@@ -101,8 +101,8 @@ namespace TalviRen.Config
             get { return _value; }
             set
             {
-                // value.Equals throws if value is null, so assigning null to a string entry fails.
-                if (!value.Equals(_value))
+                // object.Equals handles null on either side, so a string entry can be set to null.
+                if (!object.Equals(value, _value))
                 {
                     _value = value;
                     OnValueChanged();
