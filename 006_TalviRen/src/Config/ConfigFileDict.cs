@@ -207,14 +207,15 @@ namespace TalviRen.Config
                 string name = property.Name;
                 object objValue = property.GetValue(obj, null);
 
-                // Doubles get their own formatter. Every other type uses its own ToString.
+                // Doubles get their own formatter. Every other non-null value uses its own ToString,
+                // and null is stored as an empty string.
                 if(objValue is double)
                 {
                     this[name] = StringUtil.FormatDoubleStrict((double)objValue);
                 }
                 else
                 { 
-                    this[name] = objValue.ToString();
+                    this[name] = objValue == null ? "" : objValue.ToString();
                 }
             }
         }
