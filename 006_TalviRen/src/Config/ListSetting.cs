@@ -23,7 +23,9 @@ namespace TalviRen.Config
         {
             List<T> result = new List<T>();
             // Items are split on every comma with no escaping, so an item whose own text contains
-            // a comma becomes two items. An empty string yields one empty item, not an empty list.
+            // a comma becomes two items. An empty string yields an empty list.
+            if (commaSeparatedString.Length == 0)
+                return result;
             string[] array = commaSeparatedString.Split(',');
             foreach (string item in array)
             {
