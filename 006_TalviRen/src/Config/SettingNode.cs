@@ -657,7 +657,7 @@ namespace TalviRen.Config
             {
                 if (!item.IncludeInConfigFile)
                 {
-                    configDict.Remove(item.Keyword);
+                    configDict.Remove(prefix + item.Keyword);
                     continue;
                 }
                 string newPrefix = prefix + item.Keyword;
