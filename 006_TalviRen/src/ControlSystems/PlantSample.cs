@@ -43,7 +43,8 @@ namespace TalviRen.ControlSystems
             this.AsComplex = gainPhase;
             this.GainDb = TransferFunction.RatioToDb(gainPhase.Magnitude);
             this.PhaseDegs = MathUtil.RadsToDegs(gainPhase.Phase);
-            // Quality keeps its default of 0 here, which ToCsvString writes out like a real value.
+            // No quality reading here, so Quality takes the -1 marker.
+            this.Quality = -1.0;
             HasQualityReading = false;
         }
     }
