@@ -123,8 +123,8 @@ namespace TalviRen.ControlSystems
                     double freqHz = StringUtil.ParseDoubleStrict(values[0]);
                     double gainDb = StringUtil.ParseDoubleStrict(values[1]);
                     double phaseDegs = StringUtil.ParseDoubleStrict(values[2]);
-                    // Without a fourth column quality is 0, which counts as a valid reading.
-                    double quality = 0;
+                    // Without a fourth column quality is -1, which marks the sample as having no reading.
+                    double quality = -1;
                     if (values.Length > 3)
                         quality = StringUtil.ParseDoubleStrict(values[3]);
 
