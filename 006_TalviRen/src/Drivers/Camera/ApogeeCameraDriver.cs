@@ -108,12 +108,14 @@ namespace TalviRen.Drivers.Camera
             // still leaves the driver Idle.
             ExposureState = ExposureState.Idle;
 
-            // The camera returns 16-bit values. Array.Copy widens each short to int,
-            // sign-extending values above 32767 to negatives. The copy keeps the source's
+            // The camera returns 16-bit values. Each short is read as unsigned and widened to int,
+            // so values above 32767 stay positive. The copy keeps the source's
             // dimension order unchanged, with no transpose.
             short[,] im1 = (short[,])_camera.Image;
             int[,] im = new int[im1.GetLength(0), im1.GetLength(1)];
-            Array.Copy(im1, im, im1.Length);
+            for (int y = 0; y < im1.GetLength(0); y++)
+                for (int x = 0; x < im1.GetLength(1); x++)
+                    im[y, x] = (ushort)im1[y, x];
             return im;
         }
 
