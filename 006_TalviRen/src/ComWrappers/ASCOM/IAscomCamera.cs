@@ -9,6 +9,8 @@ namespace TalviRen.ComWrappers.ASCOM
 		bool Connected { get; set; }
 		CameraStates CameraState { get; }
 		bool ImageReady { get; }
+		int CameraXSize { get; }
+		int CameraYSize { get; }
 		int NumX { get; set; }
 		int NumY { get; set; }
 		double PixelSizeX { get; }

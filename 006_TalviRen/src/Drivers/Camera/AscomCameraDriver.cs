@@ -37,8 +37,8 @@ public class AscomCameraDriver : CameraDriver
 		_camera.Connected = true;
 		ExposureState = ExposureState.Idle;
 
-		CcdWidthUnbinnedPixels = _camera.NumX;
-		CcdHeightUnbinnedPixels = _camera.NumY; ;
+		CcdWidthUnbinnedPixels = _camera.CameraXSize;
+		CcdHeightUnbinnedPixels = _camera.CameraYSize; ;
 		UnbinnedPixelWidthMicrons = _camera.PixelSizeX;
 		UnbinnedPixelHeightMicrons = _camera.PixelSizeY;
 	}
@@ -99,9 +99,11 @@ public class AscomCameraDriver : CameraDriver
 
 	public override int[,] DownloadImageYX()
 	{
-		// This polls every 20 ms and blocks until the camera reports a ready image.
+		// This polls every 20 ms and blocks until the camera reports a ready image or the exposure is aborted.
 		while (!_camera.ImageReady)
 		{
+			if (_exposureState == ExposureState.Idle)
+				return null;
 			Thread.Sleep(20);
 		}
 		ExposureState = ExposureState.Idle;

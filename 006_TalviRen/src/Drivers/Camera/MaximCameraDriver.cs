@@ -41,10 +41,8 @@ namespace TalviRen.Drivers.Camera
             IMaxim_Application app = ComClass<IMaxim_Application>.Create();
             app.LockApp = true;
 
-            // NumX and NumY are read here as the full sensor size. BeginExposure later overwrites
-            // them with the subframe size, so this must run before any exposure.
-            CcdWidthUnbinnedPixels = _camera.NumX;
-            CcdHeightUnbinnedPixels = _camera.NumY;
+            CcdWidthUnbinnedPixels = _camera.CameraXSize;
+            CcdHeightUnbinnedPixels = _camera.CameraYSize;
             UnbinnedPixelWidthMicrons = _camera.PixelSizeX;
             UnbinnedPixelHeightMicrons = _camera.PixelSizeY;
         }
@@ -117,9 +115,11 @@ namespace TalviRen.Drivers.Camera
         {
             _camera.StartDownload();
             // Polls every 20 ms with no timeout, so this blocks the calling thread until the
-            // camera reports the image ready.
+            // camera reports the image ready or the exposure is aborted.
             while (!_camera.ImageReady)
             {
+                if (_exposureState == ExposureState.Idle)
+                    return null;
                 System.Threading.Thread.Sleep(20);
             }
             ExposureState = ExposureState.Idle;
