@@ -127,9 +127,9 @@ namespace TalviRen.Drivers.Camera
                 SbigUDrv.ReadoutLine(_selectedCcd, rm, (ushort)LastExposureParameters.SubframeLeftBinned, (ushort)LastExposureParameters.SubframeWidthBinned, out data);
                 for (int ix = 0; ix < data.Length; ++ix)
                 {
-                    // The shorts are widened with sign extension, so values above 32767 become
-                    // negative.
-                    pixels[iline, ix] = data[ix];
+                    // The shorts are masked to their unsigned 16-bit value, so values above 32767
+                    // stay positive.
+                    pixels[iline, ix] = data[ix] & 0xFFFF;
                 }
             }
 
