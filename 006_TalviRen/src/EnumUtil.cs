@@ -53,12 +53,24 @@ namespace TalviRen
             ulong flag = 0x1;
             foreach (var value in Enum.GetValues(enumType).Cast<Enum>())
             {
-                ulong bits = Convert.ToUInt64(value);
+                ulong bits = ToUnsignedBits(value);
                 if (bits == 0L)
                     continue; // skip the zero value
-                while (flag < bits) flag <<= 1;
+                while (flag != 0 && flag < bits) flag <<= 1;
                 if (flag == bits)
                     yield return value;
+            }
+        }
+
+        private static ulong ToUnsignedBits(Enum value)
+        {
+            switch (value.GetTypeCode())
+            {
+                case TypeCode.SByte: return unchecked((byte)Convert.ToSByte(value));
+                case TypeCode.Int16: return unchecked((ushort)Convert.ToInt16(value));
+                case TypeCode.Int32: return unchecked((uint)Convert.ToInt32(value));
+                case TypeCode.Int64: return unchecked((ulong)Convert.ToInt64(value));
+                default: return Convert.ToUInt64(value);
             }
         }
     }
