@@ -45,11 +45,25 @@ namespace TalviRen
                 throw new InvalidOperationException("Cannot ReadRawLine() after ReadLine() has been called");
             }
 
-            // This StreamReader is never disposed, because disposing it would close the shared
-            // stream. It also reads ahead, so the stream position can end up past the returned
-            // line.
-            var reader = new StreamReader(_fileStream);
-            return reader.ReadLine();
+            // Reads one byte at a time, so the stream position ends just after the returned
+            // line and later calls continue from there.
+            var bytes = new List<byte>();
+            bool atStart = _fileStream.Position == 0;
+            int b;
+            while ((b = _fileStream.ReadByte()) != -1 && b != '\n')
+            {
+                bytes.Add((byte)b);
+            }
+            if (b == -1 && bytes.Count == 0)
+            {
+                return null;
+            }
+            if (bytes.Count > 0 && bytes[bytes.Count - 1] == '\r')
+            {
+                bytes.RemoveAt(bytes.Count - 1);
+            }
+            string line = Encoding.UTF8.GetString(bytes.ToArray());
+            return atStart ? line.TrimStart('\uFEFF') : line;
         }
 
         // bytesBeforeEnd is the approximate number of bytes from the end of the file.
