@@ -12,7 +12,7 @@ namespace FitsFile
    
     /// <summary>
     /// This Class Implements Reading a FITS File's HEADER Only! READ Only. 
-    /// Parsing stops after 36 header lines if the END keyword is not found.
+    /// Parsing stops at end of file if the END keyword is not found.
     /// </summary>
     class FitsFileCl    
     {
@@ -66,11 +66,11 @@ namespace FitsFile
                     // A new buffer each pass keeps a short read at end of file from leaving the
                     // previous card's text; unread positions stay '\0'.
                     char[] t = new char[80];
+                    int n = 80;
                     try
                     {
-                        // The returned character count is ignored, so past end of file '\0' cards
-                        // are added until the 36-card limit stops the loop.
-                        mFitsStreamReader.ReadBlock(t, 0, 80);
+                        // The returned character count is kept so that end of file ends the loop.
+                        n = mFitsStreamReader.ReadBlock(t, 0, 80);
                     }
                     catch 
                         {
@@ -84,9 +84,9 @@ namespace FitsFile
                     if (u.Substring(0, 3).Equals("END"))
                         break;
                     
-                    // The count is checked after the END test, so END may be the 37th card; a 37th
-                    // card that is not END fails the header.
-                    if (mfitsHeader.Count > 36)  // THERE IS NO HEADER OR INVALID HEADER OR INVALID END OF HEADER
+                    // End of file is checked after the END test, so a short last card may still be
+                    // END; reaching end of file without END fails the header.
+                    if (n == 0)  // THERE IS NO HEADER OR INVALID HEADER OR INVALID END OF HEADER
                     {
                         mHeaderParseOk = false;                        
                     }
