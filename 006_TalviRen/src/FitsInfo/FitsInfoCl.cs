@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 
 namespace FitsInfo
 {
@@ -89,10 +90,10 @@ namespace FitsInfo
                             mBitPix = int.Parse(key);
                             break;
                         case "BZERO":
-                            mBZero = double.Parse(key);
+                            mBZero = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "BSCALE":
-                            mBScale = double.Parse(key);
+                            mBScale = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "PEDESTAL":
                             mPedestal = int.Parse(key);
@@ -103,7 +104,7 @@ namespace FitsInfo
                             mPedestal = -int.Parse(key);
                             break;
                         case "DATAMAX":
-                            mDataMax = double.Parse(key);
+                            mDataMax = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "OBJECT":
                             // String values keep their FITS single quotes and inner padding, since
@@ -126,16 +127,16 @@ namespace FitsInfo
                             mHistory = key;
                             break;
                         case "EXPTIME":
-                            mExposure = double.Parse(key);
+                            mExposure = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "CCD-TEMP":
-                            mTemperature = double.Parse(key);
+                            mTemperature = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "XPIXSZ":
-                            mXpixSize = double.Parse(key);
+                            mXpixSize = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "YPIXSZ":
-                            mYpixSize = double.Parse(key);
+                            mYpixSize = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "XBINNING":
                             mXBinning = int.Parse(key);
@@ -150,16 +151,16 @@ namespace FitsInfo
                             mYOrgSubF = int.Parse(key);
                             break;
                         case "EGAIN":
-                            mEgain = double.Parse(key);
+                            mEgain = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "FOCALLEN":
-                            mFocalLength = double.Parse(key);
+                            mFocalLength = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "APTDIA":
-                            mApertureDiam = double.Parse(key);
+                            mApertureDiam = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "APTAREA":
-                            mApertureArea = double.Parse(key);
+                            mApertureArea = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "CBLACK":
                             mCBlack = Int64.Parse(key);
@@ -186,10 +187,10 @@ namespace FitsInfo
                             mObjectDec = key;
                             break;
                         case "IMAGESZX":
-                            mImageSizeX = double.Parse(key);
+                            mImageSizeX = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         case "IMAGESZY":
-                            mImageSizeY = double.Parse(key);
+                            mImageSizeY = double.Parse(key, CultureInfo.InvariantCulture);
                             break;
                         default:
                             mNLines--;
