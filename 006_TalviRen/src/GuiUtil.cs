@@ -131,7 +131,7 @@ namespace TalviRen
                 // their start only.
                 var sb = new System.Text.StringBuilder(1024);
                 PInvoke.GetWindowText(hWnd, sb, sb.Capacity);
-                if (sb.ToString().ToLower().Contains(titleSubstring))
+                if (sb.ToString().ToLower().Contains(titleSubstring.ToLower()))
                 {
                     // The window is restored before it takes the foreground, so a minimized match
                     // becomes visible.
