@@ -386,6 +386,8 @@ namespace TalviRen.Hardware.Amc
             // Need to read-modify-write to cause the Control1 register
             // to take effect _on_ the drive (control words are set-once).
             response = ReadValues(address, index: 1, offset: 0, numWordsToRead: 1);
+            CheckResponseCode(response,
+                String.Format("Error reading control word for position {0}", newValueCounts));
             // The read reply must carry at least two data bytes; a reply without data leaves
             // DataBytes empty and this indexing throws. All other bits of the control word are
             // written back unchanged.
