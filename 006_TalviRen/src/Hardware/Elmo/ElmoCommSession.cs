@@ -515,10 +515,12 @@ namespace TalviRen.Hardware.Elmo
 		/// </summary>
 		public void ClearRequests()
 		{
-			// Parser state in _responseBuffer is kept, unlike ResetBuffers.
+			// Parser state is reset too, as in ResetBuffers.
 			_requestIndex = 0;
 			_requestQueue.Clear();
 			_numRequestsSent = 0;
+			_responseBuffer.Clear();
+			_responseState = ResponseState.LookingForCarriageReturn;
 		}
 
 
@@ -772,9 +774,10 @@ namespace TalviRen.Hardware.Elmo
             while (totalReadLength < exactLength)
             {
                 int thisLengthLeftToRead = exactLength - totalReadLength;
-                // Loops until the full length arrives; a read that keeps returning zero would loop
-                // forever.
+                // Loops until the full length arrives; a zero read means the peer closed.
                 int thisReadLength = _comm.Read( bytes, totalReadLength, thisLengthLeftToRead );
+                if( thisReadLength == 0 )
+                    throw new System.IO.IOException( "Remote socket connection closed" );
 
                 totalReadLength += thisReadLength;
             }
@@ -1031,6 +1034,8 @@ namespace TalviRen.Hardware.Elmo
 					// Rewind to the first request without a parsed response so those requests are
 					// sent again.
 					_numRequestsSent = _requestIndex;
+					_responseBuffer.Clear();
+					_responseState = ResponseState.LookingForCarriageReturn;
 
 					// If there was a communication error, synchronize the stream
 					SyncCommStream();
