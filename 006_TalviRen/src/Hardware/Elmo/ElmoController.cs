@@ -93,7 +93,7 @@ namespace TalviRen.Hardware.Elmo
 			_elmo.SendCommand( "MO=0" );
 			// The drive evaluates the expression; CA[18]*deg/360 converts degrees to counts, e.g.
 			// 90 deg at 4096 counts gives 1024.
-			_elmo.SendCommand( string.Format( "CA[91]=CA[91]-PX+CA[18]*{0}/360", valueDegs ) );
+			_elmo.SendCommand( string.Format( System.Globalization.CultureInfo.InvariantCulture, "CA[91]=CA[91]-PX+CA[18]*{0}/360", valueDegs ) );
 			// Switching the type to 0 and back makes the new offset take effect.
 			_elmo.SendCommand( "CA[41]=0" );
 			_elmo.SendCommand( "CA[41]=5" );
