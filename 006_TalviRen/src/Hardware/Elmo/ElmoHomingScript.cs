@@ -80,8 +80,8 @@ namespace TalviRen.Hardware.Elmo {
         public string ErrorMessage { get; private set; } = null;
 
         /// <summary>
-        /// These distances are used only in the progress report. The index-mark move target always
-        /// comes from IndexMarkSearchDistDegs.
+        /// Index-mark search distances when homing without the region sensor; otherwise
+        /// IndexMarkSearchDistDegs is used.
         /// </summary>
         public double HomeWithoutRegionSensor_PositiveSearchDistDegs;
         public double HomeWithoutRegionSensor_NegativeSearchDistDegs;
@@ -291,9 +291,9 @@ namespace TalviRen.Hardware.Elmo {
                 double initialPositionDegs = TicksToDegs(initialPositionTicks);
                 Report(string.Format("Starting position: {0:0.00} degs", initialPositionDegs));
                 
-                bool originalInput1State = cwRegionSensor;
-                // The direction depends on input 1 only. Example: if input 1 is low and the flag
-                // is false, they match, so the move is positive.
+                bool originalInput1State = UseInput2RegionSensor ? ccwRegionSensor : cwRegionSensor;
+                // The direction depends on the region sensor input. Example: if it is low and the
+                // flag is false, they match, so the move is positive.
                 moveDirection = (originalInput1State == RegionSensorMovePositiveIfInput1High) ? 1 : -1;
                 SetSpeedAndAccel(VelDegsPerSec, AccelDegsPerSecSqr);
                 double searchDistanceDegs = (moveDirection > 0) ? RegionSensorPositiveSearchDistDegs : -RegionSensorNegativeSearchDistDegs;
@@ -364,7 +364,7 @@ namespace TalviRen.Hardware.Elmo {
                         yield break;
                     }
 
-                    bool input1State = cwRegionSensor;
+                    bool input1State = UseInput2RegionSensor ? ccwRegionSensor : cwRegionSensor;
 
                     // An edge in either direction counts. The search ends at the first change from
                     // the state read before the move.
@@ -411,9 +411,8 @@ namespace TalviRen.Hardware.Elmo {
                 }
             }
             
-            // Uses IndexMarkSearchDistDegs even when the report shows searchDistDegs. The ticks
-            // are negated for a negative direction.
-            int searchDistTicks = moveDirection * DegsToTicks(IndexMarkSearchDistDegs);
+            // The ticks are negated for a negative direction.
+            int searchDistTicks = moveDirection * DegsToTicks(searchDistDegs);
             int searchDestinationTicks = indexMarkSearchBeginPosTicks + searchDistTicks;
             Report(string.Format("Searching for index mark. Moving up to {0} degs, from {1} to {2}", searchDistDegs, indexMarkSearchBeginPosTicks, searchDestinationTicks));
 
@@ -502,11 +501,11 @@ namespace TalviRen.Hardware.Elmo {
                     Report("Detected possible hardstop");
                     numReversals++;
                     if (numReversals > maxNumReversals) {
-                        // After this abort the loop still continues and keeps yielding; there is
-                        // no yield break here.
+                        // After this abort the script ends.
                         AbortWithError("Too many hardstop encounters. Turning motor off");
                         _elmo.SendCommand("HM[1]=0");
                         _elmo.SendCommand("MO=0");
+                        yield break;
                     }
                     else {
                         //try moving in other direction, in case
