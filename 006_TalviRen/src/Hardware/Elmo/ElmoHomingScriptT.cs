@@ -358,7 +358,7 @@ namespace TalviRen.Hardware.Elmo
 
 				// now, start moving. We're either moving to the positive direction or negative
 				// direction in hopes that we hit the next region
-				bool initialRegionSensor = input1;   // presumably, we are over the region sensor to start out with
+				bool initialRegionSensor = UseInput2RegionSensor ? input2 : input1;   // presumably, we are over the region sensor to start out with
 				// Which side of the region boundary the axis starts on, together with the
 				// configured polarity, picks the direction that crosses the boundary. For example,
 				// input1 low and RegionSensorMovePositiveIfInput1High false gives positive.
@@ -466,7 +466,7 @@ namespace TalviRen.Hardware.Elmo
 					}
 
 					// check for region sensor (its state changes when we reach the next region)
-					if (input1 != initialRegionSensor)
+					if ((UseInput2RegionSensor ? input2 : input1) != initialRegionSensor)
 					{
 						// stop
 						_elmo.SendCommand("ST");
@@ -520,7 +520,7 @@ namespace TalviRen.Hardware.Elmo
 			}
 
 			// searchDirection is +1 or -1 and sets the sign of the index search distance.
-			searchDistTicks = searchDirection * DegsToTicks(IndexMarkSearchDistDegs);
+			searchDistTicks = searchDirection * DegsToTicks(indexTravelLimit);
 			searchToTicks = initialPosTicks + searchDistTicks;
 			Report($"Searching for index mark. Moving up to {indexTravelLimit} degs, from {initialPosTicks} to {searchToTicks}");
 
