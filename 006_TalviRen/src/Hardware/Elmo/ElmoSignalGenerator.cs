@@ -101,10 +101,12 @@ namespace TalviRen.Hardware.Elmo
 
 		public void ChangeFrequencyAmplitude(double frequency1, double amplitude1, double frequency2, double amplitude2)
 		{
-			// Only the A values are stored in properties; FrequencyB and AmplitudeB keep their old
-			// values, so a later SetupWave sends those old B values.
+			// Both the A and B values are stored in properties, so a later SetupWave sends the
+			// same values.
 			AmplitudeA = amplitude1;
 			FrequencyA = frequency1;
+			AmplitudeB = amplitude2;
+			FrequencyB = frequency2;
 			_elmo.ClearRequests();
 			_elmo.AddSetValueRequest("SE[2]", amplitude1);
 			_elmo.AddSetValueRequest("SE[3]", frequency1);
