@@ -267,8 +267,8 @@ namespace TalviRen.Hardware.Elmo
 
             Report("Beginning frequency sweep");
             // This seeds the reference for phase unwrapping. Each new phase is re-ranged into a
-            // 360 degree window centred here. The value is never updated inside the loop, so every
-            // point is unwrapped around -90.
+            // 360 degree window centred here. The value is updated after each measurement, so every
+            // point is unwrapped around the previous phase.
             double lastPhaseShiftDegs = -90;
 
 
@@ -492,6 +492,7 @@ namespace TalviRen.Hardware.Elmo
                     // a reference of -90, a raw 200 degrees becomes -160.
                     double phaseShiftDegs = MathUtil.Rerange(_recorder.RelativePhaseShiftDegs,
                         lastPhaseShiftDegs - 180, lastPhaseShiftDegs + 180);
+                    lastPhaseShiftDegs = phaseShiftDegs;
                     // Amplitude2 is in counts and is converted to degrees. For example, 500 counts
                     // on a 10000 count/rev encoder gives 18 degrees.
                     double maxVelDegsPerSec = _recorder.Amplitude2 / countsPerRevolution * 360;
