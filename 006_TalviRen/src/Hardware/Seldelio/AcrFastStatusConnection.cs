@@ -90,9 +90,11 @@ namespace TalviRen.Hardware.Seldelio
 		{
 			// Binds to the previous subscription's local endpoint so that the driver sees the
 			// unsubscribe come from the subscribed address.
-			UdpClient client = new UdpClient(new IPEndPoint(localIP, localPort));
-			client.Connect(remoteIP, UDP_PORT);
-			SendUnsubscribe(client);
+			using (UdpClient client = new UdpClient(new IPEndPoint(localIP, localPort)))
+			{
+				client.Connect(remoteIP, UDP_PORT);
+				SendUnsubscribe(client);
+			}
 		}
 
 		public static void SendUnsubscribe(UdpClient client)
