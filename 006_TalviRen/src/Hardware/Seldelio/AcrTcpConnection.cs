@@ -119,9 +119,14 @@ namespace TalviRen.Hardware.Seldelio
             int readSoFar = 0;
             while (readSoFar < numBytes)
             {
-                // Receive returns 0 once the peer closes the connection, so this loop keeps
-                // spinning and never returns. A timeout makes it throw instead.
-                readSoFar += _sock.Receive(buffer, readSoFar, buffer.Length - readSoFar, SocketFlags.None);
+                // Receive returns 0 once the peer closes the connection, which is reported as a
+                // socket error. A timeout makes it throw as well.
+                int received = _sock.Receive(buffer, readSoFar, buffer.Length - readSoFar, SocketFlags.None);
+                if (received == 0)
+                {
+                    throw new SocketException((int)SocketError.ConnectionReset);
+                }
+                readSoFar += received;
             }
             return buffer;
         }
