@@ -263,8 +263,8 @@ namespace TalviRen.Hardware.Seldelio {
                 return String.Format(String.Format("WrObj: {0} = {1} {2}={3} ({4})",
                     WriteObjectId,
                     StringUtil.ToHexString(WriteObjectValue),
-                    targetObject.DataType, valueString,
-                    targetObject.ToString()));
+                    targetObject?.DataType, valueString,
+                    targetObject?.ToString()));
             } else if (PacketType == C3PacketType.ReadResponse) {
                 StringBuilder sb = new StringBuilder();
                 sb.Append("RdRsp: ");
