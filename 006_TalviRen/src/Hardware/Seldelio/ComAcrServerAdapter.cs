@@ -37,7 +37,8 @@ namespace TalviRen.Hardware.Seldelio
         }
 
         /// <summary>
-        /// Polls every 10 ms and raises DataWaiting on every pass while unread bytes remain.
+        /// Started by Connect and ends once the connection is closed. Polls every 10 ms and raises
+        /// DataWaiting on every pass while unread bytes remain.
         /// Handlers run inside the lock, so a handler can call Read on this thread because Monitor
         /// locks are reentrant. Calls from other threads block until the handler returns.
         /// </summary>
@@ -53,6 +54,10 @@ namespace TalviRen.Hardware.Seldelio
                         {
                             DataWaiting?.Invoke();
                         }
+                    }
+                    else
+                    {
+                        return;
                     }
                 }
                 Thread.Sleep(10);
@@ -105,6 +110,8 @@ namespace TalviRen.Hardware.Seldelio
             {
                 _log.Info("Connecting to ACR controller at " + bstrIP);
                 _acr.Connect(bstrIP);
+                Thread monitor = new Thread(DataWaitingMonitorThread) { IsBackground = true };
+                monitor.Start();
             }
         }
 
@@ -192,7 +199,10 @@ namespace TalviRen.Hardware.Seldelio
         {
             // The byte casts keep only the low 8 bits, so a count of 256 becomes 0 and 300 becomes
             // 44.
-            return _acr.PeekMemory((AcrTcpConnection.AcrType)(byte)nType, (byte)nCount, nAddress);
+            lock (_locker)
+            {
+                return _acr.PeekMemory((AcrTcpConnection.AcrType)(byte)nType, (byte)nCount, nAddress);
+            }
         }
 
         public void SetACRMemory(int nType, int nAddress, object[] values)
