@@ -8,22 +8,22 @@ namespace TalviRen.Hardware.Seldelio
         public static void ClearM3MotorFault(AcrController acr)
         {
             // Request the alt axis to stop if it hasn't yet
-            acr.SetBit(AcrBit.CDK700WF.M3MonitorRequestStop, true);
+            acr.SetBit(AcrBit.WELVARIA.M3MonitorRequestStop, true);
 
             // Wait until the alt axis has stopped
             for (int i = 0; i < 10; i++)
             {
                 System.Threading.Thread.Sleep(10);
-                if (!acr.GetBit(AcrBit.CDK700WF.M3MonitorRequestStop))
+                if (!acr.GetBit(AcrBit.WELVARIA.M3MonitorRequestStop))
                 {
                     break;
                 }
             }
 
             // Ok now that it is stopped, stop requesting it
-            if (acr.GetBit(AcrBit.CDK700WF.M3MotorStart))
+            if (acr.GetBit(AcrBit.WELVARIA.M3MotorStart))
             {
-                acr.SetBit(AcrBit.CDK700WF.M3MotorStart, false);
+                acr.SetBit(AcrBit.WELVARIA.M3MotorStart, false);
                 System.Threading.Thread.Sleep(10);
             }
 
