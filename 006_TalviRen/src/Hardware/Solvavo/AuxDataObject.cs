@@ -87,10 +87,9 @@ namespace TalviRen.Hardware.Solvavo {
 
         public double AuxDbl {
             set {
-                // Sets Length to 4 although a double takes 8 bytes, so GetBytes returns only the
-                // first half.
+                // Sets Length to 8, the size of a double, so GetBytes returns all of its bytes.
                 Data = BitConverter.GetBytes(value);
-                Length = 4;
+                Length = 8;
             }
             get { return BitConverter.ToDouble(Data, 0); }
         }
@@ -107,11 +106,13 @@ namespace TalviRen.Hardware.Solvavo {
             }
         }
         public AuxVersionCl AuxVer {
-            // The getter reads the build number from bytes 2 and 3, which does not match the
-            // packing the setter uses.
+            // Major, minor and a 16-bit build, as GET_VERSION replies; the setter packs the same.
             get { return new AuxVersionCl(Data[0], Data[1], ((Data[2]*256) +Data[3])); }
             set {
-                aBigEndian24 = (UInt64)(value.mMaj + value.mMin*256 + value.mBld*65536);
+                Data[0] = (byte)value.mMaj;
+                Data[1] = (byte)value.mMin;
+                Data[2] = (byte)(value.mBld >> 8);
+                Data[3] = (byte)value.mBld;
                 Text = String.Format("Version: {0:d}.{1:d}.{2:d}", value.mMaj, value.mMin, value.mBld);
                 Length = 4;
             }
@@ -125,7 +126,7 @@ namespace TalviRen.Hardware.Solvavo {
 
             public Bam24bitCl(double RadAngle) {
                 // Example: an angle of pi radians gives 8388608.
-                mRadAngle = RadAngle % (2*Math.PI);
+                mRadAngle = ((RadAngle % (2*Math.PI)) + 2*Math.PI) % (2*Math.PI);
                 mBam24Value = (UInt64) (mRadAngle * 16777216/(2*Math.PI));
             }
             public Bam24bitCl(UInt64 Bam24) {
