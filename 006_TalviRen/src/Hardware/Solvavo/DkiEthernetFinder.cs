@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 
 using NLog;
 
@@ -85,7 +86,14 @@ namespace TalviRen.Hardware.Solvavo {
                 };
                 // Completion is signalled only through IsSearching, LastResult and LastError,
                 // which are set on a pool thread; callers must poll them.
-                client.BeginReceive(new AsyncCallback(HandleIncomingData), args);
+                IAsyncResult pending = client.BeginReceive(new AsyncCallback(HandleIncomingData), args);
+                // Closing the socket when no reply arrives in time completes the receive,
+                // so HandleIncomingData records the error and ends the search.
+                ThreadPool.RegisterWaitForSingleObject(pending.AsyncWaitHandle, (state, timedOut) => {
+                    if (timedOut) {
+                        ((UdpClient)state).Close();
+                    }
+                }, client, TimeoutMsec, true);
             }
             catch (Exception e) {
                 if (client != null) {
