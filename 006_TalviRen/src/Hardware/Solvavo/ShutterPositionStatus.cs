@@ -26,8 +26,8 @@ namespace TalviRen.Hardware.Solvavo
         private static readonly ShutterPositionStatus _notSupported = new ShutterPositionStatus() { IsSupported = false };
 
         /// <summary>
-        /// Expects at least 15 bytes when supported; an empty list throws on the first index check
-        /// before the length is ever tested.
+        /// Expects at least 15 bytes when supported; an empty or short list is reported as
+        /// not supported.
         /// </summary>
         public static ShutterPositionStatus FromBytes(List<byte> bytes)
         {
@@ -39,7 +39,7 @@ namespace TalviRen.Hardware.Solvavo
 
             // Check unsupported. b0 = ff
             // Also, if there aren't enough bytes we can't parse this. Fixed response length of 15 bytes (including CRC16)
-            if (bytes[0] == 0xff || bytes.Count < 15)
+            if (bytes.Count < 15 || bytes[0] == 0xff)
             {
                 result.IsSupported = false;
                 return result;
