@@ -34,7 +34,7 @@ namespace TalviRen.Hardware.Solvavo
             // Older firmware replies with a single byte and newer with two, so both reply sizes
             // are accepted. Only a two-byte reply is formatted as "major.minor", and any other
             // reply is shown as hex.
-            AuxPacket resp = SendReceiveRetry(SolvavoCommand.GET_VERSION, new int[] { 2, 4 });
+            AuxPacket resp = SendReceiveRetry(SolvavoCommand.GET_VERSION, new int[] { 1, 2, 4 });
 
             if (resp.DataBytes.Count == 2)
             {
