@@ -173,9 +173,9 @@ namespace TalviRen.Hardware.Solvavo
         /// <param name="protocolMode">Usually SolvavoProtocolMode.PCPort</param>
         public void Connect(string comPortName, SolvavoProtocolMode protocolMode)
         {
-            // protocolMode is ignored and PCPort is always passed, so the passthru rejection in
-            // ConnectSerial is never reached from here. RTS/CTS is always on along this path.
-            Connect(comPortName, SolvavoProtocolMode.PCPort, true);
+            // protocolMode is passed on, so ConnectSerial applies its passthru rejection.
+            // RTS/CTS is always on along this path.
+            Connect(comPortName, protocolMode, true);
         }
 
         /// <summary>
