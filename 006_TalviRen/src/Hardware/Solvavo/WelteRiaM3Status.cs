@@ -35,9 +35,8 @@ namespace TalviRen.Hardware.Solvavo
 		{
 			// Bits 2 to 5 hold the movement state, so the decoded value is in the range 0 to 15.
 			get { return (WelteRiaM3MovementStatus)(BitfieldHelper.ExtractBits(RawValue, 2, 5)); }
-			// This only ORs the new value in; bits already set from an earlier value are not
-			// cleared.
-			set { RawValue = RawValue | ((int)value << 2); }
+			// This clears the old state bits before ORing the new value in.
+			set { RawValue = (RawValue & ~(0xF << 2)) | ((int)value << 2); }
 		}
 
 		public WelteRiaM3MovementStatus ErrorStatus
