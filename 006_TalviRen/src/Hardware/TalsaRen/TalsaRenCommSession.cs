@@ -225,13 +225,20 @@ namespace TalviRen.Hardware.TalsaRen {
 			int readPos;
 			while( true ) {
 				readPos = _comm.Read( _recvBuf, 0, 1 );
+				if( readPos == 0 ) {
+					throw new System.IO.IOException( "Remote socket connection closed" );
+				}
 
 				if( _recvBuf[ 0 ] == 0xEC )
 					break; // OK
 			}
 
 			while( readPos < 3 ) {
-				readPos += _comm.Read( _recvBuf, readPos, 3 - readPos );
+				int len = _comm.Read( _recvBuf, readPos, 3 - readPos );
+				if( len == 0 ) {
+					throw new System.IO.IOException( "Remote socket connection closed" );
+				}
+				readPos += len;
 			}
 
 			// Figure out how long this response should be based on the byte 2 and 3 (payload length)
@@ -253,7 +260,11 @@ namespace TalviRen.Hardware.TalsaRen {
 			// Read until we've read all the expected bytes
 			int totalLen = TalsaRenPacket.GetTotalLength( payloadLen );
 			while( readPos < totalLen ) {
-				readPos += _comm.Read( _recvBuf, readPos, totalLen - readPos );
+				int len = _comm.Read( _recvBuf, readPos, totalLen - readPos );
+				if( len == 0 ) {
+					throw new System.IO.IOException( "Remote socket connection closed" );
+				}
+				readPos += len;
 			}
 
 			// Check the remaining bytes
