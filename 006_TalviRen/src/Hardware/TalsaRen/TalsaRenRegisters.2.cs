@@ -148,9 +148,9 @@ namespace TalviRen.Hardware.TalsaRen
             Add(0x0220, ui, RegAccess.Read, "AL Event Request", "Bitfield describing events that have occurred, including state of SYNC0/SYNC1");
 
             Add(0x0300, b, RegAccess.ReadWrite, "Invalid frame counter (port 0)", "");
-            Add(0x0301, b, RegAccess.ReadWrite, "RX error counter (port 0)", "");
+            RxErrorCounter0 = Add(0x0301, b, RegAccess.ReadWrite, "RX error counter (port 0)", "");
             Add(0x0302, b, RegAccess.ReadWrite, "Invalid frame counter (port 1)", "");
-            Add(0x0303, b, RegAccess.ReadWrite, "RX error counter (port 1)", "");
+            RxErrorCounter1 = Add(0x0303, b, RegAccess.ReadWrite, "RX error counter (port 1)", "");
             Add(0x0304, b, RegAccess.ReadWrite, "Invalid frame counter (port 2)", "");
             Add(0x0305, b, RegAccess.ReadWrite, "RX error counter (port 2)", "");
             Add(0x0306, b, RegAccess.ReadWrite, "Invalid frame counter (port 3)", "");
