@@ -136,12 +136,12 @@ namespace TalviRen.Hardware.TalsaRen
             TimestampUsec        = Add(0x2041, 0x00, typeof(uint),   "Elmo TM Timestamp (usec)");
             DCInhibitTimeMsec    = Add(0x2046, 0x00, typeof(ushort), "DC inhibit time (msec)");
             ExtendedErrorCode    = Add(0x2081, 0x00, typeof(byte),   "Extended error code EE[] size");
-            ExtendedErrorCode    = Add(0x2081, 0x01, typeof(int),    "EE[1] Feedback error details");
-            ExtendedErrorCode    = Add(0x2081, 0x02, typeof(int),    "EE[2] Profiler initializion error details (if EC=74)");
-            ExtendedErrorCode    = Add(0x2081, 0x03, typeof(int),    "EE[3] Download procedure error details (if EC=81)");
-            ExtendedErrorCode    = Add(0x2081, 0x04, typeof(int),    "EE[4] SDO Abort message details");
-            ExtendedErrorCode    = Add(0x2081, 0x05, typeof(int),    "EE[5] Motor On fault details (if EC=48)");
-            ExtendedErrorCode    = Add(0x2081, 0x06, typeof(int),    "EE[6] ECAM init error details (if EC=27)");
+            Add(0x2081, 0x01, typeof(int),    "EE[1] Feedback error details");
+            Add(0x2081, 0x02, typeof(int),    "EE[2] Profiler initializion error details (if EC=74)");
+            Add(0x2081, 0x03, typeof(int),    "EE[3] Download procedure error details (if EC=81)");
+            Add(0x2081, 0x04, typeof(int),    "EE[4] SDO Abort message details");
+            Add(0x2081, 0x05, typeof(int),    "EE[5] Motor On fault details (if EC=48)");
+            Add(0x2081, 0x06, typeof(int),    "EE[6] ECAM init error details (if EC=27)");
             Add(0x2203, 0x00, typeof(uint), "Application object (maybe RMS current?)");
             AnalogInputMillivolts = Add(0x2205, 0x01, typeof(short),  "Analog input (mV)");
             DCSupplyMillivolts    = Add(0x2206, 0x00, typeof(ushort), "5V DC supply (mV)");
