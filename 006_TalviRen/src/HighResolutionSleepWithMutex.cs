@@ -23,13 +23,20 @@ namespace TalviRen
 
         public void Wait(int timeoutMsec)
         {
-            // The delegate is created inline and kept alive only by this frame until WaitOne
-            // returns; the timer is killed before the method exits.
-            uint timerId = timeSetEvent(timeoutMsec, TIME_ONESHOT, new TimerCallback(TimerProc), IntPtr.Zero, 0);
-            // Waits with no timeout, so if timeSetEvent fails and returns 0 nothing ever sets the
-            // event.
+            // The delegate is held in a local and kept alive until the timer is killed, before
+            // the method exits.
+            TimerCallback callback = new TimerCallback(TimerProc);
+            uint timerId = timeSetEvent(timeoutMsec, TIME_ONESHOT, callback, IntPtr.Zero, 0);
+            // Waits with no timeout once the timer is set; if timeSetEvent fails and returns 0 the
+            // caller sleeps for the interval instead.
+            if (timerId == 0)
+            {
+                Thread.Sleep(timeoutMsec);
+                return;
+            }
             timerExpiredEvent.WaitOne();
             timeKillEvent(timerId);
+            GC.KeepAlive(callback);
         }
 
         private void TimerProc(uint id, uint msg, IntPtr user, IntPtr dw1, IntPtr dw2)
