@@ -98,8 +98,10 @@ namespace Image16b
                         }
                     // Returns before ProcessedOkay is set, so 8-bit images report false even after
                     // loading.
+                    binFile.Close();
                     return;
             };
+            binFile.Close();
             ProcessedOkay = true;
         }
 
@@ -151,6 +153,7 @@ namespace Image16b
                     if (newval > Max) Max = newval; if (newval < Min) Min = newval;
                     L[j + i * Py] = newval;
                 }
+            binFile.Close();
             System.Console.WriteLine(string.Format("Min:{0:g} Max:{1:g}", Min, Max));
             ProcessedOkay = true;
         }
@@ -204,8 +207,8 @@ namespace Image16b
                 double runningMax = 0;
                 double runningMin = 65536;
 
-                // Rows past b.Height - deltaY are never visited, which drops the bottom margin.
-                for (Y = 0; Y < b.Height - deltaY; Y++)
+                // Rows past deltaY + Height are never visited, which drops the bottom margin.
+                for (Y = 0; Y < deltaY + Height; Y++)
                 {
                     if (YCounter > 0) YCounter--;
                     else
@@ -213,7 +216,7 @@ namespace Image16b
                         for (X = 0; X < b.Width; X++)
                         {
                             if (XCounter > 0) XCounter--;
-                            else if (X < b.Width - deltaX)
+                            else if (X < deltaX + Width)
                             {
                                 // Averages the three channels and scales by 32, so 255 white maps
                                 // to 8160.
