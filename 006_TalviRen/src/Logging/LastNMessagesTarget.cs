@@ -52,16 +52,18 @@ namespace TalviRen.Logging {
 			
 			// An event already written as trailing is not queued, so it cannot be written a second
 			// time by the next flush.
-			if(!sentToOutput) {
+			if(!sentToOutput && logEvent.LogEvent.Level < TriggerLogLevel) {
 				WriteToQueue(logEvent);
 			}
 
-			// The trigger event is itself queued above, so it is written here and then a second
-			// time by Flush. A trigger inside the trailing window resets the trailing count.
+			// The trigger event is not queued above, so it is written here once unless it was
+			// already written as trailing. A trigger inside the trailing window resets the trailing count.
 			if(logEvent.LogEvent.Level >= TriggerLogLevel) {
 				var loggerName = logEvent.LogEvent.LoggerName;
 				LogDirectly("LOGGING TRIGGERED by the following message:", loggerName);
-				WrappedTarget.WriteAsyncLogEvent(logEvent);
+				if(!sentToOutput) {
+					WrappedTarget.WriteAsyncLogEvent(logEvent);
+				}
 				LogDirectly(string.Format("Writing {0} leading messages and up to {1} trailing messages for context",
 					_messageQueue.Count, TrailingMessagesToWrite), loggerName);
 				// Flush also restarts the trailing window with the count set back to zero.
