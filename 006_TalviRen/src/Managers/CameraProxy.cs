@@ -314,6 +314,12 @@ namespace TalviRen.Managers {
                         // we are in state disconnecting, be meek, consume request
                         _proxy.DisconnectRequested = false;
                         break;
+                    case CameraConnectionState.ErrorUnableToConnect:
+                    case CameraConnectionState.ErrorConnectionLost:
+                    case CameraConnectionState.ErrorUnableToDisconnect:
+                        // error states count as disconnected, be meek, consume request
+                        _proxy.DisconnectRequested = false;
+                        break;
                 }
             }
 
