@@ -351,13 +351,23 @@ namespace TalviRen.Astro
       int sign, degs, mins;
       double secs;
       ToDms(out sign, out degs, out mins, out secs);
+      secs = Math.Round(secs, (degs > 0 || mins > 0) ? 0 : 1, MidpointRounding.AwayFromZero);
+      if (secs >= 60)
+      {
+        secs -= 60;
+        if (++mins >= 60)
+        {
+          mins -= 60;
+          degs++;
+        }
+      }
 
       string sgnTxt = "";
       if (sign < 0)
         sgnTxt = "-";
 
-      // The unit shown is picked from the most significant non-zero component. secs is not rounded
-      // before "{3:00}", so 59.6 prints as "60".
+      // The unit shown is picked from the most significant non-zero component. secs is rounded and
+      // carried first, so 59.6 prints as "00" in the next minute.
       if (degs > 0)
         return string.Format("{0}{1}° {2:00}′ {3:00}\"", sgnTxt, degs, mins, secs);
       else if (mins > 0)

@@ -266,6 +266,17 @@ namespace TalviRen.Maths
         public string ToShortDms()
         {
             this.ToDms(out int sign, out int degs, out int mins, out double secs);
+            secs = Math.Round(secs, (degs > 0 || mins > 0) ? 0 : 1, MidpointRounding.AwayFromZero);
+            if (secs >= 60)
+            {
+                secs -= 60;
+                mins++;
+                if (mins >= 60)
+                {
+                    mins -= 60;
+                    degs++;
+                }
+            }
             string signStr = "";
             if (sign < 0)
             {
