@@ -177,8 +177,8 @@ namespace TalviRen.Maths {
 		public static IEnumerable<double> InclusiveRange(double begin, double end, double increment) {
 			// end is excluded here and yielded once below: 0 to 1 by 0.4 gives 0, 0.4, 0.8, 1. A
 			// non-positive increment with begin below end never ends.
-			for (var value = begin; value < end; value += increment) {
-				yield return value;
+			for (long i = 0; begin + i * increment < end; i++) {
+				yield return begin + i * increment;
 			}
 			yield return end;
 		}
