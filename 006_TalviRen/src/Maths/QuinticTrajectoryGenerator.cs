@@ -102,10 +102,10 @@ namespace TalviRen.Maths
             T=-Interval;
             // Jerk is quadratic in t, so its peak magnitude is at the vertex or at an end. C1 is
             // the vertex value, B the value at t = 0, and C2 the value at t = -Interval. With C[5]
-            // zero there is no vertex and C1 is 0.
+            // zero, or the vertex outside the interval, C1 is 0.
             if (C[5]!=0.0 ) {
                 A=-24*C[4]/(120*C[5]);
-                C1=60*C[5]*A*A+24*C[4]*A+6*C[3];
+                C1=(A<=0.0 && A>=T) ? 60*C[5]*A*A+24*C[4]*A+6*C[3] : 0.0;
             }
             else C1=0.0;
             B=6*C[3];
