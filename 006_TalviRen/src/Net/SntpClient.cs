@@ -156,10 +156,9 @@ namespace TalviRen.Net {
 
 			bool success = IPAddress.TryParse(NtpServer, out var serverIp);
 			if(!success) {
-				// Only the first resolved address is used. It may be IPv6, while the socket below
-				// is IPv4 only.
+				// The first resolved IPv4 address is used, since the socket below is IPv4 only.
 				var addresses = Dns.GetHostEntry(NtpServer).AddressList;
-				serverIp = addresses[0];
+				serverIp = addresses.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork) ?? addresses[0];
 			}
 			ResolvedIpAddress = serverIp;
 
