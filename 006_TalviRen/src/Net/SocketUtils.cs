@@ -24,11 +24,12 @@ namespace TalviRen.Net {
 			try {
 
 				// On timeout the socket is closed, and the socket is unusable afterward. On
-				// success the connect completes without EndConnect being called.
+				// completion EndConnect raises any connect failure.
 				if(!syncHandle.WaitOne(TimeSpan.FromMilliseconds(connectTimeoutMsec), false)) {
 					sock.Close();
 					throw new TimeoutException("Timed out trying to connect to {0}:{1}".Fmt(host, port));
 				}
+				sock.EndConnect(result);
 			}
 			finally {
 				syncHandle.Close();
@@ -90,7 +91,7 @@ namespace TalviRen.Net {
 
 				// Send may accept fewer bytes than requested, so the loop resumes from the offset.
 				// A socket error throws.
-				int amountSent = sock.Send(bytes, totalSent, SocketFlags.None);
+				int amountSent = sock.Send(bytes, totalSent, bytesRemaining, SocketFlags.None);
 				totalSent += amountSent;
 			}
 		}
