@@ -504,7 +504,7 @@ namespace NexAlign2PC
 
                                                                     Dist = Math.Sqrt(Math.Pow((XPlate - XHold), 2) + Math.Pow((YPlate - YHold), 2));
 
-                                                                    if (Dist < 4.0)
+                                                                    if (Dist < 4.0 && !UsedPlateStar[ip])
                                                                     {
                                                                         CatList.Add(new StarListType());
                                                                         CatList[NumMatch] = Catalog[ix];
