@@ -42,8 +42,8 @@ namespace NexAlign2PC {
             // DEBUG
             FileStream f0 = new FileStream(@"cs_img.dat", FileMode.Create, FileAccess.Write);
             BinaryWriter Wr0 = new BinaryWriter(f0);
-            for (i = 0 ; i < 480 ; i++)
-                for (j = 0 ; j < 640 ; j++)
+            for (i = 0 ; i < py ; i++)
+                for (j = 0 ; j < px ; j++)
                     Wr0.Write((int)B[i + j * py]);
 
             Wr0.Close();
@@ -56,8 +56,8 @@ namespace NexAlign2PC {
 
             FileStream f = new FileStream(@"cs_imgbd.dat", FileMode.Create, FileAccess.Write);
             BinaryWriter Wr = new BinaryWriter(f);
-            for (i = 0 ; i < 480 ; i++)
-                for (j = 0 ; j < 640 ; j++)
+            for (i = 0 ; i < py ; i++)
+                for (j = 0 ; j < px ; j++)
                     Wr.Write(B[i + j * py]);
             Wr.Close();
             f.Close();
@@ -85,8 +85,8 @@ namespace NexAlign2PC {
 
             f = new FileStream(@"cs_img-bgnd.dat", FileMode.Create, FileAccess.Write);
             Wr = new BinaryWriter(f);
-            for (i = 0 ; i < 480 ; i++)
-                for (j = 0 ; j < 640 ; j++)
+            for (i = 0 ; i < py ; i++)
+                for (j = 0 ; j < px ; j++)
                     Wr.Write(IntImage.L[i + j * py]);
             Wr.Close();
             f.Close();
@@ -469,7 +469,7 @@ namespace NexAlign2PC {
             py = IntImage.Py;
             // Recursion depth is capped at 1000 to limit stack use; a very large region may
             // therefore be only partly labelled.
-            if (Level > 1000 || (IntImage.L[j + i * py] + IntImage.Offset <= Threshold) || Region[j + i * py] > 0) return ;
+            if (Level > 1000 || (IntImage.L[j + i * py] + IntImage.Offset <= Threshold) || Region[j + i * py] > 0) { Level--; return ; }
             
             i1 = j;
             bool E = false;
