@@ -31,8 +31,8 @@ namespace PlateMakerSolver.Model.Lisa2P0
             double[] D = new double[4];
             
             AffineTransform = new AffineTransformType();
-            // DistanceErrors holds only 4 entries, so it is indexed per point pair.
-            DistanceErrors = new double[4];
+            // DistanceErrors holds one entry per point pair.
+            DistanceErrors = new double[plateCoordinates1.Count()];
             int N;
             double SumX = 0, SumY = 0, SumX2 = 0, SumY2 = 0, SumXY = 0, SumU = 0, SumV = 0, SumUX = 0, SumUY = 0, SumVX = 0, SumVY = 0;
             N = 0;
