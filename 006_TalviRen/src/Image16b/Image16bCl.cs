@@ -127,6 +127,11 @@ namespace Image16b
                 System.Console.WriteLine("Could not find the file!");
                 return;
             }
+            catch (FileNotFoundException)
+            {
+                System.Console.WriteLine("Could not find the file!");
+                return;
+            }
 
             //Setup for size
             Px = Width;

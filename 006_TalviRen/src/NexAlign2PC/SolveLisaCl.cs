@@ -697,6 +697,11 @@ namespace NexAlign2PC
             Console.WriteLine("Could not find the file!");
             return 0;
         }
+        catch (FileNotFoundException)
+        {
+            Console.WriteLine("Could not find the file!");
+            return 0;
+        }
 
         // Each record is 10 bytes: two singles and one int16. A trailing partial record ends the
         // read early, but the return value is still the byte-derived count.
@@ -752,6 +757,11 @@ namespace NexAlign2PC
         }
 
         catch (DirectoryNotFoundException)
+        {
+            Console.WriteLine("Could not find the file!");
+            return 0;
+        }
+        catch (FileNotFoundException)
         {
             Console.WriteLine("Could not find the file!");
             return 0;

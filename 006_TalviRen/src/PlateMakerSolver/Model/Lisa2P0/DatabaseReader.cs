@@ -26,6 +26,11 @@ namespace PlateMakerSolver.Model.Lisa2P0
                 Console.WriteLine("Could not find the file!");
                 return new Star[0];
             }
+            catch (FileNotFoundException)
+            {
+                Console.WriteLine("Could not find the file!");
+                return new Star[0];
+            }
 
             N = (int)(fs.Length / 10);
 
@@ -76,6 +81,11 @@ namespace PlateMakerSolver.Model.Lisa2P0
                 br = new BinaryReader(fs);
             }
             catch (DirectoryNotFoundException)
+            {
+                Console.WriteLine("Could not find the file!");
+                return new Quad[0];
+            }
+            catch (FileNotFoundException)
             {
                 Console.WriteLine("Could not find the file!");
                 return new Quad[0];
