@@ -38,13 +38,13 @@ namespace PlateMakerSolver.Model.Lisa2P0
             int index1 = 0;
             int index2 = 1;
             int index3 = 2;
-            int index4 = 3;
+            int index4 = 2;
 
             // Caps the search to the first MAX_PLATE_SEARCH stars; with 25 stars this tries
             // C(25,4) = 12650 quads.
             int maxPlateStarIteration = plate.Count() > constraints.MAX_PLATE_SEARCH ? constraints.MAX_PLATE_SEARCH : plate.Count();
 
-            // The first call advances index4 to 4, so the starting quad 0,1,2,3 is never tried.
+            // The first call advances index4 to 3, so the first quad tried is 0,1,2,3.
             while (_IncrementSelectedQuad(maxPlateStarIteration, ref index1, ref index2, ref index3, ref index4))
             {
                 PlateQuad quad = _MakeQuadFromPlateStars(plate[index1], plate[index2], plate[index3], plate[index4]);
@@ -331,13 +331,13 @@ namespace PlateMakerSolver.Model.Lisa2P0
         /// </summary>
         private bool _IncrementSelectedQuad (int max, ref int i1, ref int i2, ref int i3, ref int i4)
         {
-            if (++i4 == max)
+            if (++i4 >= max)
             {
-                if (++i3 == max-1)
+                if (++i3 >= max-1)
                 {
-                    if (++i2 == max-2)
+                    if (++i2 >= max-2)
                     {
-                        if (++i1 == max-3)
+                        if (++i1 >= max-3)
                         {
                             return false;
                         }
