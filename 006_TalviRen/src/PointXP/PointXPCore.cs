@@ -449,7 +449,7 @@ namespace TalviRen.PointXP
             ThetaEnc = ThetaEnc * Kt / (2d * Pi) + ThetaEncOffset;
 
             if (PhiEnc < 0d) PhiEnc += Kp;
-            if (PhiEnc >= PhiCountsPerRev) PhiEnc -= Kp;
+            if (PhiEnc >= Kp) PhiEnc -= Kp;
         }
 
         /// <summary>
