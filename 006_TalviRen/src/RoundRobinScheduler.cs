@@ -84,8 +84,14 @@ namespace TalviRen {
                 // after removals or Clear in range.
                 var thisIndex = (nextTaskIndex + i) % _taskList.Count;
                 var rrt = _taskList[thisIndex];
+                var lastScheduling = rrt.RemainingTimesScheduledBeforeRemoval == 1;
                 var ok = rrt.TryToSchedule();
                 if (ok) {
+                    if (lastScheduling) {
+                        _taskList.RemoveAt(thisIndex);
+                        nextTaskIndex = thisIndex;
+                        return rrt.Task;
+                    }
                     // This can equal Count; the modulo above wraps it on the next call.
                     nextTaskIndex = thisIndex + 1;
                     return rrt.Task;
