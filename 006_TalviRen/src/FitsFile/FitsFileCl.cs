@@ -80,8 +80,8 @@ namespace FitsFile
                     // cleared flag.
                     mfitsHeader.Add(new String(t));
                     String u = new String(t);
-                    //Keyword END--(80 Char  Line) Could be either a END or END other content
-                    if (u.Substring(0, 3).Equals("END"))
+                    //Keyword END--(80 Char  Line): the 8-character keyword field is END
+                    if (u.Substring(0, 8).Equals("END     "))
                         break;
                     
                     // End of file is checked after the END test, so a short last card may still be

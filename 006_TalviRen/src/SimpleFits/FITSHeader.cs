@@ -66,10 +66,10 @@ namespace SimpleFits
                     // Bytes outside ASCII decode as '?', so such a card is parsed with that
                     // character in place.
                     string chars = Encoding.ASCII.GetString(card);
-                    // Any card whose text starts with END stops parsing. The loop still runs to
+                    // A card whose 8-character keyword field is END stops parsing. The loop still runs to
                     // the end of the current block, and the cards read after END are discarded
                     // rather than added.
-                    if(chars.StartsWith("END")){
+                    if(chars.StartsWith("END     ", StringComparison.Ordinal)){
                         lastCardRead = true;
                     }
                     if(!lastCardRead) {
