@@ -273,7 +273,7 @@ namespace TalviRen.UserControls
             }
 
             // Draw caption
-            if (this.CaptionText.Length > 0)
+            if (!string.IsNullOrEmpty(this.CaptionText))
             {
                 using (Brush captionBgBrush = new SolidBrush(CaptionBackgroundColor))
                 {
