@@ -71,7 +71,22 @@ namespace TalviRen.UserControls
             }
             else
             {
+                if (IsShowingDefaultText)
+                {
+                    ResetForeColor();
+                }
                 IsShowingDefaultText = false;
+            }
+        }
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+
+            // Text set by code while the hint is on display and the box has no focus.
+            if (IsShowingDefaultText && !Focused && Text != CueText)
+            {
+                ShowDefaultTextIfNeeded();
             }
         }
 
