@@ -393,8 +393,8 @@ namespace TalviRen.VirtualCamera
                 pointSamples.Add(tracedTarget);
             }
 
-            // These persist across stars. Each star's first segment therefore starts from the
-            // previous star's last position, unless there is only one pointing.
+            // These persist across stars, but are reset at each star's first visible position so
+            // no segment joins two different stars.
             double prevTargetX = 0;
             double prevTargetY = 0;
             int numBlotsDrawn = 0;
@@ -424,7 +424,11 @@ namespace TalviRen.VirtualCamera
                         }
 
                         // With a single pointing each star is drawn as one spot. Otherwise every
-                        // position, including the first, is joined to the previous position.
+                        // position is joined to the previous position of the same star.
+                        if (isFirstDrawn) {
+                            prevTargetX = X;
+                            prevTargetY = Y;
+                        }
                         if (isFirstDrawn && projectedCoordinates.Count == 1) {
                             DrawStarOnImage(pointSample.Mag, ZPMag, X, Y, RMSDiam, im); numBlotsDrawn++;
                         }
