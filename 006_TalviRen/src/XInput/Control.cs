@@ -8,6 +8,7 @@ namespace XInput
         private delegate float FloatProducer();
         private readonly FloatProducer _float;
         private readonly BooleanProducer _boolean;
+        private readonly bool _isAxis;
 
         public bool ReversedPolarity { get; set; } = false;
 
@@ -21,6 +22,7 @@ namespace XInput
         }
         public Control(Gamepad gamepad, Axes axis)
         {
+            _isAxis = true;
             _float = delegate { return gamepad.Axis(axis); };
             // An axis counts as pressed once its magnitude reaches half travel in either
             // direction.
@@ -34,6 +36,7 @@ namespace XInput
         {
             if (ControlAsAxis(control, out Axes axis))
             {
+                _isAxis = true;
                 _float = delegate { return gamepad.Axis(axis); };
                 _boolean = delegate { return Math.Abs(gamepad.Axis(axis)) >= 0.5f; };
             }
@@ -52,7 +55,7 @@ namespace XInput
         }
         public bool AsBoolean()
         {
-            return ReversedPolarity ? !_boolean() : _boolean();
+            return ReversedPolarity && !_isAxis ? !_boolean() : _boolean();
         }
 
         /// <summary>
