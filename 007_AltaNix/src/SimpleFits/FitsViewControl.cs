@@ -240,6 +240,7 @@ namespace SimpleFits
 
             // The brush wraps the old bitmap contents, so it is dropped and rebuilt lazily in
             // OnPaint.
+            _fitsBitmapBrush?.Dispose();
             _fitsBitmapBrush = null; // Clear the FITS brush --- display is different now.
 
             Refresh();
@@ -282,6 +283,7 @@ namespace SimpleFits
                 FitsBitmap.UnlockBits(data);
             }
             IsBitmapTransposed = false;
+            _fitsBitmapBrush?.Dispose();
             _fitsBitmapBrush = null;
             Refresh();
         }
