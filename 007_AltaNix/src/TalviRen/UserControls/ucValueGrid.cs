@@ -90,7 +90,10 @@ namespace TalviRen.UserControls
         public void RemoveAll()
         {
             controlGrid.SuspendLayout();
+            var oldControls = controlGrid.Controls.Cast<Control>().ToList();
             controlGrid.Controls.Clear();
+            foreach (var oldControl in oldControls)
+                oldControl.Dispose();
             controlGrid.RowCount = 0;
             controlGrid.RowStyles.Clear();
             _gridItems.Clear();
