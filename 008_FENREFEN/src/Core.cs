@@ -646,7 +646,7 @@ namespace FENREFEN
 			// through to ToString().
 			if(format != null && value is IFormattable asFormattable)
 			{
-				entry.fields.Add(asFormattable.ToString(format, null));
+				entry.fields.Add(asFormattable.ToString(format, System.Globalization.CultureInfo.InvariantCulture));
 				return;
 			}
 
@@ -656,7 +656,7 @@ namespace FENREFEN
 				return;
 			}
 
-			entry.fields.Add(value.ToString());
+			entry.fields.Add(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		static void _AddTempField(TemperatureService.TempSensorRole role, ref TelemetryEntry entry)

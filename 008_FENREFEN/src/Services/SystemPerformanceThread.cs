@@ -80,7 +80,7 @@ namespace FENREFEN.Services
 
 
                     // Field order must match NewFileHeader set in Start.
-                    var logLine = string.Format("{0}, {1}, {2:0.00}, {3:0.00}, {4:0.00}, {5:0.00}, {6:0.000000}, {7:0.000000}, {8:0.000000}, {9}, {10}, {11}, {12}, {13}, {14}",
+                    var logLine = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}, {1}, {2:0.00}, {3:0.00}, {4:0.00}, {5:0.00}, {6:0.000000}, {7:0.000000}, {8:0.000000}, {9}, {10}, {11}, {12}, {13}, {14}",
                         Timestamp.UtcNow.YearToMillisecond(),
                         Timestamp.Now.YearToMillisecond(),
                         elapsedMsec,
