@@ -149,6 +149,13 @@ namespace FENREFEN
             }
             catch (System.Exception)
             {
+                if (_cymera != null)
+                {
+                    try { _cymera.Dispose(); }
+                    catch (System.Exception) { }
+                    _cymera = null;
+                }
+
                 lock (_locker)
                     _mountStatus.IsConnected = false;
             }
