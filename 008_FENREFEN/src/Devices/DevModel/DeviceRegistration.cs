@@ -47,10 +47,9 @@ namespace FENREFEN.Devices.DevModel
             // CDK700
             Register("CDK700 Mount", "acr_cdk700_mount", DeviceType.Mount);
             Register("CDK700 f/6.5 OTA", "cdk700_f65_ota", DeviceType.OTA);
-            // Several CDK700 entries share one config key, so a lookup by key alone cannot tell
-            // them apart. Only the name and category differ.
-            Register("CDK700 M3 Port Selector", "acr_cdk700_heaters", DeviceType.PortSelector);
-            Register("CDK700 Fans", "acr_cdk700_heaters", DeviceType.Fans);
+            // Each CDK700 entry has its own config key, so a lookup by key finds one entry.
+            Register("CDK700 M3 Port Selector", "acr_cdk700_m3", DeviceType.PortSelector);
+            Register("CDK700 Fans", "acr_cdk700_fans", DeviceType.Fans);
             Register("CDK700 Heaters", "acr_cdk700_heaters", DeviceType.Heaters);
             // The key prefix differs within one telescope group: the CDK700 temperature entry uses
             // "solvavo_" while its other entries use "acr_".
