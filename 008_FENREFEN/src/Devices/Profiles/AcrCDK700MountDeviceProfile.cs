@@ -94,8 +94,7 @@ namespace FENREFEN.Devices.Profiles
         }
 
         /// <summary>
-        /// Only the fan controller is cleared here; the heater interface set during setup is not
-        /// cleared.
+        /// The fan and heater controllers are cleared here along with the mount.
         /// </summary>
         public override void TeardownDevice()
         {
@@ -104,9 +103,10 @@ namespace FENREFEN.Devices.Profiles
             App.MountManager.Disconnect();
             App.MountManager = MountManager.None();
 
-            // Cleared before the ACR controller is released, since the fan interface wraps its
-            // service.
+            // Cleared before the ACR controller is released, since the fan and heater interfaces
+            // wrap its service.
             App.FanController.Clear();
+            App.HeaterController.Clear();
 
             var profile = App.DeviceProfiles.AcrController;
             profile.RemoveDependent(this);
