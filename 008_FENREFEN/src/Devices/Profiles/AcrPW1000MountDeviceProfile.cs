@@ -50,7 +50,7 @@ namespace FENREFEN.Devices.Profiles
 
             manager.PointXP.Core.ClearCalPoints();
             manager.PointXP.EnableTermsForAltAz();
-            manager.PointXP.MountType = (short)EmbeddedPointingAPI.ePointingMountType.ptmtGermanEQ;
+            manager.PointXP.MountType = (short)EmbeddedPointingAPI.ePointingMountType.ptmtAltAz;
 
             manager.LoadDefaultPointingModel();
 

@@ -53,7 +53,7 @@ namespace FENREFEN.Devices.Profiles
             // are mixed in.
             manager.PointXP.Core.ClearCalPoints();
             manager.PointXP.EnableTermsForAltAz();
-            manager.PointXP.MountType = (short)EmbeddedPointingAPI.ePointingMountType.ptmtGermanEQ;
+            manager.PointXP.MountType = (short)EmbeddedPointingAPI.ePointingMountType.ptmtAltAz;
 
             manager.LoadDefaultPointingModel();
 

@@ -54,7 +54,7 @@ namespace FENREFEN.Devices.Profiles
             // model is loaded.
             manager.PointXP.Core.ClearCalPoints();
             manager.PointXP.EnableTermsForAltAz();
-            manager.PointXP.MountType = (short)EmbeddedPointingAPI.ePointingMountType.ptmtGermanEQ;
+            manager.PointXP.MountType = (short)EmbeddedPointingAPI.ePointingMountType.ptmtAltAz;
 
             manager.LoadDefaultPointingModel();
 
