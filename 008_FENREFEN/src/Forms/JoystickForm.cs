@@ -143,12 +143,18 @@ namespace FENREFEN.Forms
                 // Only try to control mount if connected
                 if (!App.MountManager.IsConnected)
                     return;
+                // With movement disabled the commanded speed is zero, so disabling mid-jog stops the mount.
+                if (!checkBoxEnableJoystick.Checked)
+                {
+                    leftRightSpeed = 0;
+                    upDownSpeed = 0;
+                }
                 // Exact comparison of the scaled speeds. The mount is only commanded when a value
                 // changes, so a stick held still, or resting in the dead zone, sends no repeat
                 // commands.
                 bool isSpeedChanged = (leftRightSpeed != _lastLeftRightDegsPerSec) || (upDownSpeed != _lastUpDownDegsPerSec);
                 {
-                    if (checkBoxEnableJoystick.Checked && isSpeedChanged)
+                    if (isSpeedChanged)
                     {
                         if (this.checkBoxTrackingOffset.Checked)
                         {
@@ -173,8 +179,8 @@ namespace FENREFEN.Forms
                     }
                 }
 
-                // These are updated even when movement is disabled. Enabling the checkbox while
-                // the stick is held therefore sends nothing until the speed changes again.
+                // These hold zero while movement is disabled, so enabling the checkbox while
+                // the stick is held sends the held speed on the next tick.
                 _lastLeftRightDegsPerSec = leftRightSpeed;
                 _lastUpDownDegsPerSec = upDownSpeed;
             }
@@ -184,9 +190,9 @@ namespace FENREFEN.Forms
         {
             // The old driver is released before a new one is created, so devices are enumerated
             // afresh.
-            _joystickDriver.Dispose();
+            _joystickDriver?.Dispose();
             _joystickDriver = null;
-            _joystickDriver = new WinMMJoystickDriver();
+            this.InitJoystick();
 
         }
 
