@@ -49,7 +49,11 @@ namespace FENREFEN.GUI.Settings.Panels
             _binder.Bind(settings.ControllerID, comboBoxSelectedController,
                 valueType => comboBoxSelectedController.SelectedItem = selectedControllerItems.FirstOrDefault(cbi =>
                     cbi.ConfigID.Equals(settings.ControllerID.GetValue(valueType))),
-                () => settings.ControllerID.Value = ((WelteRiaControllerDeviceProfile)comboBoxSelectedController.SelectedItem).ConfigID);
+                () =>
+                {
+                    if (comboBoxSelectedController.SelectedItem is WelteRiaControllerDeviceProfile selected)
+                        settings.ControllerID.Value = selected.ConfigID;
+                });
             _binder.Bind(settings.OtaFunctionsOnly, checkBoxIgnoreFocuser, true);
             _binder.Bind(settings.AutoConnect, checkBoxAutoConnect);
             _binder.Bind(settings.AutoEnableMotorsOnConnect, checkBoxEnableMotors);
@@ -76,7 +80,8 @@ namespace FENREFEN.GUI.Settings.Panels
             modifiedSettings.Add(_boundSettings);
             // The controller's own settings group is added too, since its shared settings can be
             // edited from this panel and must be saved with it.
-            modifiedSettings.Add(SelectedController.Settings);
+            if (SelectedController != null)
+                modifiedSettings.Add(SelectedController.Settings);
         }
 
         public void GrabSharedUI()

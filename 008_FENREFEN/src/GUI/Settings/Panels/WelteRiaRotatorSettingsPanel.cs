@@ -74,7 +74,11 @@ namespace FENREFEN.GUI.Settings.Panels
             // no selection rather than an error.
             _binder.Bind(rotatorSettings.ControllerID,comboBoxSelectedController,
                 x => comboBoxSelectedController.SelectedItem = selectedControllerItems.FirstOrDefault(cbi => cbi.ConfigID.Equals(rotatorSettings.ControllerID.GetValue(x))),
-                () => rotatorSettings.ControllerID.Value = ((WelteRiaControllerDeviceProfile)comboBoxSelectedController.SelectedItem).ConfigID);
+                () =>
+                {
+                    if (comboBoxSelectedController.SelectedItem is WelteRiaControllerDeviceProfile selected)
+                        rotatorSettings.ControllerID.Value = selected.ConfigID;
+                });
 
             _binder.Bind(rotatorSettings.AutoConnect, checkBoxAutoConnect, false);
             _binder.Bind(rotatorSettings.AutoEnableMotorsOnConnect, checkBoxEnableMotors, false);
@@ -96,7 +100,8 @@ namespace FENREFEN.GUI.Settings.Panels
             modifiedSettings.Add(_boundSettings);
             // The controller's settings are marked modified as well, because the shared controller
             // UI shown in this panel edits them directly.
-            modifiedSettings.Add(SelectedController.Settings);
+            if (SelectedController != null)
+                modifiedSettings.Add(SelectedController.Settings);
         }
 
         #endregion
