@@ -141,10 +141,11 @@ namespace FENREFEN.GUI.Settings.Panels
             panelIpAddress.Visible = (cm == ConnectionMethodEthernet);
             panelNetworkPort.Visible = ShowNetworkPort && (cm == ConnectionMethodEthernet);
             panelUseMikrotik.Visible = ShowRouterOption && (cm == ConnectionMethodEthernet);
-            // The warning depends on panelIpAddress.Visible, so it must be computed after that
-            // line. It shows only when Ethernet is selected and the warning is enabled.
-            panelLMountEthernetWarning.Visible = EnableEthernetWarning && panelIpAddress.Visible;
-            if (panelLMountEthernetWarning.Visible) {
+            // The warning uses the same Ethernet check as the IP address row. It shows only when
+            // Ethernet is selected and the warning is enabled.
+            bool showEthernetWarning = EnableEthernetWarning && (cm == ConnectionMethodEthernet);
+            panelLMountEthernetWarning.Visible = showEthernetWarning;
+            if (showEthernetWarning) {
                 // The firmware link is rechecked against the file on each refresh while the
                 // warning is visible. When the warning is hidden, the link keeps its last value.
                 linkLabelUpdateLMountFirmware.Visible = System.IO.File.Exists(Paths.Fenrefen.LMountBoardUtilityExe);
