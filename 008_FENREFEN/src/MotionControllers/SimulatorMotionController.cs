@@ -60,6 +60,8 @@ namespace FENREFEN.MotionControllers
             Axis[1].HasNegativeSoftwareLimit = true;
             Axis[1].NegativeSoftwareLimit = Angle.FromDegs(12);
 
+            _terminateRequested = false;
+            _terminated = false;
             _isConnected = true;
             StartCommLoop();
         }
