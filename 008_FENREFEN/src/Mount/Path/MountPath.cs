@@ -67,10 +67,10 @@ namespace FENREFEN.Mount.Path
                 try
                 {
                     jd = StringUtil.ParseDoubleStrict(tokens[0]);                    
-                    // Hour-angle style first fields (directional and apparent RA/Dec) are read as
+                    // Hour-angle style first fields (directional, apparent and J2000 RA/Dec) are read as
                     // h:m:s; every other coordinate type reads the first field as d:m:s. The
                     // second field is always d:m:s.
-                    if (coordType == CoordType.Directional || coordType == CoordType.RaDecApparent)
+                    if (coordType == CoordType.Directional || coordType == CoordType.RaDecApparent || coordType == CoordType.RaDec2000)
                     {
                         coord0 = Angle.FromHms(tokens[1]);
                     }
