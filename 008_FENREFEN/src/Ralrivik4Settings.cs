@@ -123,15 +123,19 @@ namespace FENREFEN
             Set("Devices.MirrorCover1", Device_MirrorCover1);
             Set("Devices.Dome1", Device_Dome1);
 
-            // This writes the resolved port, so an unset port is saved as 9220 plus the instance
-            // number rather than 0. Because the getter maps 9220 back to the per-instance port, a
-            // saved 9220 still follows the instance number.
-            Set("TcpServer.Port", TcpServerPort);
+            // This writes the stored value, so an unset port is saved as 0 rather than the resolved
+            // port. Because the getter maps 0 and 9220 to the per-instance port, a saved 0 or
+            // 9220 still follows the instance number.
+            Set("TcpServer.Port", _tcpServerPort);
             Set("TcpServer.AllowExternalConnections", TcpServerAllowExternalConnections);
 
             Set("HttpServer.AllowExternalConnections", HttpServerAllowExternalConnections);
             Set("HttpServer.UseOldServer", HttpServerUseOldServer);
             Set("HttpServer.MaxKeepAliveRequests", HttpMaxKeepAliveRequests);
+            // Written only when it differs from what a reload gives, so the per-instance default
+            // is not stored as a fixed port.
+            if (HttpServerPort != GetInt("HttpServer.Port", 8220 + Program.InstanceNumber))
+                Set("HttpServer.Port", HttpServerPort);
 
             // The key is written only when the option is on and removed otherwise. On the next
             // load a missing key reads as false.
@@ -143,6 +147,8 @@ namespace FENREFEN
             {
                 Remove("UseCustomSiderealNoWrapRegion");
             }
+            Set("NorthernTargetWrapRegionStartDegs", NorthernTargetWrapRegionStartDegs);
+            Set("SouthernTargetWrapRegionStartDegs", SouthernTargetWrapRegionStartDegs);
         }
     }
 }
