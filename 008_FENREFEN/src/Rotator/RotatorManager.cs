@@ -277,7 +277,7 @@ namespace FENREFEN.Rotator
 
                 // A jog started while following the field remembers that, so EndJog can return to
                 // Tracking instead of Stopped.
-                if (CurrentMotionType == RotatorMotionType.Tracking || CurrentMotionType == RotatorMotionType.GotoFieldInProgress)
+                if (CurrentMotionType == RotatorMotionType.Tracking || CurrentMotionType == RotatorMotionType.GotoFieldInProgress || CurrentMotionType == RotatorMotionType.JoggingField)
                 {
                     CurrentMotionType = RotatorMotionType.JoggingField;
                 }
