@@ -90,11 +90,14 @@ namespace FENREFEN.Server {
 			}
 
 			var data = dataDynamicValue.ToString();
-			// Splitting on '\n' and trimming each line handles CRLF bodies. A trailing newline
-			// yields an empty final line, which fails the 3-field check and returns an error.
+			// Splitting on '\n' and trimming each line handles CRLF bodies. Empty lines, such as
+			// the one a trailing newline yields, are skipped.
 			var lines = data.Split('\n');
 			foreach (var l in lines) {
 				var line = l.Trim();
+				if (line.Length == 0) {
+					continue;
+				}
 				var fields = line.Split(',');
 				if (fields.Length != 3) {
 					return ErrorResponse("Expected 3 fields on line: '" + line + "'");
