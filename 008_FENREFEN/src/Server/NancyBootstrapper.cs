@@ -87,7 +87,7 @@ namespace FENREFEN.Server
 
         protected override DiagnosticsConfiguration DiagnosticsConfiguration
         {
-            get { return new DiagnosticsConfiguration { Password = "testing" }; }
+            get { return new DiagnosticsConfiguration { Password = null }; }
         }
 
         protected override IRootPathProvider RootPathProvider => new NancyRootPathProvider();
