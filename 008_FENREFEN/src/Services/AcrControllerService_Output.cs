@@ -2044,7 +2044,7 @@ namespace FENREFEN.Services
             // Determine which direction to go to get to "home"
 
             int homeDir = 1;
-            bool lastHomeBit = _acr.GetBit(homeBit);
+            bool lastHomeBit = _acr.GetBit(homeBit) ^ needToInvertInputs;
             if (!lastHomeBit)
             {
                 homeDir = -1;
@@ -2077,7 +2077,7 @@ namespace FENREFEN.Services
                     yield break;
                 }
 
-                bool newHomeBit = _acr.GetBit(homeBit);
+                bool newHomeBit = _acr.GetBit(homeBit) ^ needToInvertInputs;
                 if (newHomeBit != lastHomeBit)
                 {
                     homeSensorFoundDegs = Axis[AXIS_AZIMUTH].MotorPosition.Degs;
