@@ -89,6 +89,8 @@ namespace FENREFEN.Services
                 Axis[1].HasNegativeSoftwareLimit = true;
                 Axis[1].NegativeSoftwareLimit = Angle.FromDegs(22);
 
+                _terminateRequested = false;
+                _terminated = false;
                 StartCommLoop();
             }
 			catch (Exception ex)
