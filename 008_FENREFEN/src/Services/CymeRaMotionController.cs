@@ -83,6 +83,8 @@ namespace FENREFEN.Services
 
                 // Starts only after the limits and rates are filled in, because the loop reads
                 // MaxVelPerSec and MaxAccPerSecSqr.
+                _terminateRequested = false;
+                _terminated = false;
                 StartCommLoop();
             }
             catch (Exception e)
