@@ -46,6 +46,8 @@ namespace FENREFEN.Services
                 Axis[0].MotorCountsPerRev = 16777216.0;
                 Axis[1].MotorCountsPerRev = 16777216.0;
 
+                _terminateRequested = false;
+                _terminated = false;
                 StartCommLoop();
             }
             catch (Exception ex)
