@@ -346,7 +346,6 @@ namespace FENREFEN.Services
 					if (_maestro.Axis.Length > i && _maestro.Axis[i] != null)
 					{
 						this.Axis[i].Exists = true;
-						this.ReadPositionLimits(i);
 
 						var adapter = new MaestroFindHomeAxisAdapter(_maestro.Axis[i]);
 						int axisIndex = i;
@@ -373,6 +372,15 @@ namespace FENREFEN.Services
 				// counts to degrees.
 				this.EnableOperationalMode();
 				this.PopulateCountsPerRev();
+
+				// Controller limits are converted from counts, so read them once counts per rev is known.
+				for (int i = 0; i < this.Axis.Length; i++)
+				{
+					if (this.Axis[i].Exists)
+					{
+						this.ReadPositionLimits(i);
+					}
+				}
 
 				// Set the azimuth wrap minimum to -180
 				App.MountManager.AzmWrapMinLimit = Angle.FromDegs(-180.0);
