@@ -833,6 +833,7 @@ namespace FENREFEN.Services
 
         private IEnumerator StateMachine_Jog(YieldScript ctx, int axisIndex, double velDegsOrMicronsPerSec)
         {
+            this.Axis[axisIndex].IsGotoInProgress = false;
             var axis = this.GetAxisByIndex(axisIndex);
             if (axis is null)
             {
@@ -874,6 +875,7 @@ namespace FENREFEN.Services
         private IEnumerator StateMachine_Home(YieldScript ctx, int axisIndex)
         {
             _log.Info($"SOLVAVO Axis {axisIndex}: Find home");
+            this.Axis[axisIndex].IsGotoInProgress = false;
             var axis = this.GetAxisByIndex(axisIndex);
             if (axis is null)
             {
