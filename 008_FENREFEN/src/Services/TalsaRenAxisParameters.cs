@@ -53,12 +53,16 @@ namespace FENREFEN.Services
                             parameters.ShutterClosedPositionDegs = service.Axis.DomeShutter.MotorCountsToAngle(closedPosCounts).Degs;
                             parameters.ShutterOpenPositionDegs = service.Axis.DomeShutter.MotorCountsToAngle(openPosCounts).Degs;
                         }
+                        catch (Exception ex)
+                        {
+                            tcs.TrySetException(ex);
+                        }
                         finally
                         {
                             // Completing in finally means the awaiting caller resumes even if a
-                            // read throws, but the exception is not passed on and the remaining
-                            // fields keep their defaults.
-                            tcs.SetResult(true);
+                            // read throws; in that case the exception has already been passed on
+                            // by the catch.
+                            tcs.TrySetResult(true);
                         }
                     });
 
