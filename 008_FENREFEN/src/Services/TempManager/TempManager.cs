@@ -336,8 +336,12 @@ namespace FENREFEN.Services.TempManager {
                 _bufferHoursBeforeSunset, _bufferHoursAfterSunrise, DateTime.UtcNow, App.Settings.Site);
 
             // A never-occurring event adds MaxValue hours, which DateTime.AddHours cannot
-            // represent.
-            _nextNightDayEventTimeUtc = DateTime.UtcNow.AddHours(nextDawnDuskHours);
+            // represent, so day or night is then checked again a day later.
+            try {
+                _nextNightDayEventTimeUtc = DateTime.UtcNow.AddHours(nextDawnDuskHours);
+            } catch (ArgumentOutOfRangeException) {
+                _nextNightDayEventTimeUtc = DateTime.UtcNow.AddDays(1);
+            }
             _isNight = night;
 
             _log.Info("Temperature regulation: It's now " + (night ? "night" : "day"));
