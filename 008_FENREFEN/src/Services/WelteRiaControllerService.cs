@@ -903,8 +903,8 @@ namespace FENREFEN.Services
 
                     if (_focuser2 != null)
                     {
-                        _isFocuserDetected = DetectPassthruDevice(AuxAddress.Focuser2);
-                        if (!_isFocuserDetected)
+                        _isFocuser2Detected = DetectPassthruDevice(AuxAddress.Focuser2);
+                        if (!_isFocuser2Detected)
                         {
                             Notification.Warning("Focuser #2 is configured, but is not detected on the Series 5 controller.", "", null);
                         }
@@ -912,8 +912,8 @@ namespace FENREFEN.Services
 
                     if (_rotator2 != null)
                     {
-                        _isRotatorDetected = DetectPassthruDevice(AuxAddress.Rotator2);
-                        if (!_isRotatorDetected)
+                        _isRotator2Detected = DetectPassthruDevice(AuxAddress.Rotator2);
+                        if (!_isRotator2Detected)
                         {
                             Notification.Warning("Rotator #2 is configured, but is not detected on the Series 5 controller.", "", null);
                         }
@@ -1161,9 +1161,12 @@ namespace FENREFEN.Services
             // Update focuser status
             if (_isFocuserDetected)
             {
-                // Both focusers are polled under one detection flag, which is set by whichever
-                // focuser was probed last in Connect.
+                // Each focuser is polled under its own detection flag, set when it is probed in
+                // Connect.
                 UpdateAxisStatus(AXIS_FOCUSER1, _focuser1);
+            }
+            if (_isFocuser2Detected)
+            {
                 UpdateAxisStatus(AXIS_FOCUSER2, _focuser2);
             }
 
@@ -1171,6 +1174,9 @@ namespace FENREFEN.Services
             if (_isRotatorDetected)
             {
                 UpdateAxisStatus(AXIS_ROTATOR1, _rotator1);
+            }
+            if (_isRotator2Detected)
+            {
                 UpdateAxisStatus(AXIS_ROTATOR2, _rotator2);
             }
         }
@@ -1794,6 +1800,8 @@ namespace FENREFEN.Services
 
         bool _isFocuserDetected = false;
         bool _isRotatorDetected = false;
+        bool _isFocuser2Detected = false;
+        bool _isRotator2Detected = false;
         bool _terminateRequested = false;
         bool _terminated = false;
 
