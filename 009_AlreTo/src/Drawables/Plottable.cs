@@ -120,12 +120,12 @@ namespace AlreTo.Drawables
             else if (this.DrawMode == DrawMode.Surface)
             {
                 GL.Enable(EnableCap.Lighting);
-                // The loops stop before YMax and XMax because each strip reaches up to y + 1.
+                // The y loop stops before YMax because each strip reaches up to y + 1.
                 for (double y = this.YMin; y < this.YMax; y++)
                 {
                     double nextY = y + 1.0;
                     GL.Begin(PrimitiveType.TriangleStrip);
-                    for (double x = this.XMin; x < this.XMax; x++)
+                    for (double x = this.XMin; x <= this.XMax; x++)
                     {
                         double z = this.Function(x, y);
                         double nextZ = this.Function(x, nextY);
