@@ -63,7 +63,15 @@ namespace AlreTo
                 StreamReader reader = new StreamReader(modelFileStream);
                 // mtlPath is null here, so any mtllib in the model is also read from the calling
                 // assembly's resources.
-                return new ObjModel(reader);
+                _resourceAssembly = Assembly.GetCallingAssembly();
+                try
+                {
+                    return new ObjModel(reader);
+                }
+                finally
+                {
+                    _resourceAssembly = null;
+                }
             }
         }
         
@@ -158,7 +166,7 @@ namespace AlreTo
                     {
                         // With no directory, the material file is an embedded resource looked up
                         // by its plain name.
-                        using (Stream materialFileStream = Assembly.GetCallingAssembly().GetManifestResourceStream(materialFilename))
+                        using (Stream materialFileStream = (_resourceAssembly ?? Assembly.GetCallingAssembly()).GetManifestResourceStream(materialFilename))
                         {
                             if (materialFileStream == null)
                             {
@@ -303,6 +311,9 @@ namespace AlreTo
 
 
         private Material _currentMaterial;                 
+
+        [ThreadStatic]
+        private static Assembly _resourceAssembly;
     }
 
     public class Line
