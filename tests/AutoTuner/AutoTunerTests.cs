@@ -89,6 +89,29 @@ namespace Tests.AutoTuner
 			Assert.Equal(DataCollectionStatus.Failed, script.Status);
 			Assert.Equal(ProgressReportItemState.Failed, script.ProgressReport.Items[0].State);
 		}
+
+		[Fact]
+		public void SendButtons_WhenTheDrivesDoNotAnswer_ShowTheErrorInsteadOfThrowing()
+		{
+			App.Mount.Disconnect();
+			var messages = new List<string>();
+			EventHandler idle = (s, e) => {
+				var box = Application.OpenForms.OfType<global::AltaNix.Forms.ThemedMessageBox>().FirstOrDefault(f => f.Visible);
+				if (box != null) { messages.Add(box.Message); box.Close(); }
+			};
+			Application.Idle += idle;
+			try {
+				using (var form = new AutoTunerMainForm()) {
+					foreach (string handler in new[] { "ButtonSendAxis0_Click", "ButtonSendAxis1_Click" })
+						form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+				}
+			} finally {
+				Application.Idle -= idle;
+			}
+			Assert.Equal(2, messages.Count);
+			Assert.StartsWith("Error sending parameters to axis 0: ", messages[0]);
+			Assert.StartsWith("Error sending parameters to axis 1: ", messages[1]);
+		}
 	}
 
 	public sealed class ElmoDrivesOnElmoPort : global::Tests.Stubs.ElmoStandIn
