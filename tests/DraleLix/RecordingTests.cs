@@ -52,5 +52,41 @@ namespace Tests.DraleLix
             int group = Array.IndexOf(lines, "[Signals Data Group 1]");
             Assert.Equal(new[] { "-1\t2\t", "0\t7\t", "1\t8\t" }, lines.Skip(group + 1).Take(3));
         }
+
+        [Fact]
+        public void SaveOnADecimalCommaCultureWritesDotsInTheProperties()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
+            try { Assert.True(new SaveRecording().Save(Model(), path, new RecordingData())); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+
+            Assert.Contains("Resolution,0.5", lines);
+            Assert.Contains("Sampling Time,0.25", lines);
+        }
+
+        [Fact]
+        public void SaveWithoutSignalZeroLeavesTheTimeCellsEmpty()
+        {
+            var data = new RecordingData();
+            data.Data[1] = new[] { 1.5, 2.5 };
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
+            Assert.True(new SaveRecording().Save(Model(), path, data));
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+
+            int group = Array.IndexOf(lines, "[Signals Data Group 1]");
+            Assert.Equal(new[] { "1,2,", ",1.5,", ",2.5," }, lines.Skip(group + 1).Take(3));
+        }
+
+        [Fact]
+        public void SaveToAPathThatCannotBeOpenedReportsFailure()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "x.csv");
+            Assert.False(new SaveRecording().Save(Model(), path, new RecordingData()));
+        }
     }
 }
