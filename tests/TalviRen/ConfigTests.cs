@@ -65,6 +65,19 @@ namespace Tests.TalviRen
         }
 
         [Fact]
+        public void NestedSettingHiddenAtItsDefaultLeavesTheSavedFile()
+        {
+            var dir = TempDir();
+            var group = new SiteGroup { DefaultDirectory = dir, DefaultFilename = "site.cfg" };
+            group.Port.HideIfValueEqualsDefault = true;
+            group.Port.Value = 9000;
+            group.Save();
+            group.Port.Value = 8220;
+            group.Save();
+            Assert.DoesNotContain("Server.Port", File.ReadAllText(Path.Combine(dir, "site.cfg")));
+        }
+
+        [Fact]
         public void MalformedLinesAndBadValuesAreReportedAndDefaulted()
         {
             var group = new SiteGroup();
