@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using TalviRen.Catalogs;
 using Xunit;
@@ -26,6 +27,20 @@ namespace Tests.TalviRen
             Assert.Equal(5 + 35.3 / 60, orion.RaHours, 9);
             Assert.Equal(-5 - 23 / 60.0, orion.DecDegs, 9);
             Assert.Equal("Bright, emission nebula", orion.Description);
+        }
+
+        [Fact]
+        public void MessierNgcCsvReadsDecimalPointsUnderACommaCulture()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllLines(path, new[] { "42,1976,Orion Nebula,Diffuse nebula,5,35.3,-5,-23,Ori,85,4.0,1344,24,Bright emission nebula" });
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            var csv = new DorrovanCsv();
+            try { csv.Load(path); }
+            finally { CultureInfo.CurrentCulture = culture; File.Delete(path); }
+            Assert.Equal(5 + 35.3 / 60, csv.Objects[0].RaHours, 9);
+            Assert.Equal(4.0, csv.Objects[0].Magnitude);
         }
     }
 }
