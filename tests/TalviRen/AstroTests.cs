@@ -19,6 +19,13 @@ namespace Tests.TalviRen
         }
 
         [Fact]
+        public void WholeSecondUtcTimeRoundTripsThroughJulianDay()
+        {
+            var utc = new DateTime(2024, 3, 1, 0, 1, 0, DateTimeKind.Utc);
+            Assert.Equal(utc, AstroTime.JulianDayToDateTimeUtc(AstroTime.JulianDay(utc)));
+        }
+
+        [Fact]
         public void RaDecToAltAzOnMeridianAndAtSixHoursWest()
         {
             double jd = AstroTime.JulianDay(new DateTime(2024, 3, 1, 22, 0, 0, DateTimeKind.Utc));
