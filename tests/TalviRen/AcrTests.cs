@@ -45,6 +45,17 @@ namespace Tests.TalviRen
         }
 
         [Fact]
+        public void AcrReplyCutByClosedConnectionThrows()
+        {
+            HardwareTests.ServeCut(new byte[] { 0x00, 0x88 }, AcrTcpConnection.DEFAULT_ACR_PORT);
+            var acr = new AcrController();
+            acr.Connect("127.0.0.1");
+            var read = System.Threading.Tasks.Task.Run(() => Assert.ThrowsAny<System.Net.Sockets.SocketException>(() => acr.GetParamInt(AcrParameter.SdoTransferData)));
+            Assert.True(read.Wait(5000), "the read still waits after the controller closed the connection");
+            acr.Disconnect();
+        }
+
+        [Fact]
         public void Compax3WritePacketParsesAndBadCrcIsRejected()
         {
             byte[] bytes = C3Packet.CreateWriteObjectPacket(new C3ObjectId("420.3"), C3Packet.I24ToBytes(25)).ToBytes().ToArray();

@@ -40,6 +40,25 @@ namespace Tests.TalviRen
             return ((IPEndPoint)listener.LocalEndpoint).Port;
         }
 
+        /// <summary>Accepts one connection on 127.0.0.1, answers the first request with the start of a reply and closes it.</summary>
+        internal static int ServeCut(byte[] start, int port = 0)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, port);
+            for (int i = 0; ; i++)
+                try { listener.Start(); break; }
+                catch (SocketException) when (i < 100) { System.Threading.Thread.Sleep(20); } // a previous test's server may still hold the port
+            Task.Run(() =>
+            {
+                using (var s = listener.AcceptSocket())
+                {
+                    s.Receive(new byte[256]);
+                    s.Send(start);
+                }
+                listener.Stop();
+            });
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
         [Fact]
         public void AuxAxisClientReadsValuesAndRejectsBadChecksum()
         {
@@ -79,6 +98,17 @@ namespace Tests.TalviRen
             Assert.Equal(new byte[] { 1, 2, 3 }, got.Payload);
             Assert.True(got.HasValidChecksum);
             Assert.Throws<ArgumentException>(() => TalsaRenPacket.FromBytes(sent.ToBytes().Take(8).ToArray(), Endianness.LittleEndian));
+        }
+
+        [Fact]
+        public void TalsaRenEndiannessProbeCutByClosedConnectionThrows()
+        {
+            int port = ServeCut(new byte[] { 0xEC, 0x07 });
+            var session = new TalsaRenCommSession();
+            session.Connect("127.0.0.1", port);
+            var probe = Task.Run(() => Assert.Throws<System.IO.IOException>(() => session.DetermineEndianness()));
+            Assert.True(probe.Wait(5000), "the probe still reads after the controller closed the connection");
+            session.Disconnect();
         }
 
         [Fact]
