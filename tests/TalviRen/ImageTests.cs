@@ -35,5 +35,16 @@ namespace Tests.TalviRen
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void FitsKeywordStartingWithEndDoesNotEndTheHeader()
+        {
+            var image = new FitsImage(1, 1, FitsDataType.Short);
+            image.Header.Set("ENDTIME", "03:04:05");
+            image.Header.Set("BZERO", 32768.0);
+            var back = new FitsImage(new MemoryStream(image.Header.ToBytes()), true);
+            Assert.True(back.Header.HasKey("ENDTIME"));
+            Assert.True(back.Header.HasKey("BZERO"));
+        }
     }
 }
