@@ -127,6 +127,17 @@ namespace Tests.TalviRen
             elmo.Disconnect();
         }
 
+        [Fact]
+        public void CommunicatorToAClosedPortFailsToOpen()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var comm = new TcpCommunicator("127.0.0.1", port);
+            Assert.Throws<SocketException>(() => comm.Open());
+        }
+
         /// <summary>An axis that moves one hundredth of its speed per status read; the home sensor is on above HomeAt.</summary>
         class SimAxis : FindHomeAxisAdapter
         {
