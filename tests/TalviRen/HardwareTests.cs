@@ -138,6 +138,20 @@ namespace Tests.TalviRen
             Assert.Throws<SocketException>(() => comm.Open());
         }
 
+        [Fact]
+        public void CommErrorLogWritesTheTriggeringMessageOnce()
+        {
+            var memory = new NLog.Targets.MemoryTarget { Layout = "${message}" };
+            var config = new NLog.Config.LoggingConfiguration();
+            config.AddRuleForAllLevels(new global::TalviRen.Logging.LastNMessagesTarget(null, memory), "ElmoCommSession");
+            var log = new NLog.LogFactory(config).GetLogger("ElmoCommSession");
+            log.Info("before");
+            log.Warn("fault");
+            log.Info("after");
+            Assert.Single(memory.Logs.Where(m => m == "fault"));
+            Assert.Contains("before", memory.Logs);
+        }
+
         /// <summary>An axis that moves one hundredth of its speed per status read; the home sensor is on above HomeAt.</summary>
         class SimAxis : FindHomeAxisAdapter
         {
