@@ -105,6 +105,21 @@ namespace Tests.FENREFEN
         }
 
         [Fact]
+        public void WelteRiaFocuserPanelSavesWhenItsStoredControllerIsNotListed()
+        {
+            var settings = global::FENREFEN.Settings.Devices.WelteRiaFocuserSettings.Series5Focuser("9");
+            settings.ControllerID.Value = "WelteRia.MirrorCover.Controller";
+            using (var panel = new global::FENREFEN.GUI.Settings.Panels.WelteRiaFocuserSettingsPanel())
+            {
+                panel.BindSettings(settings);
+                var modified = new HashSet<global::TalviRen.Config.SettingsGroup>();
+                panel.GuiToSettings(modified);
+                Assert.Contains(settings, modified);
+                Assert.Equal("WelteRia.MirrorCover.Controller", settings.ControllerID.Value);
+            }
+        }
+
+        [Fact]
         public void EachCallerOpensThePageItAsksFor()
         {
             var main = Application.OpenForms.OfType<Ralrivik4MainForm>().Single();
