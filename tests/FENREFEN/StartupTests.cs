@@ -87,5 +87,20 @@ namespace Tests.FENREFEN
             Assert.True(App.SimulatedMountService.Exists());
             Assert.True(App.MountManager.Exists);
         }
+
+        [Fact]
+        public void TelemetryRowsKeepTheHeadersColumnsWhereTheDecimalSeparatorIsAComma()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { Core.WriteToTelemetryFile(); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            var file = Path.Combine(App.TelemetrySettings.TargetDirectory, "Telemetry.csv");
+            using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                var lines = reader.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.All(lines.Skip(1), row => Assert.Equal(lines[0].Split(',').Length, row.Split(',').Length));
+            }
+        }
     }
 }
