@@ -75,6 +75,26 @@ namespace Tests.FENREFEN
         }
 
         [Fact]
+        public void AnUnsetTcpPortSavedByOneInstanceStaysPerInstance()
+        {
+            var instance = typeof(global::FENREFEN.Program).GetProperty("InstanceNumber");
+            var settings = new Ralrivik4Settings { DefaultDirectory = Path.Combine(Path.GetTempPath(), "fenrefen-tests-" + Guid.NewGuid().ToString("N")) };
+            try
+            {
+                instance.SetValue(null, 1);
+                settings.Load();
+                settings.TrySave();
+                instance.SetValue(null, 2);
+                settings.Load();
+                Assert.Equal(9222, settings.TcpServerPort);
+            }
+            finally
+            {
+                instance.SetValue(null, 0);
+            }
+        }
+
+        [Fact]
         public void ChangedDeviceSelectionTearsDownAndSetsUp()
         {
             App.Settings.Device_Mount = "none";
