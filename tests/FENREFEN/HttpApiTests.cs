@@ -150,6 +150,13 @@ namespace Tests.FENREFEN
         }
 
         [Fact]
+        public void CustomPathPointListMayEndWithANewline()
+        {
+            Get("/mount/custompath/new?type=altaz");
+            Assert.Equal(200, Get("/mount/custompath/add_point_list", "data=1,200,40%0A2,220,45%0A").Item1);
+        }
+
+        [Fact]
         public void PointingModelRoutes()
         {
             Assert.Equal((200, "[]"), Get("/mount/model/get_points"));
