@@ -84,6 +84,15 @@ namespace Tests.FENREFEN
         });
 
         [Fact]
+        public void FirstCdk700MountFindsItsAzimuthHomeThroughTheHttpApi() => WithAcrMount("cdk700v1", "ACR.CDK700v1.Mount", () =>
+        {
+            StandInWelteRia.Get("/mount/enable?axis=0");
+            StandInWelteRia.Get("/mount/find_home?axis=0");
+            StandInWelteRia.WaitFor(() => Status("mount.axis0.is_position_initialized") == "true", 40000);
+            Assert.Equal("true", Status("mount.axis0.is_position_initialized"));
+        });
+
+        [Fact]
         public void WelvariaHeaterWarmsItsMirrorThroughTheHttpApi() => WithAcrMount("welvaria", "ACR.WELVARIA.Mount", () =>
         {
             StandInWelteRia.Get("/heaters/set_power?role=m1&power=100");
