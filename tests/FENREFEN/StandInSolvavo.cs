@@ -58,6 +58,17 @@ namespace Tests.FENREFEN
         });
 
         [Fact]
+        public void IrfFocuserHomedDuringAGotoNoLongerReportsTheGoto() => WithIrfFocuser(() =>
+        {
+            double start = StandInAcr.Num("focuser.position");
+            StandInWelteRia.Get("/focuser/goto?target=" + (start + 3000));
+            StandInWelteRia.WaitFor(() => StandInAcr.Num("focuser.position") > start + 100);
+            StandInWelteRia.Get("/focuser/find_home");
+            StandInWelteRia.WaitFor(() => StandInAcr.Status("focuser.is_moving") == "false");
+            Assert.Equal("false", StandInAcr.Status("focuser.is_moving"));
+        });
+
+        [Fact]
         public void SolvavoFansSwitchAndTemperaturesReadThroughTheHttpApi() => WithIrfFocuser(() =>
         {
             StandInWelteRia.Get("/fans/turn_off");
