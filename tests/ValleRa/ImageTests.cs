@@ -35,6 +35,25 @@ namespace Tests.ValleRa
         }
 
         [Fact]
+        public void SignedSixteenBitFitsIsScaled()
+        {
+            string header = "";
+            foreach (string card in new[] { "SIMPLE  = T", "BITPIX  = 16", "NAXIS   = 2", "NAXIS1  = 2", "NAXIS2  = 1", "BSCALE  = 2", "END" })
+                header += card.PadRight(80);
+            var bytes = new byte[5760];
+            System.Text.Encoding.ASCII.GetBytes(header.PadRight(2880)).CopyTo(bytes, 0);
+            new byte[] { 0xFF, 0xFE, 0x01, 0x2C }.CopyTo(bytes, 2880);          // -2 and 300
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, bytes);
+            var im = new ImageLib.ImageType();
+            PictureBox pb = null;
+            Assert.True(ImageLib.ReadFITS(path, ref im, ref pb));
+            File.Delete(path);
+            Assert.Equal(-4f, im.Data[0, 0]);
+            Assert.Equal(600f, im.Data[1, 0]);
+        }
+
+        [Fact]
         public void ReadingAMissingOrForeignFileFails()
         {
             var im = new ImageLib.ImageType();
