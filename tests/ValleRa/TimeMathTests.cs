@@ -35,6 +35,15 @@ namespace Tests.ValleRa
         }
 
         [Fact]
+        public void ApparentPlaceNearThePoleRoundTrips()
+        {
+            double ra = 0, dec = 0, back = 0, backDec = 0;
+            ACT.FromJ2000ToJD(2469807.5, 1.0, 1.54, ref ra, ref dec);          // dec 88.2 degrees, to 2050 apparent
+            ACT.FromJDToJ2000(2469807.5, ra, dec, ref back, ref backDec);
+            Assert.InRange(MathLib.ArcLengthRADec(1.0, 1.54, back, backDec) * 206264.8, 0, 0.01);
+        }
+
+        [Fact]
         public void BiPolyFitRecoversTheSurface()
         {
             var rnd = new Random(3);
