@@ -56,5 +56,17 @@ namespace Tests.ValleRa
             Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(i, j).ToArgb());
             Assert.NotEqual(Color.Red.ToArgb(), bmp.GetPixel(i, j + 20).ToArgb());
         }
+
+        [Fact]
+        public void FloodFillFillsOneSideOfADiagonalUpToThePictureEdge()
+        {
+            var g = new GraphicsLib(new PictureBox { Width = 20, Height = 20 });
+            g.SetGraphRegion(0, 0, 19, 19);
+            g.DrawBaseLine(0, 0, 19, 19, 255, 255, 255, true);
+            g.FloodFill(15, 2);
+            int marked = 0;
+            for (int i = 0; i < 20; i++) for (int j = 0; j < 20; j++) if (g.Region[i, j] != 0) marked++;
+            Assert.Equal(20 + 190, marked);                                   // the border and every pixel above it
+        }
     }
 }
