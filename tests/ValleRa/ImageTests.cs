@@ -54,6 +54,21 @@ namespace Tests.ValleRa
         }
 
         [Fact]
+        public void PngWithAlphaLoadsItsColours()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+            using (var bmp = new System.Drawing.Bitmap(5, 2, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+            {
+                bmp.SetPixel(4, 1, System.Drawing.Color.FromArgb(255, 10, 20, 30));
+                bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            var im = new ImageLib.ImageType();
+            Assert.True(ImageLib.LoadImage(path, ref im));
+            File.Delete(path);
+            Assert.Equal(new float[] { 10, 20, 30 }, new[] { im.DataMP[4, 1, 0], im.DataMP[4, 1, 1], im.DataMP[4, 1, 2] });
+        }
+
+        [Fact]
         public void ReadingAMissingOrForeignFileFails()
         {
             var im = new ImageLib.ImageType();
