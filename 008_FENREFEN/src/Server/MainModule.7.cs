@@ -137,7 +137,7 @@ namespace FENREFEN.Server
 
         private dynamic TemperaturesWelvaria(dynamic parameters)
         {
-            ds data = new ds();
+            TempSensors data = new TempSensors();
             // Roles with no valid sensor are written as 0.000 by GetSensorTempOrZero. A real
             // reading of zero therefore looks the same as a missing one.
             data.sensors = App.TemperatureInterfaces.GetAllValidTempSensors();
@@ -408,31 +408,31 @@ namespace FENREFEN.Server
         /// <summary>
         /// Appends one name=value line, ended with "\n", to the shared status text.
         /// </summary>
-        private static void pi(string name, string value, ref dv a)
+        private static void AddString(string name, string value, ref StatusBuilder a)
         {
             a.sb.Append(name + "=" + value + "\n");
         }
 
-        private static void pj(string name, double value, ref dv a)
+        private static void AddDouble(string name, double value, ref StatusBuilder a)
         {
             // Numbers go through FormatDoubleStrict so that the status text keeps one fixed number
             // format.
-            pi(name, TalviRen.StringUtil.FormatDoubleStrict(value), ref a);
+            AddString(name, TalviRen.StringUtil.FormatDoubleStrict(value), ref a);
         }
 
 
         /// <summary>
         /// Booleans are written in lowercase as true or false.
         /// </summary>
-        private static void pk(string name, bool value, ref dv a)
+        private static void AddBool(string name, bool value, ref StatusBuilder a)
         {
             if (value)
             {
-                pi(name, "true", ref a);
+                AddString(name, "true", ref a);
             }
             else
             {
-                pi(name, "false", ref a);
+                AddString(name, "false", ref a);
             }
         }
         #endregion

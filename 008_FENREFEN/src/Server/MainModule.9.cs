@@ -159,15 +159,15 @@ namespace FENREFEN.Server
         private ParamParser paramParser => _paramParser ?? (_paramParser = new ParamParser(this));
 
         /// <summary>The status text that Status() builds through the AddX writers.</summary>
-        private dv _status;
+        private StatusBuilder _status;
 
-        private void AddString(string name, string value) => pi(name, value, ref _status);
-        private void AddInt(string name, int value) => pl(name, value, ref _status);
-        private void AddDouble(string name, double value) => pj(name, value, ref _status);
-        private void AddBool(string name, bool value) => pk(name, value, ref _status);
-        private void AddOffsets(string name, Offset offset, double scaleFactor) => pm(name, offset, scaleFactor, ref _status);
-        private void AddAxisStatus(string prefix, string axisName, MotionControllerAxis axis) => po(prefix, axisName, axis, ref _status);
-        private void AddWelteRiaStatus(string name, VolatileProperty<WelteRiaControllerService> welteria) => pn(name, welteria, ref _status);
+        private void AddString(string name, string value) => AddString(name, value, ref _status);
+        private void AddInt(string name, int value) => AddInt(name, value, ref _status);
+        private void AddDouble(string name, double value) => AddDouble(name, value, ref _status);
+        private void AddBool(string name, bool value) => AddBool(name, value, ref _status);
+        private void AddOffsets(string name, Offset offset, double scaleFactor) => AddOffsets(name, offset, scaleFactor, ref _status);
+        private void AddAxisStatus(string prefix, string axisName, MotionControllerAxis axis) => AddAxisStatus(prefix, axisName, axis, ref _status);
+        private void AddWelteRiaStatus(string name, VolatileProperty<WelteRiaControllerService> welteria) => AddWelteRiaStatus(name, welteria, ref _status);
 
         /// <summary>A query-string parameter, or null when it is absent.</summary>
         private string GetParam(string name)
@@ -212,7 +212,7 @@ namespace FENREFEN.Server
         }
 
         /// <summary>A sensor that is missing reads as 0, as the temperatures handler promises.</summary>
-        private static double GetSensorTempOrZero(TemperatureService.TempSensorRole role, ref ds temps) =>
+        private static double GetSensorTempOrZero(TemperatureService.TempSensorRole role, ref TempSensors temps) =>
             temps.sensors.TryGetValue(role, out var sensor) ? sensor.Temperature.Celsius : 0;
     }
 }

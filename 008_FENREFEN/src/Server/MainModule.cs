@@ -49,7 +49,7 @@ namespace FENREFEN.Server
 
 			var mountManager = App.MountManager;
 
-			var sb = (_status = new dv { sb = new StringBuilder() }).sb;
+			var sb = (_status = new StatusBuilder { sb = new StringBuilder() }).sb;
 
 			// Mount fields come from this one cached status object, so they agree with each other
 			// even if the mount updates while the report is being built.
