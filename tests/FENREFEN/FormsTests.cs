@@ -19,7 +19,7 @@ using ucDoubleUpDown = global::TalviRen.UserControls.ucDoubleUpDown;
 namespace Tests.FENREFEN
 {
     /// <summary>
-    /// The windows the main window's menus open (issue 14), each driven through its own controls
+    /// The windows the main window's menus open, each driven through its own controls
     /// (needs DISPLAY), on the simulated mount the program's start sets up.
     /// </summary>
     [Collection("FENREFEN start")]
@@ -205,7 +205,7 @@ namespace Tests.FENREFEN
             }
         }
 
-        /// <summary>Issue 29: the day/night and hours to sunset or sunrise that Site info, the sunrise/sunset tester and
+        /// <summary>The day/night and hours to sunset or sunrise that Site info, the sunrise/sunset tester and
         /// the dew-heater manager show, at the default site in the afternoon (sun 23 degrees up) and at midnight.</summary>
         [Fact]
         public void SunriseSunsetTellsDayFromNight()
@@ -560,7 +560,7 @@ namespace Tests.FENREFEN
             }
         }
 
-        /// <summary>Issue 9: Tools, Temperature regulation; connected to the program's sensors (WelteRia stand-in), its M1 heater button warms the mirror, which its status and graph show.</summary>
+        /// <summary>Tools, Temperature regulation; connected to the program's sensors (WelteRia stand-in), its M1 heater button warms the mirror, which its status and graph show.</summary>
         [Fact]
         public void TemperatureRegulationWindowHeatsM1AndGraphsItsTemperature()
         {

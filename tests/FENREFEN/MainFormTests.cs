@@ -328,7 +328,7 @@ namespace Tests.FENREFEN
             using (var client = new TcpClient("127.0.0.1", 19230)) Assert.True(client.Connected);
         }
 
-        /// <summary>Issue 29: Tools, Run AutoTuner disconnects the mount and starts AutoTuner from its folder beside the program, which keeps running (its window open) until killed.</summary>
+        /// <summary>Tools, Run AutoTuner disconnects the mount and starts AutoTuner from its folder beside the program, which keeps running (its window open) until killed.</summary>
         [Fact]
         public void RunAutoTunerDisconnectsAndStartsAutoTuner()
         {
@@ -370,7 +370,7 @@ namespace Tests.FENREFEN
             Assert.True(Get<Form>("_selectedTargetForm").Visible);
         }
 
-        /// <summary>Issue 31: Mars is on the sky chart at its J2000 place; clicked there and sent by the selected-target window's Goto, the mount follows it.</summary>
+        /// <summary>Mars is on the sky chart at its J2000 place; clicked there and sent by the selected-target window's Goto, the mount follows it.</summary>
         [Fact]
         public void MarsClickedOnTheSkyChartIsFollowedByGoto()
         {
@@ -395,8 +395,8 @@ namespace Tests.FENREFEN
             App.MountManager.StopMount();
         }
 
-        /// <summary>Issue 31: with the mount on the Pleiades, the virtual eyepiece shows the catalogue's Alcyone where it lies from the mount's position.
-        /// Issue 34: sent on to RA 22h Dec +10, where the catalogue has no stars, the field stays empty, and back on the Pleiades Alcyone returns.</summary>
+        /// <summary>With the mount on the Pleiades, the virtual eyepiece shows the catalogue's Alcyone where it lies from the mount's position.
+        /// Sent on to RA 22h Dec +10, where the catalogue has no stars, the field stays empty, and back on the Pleiades Alcyone returns.</summary>
         [Fact]
         public void VirtualEyepieceShowsTheCatalogueStarsAtTheMountsPosition()
         {

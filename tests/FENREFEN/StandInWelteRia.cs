@@ -176,7 +176,7 @@ namespace Tests.FENREFEN
             }
         }
 
-        /// <summary>Issue 21: the three VelriNor forms from the mirror-cover tab's Tools menu, on the controller's shutter board.</summary>
+        /// <summary>The three VelriNor forms from the mirror-cover tab's Tools menu, on the controller's shutter board.</summary>
         [Fact]
         public void MirrorCoverTabOpensTheShutterFormsInEngineeringMode()
         {
