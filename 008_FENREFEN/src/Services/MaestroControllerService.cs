@@ -980,7 +980,7 @@ namespace FENREFEN.Services
 				#region Benchmarking code hooks
 
 				StringBuilder benchmarkStr = null;
-				void pb(string mark = "")
+				void MarkTime(string mark = "")
 				{
 					benchmarkStr.AppendLine($"{commLoopTime.Elapsed.TotalMilliseconds:0.0}: {mark}");
 				}
@@ -990,7 +990,7 @@ namespace FENREFEN.Services
 				while (!this._terminateRequested)
 				{
 					benchmarkStr = new StringBuilder();
-					pb("Begin");
+					MarkTime("Begin");
 
 					// ------------------------------------------------------------
 					// If we're not running the aux counter, tell the Elmo to start running the aux counter
@@ -1033,14 +1033,14 @@ namespace FENREFEN.Services
 					// finally kept, matching the header's first field.
 					LogPartialValues(sw.Elapsed.TotalMilliseconds);
 
-					pb("Status updated");
+					MarkTime("Status updated");
 
 					// ------------------------------------------------------------
 					// Handle incoming commands
 
 					this.HandleIncomingCommands();
 
-					pb("Handled incoming commands");
+					MarkTime("Handled incoming commands");
 
 					// ------------------------------------------------------------
 					// Log All Status if enabled
@@ -1064,7 +1064,7 @@ namespace FENREFEN.Services
 					}
 
 
-					pb("Values logged");
+					MarkTime("Values logged");
 
 					// ------------------------------------------------------------
 					// Handle target following movement if it is active and within a valid time window
@@ -1144,16 +1144,16 @@ namespace FENREFEN.Services
 							// once the axis reports it is de-energized.
 							if (this.Axis[axisIndex].IsEnergized && !this._axisDisableInProgress[axisIndex])
 							{
-								pb($"Stopping axis{axisIndex}");
+								MarkTime($"Stopping axis{axisIndex}");
 								this._maestro.Axis[axisIndex].Stop();
-								pb("Stop finished");
+								MarkTime("Stop finished");
 							}
 							this.Axis[axisIndex].VelocityPerSecSentToDrive = Angle.Zero;
 						}
 					}
 
 
-					pb("Motion handling done");
+					MarkTime("Motion handling done");
 
 					// ------------------------------------------------------------
 					// Handle queued commands from the UI or web interface thread
@@ -1169,7 +1169,7 @@ namespace FENREFEN.Services
 						}
 					}
 
-					pb("Command queue finished");
+					MarkTime("Command queue finished");
 
 					// ------------------------------------------------------------
 					// Handle in-progress axis motion scripts (goto, jog, stop, find home)
@@ -1195,7 +1195,7 @@ namespace FENREFEN.Services
 						}
 					}
 
-					pb("Axis motion handlers finished");
+					MarkTime("Axis motion handlers finished");
 
 					// ------------------------------------------------------------
 					// Log timing
@@ -1218,7 +1218,7 @@ namespace FENREFEN.Services
 					// An empty call still ends the CSV row with a newline.
 					LogValues(Array.Empty<object>());
 
-					pb("Final values logged");
+					MarkTime("Final values logged");
 
 					// Request to stop or start the Maestro log?
 					if (this._newMaestroLogRequested)
@@ -1257,7 +1257,7 @@ namespace FENREFEN.Services
 					// Starting over
 					if (commLoopTime.ElapsedMilliseconds > 20)
 					{
-						pb("Reporting slow comm loop");
+						MarkTime("Reporting slow comm loop");
 					}
 					commLoopTime = Stopwatch.StartNew();
 				}

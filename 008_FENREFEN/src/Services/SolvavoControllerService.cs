@@ -740,7 +740,7 @@ namespace FENREFEN.Services
 
             return signedPosCounts;
         }
-        static private void ol(string mark, ref Stopwatch commLoopTime, ref StringBuilder benchmarkStr)
+        static private void MarkTime(string mark, ref Stopwatch commLoopTime, ref StringBuilder benchmarkStr)
         {
             benchmarkStr.AppendLine($"{commLoopTime.Elapsed.TotalMilliseconds:0.0}: {mark}");
         }

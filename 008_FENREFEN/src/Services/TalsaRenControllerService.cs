@@ -1528,22 +1528,22 @@ internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionC
 				// Performance debugging: roughly record the time
 				// of all major operations in the comm loop.
 				StringBuilder benchmarkStr = new StringBuilder() ;
-				void ok(String mark)
+				void MarkTime(String mark)
 				{
 					benchmarkStr.AppendLine($"{commLoopTime.Elapsed.TotalMilliseconds:0.0}: {mark}");
 				}
 
-				ok("Begin");
+				MarkTime("Begin");
 				
 				// Update status
 				TalsaRenStatus status = UpdateStatus();
 				this.LogPartialValues(status != null ? status.PDORoundTripUsec : -1);
 
-				ok("Status updated");
+				MarkTime("Status updated");
 
 				HandleIncomingCommands();
 
-				ok("Handled incoming commands");
+				MarkTime("Handled incoming commands");
 
 				// Build log buffer
 				foreach (var axis in _myAxes.MountAxes)
@@ -1558,7 +1558,7 @@ internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionC
 					LogPartialValues(axis.PositionTimestampUtc, axis.MotorPosition.Degs, axisPos, axis.MotorServoFollowingError_TargetMinusActual.TotalArcsec, axis.SetpointGeneratorVelocityPerSec.Degs, axis.EstimatedMotorVelocityPerSec.Degs, axis.DistToTarget.TotalArcsec, axis.TargetPositionNow.Degs, axis.TargetVelocityNow.Degs, axis.CurrentAmps);
 				}
 				
-				ok("Values logged");
+				MarkTime("Values logged");
 
 				var isMountMoving = false;
 				bool useMultiGoto = _mountSettings != null && _mountSettings.UseMultiGoto;
@@ -1889,7 +1889,7 @@ internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionC
 					}
 				}
 
-				ok("Motion handling done");
+				MarkTime("Motion handling done");
 
 				// Process any new commands
 				lock (_commandQueueLock)
@@ -1901,7 +1901,7 @@ internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionC
 					}
 				}
 
-				ok("Command queue finished");
+				MarkTime("Command queue finished");
 
 				// cycle through all axes to process their
 				foreach (var axis in _myAxes.All)
@@ -1929,7 +1929,7 @@ internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionC
 					}
 				}
 				
-				ok("Axis motion handlers finished");
+				MarkTime("Axis motion handlers finished");
 
 				// Stats tracking
 				CommLoopTimeMsec = commLoopTime.Elapsed.TotalMilliseconds;
@@ -1953,7 +1953,7 @@ internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionC
 				}
 				this.LogValues();
 				
-				ok("Final values logged");
+				MarkTime("Final values logged");
 				
 				// New high frequency log
 				CheckHighFreqLogRollover();
@@ -1987,7 +1987,7 @@ internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionC
 
 				if (commLoopTime.ElapsedMilliseconds > 20)
 				{
-					ok("Reporting slow comm loop");
+					MarkTime("Reporting slow comm loop");
 				}
 				
 				// Restarted at the end of the cycle, so the next cycle's elapsed time also serves

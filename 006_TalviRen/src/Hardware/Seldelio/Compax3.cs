@@ -620,24 +620,24 @@ namespace TalviRen.Hardware.Seldelio
 
             result = StringUtil.ToBinaryString(statusWordValue, 16, 4) + readyString + Environment.NewLine;
 
-            rb(statusWordValue, 0, "", "Ready to switch on", ref result);
-            rb(statusWordValue, 1, "", "Switched on", ref result);
-            rb(statusWordValue, 2, "", "Operation enable", ref result);
-            rb(statusWordValue, 3, "", "Fault", ref result);
+            AppendBitDescription(statusWordValue, 0, "", "Ready to switch on", ref result);
+            AppendBitDescription(statusWordValue, 1, "", "Switched on", ref result);
+            AppendBitDescription(statusWordValue, 2, "", "Operation enable", ref result);
+            AppendBitDescription(statusWordValue, 3, "", "Fault", ref result);
             // Bits 4 and 5 are reported when they are low, matching the "0=" meaning in
             // StatusWord1Bit.
-            rb(statusWordValue, 4, "Voltage enable", "", ref result);
-            rb(statusWordValue, 5, "Quick stop", "", ref result);
-            rb(statusWordValue, 6, "", "Switch on disable", ref result);
-            rb(statusWordValue, 7, "", "", ref result);
-            rb(statusWordValue, 8, "", "Drive motionless", ref result);
-            rb(statusWordValue, 9, "", "EPL-Remote", ref result);
-            rb(statusWordValue, 10, "", "Target reached", ref result);
-            rb(statusWordValue, 11, "", "Internal limit active", ref result);
-            rb(statusWordValue, 12, "", "Setpoint acknowledge", ref result);
-            rb(statusWordValue, 13, "", "Following error", ref result);
-            rb(statusWordValue, 14, "", "", ref result);
-            rb(statusWordValue, 15, "", "Registration mark detected", ref result);
+            AppendBitDescription(statusWordValue, 4, "Voltage enable", "", ref result);
+            AppendBitDescription(statusWordValue, 5, "Quick stop", "", ref result);
+            AppendBitDescription(statusWordValue, 6, "", "Switch on disable", ref result);
+            AppendBitDescription(statusWordValue, 7, "", "", ref result);
+            AppendBitDescription(statusWordValue, 8, "", "Drive motionless", ref result);
+            AppendBitDescription(statusWordValue, 9, "", "EPL-Remote", ref result);
+            AppendBitDescription(statusWordValue, 10, "", "Target reached", ref result);
+            AppendBitDescription(statusWordValue, 11, "", "Internal limit active", ref result);
+            AppendBitDescription(statusWordValue, 12, "", "Setpoint acknowledge", ref result);
+            AppendBitDescription(statusWordValue, 13, "", "Following error", ref result);
+            AppendBitDescription(statusWordValue, 14, "", "", ref result);
+            AppendBitDescription(statusWordValue, 15, "", "Registration mark detected", ref result);
 
             return result;
         }
@@ -985,7 +985,7 @@ namespace TalviRen.Hardware.Seldelio
         /// <summary>
         /// A bit whose description is empty for its current state adds no line at all.
         /// </summary>
-        static void rb(int value, int bitNum, string descriptionIfLow, string descriptionIfHigh, ref string result)
+        static void AppendBitDescription(int value, int bitNum, string descriptionIfLow, string descriptionIfHigh, ref string result)
         {
                 int bit = (value >> bitNum) & 1;
                 if (bit == 0)
