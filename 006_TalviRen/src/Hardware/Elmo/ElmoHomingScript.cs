@@ -291,10 +291,10 @@ namespace TalviRen.Hardware.Elmo {
                 double initialPositionDegs = TicksToDegs(initialPositionTicks);
                 Report(string.Format("Starting position: {0:0.00} degs", initialPositionDegs));
                 
-                bool originalInput1State = UseInput2RegionSensor ? ccwRegionSensor : cwRegionSensor;
+                bool originalInputState = UseInput2RegionSensor ? ccwRegionSensor : cwRegionSensor;
                 // The direction depends on the region sensor input. Example: if it is low and the
                 // flag is false, they match, so the move is positive.
-                moveDirection = (originalInput1State == RegionSensorMovePositiveIfInput1High) ? 1 : -1;
+                moveDirection = (originalInputState == RegionSensorMovePositiveIfInput1High) ? 1 : -1;
                 SetSpeedAndAccel(VelDegsPerSec, AccelDegsPerSecSqr);
                 double searchDistanceDegs = (moveDirection > 0) ? RegionSensorPositiveSearchDistDegs : -RegionSensorNegativeSearchDistDegs;
                 
@@ -364,11 +364,11 @@ namespace TalviRen.Hardware.Elmo {
                         yield break;
                     }
 
-                    bool input1State = UseInput2RegionSensor ? ccwRegionSensor : cwRegionSensor;
+                    bool inputState = UseInput2RegionSensor ? ccwRegionSensor : cwRegionSensor;
 
                     // An edge in either direction counts. The search ends at the first change from
                     // the state read before the move.
-                    if (input1State != originalInput1State) {
+                    if (inputState != originalInputState) {
                         _elmo.SendCommand("ST");
                         int totalMovementTicks = currentPosTicks - startPosTicks;
                         double totalMovementDegs = TicksToDegs(totalMovementTicks);
