@@ -861,7 +861,7 @@ namespace FENREFEN.Services
                 yield return 0;
 
                 var gotoStatus = axis.GetGotoStatus();
-                if (gotoStatus != GotoStatus.Slewing)
+                if (gotoStatus != GotoStatus.GotoFinishedOrRateInProgress)
                 {
                     _log.Warn($"SOLVAVO Axis {axisIndex}: Jog was aborted");
                     break;
@@ -919,7 +919,7 @@ namespace FENREFEN.Services
                 yield return 0;
 
                 var status = axis.GetGotoStatus();
-                if (status != GotoStatus.Slewing)
+                if (status != GotoStatus.GotoFinishedOrRateInProgress)
                 {
                     _log.Info($"SOLVAVO Axis {axisIndex}: Hit hardstop (status = {status})");
                     break;
@@ -951,7 +951,7 @@ namespace FENREFEN.Services
                 // Periodically check whether goto is finished
                 while (true)
                 {
-                    GotoStatus desiredGotoResult = GotoStatus.Slewing;
+                    GotoStatus desiredGotoResult = GotoStatus.GotoFinishedOrRateInProgress;
                     var gotoStatus = axis.GetGotoStatus();
                     if (gotoStatus == desiredGotoResult)
                     {

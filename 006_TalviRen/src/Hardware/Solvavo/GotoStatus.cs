@@ -12,10 +12,6 @@ namespace TalviRen.Hardware.Solvavo
     /// <summary>
     /// Takes 3, used for any other bit pattern.
     /// </summary>
-    Unknown,
-    /// <summary>
-    /// The name 008 uses for the 255 reply: a jog is running, or the last goto has finished.
-    /// </summary>
-    Slewing = GotoFinishedOrRateInProgress
+    Unknown
   }
 }
