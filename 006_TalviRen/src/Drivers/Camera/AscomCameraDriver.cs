@@ -38,7 +38,7 @@ public class AscomCameraDriver : CameraDriver
 		ExposureState = ExposureState.Idle;
 
 		CcdWidthUnbinnedPixels = _camera.CameraXSize;
-		CcdHeightUnbinnedPixels = _camera.CameraYSize; ;
+		CcdHeightUnbinnedPixels = _camera.CameraYSize;
 		UnbinnedPixelWidthMicrons = _camera.PixelSizeX;
 		UnbinnedPixelHeightMicrons = _camera.PixelSizeY;
 	}
