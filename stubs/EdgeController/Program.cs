@@ -1,4 +1,4 @@
-// Stand-in for the Edge controller that 008_FENREFEN/src/EdgeController/EdgeControllerClient.cs talks to
+// Stand-in for the Edge controller that FENREFEN/src/EdgeController/EdgeControllerClient.cs talks to
 // (the EdgeController.General.Focuser profile). Not the device: a plain HTTP JSON server on 127.0.0.1 that checks
 // the bearer token and keeps one focuser whose z position moves toward its target at a fixed rate.
 // Usage: EdgeController.exe <port> [bearerToken]   (an empty token is what the program's default setting sends)

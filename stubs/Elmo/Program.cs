@@ -1,5 +1,5 @@
 // Stand-in for the Elmo servo drives of the L-mount (008 ElmoControllerService) and of the mounts that
-// AutoTuner (001 Mount) tunes, as 006_TalviRen/src/Hardware/Elmo (ElmoCommSession, ElmoRequest,
+// AutoTuner (001 Mount) tunes, as TalviRen/src/Hardware/Elmo (ElmoCommSession, ElmoRequest,
 // ElmoController, ElmoSignalGenerator, ElmoRecorder) speaks to them: text commands ending in a carriage
 // return (or ';'), each character echoed, the terminator echoed as a carriage return, then the reply and
 // ';' ("?code;" for an error). Not the drives: one simulated axis per drive (Drive.cs), each reached

@@ -1,4 +1,4 @@
-// Stand-in for the Gold Maestro motion controller that 002_SyreLioGMASEASComponentsMMCLibDo
+// Stand-in for the Gold Maestro motion controller that SyreLio.GMAS.EASComponents.MMCLibDotNET
 // (MMCConnection, MMCSingleAxis, MMCNode) talks to. It is no controller: it listens on
 // 127.0.0.1, answers the library's TCP requests (8-byte big-endian header: command, numerator,
 // payload length, axis reference; reply header: numerator echo, payload length) from a simple

@@ -1,5 +1,5 @@
 // Stand-in for the TalsaRen EtherCAT controller (the master with its Elmo servo drives) as
-// 006_TalviRen/src/Hardware/TalsaRen (TalsaRenClient, TalsaRenCommSession, TalsaRenUdpReceiver, TalsaRenStatus)
+// TalviRen/src/Hardware/TalsaRen (TalsaRenClient, TalsaRenCommSession, TalsaRenUdpReceiver, TalsaRenStatus)
 // speaks to it: framed requests on TCP 127.0.0.1:<port> (default 5500), status records on the UDP stream that
 // CREATE_UDP_STREAM asks for. Not the device: a plain little-endian controller whose drives (Drive.cs) keep a
 // position that moves toward its target at the commanded rate, their SDO objects and their ESC registers. The

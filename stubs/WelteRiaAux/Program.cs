@@ -1,5 +1,5 @@
-// Stand-in for the devices on the AUX bus that 006_TalviRen/src/Hardware/Solvavo (AuxCommSession and
-// its clients) and 006_TalviRen/src/Hardware/DeltaT talk to: the WelteRia Base, Series 5/OTA and
+// Stand-in for the devices on the AUX bus that TalviRen/src/Hardware/Solvavo (AuxCommSession and
+// its clients) and TalviRen/src/Hardware/DeltaT talk to: the WelteRia Base, Series 5/OTA and
 // mirror-cover controllers (heater/fan outputs, M3 port selector, 1-wire temperature sensors),
 // their focuser and rotator axis boards, the shutter (mirror cover) main and axis boards, the
 // SOLVAVO focuser/temperature and rotator/fan boards and the Delta-T dew controller. It is no

@@ -110,7 +110,7 @@ namespace Tests.TalviRen
         [Fact]
         public void BrightStarCatalogReadsTheShippedBsc5File()
         {
-            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../008_FENREFEN/data/BSC5ra");
+            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../FENREFEN/data/BSC5ra");
             var stars = global::TalviRen.Catalogs.BrightStarCatalog.Load(file);
             Assert.Equal(12, stars.Count);
             Assert.Equal("HR 424", stars[0].Name);
