@@ -185,7 +185,7 @@ namespace Tests.FENREFEN
                 RunUntil(tab, () => dome.MotionController.Axis.DomeRotation.IsEnergized);
                 Get<global::TalviRen.UserControls.ucDoubleUpDown>(tab, "numericAzimuthDegs").DoubleValue = 30;
                 Button(tab, "Goto").PerformClick();
-                RunUntil(tab, () => Math.Abs(dome.MotionController.Axis.DomeRotation.StdPosition.Degs - 30) < 0.01);
+                RunUntil(tab, () => Math.Abs(dome.MotionController.Axis.DomeRotation.StdPosition.Degs - 30) < 0.005);
                 Assert.StartsWith("Azimuth 30.00 degs", Get<Label>(tab, "labelStatus").Text);
                 Button(tab, "Open shutter").PerformClick();
                 RunUntil(tab, () => dome.GetDomeShutterPositionFraction() > 0.999);
