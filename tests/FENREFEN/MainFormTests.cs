@@ -226,7 +226,7 @@ namespace Tests.FENREFEN
                 Run(0.3);
             };
             sync(before.TeleDecApparent.Degs + 0.5);
-            Assert.Equal(before.TeleDecApparent.Degs + 0.5, App.MountManager.GetLatestStatus().TeleDecApparent.Degs, 3);
+            Assert.Equal(before.TeleDecApparent.Degs + 0.5, App.MountManager.GetLatestStatus().TeleDecApparent.Degs, 0.0005);
             sync(before.TeleDecApparent.Degs);
         }
 
