@@ -74,14 +74,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             // The reply reuses the axis-by-name output type; its AxisIdx carries the group
             // reference.
             IOutParam getGroupOUT = new GetAxisByNameOUT();
-            try
-            {
-                MMCConnection.SendMessage(mmcHandle, getGroupIN, ref getGroupOUT);
-            }
-            catch (System.Exception)
-            {
-                throw;
-            }
+            MMCConnection.SendMessage(mmcHandle, getGroupIN, ref getGroupOUT);
 
             var axisOut = getGroupOUT as GetAxisByNameOUT;
             if (axisOut == null || axisOut.ErrorID != 0)

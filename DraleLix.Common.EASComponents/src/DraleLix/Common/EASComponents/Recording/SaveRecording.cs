@@ -102,8 +102,7 @@ namespace DraleLix.Common.EASComponents.Recording
         public bool Save(RecordingDataModel recordingDataModel, String filePath, RecordingData recordingData)
         {
             CreateSignalsDataCollection(recordingDataModel, recordingData);
-            bool saved = Save(recordingDataModel, filePath);
-            return saved;
+            return Save(recordingDataModel, filePath);
         }
 
 

@@ -37,21 +37,6 @@ public static class ParseHelpers
         return serializer.Deserialize(reader) as T;
     }
 
-    private static Stream StringToMemoryStream(string @this)
-    {
-        var ms = new MemoryStream();
-        // The writer is flushed but not disposed, because disposing a StreamWriter also closes the
-        // MemoryStream being returned.
-        var sw = new StreamWriter(ms);
-
-        sw.Write(@this);
-        sw.Flush();
-        // Rewind so that the XML reader starts at the first written byte instead of at the end.
-        ms.Position = 0;
-
-        return ms;
-    }
-
     /// <summary>
     /// This never throws. Any read failure is logged and returns an empty string, so callers cannot
     /// tell a failed read from an empty file.
