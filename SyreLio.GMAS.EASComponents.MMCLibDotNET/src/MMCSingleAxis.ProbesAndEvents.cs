@@ -231,6 +231,7 @@ namespace SyreLio.GMAS.EASComponents.MMCLibDotNET
             // positive.
             inPar.Factor = fFactor;
             inPar.Mode = ucMode;
+            inPar.GroupID = ucGroupID;
 
             IOutParam outPar = new DefaultOutputArgs();
             DefaultOutputArgs outPartmp = null;
