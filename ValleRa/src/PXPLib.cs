@@ -1076,7 +1076,7 @@ namespace ValleRa
 
         }
 
-        public void GetCalPointErrors(int Index, ref double DistErr, ref double RAErr, ref double DecErr, ref double ThetaErr, double PhiErr)
+        public void GetCalPointErrors(int Index, ref double DistErr, ref double RAErr, ref double DecErr, ref double ThetaErr, ref double PhiErr)
         {
             if (Index >= 0 && Index < NumCalPoints)
             {

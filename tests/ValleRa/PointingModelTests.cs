@@ -28,5 +28,18 @@ namespace Tests.ValleRa
             Assert.InRange(model.RMSErrorAll * 206264.8, 0, 1);
             Assert.Equal(0.01, model.PhiEncOffset, 4);
         }
+
+        [Fact]
+        public void CalPointErrorsReturnsThePhiError()
+        {
+            var model = new PXPLib { EnableRefraction = false };
+            model.AddCalPoint(1.0, 0.5, 1.2, 0.4, 1.0, 2460000.5);
+            model.PhiEncOffset += 0.01;
+            model.CalPointErrors();
+            double dist = 0, ra = 0, dec = 0, theta = 0, phi = 0;
+            model.GetCalPointErrors(0, ref dist, ref ra, ref dec, ref theta, ref phi);
+            Assert.NotEqual(0, model.CalPoint[0].PhiErrRad);
+            Assert.Equal(model.CalPoint[0].PhiErrRad, phi);
+        }
     }
 }
