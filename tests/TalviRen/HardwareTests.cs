@@ -101,6 +101,14 @@ namespace Tests.TalviRen
         }
 
         [Fact]
+        public void SdoCatalogueFindsTheUserFloatByItsAddress()
+        {
+            TalsaRenSdoObjects.Init();
+            var uf = TalsaRenSdoObjects.UserFloat;
+            Assert.Same(uf, TalsaRenSdoObjects.FindByIndex(uf.Index, uf.Subindex));
+        }
+
+        [Fact]
         public void TalsaRenEndiannessProbeCutByClosedConnectionThrows()
         {
             int port = ServeCut(new byte[] { 0xEC, 0x07 });

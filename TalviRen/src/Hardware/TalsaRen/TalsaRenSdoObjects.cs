@@ -146,7 +146,7 @@ namespace TalviRen.Hardware.TalsaRen
             AnalogInputMillivolts = Add(0x2205, 0x01, typeof(short),  "Analog input (mV)");
             DCSupplyMillivolts    = Add(0x2206, 0x00, typeof(ushort), "5V DC supply (mV)");
             UserInteger          = Add(0x2F00, 0x01, typeof(int),    "UI[1]");
-            UserFloat            = Add(0x2F00, 0x01, typeof(float),  "UF[1]");
+            UserFloat            = Add(0x2F01, 0x01, typeof(float),  "UF[1]");
             ExtrapolationTimeoutCycles = Add(0x2F75, 0x00, typeof(short), "Extrapolation timeout cycles");
             // Subindex 1 rather than 0 holds the value here, so lookups must pass subindex 1.
             ECErrorCode   = Add(0x306A, 0x01, typeof(int),    "Elmo EC (Error Code) value");
