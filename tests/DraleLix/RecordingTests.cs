@@ -88,5 +88,14 @@ namespace Tests.DraleLix
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "x.csv");
             Assert.False(new SaveRecording().Save(Model(), path, new RecordingData()));
         }
+
+        [Fact]
+        public void SetupDurationReadsBackAfterItIsSet()
+        {
+            var setup = new RecordingSetupBase { TimeResolution = 2, SamplingTime = 0.25, RecordingLength = 5 };
+            setup.RecordingDuration = 4;
+            Assert.Equal(9, setup.RecordingLength);
+            Assert.Equal(4, setup.RecordingDuration);
+        }
     }
 }

@@ -43,8 +43,9 @@ public class RecordingSetupBase
         set
         {
             // This is the inverse formula, truncated: 0.2 / (0.001 * 2) = 100, plus 1 gives 101.
-            // Only the length is stored; the getter keeps its last computed value.
+            // The duration is then taken from that length, as the other setters do.
             _recordingLength = (int)(value / (SamplingTime * TimeResolution)) + 1;
+            _recordingDuration = SamplingTime * TimeResolution * (_recordingLength - 1);
         }
     }
 
