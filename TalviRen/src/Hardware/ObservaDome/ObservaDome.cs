@@ -78,7 +78,7 @@ namespace TalviRen.Hardware.ObservaDome {
         }
 
         public double GetAzimuth() {
-            ObservaDomePacket pkt = new ObservaDomePacket(CommandCode.GetDomeAzimuth);
+            ObservaDomePacket pkt = new ObservaDomePacket(CommandCode.GetAzimuth);
             ObservaDomePacket pktResponse = SendReceive(pkt, 6);
             // Response should be type 144
             if (pktResponse.Command != 144) {
@@ -103,7 +103,7 @@ namespace TalviRen.Hardware.ObservaDome {
             intValue >>= 8;
             valueBytes[1] = (byte)(intValue & 0xFF);
 
-            ObservaDomePacket pkt = new ObservaDomePacket(CommandCode.GotoDomeAzimuth, valueBytes);
+            ObservaDomePacket pkt = new ObservaDomePacket(CommandCode.GotoAzimuth, valueBytes);
             ObservaDomePacket pktResponse = SendReceive(pkt, 6);
 
             // Response should be type 160
@@ -122,7 +122,7 @@ namespace TalviRen.Hardware.ObservaDome {
             intValue >>= 8;
             valueBytes[2] = (byte)(intValue & 0xFF);
 
-            ObservaDomePacket pkt = new ObservaDomePacket(CommandCode.SyncDomeToAzimuth, valueBytes);
+            ObservaDomePacket pkt = new ObservaDomePacket(CommandCode.SetAzimuth, valueBytes);
             ObservaDomePacket pktResponse = SendReceive(pkt, 6);
 
             // Response should be type 160
@@ -132,7 +132,7 @@ namespace TalviRen.Hardware.ObservaDome {
         }
 
         public RotationState GetRotationState() {
-            ObservaDomePacket pkt = new ObservaDomePacket(CommandCode.GetDomeRotationRateAndMotionData);
+            ObservaDomePacket pkt = new ObservaDomePacket(CommandCode.GetAzState);
             // This reply is one byte shorter than the others.
             ObservaDomePacket pktResponse = SendReceive(pkt, 5);
             if (pktResponse.Command != 156) {
