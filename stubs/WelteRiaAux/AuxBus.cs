@@ -848,11 +848,11 @@ namespace WelteRiaAuxStandIn
                     if (_temps != null || data.Length < 1)
                         break;
                     _fansOn = data[0] != 0;
-                    return new[] { (byte)(_fansOn ? 0 : 1) };
-                case 40: // FANS_GET: 0 while the fans run
+                    return new[] { (byte)(_fansOn ? 1 : 0) };
+                case 40: // FANS_GET: 1 while the fans run
                     if (_temps != null)
                         break;
-                    return new[] { (byte)(_fansOn ? 0 : 1) };
+                    return new[] { (byte)(_fansOn ? 1 : 0) };
                 case AuxBus.GET_VERSION: // major, minor
                     return Version.Take(2).ToArray();
             }

@@ -304,8 +304,7 @@ namespace TalviRen.Hardware.Solvavo
         {
             AuxPacket packet = _comm.SendReceiveRetry(AuxAddress.SolvavoRotatorAndFan,
                 SolvavoCommand.FANS_GET, 1);
-            // This returns true when the reported byte is 0.
-            return packet.DataBytes[0] == 0 ? true : false;
+            return packet.DataBytes[0] != 0 ? true : false;
         }
 
         #endregion
