@@ -2610,6 +2610,7 @@ internal class TalsaRenControllerService : MotionControllerServiceBase, IMotionC
 		if (rotationStatus.IsMotorEnabled)
 		{
 			ctx.Delay(3_000);
+			yield return 0;
 			_log.Info("Restoring original dome rotation motor state to enabled");
 			_client.EnableMotor(_myAxes.DomeRotation.ApAddressAbs);
 		}
