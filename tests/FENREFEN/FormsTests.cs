@@ -217,6 +217,18 @@ namespace Tests.FENREFEN
             Assert.Equal((6.9, true), (Math.Round(midnight.nextDawnDuskHours, 1), midnight.night));
         }
 
+        /// <summary>A published temperature status keeps the reading it was published with while the sensor reads on.</summary>
+        [Fact]
+        public void PublishedTemperatureStatusKeepsItsReading()
+        {
+            var status = new global::FENREFEN.Services.TemperatureService.TempControllerStatus();
+            var sensor = status.Allocate(global::FENREFEN.Services.TemperatureService.TempSensorRole.Ambient);
+            sensor.SetValidTemperatureC(10);
+            status.Publish();
+            sensor.SetInvalidTemperatureC(20, "stale");
+            Assert.Equal((10.0, true), (status.Published.Temps.Single().Temperature.Celsius, status.Published.Temps.Single().HasValidTemprature));
+        }
+
         [Fact]
         public void AsteroidCometFormHasTheMountFollowTheElements()
         {

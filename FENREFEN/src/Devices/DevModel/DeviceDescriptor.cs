@@ -22,9 +22,9 @@ namespace FENREFEN.Devices.DevModel
 		/// <summary>
 		/// Get-only, so the values set in the constructor cannot change afterwards.
 		/// </summary>
-		string Name { get; }
-		string ConfigID { get; }
-		DeviceType DeviceType { get; }
+		public string Name { get; }
+		public string ConfigID { get; }
+		public DeviceType DeviceType { get; }
 
 	}
 }

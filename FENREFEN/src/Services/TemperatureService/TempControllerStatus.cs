@@ -73,12 +73,12 @@ namespace FENREFEN.Services.TemperatureService {
         /// Get a copy of the current state.
         /// </summary>
         public TempControllerStatus Clone() {
-            // Copies the dictionary but shares the sensor objects, so later changes to a sensor
-            // show through in the clone.
+            // Copies the dictionary and each sensor, so later changes to a sensor do not show
+            // through in the clone.
             var other = (TempControllerStatus)MemberwiseClone();
             other._temps = new Dictionary<TempSensorRole, TempSensorStatus>();
             foreach (var entry in _temps) {
-                other._temps.Add(entry.Key, entry.Value);
+                other._temps.Add(entry.Key, entry.Value.Clone());
             }
             return other;
         }
