@@ -217,7 +217,7 @@ namespace Tests.FENREFEN
             Assert.Equal((6.9, true), (Math.Round(midnight.nextDawnDuskHours, 1), midnight.night));
         }
 
-        /// <summary>A published temperature status keeps the reading it was published with while the sensor reads on.</summary>
+        /// <summary>A published temperature or fan status keeps the reading it was published with while the sensor or fan changes.</summary>
         [Fact]
         public void PublishedTemperatureStatusKeepsItsReading()
         {
@@ -227,6 +227,11 @@ namespace Tests.FENREFEN
             status.Publish();
             sensor.SetInvalidTemperatureC(20, "stale");
             Assert.Equal((10.0, true), (status.Published.Temps.Single().Temperature.Celsius, status.Published.Temps.Single().HasValidTemprature));
+            var fans = new global::FENREFEN.Services.FanService.FanControllerStatus(new object());
+            fans.Allocate(global::FENREFEN.Services.FanService.FanRole.M1RearFans).IsOn = true;
+            fans.Publish();
+            fans.GetByRole(global::FENREFEN.Services.FanService.FanRole.M1RearFans).IsOn = false;
+            Assert.True(fans.Published.Fans.Single().IsOn);
         }
 
         [Fact]

@@ -60,8 +60,7 @@ namespace FENREFEN.Services.FanService
 		// Make a new copy with its own fan dictionary
 		public override FanControllerStatus Clone()
 		{
-			// Only the dictionary is new; the FanStatus objects inside are the same instances, so
-			// changing IsOn through the copy also changes the original.
+			// The copy gets its own dictionary and its own FanStatus objects.
 			FanControllerStatus status = (FanControllerStatus)MemberwiseClone();
 
 			status._fans = new Dictionary<FanRole, FanStatus>();
@@ -69,7 +68,7 @@ namespace FENREFEN.Services.FanService
 			{
 				var key = item.Key;
 				var value = item.Value;
-				status._fans[key] = value;
+				status._fans[key] = value.Clone();
 			}
 			return status;
 		}

@@ -63,8 +63,7 @@ namespace FENREFEN.Services.HeaterService
 		// Make a new copy with its own heater dictionary
 		public override HeaterControllerStatus Clone()
 		{
-			// The copy gets its own dictionary but shares the HeaterStatus objects, so changing
-			// PowerPercent through the copy also changes the original.
+			// The copy gets its own dictionary and its own HeaterStatus objects.
 			HeaterControllerStatus status = (HeaterControllerStatus)MemberwiseClone();
 
 			status._heaters = new Dictionary<HeaterRole, HeaterStatus>();
@@ -72,7 +71,7 @@ namespace FENREFEN.Services.HeaterService
 			{
 				var key = item.Key;
 				var value = item.Value;
-				status._heaters[key] = value;
+				status._heaters[key] = value.Clone();
 			}
 			return status;
 		}

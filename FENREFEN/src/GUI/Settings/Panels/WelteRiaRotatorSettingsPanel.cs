@@ -48,8 +48,7 @@ namespace FENREFEN.GUI.Settings.Panels
         #region Bind Settings
 
         /// <summary>
-        /// Throws if no item is selected; both the save path and the shared-UI refresh read it, so
-        /// a controller must be chosen before either runs.
+        /// Null if no item is selected; both the save path and the shared-UI refresh read it.
         /// </summary>
         public WelteRiaControllerDeviceProfile SelectedController => ((WelteRiaControllerDeviceProfile)comboBoxSelectedController.SelectedItem);
 
