@@ -162,8 +162,7 @@ namespace TalviRen.Datastruct
         }
 
         /// <summary>
-        /// Unlike the other getters, this copies without advancing the cursor, so a following read
-        /// starts at the same offset.
+        /// Copies the bytes and, like the other getters, advances the cursor past them.
         /// </summary>
         public byte[] GetBytes(int lengthBytes)
         {
