@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using SimpleFits;
 using Xunit;
 
@@ -45,6 +47,26 @@ namespace Tests.TalviRen
             var back = new FitsImage(new MemoryStream(image.Header.ToBytes()), true);
             Assert.True(back.Header.HasKey("ENDTIME"));
             Assert.True(back.Header.HasKey("BZERO"));
+        }
+
+        [Fact]
+        public void FitsCardsKeepTheirFormDoubleApostrophesAndUseDotDecimalsInAnyCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                string unclosed = "OBJECT  = 'M31".PadRight(80), blank = new string(' ', 80);
+                Assert.Equal(unclosed, new HeaderEntry(unclosed).Card);
+                Assert.Equal(blank, new HeaderEntry(blank).Card);
+                Assert.Equal("O'Hara", new HeaderEntry(new HeaderEntry("OBSERVER", "O'Hara").Card).StringValue);
+                Assert.Equal("1.5", new HeaderEntry("BZERO", 1.5).Card.Substring(10, 20).Trim());
+                Assert.Equal(2.25, new HeaderEntry("BSCALE  =                 2.25".PadRight(80)).DoubleValue);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }

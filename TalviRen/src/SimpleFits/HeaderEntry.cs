@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -67,7 +68,7 @@ namespace SimpleFits
         /// <param name="value">Value of header entry</param>
         /// <param name="comment">Comment for this header (suitable for display)</param>
         public HeaderEntry(string keyword, double value, string comment) :
-            this (keyword, value.ToString(), comment, HeaderValueType.Double)
+            this (keyword, value.ToString(CultureInfo.InvariantCulture), comment, HeaderValueType.Double)
         {}
         /// <summary>
         /// Create a header from keyword, value, and comment
@@ -120,11 +121,12 @@ namespace SimpleFits
             // check if there is an equals sign
             if (card.Substring(8, 2) != "= ") {
                 // Without "= " in columns 9-10 (COMMENT, HISTORY, blank cards), everything after
-                // column 8 is kept as a string value with no comment. _card is not set on this
-                // path, so Card is later rebuilt by MakeCard.
+                // column 8 is kept as a string value with no comment. The card is kept as read,
+                // since MakeCard would add an equals sign and quotes to it.
                 RawValue = card.Substring(8).Trim();
                 Comment = "";
                 ValueType = HeaderValueType.String;
+                _card = card;
             } else {
                 // should go up to a / without a string; otherwise we don't need to check
                 // for an apostrophe-delimited string
@@ -151,7 +153,7 @@ namespace SimpleFits
                     if (j == 80) {
                         // With no closing quote by column 80, one is appended so that stripping
                         // the last character below removes it rather than a value character. The
-                        // card is then 81 characters long.
+                        // card is then 81 characters long, so only its first 80 are kept as _card.
                         card = card + '\'';
                     }
                     // move the cursor forward one to the comment field
@@ -175,7 +177,7 @@ namespace SimpleFits
                     ValueType = HeaderValueType.String;
                 } else {
                     // Type is inferred in this order: T or F is Boolean, an optionally signed run
-                    // of digits is Integer, and anything Double.TryParse accepts (current culture)
+                    // of digits is Integer, and anything Double.TryParse accepts (invariant culture)
                     // is Double. The rest, including an empty value, is String. Example: 42 is
                     // Integer, -1.5E3 is Double.
                     sub = sub.Trim();
@@ -185,7 +187,7 @@ namespace SimpleFits
                         ValueType = HeaderValueType.Integer;
                     } else {
                         double d;
-                        if (Double.TryParse(sub, out d)) {
+                        if (Double.TryParse(sub, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) {
                             ValueType = HeaderValueType.Double;
                         } else {
                             ValueType = HeaderValueType.String;
@@ -204,7 +206,7 @@ namespace SimpleFits
                 }
                 // Set last because each property setter above clears _card; keeping the parsed
                 // text lets an unchanged entry be written back as it was read.
-                _card = card;
+                _card = card.Substring(0, CARD_LENGTH);
             }
         }
         /// <summary>
@@ -231,12 +233,12 @@ namespace SimpleFits
             // place equals sign in the 9th byte
             formatted = String.Format("{0,-8}= ", keyword);
 
-            // Strings are quoted and padded to at least 20 characters. Other values are
-            // right-justified in 20 characters so they end in column 30; for example, 42 gives 18
-            // spaces then 42 in columns 29-30. A value longer than 20 characters pushes the
-            // comment right.
+            // Strings are quoted, with each apostrophe doubled, and padded to at least 20
+            // characters. Other values are right-justified in 20 characters so they end in column
+            // 30; for example, 42 gives 18 spaces then 42 in columns 29-30. A value longer than 20
+            // characters pushes the comment right.
             if (valueType == HeaderValueType.String) {
-                string s = "'" + value + "'";
+                string s = "'" + value.Replace("'", "''") + "'";
                 formatted += String.Format("{0,-20}", s);
             } else {
                 // right-adjust to byte 30
@@ -290,12 +292,13 @@ namespace SimpleFits
         {
             get
             {
-                // Parses with the current culture, and the setter formats with it too.
-                return Double.Parse(RawValue);
+                // Parses with the invariant culture, and the setter formats with it too, as FITS
+                // reals always use a dot.
+                return Double.Parse(RawValue, CultureInfo.InvariantCulture);
             }
             set
             {
-                RawValue = value.ToString();
+                RawValue = value.ToString(CultureInfo.InvariantCulture);
                 ValueType = HeaderValueType.Double;
             }
         }
