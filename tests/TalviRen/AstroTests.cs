@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using TalviRen.Astro;
 using TalviRen.Maths;
 using TalviRen.PathFinding;
@@ -16,6 +17,18 @@ namespace Tests.TalviRen
             // Meeus, Astronomical Algorithms, example 12.a: 1987-04-10 0h UT, GMST 13h10m46.3668s.
             double jd = AstroTime.JulianDay(new DateTime(1987, 4, 10, 0, 0, 0, DateTimeKind.Utc));
             Assert.Equal(13 + 10 / 60.0 + 46.3668 / 3600.0, Greenwich52N.Lmst(jd).Hours, 4);
+        }
+
+        [Fact]
+        public void NutationMatchesMeeusExample()
+        {
+            // Meeus, Astronomical Algorithms, example 22.a: 1987-04-10 0h TD, nutation in longitude
+            // -3.788 and in obliquity +9.443 arcseconds.
+            var flags = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+            object nut = Activator.CreateInstance(typeof(CymeRaPrecess).GetNestedType("Coordinates", flags), true);
+            typeof(CymeRaPrecess).GetMethod("NutationConst", flags).Invoke(null, new[] { (2446895.5 - 2451545.0) / 36525.0, nut });
+            Assert.InRange((double)nut.GetType().GetField("HrAz", flags).GetValue(nut) * 180 / Math.PI * 3600, -3.790, -3.786);
+            Assert.InRange((double)nut.GetType().GetField("DecAlt", flags).GetValue(nut) * 180 / Math.PI * 3600, 9.441, 9.445);
         }
 
         [Fact]

@@ -10,10 +10,12 @@ namespace TalviRen.Astro
 		private const double AbConst = 9.936508497454117E-05;
 		private static double[] OblPoly = new[] { 84381.448, -4680.93, -1.55, 1999.25, -51.38, -249.67, -39.05, 7.12, 27.87, 5.79, 2.45 };
 		private static double[] POm = new[] { 125.0445222, -1934.1362608, 0.0020783300000000002, 2.22E-06 };
+		// The nutation series takes pMoon as the sun's mean anomaly M and pSun as the moon's mean
+		// anomaly M', so PMMoon holds the sun's polynomial and PMSun the moon's.
 		private static double[] PMMoon = new[] { 357.5277233, 35999.05034, -0.00016029999999999999, -3.33E-06 };
-		private static double[] PMSun = new[] { 357.5277233, 35999.05034, -0.00016029999999999999, -3.33E-06 };
-		private static double[] PF = new[] { 357.5277233, 35999.05034, -0.00016029999999999999, -3.33E-06 };
-		private static double[] PD = new[] { 357.5277233, 35999.05034, -0.00016029999999999999, -3.33E-06 };
+		private static double[] PMSun = new[] { 134.9629814, 477198.8673981, 0.0086972, 1.778E-05 };
+		private static double[] PF = new[] { 93.2719103, 483202.0175381, -0.0036825, 3.056E-06 };
+		private static double[] PD = new[] { 297.8503631, 445267.11148, -0.0019142, 5.278E-06 };
 
 		/// <summary>
 		/// Precess from one time to another.
