@@ -43,9 +43,8 @@ public class RecordingSetupBase
         set
         {
             // This is the inverse formula, truncated: 0.2 / (0.001 * 2) = 100, plus 1 gives 101.
-            // The duration is then taken from that length, as the other setters do.
-            _recordingLength = (int)(value / (SamplingTime * TimeResolution)) + 1;
-            _recordingDuration = SamplingTime * TimeResolution * (_recordingLength - 1);
+            // The length is set through RecordingLength, which takes the duration from it.
+            RecordingLength = (int)(value / (SamplingTime * TimeResolution)) + 1;
         }
     }
 
